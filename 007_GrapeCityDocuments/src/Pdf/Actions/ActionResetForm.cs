@@ -1,0 +1,18 @@
+using System;
+
+// ReSharper disable once CheckNamespace
+namespace GrapeCity.Documents.Pdf.Actions
+{
+    /// <summary>
+    /// Reset-form action: only the field list and its include/exclude bit are taken from "Flags".
+    /// </summary>
+    internal class ActionResetForm : ActionFieldsBase
+    {
+        private protected override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+        {
+            base.Read(doc, pdh);
+            Flags flags = (Flags)pdh.GetInt("Flags");
+            ReadProcessedFields(pdh, (flags & Flags.IncludeExclude) != 0);
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using C1.Win.Document.Util;
+using GrapeCity.Documents.Drawing;
+using GrapeCity.Documents.Pdf.Graphics;
+using GrapeCity.Documents.Pdf.Spec;
+using GrapeCity.Documents.Pdf.Util;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Numerics;
+
+namespace GrapeCity.Documents.Pdf.Annotations
+{
+  /// <summary>
+  /// Closed outline annotation; adds the border-effect dictionary on top of the shared vertex, fill
+  /// and border handling.
+  /// </summary>
+  internal class PolygonAnnotation : PolygonAnnotationBase
+  {
+    private BorderEffect _borderEffect;
+
+    public PolygonAnnotation()
+    {
+      _borderEffect = new BorderEffect();
+      _borderEffect.PropertyChanged += (PropertyChangedEventHandler)((s, pn) => {});
+    }
+
+    /// <summary>
+    /// Extends the base set with "BE" so the border-effect entry is treated as handled by this
+    /// type.
+    /// </summary>
+    private protected static readonly HashSet<string> s_KnownProps = new HashSet<string>((IEnumerable<string>)PolygonAnnotationBase.s_KnownProps)
+    {
+      "BE"
+    };
+
+    internal override HashSet<string> GetKnownProps()
+    {
+      return s_KnownProps;
+    }
+
+    internal override string GetPdfType()
+    {
+      return "Polygon";
+    }
+
+    internal override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+    {
+      base.Read(doc, pdh);
+      Spec.IPdfDictHolder pdh1;
+      // A missing "BE" leaves the border effect at its constructor defaults.
+      if (!pdh.TryGetDict("BE", out pdh1))
+        return;
+      _borderEffect.Read(pdh1);
+    }
+
+    internal override void Draw(C1Graphics graphics, Matrix3x2 m, Matrix3x2 mNoRotate)
+    {
+      Color color = PdfUtil.GetColor(Opacity, Color);
+      // At least two vertices are needed to draw a segment; a zero or negative width or an
+      // invisible colour draws nothing.
+      if (Points == null || Points.Count <= 1 || LineWidth <= 0.0 || !color.IsVisible())
+        return;
+      // The caller's transform is restored afterwards so later annotations are not drawn in this
+      // one's coordinates.
+      Matrix3x2 transform = graphics.GetTransform();
+      graphics.SetTransform(m);
+      using (PathEx path = graphics.CreatePath())
+      {
+        path.BeginFigure(Points[0]);
+        for (int index = 1; index < Points.Count; ++index)
+          path.AddLine(Points[index]);
+        // Closing the figure joins the last vertex back to the first, which is what separates a
+        // polygon from a polyline.
+        path.EndFigure(FigureEnd.Closed);
+        graphics.DrawPath(path, color, LineWidth, PdfUtil.FromPdfDashPattern(LineDashPattern, LineWidth));
+      }
+      graphics.SetTransform(transform);
+    }
+
+    public BorderEffect BorderEffect
+    {
+      get
+      {
+        return _borderEffect;
+      }
+    }
+  }
+}

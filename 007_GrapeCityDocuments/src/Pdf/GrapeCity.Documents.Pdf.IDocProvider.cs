@@ -1,0 +1,14 @@
+using GrapeCity.Documents.Pdf.ImageDecoder;
+using System.ComponentModel;
+
+namespace GrapeCity.Documents.Pdf
+{
+  /// <summary>
+  /// Hidden from editor completion; gives access to the owning document.
+  /// </summary>
+  [EditorBrowsable(EditorBrowsableState.Never)]
+  internal interface IDocProvider
+  {
+    DrasaRia Doc { get; }
+  }
+}

@@ -1,0 +1,13 @@
+using System.Runtime.CompilerServices;
+using GrapeCity.Documents.Pdf.Recognition.Utils;
+
+namespace GrapeCity.Documents.Pdf.Recognition
+{
+	/// <summary>
+	/// Lets a token reach the rotation of the layer that holds it.
+	/// </summary>
+	internal interface ITextTokenOwner
+	{
+		ITextLayer TextLayer { get; }
+	}
+}

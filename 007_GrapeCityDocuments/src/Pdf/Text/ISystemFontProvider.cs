@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace GrapeCity.Documents.Pdf.Text
+{
+	/// <summary>
+	/// fontText maps codes to text, so the fallback can be chosen for the characters actually used.
+	/// </summary>
+	internal interface ISystemFontProvider
+	{
+		GrapeCity.Documents.Text.Font GetSystemFallbackFont(DrasaRia doc, string fontFamily, FontWeight fontWeight, FontStretch fontStretch, bool fontItalic, Dictionary<uint, string> fontText, FontDescriptor fontDescriptor);
+	}
+}

@@ -1,0 +1,11 @@
+namespace C1.Win.Input.GrapeCity.Editors
+{
+    /// <summary>
+    /// AmPmDesignator is zero and therefore the default pattern.
+    /// </summary>
+    enum AmPmPattern
+    {
+        AmPmDesignator,
+        AbbreviatedAmPmDesignator,
+    }
+}

@@ -1,0 +1,9 @@
+namespace C1.Win.Input
+{
+    public enum TypeRestriction
+    {
+        AnyType,
+        Numbers,
+        DateTime,
+    }
+}

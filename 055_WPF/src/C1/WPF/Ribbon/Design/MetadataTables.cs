@@ -1,0 +1,6 @@
+using System.ComponentModel.Design;
+using System.Diagnostics.CodeAnalysis;
+
+namespace C1.WPF.Ribbon.Design
+{
+}

@@ -1,0 +1,14 @@
+using Microsoft.VisualStudio.DesignTools.ControlInstanceFactory;
+using System.Windows;
+
+namespace C1.WPF.BarCode.Design
+{
+    public class ProvideAttributeTable : ProvideAttributeTableBase
+    {
+        protected override void AttributeTableHook()
+        {
+            // Hands the control name to the base class, which registers designer metadata for it.
+            Main("C1BarCode");
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using C1.WPF.Carousel.Design;
+using Microsoft.VisualStudio.DesignTools.Extensibility;
+
+namespace C1.WPF.Carousel.Design
+{
+  /// <summary>
+  /// Control Design-time attribute table
+  /// </summary>
+  public class ProvideAttributeTable : ProvideAttributeTableCommon
+  {
+  }
+
+  /// <summary>
+  /// Control Design-time attribute table (Common part)
+  /// </summary>
+  public class ProvideAttributeTableCommon : ProvideAttributeTableBase
+  {
+    /// <summary>
+    /// Runs as part of building the design-time attribute table and holds the control-specific
+    /// registrations.
+    /// </summary>
+    protected override void AttributeTableHook()
+    {
+      // Hides the internal layout panel from the designer's browsable lists, since users work with
+      // the carousel control itself.
+      NoBrowsable("C1CarouselPanel");
+    }
+  }
+}

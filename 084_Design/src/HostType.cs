@@ -1,0 +1,8 @@
+/// <summary>
+/// Designer host kinds the design-time code can run under.
+/// </summary>
+internal enum HostType
+{
+  Expression,
+  VisualStudio
+}
