@@ -20,9 +20,8 @@ namespace C1.Scaffolder
     {
         public ISuggestedActionsSource CreateSuggestedActionsSource(ITextView textView, ITextBuffer textBuffer)
         {
-            // Null is returned only when both view and buffer are missing; one of them being null
-            // still yields a source.
-            if (textBuffer == null && textView == null)
+            // Null is returned when the view or the buffer is missing.
+            if (textBuffer == null || textView == null)
                 return null;
             return new SuggestedUpdateActionsSource();
         }

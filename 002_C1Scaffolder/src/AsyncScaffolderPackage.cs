@@ -33,7 +33,7 @@ namespace C1.Scaffolder
     [ProvideService(typeof(AsyncScaffolderPackage), IsAsyncQueryable = true)]
 
     [Guid(AsyncScaffolderPackage.PackageGuidString)]
-    [ProvideAutoLoad(UIContextGuids80.SolutionExists, PackageAutoLoadFlags.BackgroundLoad)]
+    [ProvideAutoLoad(Microsoft.VisualStudio.VSConstants.UICONTEXT.SolutionExists_string, PackageAutoLoadFlags.BackgroundLoad)]
     public sealed class AsyncScaffolderPackage : AsyncPackage
     {
         public AsyncScaffolderPackage()

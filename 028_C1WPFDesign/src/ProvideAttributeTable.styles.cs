@@ -1,7 +1,5 @@
 using C1.Design;
 using C1.WPF;
-using C1.WPF.C1TreeView;
-using C1.WPF.Menu;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -16,15 +14,10 @@ using Microsoft.VisualStudio.DesignTools.Extensibility.Interaction;
 using Metadata = Microsoft.VisualStudio.DesignTools.Extensibility.Metadata;
 using Features = Microsoft.VisualStudio.DesignTools.Extensibility.Features;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.Design
 {
-	using C1.WPF.Carousel;
-	using C1.WPF.DataGrid;
-	using C1.WPF.Dialogs;
-	using C1.WPF.FlexChart;
-	using C1.WPF.FlexGrid;
-	using C1.WPF.FlexPie;
-	using C1.WPF.Gauge;
 
 	public class ProvideAttributeTable : ProvideAttributeTableBase
 	{
@@ -104,7 +97,7 @@ namespace C1.WPF.Design
 			this.Main("C1TileListBox", false);
 
 			this.AddCustomAttributes("C1ListBox", new Attribute[] { new DescriptionAttribute("Represents a list of items which can be zoomed.") });
-			this.AddCustomAttributes("C1ListBox", "Items", new Attribute[] { new Metadata.NewItemTypesAttribute("C1.Xaml.C1ListBoxItem") });
+			this.AddCustomAttributes("C1ListBox", "Items", new Attribute[] { new Metadata.NewItemTypesAttribute("C1.WPF.C1ListBoxItem") });
 			this.AddCustomAttributes("C1ListBox", "ItemWidth", new Attribute[] { new CategoryAttribute("Common") });
 			this.AddCustomAttributes("C1ListBox", "ItemHeight", new Attribute[] { new CategoryAttribute("Common") });
             this.AddCustomAttributes("C1ListBox", "PreviewItemTemplate", new Attribute[] { new CategoryAttribute("Common") });
@@ -246,7 +239,7 @@ namespace C1.WPF.Design
 			this.AddCustomAttributes("C1RadialNumericItem", "ToolTip", new Attribute[] { new TypeConverterAttribute(typeof(System.ComponentModel.StringConverter)) });
 			// Numeric item children are offered as a single number type.
 			this.AddCustomAttributes("C1RadialNumericItem", "Items", new Attribute[] { new Metadata.NewItemTypesAttribute(
-				"System.double"
+				"System.Double"
 			)});
 
 			this.NoBrowsable("C1RadialColorItemsPresenter");

@@ -3,7 +3,7 @@ using System.Reflection;
 internal static class AppStatic
 {
     // names
-    internal const string AssemblyName = "C1.WPF.Data.DesignTools";
+    internal const string AssemblyName = "C1.WPF.Data";
     /// <summary>
     /// Composed from AssemblyName, so the design assembly name follows any change to the base name.
     /// </summary>

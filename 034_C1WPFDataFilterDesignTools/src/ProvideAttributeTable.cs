@@ -3,6 +3,8 @@ using System.ComponentModel;
 
 using Microsoft.VisualStudio.DesignTools.Extensibility;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.DataFilter.DesignTools.ProvideAttributeTable))]
+
 namespace C1.WPF.DataFilter.DesignTools
 {
     /// <summary>

@@ -175,37 +175,18 @@ namespace C1.WPF.DataPager
             int currentPage = Source.GetCurrentPage();
             // The target page is read again at click time rather than taken from currentPage, so a
             // click on a bar that has not been rebuilt yet still moves one page from the real
-            // position. Math.Max keeps page 0 from going to -1.
+            // position.
             btn.Click += async (s, e) =>
             {
-                await MoveToPage(Math.Max(0, Source.GetCurrentPage() - 1));
+                await MoveToPage(PageWindow.Previous(Source.GetCurrentPage()));
             };
             Root.AddChild(btn);
 
-            // The window holds nine slots in total. When a gap exists, the first or last page and
-            // an ellipsis take two of them, so the run of numbered pages shrinks by two on that
-            // side.
+            // The window holds nine slots in total.
             int pageNumbersToShow = 9;
-            int beg = Math.Max(0, currentPage - pageNumbersToShow / 2);
-            int end = Math.Min(pagesCount - 1, beg + pageNumbersToShow - 1);
-            // Near the last page, this pulls beg back so the window still fills nine slots. For
-            // example, with 50 pages and current page 48, beg goes from 44 to 41.
-            beg = Math.Min(Math.Max(0, end - pageNumbersToShow + 1), beg);
-            bool hasGap1 = false;
-            bool hasGap2 = false;
-            // Worked example: 50 pages, current 10. The window is 6..14, then narrows to 8..12.
-            // The bar shows 1, an ellipsis to index 7, 9–13, an ellipsis to index 13, and 50. With
-            // 0 pages, end is -1, so no number buttons are added.
-            if (beg > 0)
-            {
-                hasGap1 = true;
-                beg += 2;
-            }
-            if(end < pagesCount - 1)
-            {
-                hasGap2 = true;
-                end -= 2;
-            }
+            int beg, end;
+            bool hasGap1, hasGap2;
+            PageWindow.Get(pagesCount, currentPage, pageNumbersToShow, out beg, out end, out hasGap1, out hasGap2);
             if (hasGap1)
             {
                 btn = CreatePageNumberButton(0, false);
@@ -238,9 +219,7 @@ namespace C1.WPF.DataPager
             btn.Content = next;
             btn.Click += async (s, e) =>
             {
-                // Math.Min keeps the last page from going past the end. With zero pages this would
-                // ask for page -1.
-                await MoveToPage(Math.Min(Source.GetPagesCount() - 1, Source.GetCurrentPage() + 1));
+                await MoveToPage(PageWindow.Next(Source.GetPagesCount(), Source.GetCurrentPage()));
             };
             Root.AddChild(btn);
         }
@@ -297,7 +276,7 @@ namespace C1.WPF.DataPager
 
         private async void OnButtonClicked(object sender, RoutedEventArgs e)
         {
-            int idx = (int)(sender as Button).Tag;
+            int idx = (int)((FrameworkElement)sender).Tag;
             await MoveToPage(idx);
         }
 

@@ -2,6 +2,8 @@ using Microsoft.VisualStudio.DesignTools.Extensibility;
 using Microsoft.VisualStudio.DesignTools.Extensibility.Metadata;
 using C1.WPF.Core.DesignTools;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.Grid.DesignTools.ProvideAttributeTable))]
+
 namespace C1.WPF.Grid.DesignTools
 {
     using System.Windows;

@@ -39,7 +39,7 @@
                      Type type2 = assembly.GetType("C1.Util.Licensing.LicenseInfo"); 
                      // The lookup matches only an overload taking a Type and a LicenseInfo; if
                      // none exists, method is null and the invoke below does nothing.
-                     MethodInfo method = type.GetMethod("ShowAboutBox", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[] { typeof(Type), type2.GetTypeInfo() }, null); 
+                     MethodInfo method = type2 == null ? null : type.GetMethod("ShowAboutBox", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[] { typeof(Type), type2.GetTypeInfo() }, null); 
                      
                      string typeFullname = e.Selection.PrimarySelection.ItemType.FullName; 
                      Type argType = assembly_C1.GetType(typeFullname); 

@@ -9,6 +9,8 @@ using System.Windows.Controls.Primitives;
 
 namespace C1.WPF.Pivot
 {
+    using Grid = System.Windows.Controls.Grid;
+
     [TemplatePart(Name = RootElementName, Type = typeof(Grid))]
     [TemplatePart(Name = ListFormatsElementName, Type = typeof(ListBox))]
     [TemplatePart(Name = ChkThousandElementName, Type = typeof(CheckBox))]

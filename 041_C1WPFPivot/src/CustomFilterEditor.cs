@@ -10,6 +10,8 @@ using C1.FlexPivot;
 
 namespace C1.WPF.Pivot
 {
+    using Grid = System.Windows.Controls.Grid;
+
     [TemplatePart(Name = RootElementName, Type = typeof(Grid))]
     [TemplatePart(Name = BtnAndElementName, Type = typeof(RadioButton))]
     [TemplatePart(Name = BtnOrElementName, Type = typeof(RadioButton))]

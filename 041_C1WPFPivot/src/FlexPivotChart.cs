@@ -21,6 +21,8 @@ using C1.WPF.Core;
 
 namespace C1.WPF.Pivot
 {
+    using Grid = System.Windows.Controls.Grid;
+
     /// <summary>
     /// Provides integrated charting capabilities and rich interaction with C1PivotEngine
     /// </summary>

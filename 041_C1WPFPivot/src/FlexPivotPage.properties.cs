@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using C1.WPF;
 using C1.WPF.Core;
+using C1.FlexPivot;
 using C1.WPF.Pivot.Resources;
 using C1.WPF.TabControl;
 using C1.WPF.Chart;

@@ -107,14 +107,14 @@ namespace C1.WPF.Pivot
         /// <remarks>
         /// ShowTotalsRows determines whether row totals should be displayed. 
         /// </remarks>
-		[DefaultValue(ShowTotals.Grand)]
-		public static readonly DependencyProperty ShowTotalsRowsProperty = DependencyProperty.Register("ShowTotalsRows", typeof(ShowTotals), typeof(FlexPivotPanel), new PropertyMetadata(ShowTotals.Grand, new PropertyChangedCallback(OnShowTotalsRowsPropertyChanged)));
+		[DefaultValue(ShowTotals.GrandTotals)]
+		public static readonly DependencyProperty ShowTotalsRowsProperty = DependencyProperty.Register("ShowTotalsRows", typeof(ShowTotals), typeof(FlexPivotPanel), new PropertyMetadata(ShowTotals.GrandTotals, new PropertyChangedCallback(OnShowTotalsRowsPropertyChanged)));
         /// <summary>Identifies the <see cref="ShowTotalsColumns"/> dependency property.</summary>
         /// <remarks>
         /// ShowTotalsColumns determines whether column totals should be displayed. 
         /// </remarks>
-		[DefaultValue(ShowTotals.Grand)]
-		public static readonly DependencyProperty ShowTotalsColumnsProperty = DependencyProperty.Register("ShowTotalsColumns", typeof(ShowTotals), typeof(FlexPivotPanel), new PropertyMetadata(ShowTotals.Grand, new PropertyChangedCallback(OnShowTotalsColumnsPropertyChanged)));
+		[DefaultValue(ShowTotals.GrandTotals)]
+		public static readonly DependencyProperty ShowTotalsColumnsProperty = DependencyProperty.Register("ShowTotalsColumns", typeof(ShowTotals), typeof(FlexPivotPanel), new PropertyMetadata(ShowTotals.GrandTotals, new PropertyChangedCallback(OnShowTotalsColumnsPropertyChanged)));
         /// <summary>Identifies the <see cref="ShowZeros"/> dependency property.</summary>
         /// <remarks>
         /// ShowZeros determines whether the empty cell should be filled with 0 or not.
@@ -900,9 +900,9 @@ namespace C1.WPF.Pivot
         /// <remarks>
         /// The ShowTotalsRows property determines the type of row totals displayed in the pivot table.
         /// See <see cref="ShowTotals"/> for a list of available options. The default value is 
-        /// <see cref="ShowTotals.Grand"/> (display grand totals only).
+        /// <see cref="ShowTotals.GrandTotals"/> (display grand totals only).
         /// </remarks>
-        [DefaultValue(ShowTotals.Grand)]
+        [DefaultValue(ShowTotals.GrandTotals)]
         public ShowTotals ShowTotalsRows
         {
             get { return (ShowTotals)GetValue(ShowTotalsRowsProperty); }
@@ -923,9 +923,9 @@ namespace C1.WPF.Pivot
         /// <remarks>
         /// The ShowTotalsColumns property determines the type of column totals displayed in the pivot table.
         /// See <see cref="ShowTotals"/> for a list of available options. The default value is 
-        /// <see cref="ShowTotals.Grand"/> (display grand totals only).
+        /// <see cref="ShowTotals.GrandTotals"/> (display grand totals only).
         /// </remarks>
-        [DefaultValue(ShowTotals.Grand)]
+        [DefaultValue(ShowTotals.GrandTotals)]
         public ShowTotals ShowTotalsColumns
         {
             get { return (ShowTotals)GetValue(ShowTotalsColumnsProperty); }

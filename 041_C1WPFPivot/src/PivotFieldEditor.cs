@@ -10,6 +10,8 @@ using C1.WPF.Core;
 
 namespace C1.WPF.Pivot
 {
+	using Grid = System.Windows.Controls.Grid;
+
 	[TemplatePart(Name = RootElementName, Type = typeof(Grid))]
     [TemplatePart(Name = FilterEditorElementName, Type = typeof(PivotFilterEditor))]
     [TemplatePart(Name = FormatEditorElementName, Type = typeof(C1FormatEditor))]

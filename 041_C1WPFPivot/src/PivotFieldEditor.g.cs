@@ -6,6 +6,8 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Media.Animation;
 namespace C1.WPF.Pivot {
+    using Grid = System.Windows.Controls.Grid;
+
     public partial class PivotFieldEditor : Control {
         
         internal Grid _elementRoot;

@@ -10,6 +10,8 @@ using C1.WPF.Menu;
 
 namespace C1.WPF.Pivot
 {
+    using Grid = System.Windows.Controls.Grid;
+
     [TemplatePart(Name = "Root", Type = typeof(Grid))]
     [TemplatePart(Name = "ListValues", Type = typeof(ListBox))]
     [TemplatePart(Name = "ToolStrip", Type = typeof(C1Menu))]

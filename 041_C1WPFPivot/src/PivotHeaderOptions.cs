@@ -11,6 +11,8 @@ using C1.WPF.Ribbon;
 
 namespace C1.WPF.Pivot
 {
+    using Grid = System.Windows.Controls.Grid;
+
     /// <summary>
     /// Represents the options of the page header and footer.
     /// </summary>

@@ -11,6 +11,8 @@ using C1.WPF.Ribbon;
 
 namespace C1.WPF.Pivot
 {
+    using Grid = System.Windows.Controls.Grid;
+
     /// <summary>
     /// Represent margin options of <see cref="FlexPivotPage"/>.
     /// </summary>

@@ -1,6 +1,8 @@
 using C1.WPF.Core.DesignTools;
 using Microsoft.VisualStudio.DesignTools.Extensibility;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.Pivot.DesignTools.ProvideAttributeTable))]
+
 namespace C1.WPF.Pivot.DesignTools
 {
 	/// <summary>

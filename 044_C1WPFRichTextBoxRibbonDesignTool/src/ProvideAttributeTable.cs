@@ -6,6 +6,8 @@ using Microsoft.VisualStudio.DesignTools.Extensibility;
 using C1.WPF.RichTextBox.Ribbon.DesignTools.Resources;
 using Microsoft.VisualStudio.DesignTools.Extensibility.Interaction;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.RichTextBox.Ribbon.DesignTools.ProvideAttributeTable))]
+
 namespace C1.WPF.RichTextBox.Ribbon.DesignTools
 {
     /// <summary>

@@ -2,6 +2,8 @@ using System.ComponentModel;
 using Microsoft.VisualStudio.DesignTools.Extensibility;
 using Microsoft.VisualStudio.DesignTools.Extensibility.Metadata;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.Menu.DesignTools.ProvideAttributeTable))]
+
 namespace C1.WPF.Menu.DesignTools
 {
     /// <summary>

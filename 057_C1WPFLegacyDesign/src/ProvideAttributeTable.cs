@@ -1,5 +1,7 @@
 using Microsoft.VisualStudio.DesignTools.Extensibility;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.Legacy.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.Legacy.Design
 {
 	public class ProvideAttributeTable : ProvideAttributeTableBase

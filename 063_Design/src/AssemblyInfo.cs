@@ -16,3 +16,4 @@ using System.Windows.Markup;
 [assembly: AssemblyCulture("")]
 [assembly: AssemblyVersion("4.5." + VersionInfo.Version)]
 [assembly: AssemblyFileVersion(VersionInfo.Version + ".0")]
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.VisualStudio.Design.ProvideAttributeTable))]

@@ -15,3 +15,4 @@ using System.Runtime.InteropServices;
 
 [assembly: AssemblyVersion("4.5.20203.727")]
 [assembly: AssemblyFileVersion("4.5.20203.727")]
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.VisualStudio.Design.ProvideAttributeTable))]

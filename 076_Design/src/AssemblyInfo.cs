@@ -6,7 +6,6 @@ using System.Windows;
 [assembly: AssemblyTitle("ExpressionLight Design Tools")]
 [assembly: AssemblyDescription("Enhances the design-time experience of the ExpressionLight theme for C1 WPF controls.")]
 [assembly: AssemblyProduct("VelteNor WPF assemblies for .NET 4.5.2")]
-[assembly: Localizability(LocalizationCategory.None, Modifiable = false)]
 [assembly: CLSCompliant(true)]
 [assembly: ComVisible(false)]
 
@@ -20,3 +19,4 @@ using System.Windows;
 [assembly: AssemblyVersion(VersionInfo.Version + ".0")]
 [assembly: AssemblyFileVersion(VersionInfo.Version + ".0")]
 [assembly: AssemblyInformationalVersion(VersionInfo.Version)]
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.VisualStudio.Design.ProvideAttributeTable))]

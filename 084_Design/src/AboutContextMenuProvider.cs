@@ -35,7 +35,7 @@ internal class AboutContextMenuProvider : PrimarySelectionContextMenuProvider
 
                 // The overload is matched by both parameter types, so it resolves only if the
                 // LicenseInfo type was found in the loaded assembly.
-                var aboutMethod = licenseInfo.GetMethod(
+                var aboutMethod = licenseInfo40 == null ? null : licenseInfo.GetMethod(
                         "ShowAboutBox",
                         BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic,
                         null,

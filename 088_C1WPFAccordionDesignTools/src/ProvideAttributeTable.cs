@@ -1,6 +1,8 @@
 using C1.WPF.Core.DesignTools;
 using System.ComponentModel;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.Accordion.DesignTools.ProvideAttributeTable))]
+
 namespace C1.WPF.Accordion.DesignTools
 {
     /// <summary>

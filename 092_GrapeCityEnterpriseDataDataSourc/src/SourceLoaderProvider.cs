@@ -229,7 +229,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Extension
                 ConnectionString = connectionString
             };
 
-            if (_authMode == AuthMode.OAuth2)
+            if (authMode == AuthMode.OAuth2)
             {
                 var tokenEndpoint = TryGetBuilderItem(dbConnectionStringBuilder, nameof(AuthenticationSettings.TokenEndpoint));
                 if (!string.IsNullOrEmpty(tokenEndpoint))
@@ -246,7 +246,8 @@ namespace GrapeCity.Enterprise.Data.DataSource.Extension
             }
             else
             {
-                if (!string.IsNullOrEmpty(dbConnectionStringBuilder.ConnectionString))
+                // Credentials are sent only when Basic is asked for or a user name is given.
+                if (authMode == AuthMode.Basic || dbConnectionStringBuilder.ContainsKey(nameof(AuthenticationSettings.UserName)))
                 {
                     return new AuthenticationSettings
                     {

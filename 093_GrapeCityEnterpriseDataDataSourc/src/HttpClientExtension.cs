@@ -7,29 +7,26 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.Network
 	public static class HttpClientExtension
     {
         /// <summary>
-        /// The task from GetAsync is returned without being awaited, so network failures only
-        /// surface when the caller awaits it.
+        /// Tries the request up to tryCounts times; when every try fails, the last failure is
+        /// thrown as the inner exception of an HttpError.
         /// </summary>
-        public static Task<HttpResponseMessage> GCGetAsync(this HttpClient client, string url, int tryCounts = 3)
+        public static async Task<HttpResponseMessage> GCGetAsync(this HttpClient client, string url, int tryCounts = 3)
         {
             int tried = 1;
-            try
+            while (true)
             {
-                while (tried++ <= tryCounts)
+                try
                 {
-                    Task<HttpResponseMessage> message = client.GetAsync(url);
-                    return message;
+                    return await client.GetAsync(url);
+                }
+                catch (System.Exception ex)
+                {
+                    if (tried++ >= tryCounts)
+                    {
+                        throw new GcException(GcErrorCode.HttpError, ex).AddInfo("URI", client.BaseAddress?.ToString() ?? url);
+                    }
                 }
             }
-            catch
-            {
-                // Only exceptions thrown synchronously by GetAsync reach this point.
-                if (tried >= tryCounts)
-                {
-                    throw;
-                }
-            }
-            throw new GcException(GcErrorCode.HttpError).AddInfo("URI", client.BaseAddress?.ToString() ?? url);
         }
 	}
 }

@@ -36,7 +36,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
 
         public int GetHashCode(object obj)
         {
-            return base.GetHashCode();
+            return obj == DBNull.Value ? 0 : _leftConverter(obj).GetHashCode();
         }
     }
 }

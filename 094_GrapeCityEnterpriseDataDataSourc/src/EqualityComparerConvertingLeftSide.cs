@@ -25,7 +25,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
 
         public int GetHashCode(object obj)
         {
-            return base.GetHashCode();
+            return obj == DBNull.Value ? 0 : _leftConverter(obj).GetHashCode();
         }
     }
 }

@@ -52,8 +52,8 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
 
         /// <summary>
         /// Decides whether source rows must be buffered because they may be enumerated more than
-        /// once, as with a compound join, aggregation, or a nested subquery that needs it. Only the
-        /// first column is examined, and only the first subexpression of that column.
+        /// once, as with a compound join, aggregation in any column, or a nested subquery that
+        /// needs it.
         /// </summary>
         private bool RequireMultipleLoad(SelectStatement selectStatement)
         {
@@ -62,16 +62,9 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
                 return true;
             foreach (var singleColumn in selectStatement.Columns)
             {
-                if(singleColumn.IsExpression)
+                if (singleColumn.IsExpression && singleColumn.SubExpressions.Any(expr => expr.ContainsAggregationFunc()))
                 {
-                    foreach (var expr in singleColumn.SubExpressions)
-                    {
-                        return expr.ContainsAggregationFunc();
-                    }
-                }
-                else
-                {
-                    return false;
+                    return true;
                 }
             }
             return muiltiLoadByCondition;

@@ -32,6 +32,6 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
 
         IEnumerable<IEnumerable<object>> GetRows();
 
-        (string ColumntName, System.Type DataType)[] GetColumns();
+        (string Name, System.Type Type)[] GetColumns();
     }
 }

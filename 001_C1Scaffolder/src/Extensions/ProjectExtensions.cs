@@ -283,6 +283,49 @@ namespace C1.Scaffolder.Extensions
       startPoint.ReplaceText(td.EndPoint, text, -1);
       SafeSave(item);
     }
+
+    /// <summary>
+    /// Finds an item by its path relative to these items ("Views\Web.config"), ignoring case; null if missing.
+    /// </summary>
+    public static ProjectItem GetProjectItem(this ProjectItems projectItems, string relativePath)
+    {
+      ProjectItem found = null;
+      foreach (var name in relativePath.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries))
+      {
+        if (projectItems == null) return null;
+        found = projectItems.Cast<ProjectItem>().FirstOrDefault(i => string.Equals(i.Name, name, StringComparison.OrdinalIgnoreCase));
+        if (found == null) return null;
+        projectItems = found.ProjectItems;
+      }
+      return found;
+    }
+
+    /// <summary>
+    /// Determines whether the code type is an MVC controller class.
+    /// </summary>
+    public static bool IsController(this CodeType codeType)
+    {
+      return codeType.Kind == vsCMElement.vsCMElementClass && codeType.Name.EndsWith("Controller", StringComparison.Ordinal)
+             && (codeType.get_IsDerivedFrom("System.Web.Mvc.Controller") || codeType.get_IsDerivedFrom("Microsoft.AspNetCore.Mvc.Controller"));
+    }
+
+    /// <summary>
+    /// Determines whether the code type is the model class of a Razor page.
+    /// </summary>
+    public static bool IsPageModel(this CodeType codeType)
+    {
+      return codeType.Kind == vsCMElement.vsCMElementClass && codeType.get_IsDerivedFrom("Microsoft.AspNetCore.Mvc.RazorPages.PageModel");
+    }
+
+    /// <summary>
+    /// Inserts the text at the point and lets the editor format the inserted lines.
+    /// </summary>
+    public static void InsertAndFormat(this EditPoint point, ProjectItem item, string text)
+    {
+      var start = point.CreateEditPoint();
+      point.Insert(text);
+      start.SmartFormat(point);
+    }
   }
 
   /// <summary>

@@ -24,6 +24,9 @@ namespace C1.Scaffolder.UI
 
         internal ControlConfigurationWindow(ComponentOptionsModel viewModel)
         {
+            // Every start (insert, update, Add > New Scaffolded Item) configures its control here, so the
+            // trial is checked, and its nag shown, before the dialog opens.
+            C1.Util.Licensing.ProviderInfo.Validate(typeof(C1ScaffolderCodeGeneratorFactory), this);
             InitializeComponent();
             // These static gestures are cleared so Alt+Left/Right cannot move a settings Frame
             // back or forward; the change applies to every window in the process.
@@ -51,7 +54,7 @@ namespace C1.Scaffolder.UI
         void MeasureString(object obj, EventArgs args)
         {
             string candidate = controlName.Content.ToString();
-            Typeface typeface = new Typeface(controlName.FontFamily.FamilyNames.ToString());
+            Typeface typeface = new Typeface(controlName.FontFamily, controlName.FontStyle, controlName.FontWeight, controlName.FontStretch);
             FormattedText formattedText = null;
             double fontSize = controlName.FontSize;
             // Width is the explicit Width, so this is NaN if none is set; a comparison with NaN is

@@ -24,9 +24,9 @@ namespace C1.Scaffolder.VS
     public static void AddContent(IServiceProvider serviceProvider, string content)
     {
       // The descriptor says whether the scaffolded content goes at the top (insert) or the bottom
-      // of the view.
+      // of the view; an updated control goes where its old markup was removed.
       var scaffolderDescriptor = serviceProvider.GetService(typeof(IScaffolderDescriptor)) as ScaffolderDescriptor;
-      var position = scaffolderDescriptor.IsInsert ? EditorPosition.StartOfDocument : EditorPosition.EndOfDocument;
+      var position = scaffolderDescriptor.IsUpdate ? EditorPosition.Caret : scaffolderDescriptor.IsInsert ? EditorPosition.StartOfDocument : EditorPosition.EndOfDocument;
       var projectItem = scaffolderDescriptor.View.ProjectItem.Source;
       AddContent(projectItem, content, position);
     }

@@ -80,9 +80,8 @@ namespace C1.Scaffolder.VS
           }
           noOfScriptsToAdd = scriptsToAdd.Count;
           insertMarker++;
-          // Each script line is followed by at least one more line, so the scan stops at the first
-          // line that is not a script line.
-          scriptLine = lines[insertMarker];
+          // The scan stops at the first line that is not a script line, or at the end of the file.
+          scriptLine = insertMarker < lines.Count ? lines[insertMarker] : string.Empty;
         }
         if (noOfScriptsToAdd > 0)
           lines.InsertRange(insertMarker, scriptsToAdd.Select(s => scriptPrefix + s));

@@ -45,7 +45,7 @@ namespace C1.Framework
             // Without a context the list is not offered, so the designer shows it only in
             // property-grid use.
             return context != null
-                ? new TypeConverter.StandardValuesCollection(new List<string>() { "C1BitmapIcon", "C1FontIcon", "C1PathIcon", C1.Win.DesignStrings.None })
+                ? new TypeConverter.StandardValuesCollection(new List<string>() { "C1BitmapIcon", "C1FontIcon", "C1PathIcon", C1.Win.Design.DesignStrings.None })
                 : base.GetStandardValues(context);
         }
 
@@ -121,7 +121,7 @@ namespace C1.Framework
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
             if (value == null)
-                return C1.Win.DesignStrings.None;
+                return C1.Win.Design.DesignStrings.None;
 
             var icon = value as C1Icon;
             if (icon != null)

@@ -204,7 +204,7 @@ namespace C1.Framework
             }
             else if (e.HasChildren)
             {
-                foreach (var child in e.Children)
+                foreach (Element child in e.Children)
                 {
                     ReplaceInElement(child, find, replace);
                 }
@@ -445,7 +445,7 @@ namespace C1.Framework
                 if (e.HasChildren)
                 {
                     // Child element
-                    foreach (var child in e.Children)
+                    foreach (Element child in e.Children)
                     {
                         AddCroppedElementsY(list, parent, child, y);
                     }
@@ -478,7 +478,7 @@ namespace C1.Framework
                 if (e.HasChildren)
                 {
                     // Child element
-                    foreach (var child in e.Children)
+                    foreach (Element child in e.Children)
                     {
                         AddCroppedElementsX(list, parent, child, x);
                     }
@@ -509,7 +509,7 @@ namespace C1.Framework
                 if (e.HasChildren)
                 {
                     // Child element
-                    foreach (var child in e.Children)
+                    foreach (Element child in e.Children)
                     {
                         if (HasContentElements(r, child, parent))
                             return true;

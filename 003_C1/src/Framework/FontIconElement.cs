@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using C1.Framework.Html;
+using System.Web;
 
 namespace C1.Framework
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
-using C1.Framework.Html.Css;
+using static C1.Framework.Html.Css;
 
 namespace C1.Framework
 {

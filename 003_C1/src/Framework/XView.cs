@@ -1204,11 +1204,11 @@ namespace C1.Framework
 					ElementList children = this.Element.Children;
 					// Starting from the edge child, GetNextElement moves past it. The edge child
 					// can therefore only be picked through its own nested children.
-					Element e = forward ? children[0] : children[children.Count - 1];
-					e = GetNextElement(e, forward, true, true, false);
-					if (e != null)
+					Element first = forward ? children[0] : children[children.Count - 1];
+					first = GetNextElement(first, forward, true, true, false);
+					if (first != null)
 					{
-						Focus(e);
+						Focus(first);
 					}
 				}
 				else if (_eFocus != null)

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using C1.Win.Ribbon;
 
 namespace C1.Framework
 {

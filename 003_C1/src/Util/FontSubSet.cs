@@ -479,7 +479,7 @@ namespace C1.Util
                                     {
                                         ruleRow[nRule] = PosRule.Read(newPosition2 + br.ReadUInt16(), br, coverage.GetGlyph(nRuleSet));
                                     }
-                                    br.BaseStream.Position = oldPosition2;
+                                    br.BaseStream.Position = oldPosition2 + 2;
                                 }
                                 AddLookup(new ContextualPositioningFormat1(coverage, rules));
                             }
@@ -670,6 +670,7 @@ namespace C1.Util
 
                 GPosLookupType extType = (GPosLookupType)br.ReadUInt16();
                 int extOffset = br.ReadInt32();
+                _gposLookups[_gposLookups.Count - 1].Type = extType;
                 ReadPositioning(extType, offset + extOffset, br);
 
             }

@@ -1,10 +1,5 @@
 namespace GrapeCity.Documents.Common
 {
-	interface IOwnedObject
-	{
-		object Owner { get; set; }
-	}
-
 	/// <summary>
 	/// Compares through in parameters, so large structs are passed by reference and not copied.
 	/// </summary>

@@ -478,7 +478,7 @@ namespace GrapeCity.Documents.Common
         /// <summary>
         /// Returns null for empty input and also for invalid surrogates (count -1).
         /// </summary>
-        public static int[] Utf16ToUtf32(string utf16)
+        public static int[] Utf16ToUtf32(this string utf16)
         {
             int count = GetUtf32CodePointCount(utf16);
             if (count <= 0)

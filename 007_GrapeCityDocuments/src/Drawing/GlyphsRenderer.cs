@@ -4,7 +4,6 @@ using System.Drawing;
 using C1.Win.Document.Util;
 using GrapeCity.Documents.Text;
 using GrapeCity.Documents.Pdf.Util;
-using GrapeCity.Documents.Text.DataHelpers;
 using GrapeCity.Documents.Common;
 using Font = GrapeCity.Documents.Text.Font;
 

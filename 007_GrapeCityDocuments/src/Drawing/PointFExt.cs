@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Drawing
 	internal static class ColorExt
 	{
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
-		public static Color FromC1Color(Color color)
+		public static Color FromC1Color(this Color color)
 		{
 			return color;
 		}

@@ -124,6 +124,18 @@ namespace GrapeCity.Documents.Imaging
         /// <summary>
         /// Only flags the order change; the points are rebuilt lazily on the next Flatten.
         /// </summary>
+        /// <summary>
+        /// The copy shares the point array, like the constructor, and keeps the transform and order.
+        /// </summary>
+        public IFigure Clone()
+        {
+            return new FreeFormPolygon(_points)
+            {
+                _ownTransform = _ownTransform,
+                _reverseOrder = _reverseOrder,
+            };
+        }
+
         public void Reverse()
         {
             _reverseOrder = !_reverseOrder;

@@ -1251,7 +1251,7 @@ namespace GrapeCity.Documents.Imaging
         #region ** drawing path processing
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static PointF Transform(PointF point, Matrix3x2 matrix)
+        public static PointF Transform(this PointF point, Matrix3x2 matrix)
         {
             // Row-vector transform as used by System.Numerics: x' = x*M11 + y*M21 + M31, y' =
             // x*M12 + y*M22 + M32. Each result is clamped to [MinXY, MaxXY].
@@ -1269,7 +1269,7 @@ namespace GrapeCity.Documents.Imaging
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static bool TooClose(PointF p1, PointF p2)
+        public static bool TooClose(this PointF p1, PointF p2)
         {
             var dx = p1.X-p2.X;
             var dy = p1.Y-p2.Y;

@@ -1,3 +1,4 @@
+using GrapeCity.Documents.Pdf.Writer;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Parser;
 

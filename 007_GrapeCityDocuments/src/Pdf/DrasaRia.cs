@@ -90,7 +90,7 @@ namespace GrapeCity.Documents.Pdf
         /// 10 stands for "1.0", the lowest value, so any SetMinPdfVersion call can raise it.
         /// </summary>
         int _minVersion = 10;
-        internal readonly List<GrapeCity.Documents.Pdf.Annotations.OutputIntent> OutputIntents = new List<OutputIntent>();
+        internal readonly List<GrapeCity.Documents.Pdf.OutputIntent> OutputIntents = new List<OutputIntent>();
         internal GrapeCity.Documents.Pdf.Text.ISystemFontProvider SystemFontProvider
         {
             get { return _systemFontProvider; }
@@ -274,7 +274,7 @@ namespace GrapeCity.Documents.Pdf
         /// <summary>
         /// Gets the document's named destinations.
         /// </summary>
-        public IDictionary<string, Destinations.Destination> NamedDestinations
+        public IDictionary<string, Destination> NamedDestinations
         {
             // On a loaded document, Dests and Names are parsed on first access. Both are needed
             // because named destinations can come from either place.
@@ -790,7 +790,7 @@ namespace GrapeCity.Documents.Pdf
                     _openAction = GrapeCity.Documents.Pdf.Actions.ActionBase.Parser.Instance.Parse<GrapeCity.Documents.Pdf.Actions.ActionBase>(Parser, value);
                 else
                 {
-                    _openAction = GrapeCity.Documents.Pdf.Destinations.DestinationBase.Parser.Instance.Parse<GrapeCity.Documents.Pdf.Destinations.DestinationBase>(Parser, vObj);
+                    _openAction = GrapeCity.Documents.Pdf.DestinationBase.Parser.Instance.Parse<GrapeCity.Documents.Pdf.DestinationBase>(Parser, vObj);
                 }
             }
             _metadata = pdh.GetObject<GrapeCity.Documents.Pdf.Metadata,
@@ -817,7 +817,7 @@ namespace GrapeCity.Documents.Pdf
             }
             if (pdh.TryGetDict("MarkInfo", out value))
                 _markInfo.Read(value);
-            _lang = pdh.GetLang("Lang");
+            _lang = pdh.GetLang("Lang", null);
             GrapeCity.Documents.Pdf.AssociatedFiles.Read(this, af_=>_associatedFiles= af_, pdh);
                 
             // Catalog entries that are not in s_KnownProps are kept in _unknownProps. Anything

@@ -1,3 +1,5 @@
+using GrapeCity.Documents.Text.OpenType;
+using TU = GrapeCity.Documents.Text.OpenTypeTableUtil;
 using System;
 using System.Collections.Generic;
 

@@ -1,3 +1,4 @@
+using TU = GrapeCity.Documents.Text.OpenTypeTableUtil;
 namespace GrapeCity.Documents.Text
 {
   // https://docs.microsoft.com/en-us/typography/opentype/spec/gpos

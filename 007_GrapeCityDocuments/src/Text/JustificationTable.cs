@@ -1,3 +1,4 @@
+using TU = GrapeCity.Documents.Text.OpenTypeTableUtil;
 using GrapeCity.Documents.Text.OpenType;
 
 namespace GrapeCity.Documents.Text

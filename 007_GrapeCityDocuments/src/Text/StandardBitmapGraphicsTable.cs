@@ -1,3 +1,4 @@
+using TU = GrapeCity.Documents.Text.OpenTypeTableUtil;
 using System;
 using System.Collections.Generic;
 

@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Text
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-		internal static bool GetBit(uint[] bits, int index)
+		internal static bool GetBit(this uint[] bits, int index)
 		{
 			// The index is masked to 0..31 within its word and the word chosen by index >> 5.
 			return (bits[index >> 5] & (1 << (index & 0x1F))) != 0;
@@ -177,6 +177,16 @@ namespace GrapeCity.Documents.Text
 				*(p + 15) = f;
 				p += 16;
 			}
+		}
+
+		/// <summary>
+		/// Copies byteCount bytes starting at p into a new array.
+		/// </summary>
+		internal static byte[] ReadBytes(byte* p, int byteCount)
+		{
+			var bytes = new byte[byteCount];
+			ReadBytes(p, bytes, byteCount);
+			return bytes;
 		}
 
 		internal static void ReadBytes(byte* p, byte[] bytes, int byteCount)

@@ -222,40 +222,33 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.AdoBase
 
         protected ISQLStatement _commandStatement { get; private set; }
 
-        private string _key;
         /// <summary>
-        /// Built once per command and then reused, so changing CommandText or parameter values
-        /// later does not change the cache key.
+        /// Built on each use, so a command whose text or parameter values change gets a new key.
         /// </summary>
         protected virtual string Key
         {
             get
             {
-                if (_key == null)
+                var conn = Connection as GCConnectionBase;
+                var key = conn.Key;
+                // Under CacheQueryResult the key adds the trimmed text and each parameter as
+                // name=value, e.g. "CommandText=select 1" then "p1=5"; under any other policy
+                // all commands on one connection share the connection key.
+                if (DataSource.Common.Cache.CachePolicy.CacheQueryResult == conn.CachePolicy && !string.IsNullOrEmpty(CommandText))
                 {
-                    var conn = Connection as GCConnectionBase;
-                    var key = conn.Key;
-                    // Under CacheQueryResult the key adds the trimmed text and each parameter as
-                    // name=value, e.g. "CommandText=select 1" then "p1=5"; under any other policy
-                    // all commands on one connection share the connection key.
-                    if (DataSource.Common.Cache.CachePolicy.CacheQueryResult == conn.CachePolicy && !string.IsNullOrEmpty(CommandText))
+                    key += string.Format("CommandText={0}", CommandText.Trim());
+                    if (Parameters != null && Parameters.Count > 0)
                     {
-                        key += string.Format("CommandText={0}", CommandText.Trim());
-                        if (Parameters != null && Parameters.Count > 0)
+                        foreach (DbParameter p in Parameters)
                         {
-                            foreach (DbParameter p in Parameters)
-                            {
-                                // A null value is written as the text "null", so it collides with
-                                // a string parameter whose value is "null".
-                                var v = p.Value == null ? "null" : p.Value.ToString();
-                                key += string.Format("{0}={1}", p.ParameterName.Trim(), v);
-                            }
+                            // A null value is written as the text "null", so it collides with
+                            // a string parameter whose value is "null".
+                            var v = p.Value == null ? "null" : p.Value.ToString();
+                            key += string.Format("{0}={1}", p.ParameterName.Trim(), v);
                         }
                     }
-                    _key = key;
                 }
-
-                return _key;
+                return key;
             }
         }
 

@@ -164,18 +164,20 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.AdoBase
                 _cacheSettings.Enabled = true;
             }
 
-            var oauthTokenEndpoint = ConnectionStringBuilder.GetItem("OAuthTokenEndpoint");
+            // The same names the source loaders read from the connection string.
+            var oauthTokenEndpoint = ConnectionStringBuilder.GetItem(nameof(AuthenticationSettings.TokenEndpoint));
             if (!string.IsNullOrEmpty(oauthTokenEndpoint))
             {
                 // OAuth settings exist only when a token endpoint is given; the other items may be
                 // null.
                 OAuthSettings = new AuthenticationSettings
                 {
+                    AuthMode = ConnectionStringBuilder.GetItem(nameof(AuthenticationSettings.AuthMode)),
                     TokenEndpoint = oauthTokenEndpoint,
-                    ClientId = ConnectionStringBuilder.GetItem("OAuthClientId"),
-                    ClientSecret = ConnectionStringBuilder.GetItem("OAuthClientSecret"),
-                    UserName = ConnectionStringBuilder.GetItem("OAuthUserName"),
-                    Password = ConnectionStringBuilder.GetItem("OAuthPassword")
+                    ClientId = ConnectionStringBuilder.GetItem(nameof(AuthenticationSettings.ClientId)),
+                    ClientSecret = ConnectionStringBuilder.GetItem(nameof(AuthenticationSettings.ClientSecret)),
+                    UserName = ConnectionStringBuilder.GetItem(nameof(AuthenticationSettings.UserName)),
+                    Password = ConnectionStringBuilder.GetItem(nameof(AuthenticationSettings.Password))
                 };
             }
             else

@@ -112,7 +112,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor.Core
 
         public override IEnumerable<IEnumerable<object>> GetRows() => Rows;
 
-        public override (string name, Type type)[] GetColumns() =>
+        public override (string Name, Type Type)[] GetColumns() =>
             Columns.Select(ci => (ci.ColumnName, ci.DataType)).ToArray();
 
         public override SourceTable ToSourceTable()
@@ -159,9 +159,9 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor.Core
         public override TableContext Join(TableContext secondTable, JoinType joinType,
             IExpression joinConstraint, GlobalExecuteContext globalExecuteContext)
         {
-            // Only an ON clause whose top node is an AND is accepted; a single bare comparison is
-            // rejected here.
-            if (!(joinConstraint is OperationExpression {OperationType: OperationType.ConditionalAnd}))
+            // Only a logical ON clause (a comparison, or comparisons joined by AND/OR) is accepted,
+            // the form JoinConstraintOptimizer reads.
+            if (!(joinConstraint is OperationExpression {OperationType: OperationType.Logical}))
             {
                 throw new GcException(GcErrorCode.InvalidJoinOnExpression);
             }

@@ -332,7 +332,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor.Core
                                             }
 
                                             return resultAry;
-                                        }, true);
+                                        }, false);
                                 }
                                 else
                                 {
@@ -351,7 +351,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor.Core
                                         }
 
                                         return resultAry;
-                                    }, false);
+                                    }, true);
                                 }
                             }
                             else

@@ -55,7 +55,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor.Core
 
     internal enum ParameterType
     {
-        Required,
+        Fixed,
         Optional,
         Params
     }

@@ -67,18 +67,18 @@ namespace GrapeCity.Enterprise.Data.DataSource.Json.Internal
                     using (var stream = SourceLoader.Load(ConnectionString))
                     {
                         _jTokens = JsonPathHelper.SelectJsonTokens(stream, _jsonPath);
-                    }
-                    try
-                    {
-                        // The selection can be evaluated lazily, so Any() forces the first parse
-                        // while JsonException can still be reported as a ParseError that carries
-                        // the path.
-                        _jTokens.Any();
-                    }
-                    catch (JsonException ex)
-                    {
-                        throw new GcException(GcErrorCode.ParseError, ex)
-                            .AddInfo("JsonPath", _jsonPath);
+                        try
+                        {
+                            // The selection is read lazily, so Any() forces the parse while the
+                            // stream is open and JsonException can still be reported as a
+                            // ParseError that carries the path.
+                            _jTokens.Any();
+                        }
+                        catch (JsonException ex)
+                        {
+                            throw new GcException(GcErrorCode.ParseError, ex)
+                                .AddInfo("JsonPath", _jsonPath);
+                        }
                     }
                 }
                 return _jTokens;
@@ -131,7 +131,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Json.Internal
                 var columnSchema = new DataTable("Columns");
                 columnSchema.Columns.Add("ColumnName", typeof(string));
                 columnSchema.Columns.Add("DataType", typeof(Type));
-                columnSchema.Columns.Add("JSONPath", typeof(string));
+                columnSchema.Columns.Add("Path", typeof(string));
                 columnSchema.Columns.Add("AllowDBNull", typeof(bool));
                 columnSchema.Columns.Add("TableName", typeof(string));
                 foreach (var c in ColumnSchemas)

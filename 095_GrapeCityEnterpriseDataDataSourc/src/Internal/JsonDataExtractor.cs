@@ -50,7 +50,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Json.Internal
             }
         }
 
-        private void FillDataRow(Dictionary<string, object> currentRow, JToken node, string parentName = null)
+        internal void FillDataRow(Dictionary<string, object> currentRow, JToken node, string parentName = null)
         {
             switch (node.Type)
             {

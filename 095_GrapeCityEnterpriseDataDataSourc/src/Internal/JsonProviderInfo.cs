@@ -37,9 +37,9 @@ namespace GrapeCity.Enterprise.Data.DataSource.Json.Internal
         public override GetPreviewSql FuncGetPreviewSql => GetDefaultFunc_GetPreviewSql(new GCSqlParser());
 
         /// <summary>
-        /// Queries are reported as run through the adapter named here.
+        /// The JSON provider runs its queries itself, through no other provider.
         /// </summary>
-        public override GetUnderlyingProviderName FuncGetUnderlyingProviderName => () => "PostgresAdapter";
+        public override GetUnderlyingProviderName FuncGetUnderlyingProviderName => providerName => null;
 
         /// <summary>
         /// A source can be imported into a local database only when the network loader cannot load
@@ -48,7 +48,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Json.Internal
         public override CanImportToLocalDb FuncCanImportToLocalDb => (connectionString) =>
         {
             var srcLoader = new NetSourceLoader();
-            return !srcLoader.CouldLoad(connectionString);
+            return !srcLoader.CouldLoad(connectionString, null);
         };
         #endregion
     }

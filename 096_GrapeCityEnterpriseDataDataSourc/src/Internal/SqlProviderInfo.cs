@@ -51,7 +51,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.SqlServer.Internal
         public override ProviderInfoDelegates.GetQuoteName FuncQuoteTableName
             => GetDefaultFunc_GetQuoteTableName();
 
-        public override ProviderInfoDelegates.GetUnderlyingProviderName FuncGetUnderlyingProviderName => () => null;
+        public override ProviderInfoDelegates.GetUnderlyingProviderName FuncGetUnderlyingProviderName => providerName => null;
 
         public override ProviderInfoDelegates.CanImportToLocalDb FuncCanImportToLocalDb => (cs) => false;
     }

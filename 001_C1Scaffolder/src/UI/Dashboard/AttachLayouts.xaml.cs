@@ -251,7 +251,7 @@ namespace C1.Scaffolder.UI.Dashboard
                else
                 {
                     list = wrapper.Parent.Children;
-                    items = list.Select(x => x.Object).ToList();
+                    items = GetItemsContainer(wrapper);
                 }                
             }
             else
@@ -540,13 +540,13 @@ namespace C1.Scaffolder.UI.Dashboard
                 return;
             }
 
-            var srcTile = srcWrapper as CellWrapper;
+            var srcTile = srcWrapper as TileWrapper;
             if (srcTile != null)
             {
                 var desGroup = desWrapper as GroupWrapper;
                 if (desGroup == null)
                 {
-                    var desTile = desWrapper as CellWrapper;
+                    var desTile = desWrapper as TileWrapper;
                     if (desTile == null)
                         return;
                     desGroup = desTile.Parent as GroupWrapper;
@@ -579,7 +579,7 @@ namespace C1.Scaffolder.UI.Dashboard
                 return;
             }
 
-            var srcTile = srcWrapper as CellWrapper;
+            var srcTile = srcWrapper as TileWrapper;
             if (srcTile != null)
             {
                 srcGroup = srcTile.Parent as GroupWrapper;
@@ -587,7 +587,7 @@ namespace C1.Scaffolder.UI.Dashboard
                     return;
 
                 var desGroup = desWrapper as GroupWrapper;
-                var desTile = desWrapper as CellWrapper;
+                var desTile = desWrapper as TileWrapper;
                 if (desGroup == null)
                 {
                     if (desTile == null)
@@ -779,7 +779,7 @@ namespace C1.Scaffolder.UI.Dashboard
                     if (wrapper.Parent == null)
                         return;
                     list = wrapper.Parent.Children;
-                    items = list.Select(x => x.Object).ToList();
+                    items = GetItemsContainer(wrapper);
                 }
             }
             else

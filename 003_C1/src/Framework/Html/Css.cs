@@ -296,7 +296,7 @@ namespace C1.Framework.Html
 				bool changeFont = false;
 				Font font = s.Font;
 				if (font == null)
-					font = C1.Framework.Html.Element.GetFont(e);
+					font = C1.Framework.Element.GetFont(e);
 				float defaultFontSize = Style.DefaultStyle.Font.Size;
 				foreach (StyleAttribute sa in atts.Keys)
 				{
@@ -400,7 +400,7 @@ namespace C1.Framework.Html
 								// Word-break goes to the paragraph element, not the style, and is
 								// ignored for other elements.
 								WordBreak wb = (WordBreak)val;
-								if (e is C1.Framework.Html.ParagraphElement)
+								if (e is C1.Framework.ParagraphElement)
 								{
 									var paragraphElement = e as ParagraphElement;
 									paragraphElement.WordBreak = wb;

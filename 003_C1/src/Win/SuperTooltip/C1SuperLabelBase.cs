@@ -8,6 +8,7 @@ namespace C1.Win.SuperTooltip
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
+    using HtmlElement = C1.Framework.Html.HtmlElement;
 
     /// <summary>
     /// The base class for the <see cref="C1SuperLabel"/> and <see cref="C1SuperTooltipLabel"/>.

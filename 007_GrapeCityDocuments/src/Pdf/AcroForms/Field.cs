@@ -3,7 +3,6 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Pdf.Actions;
 using GrapeCity.Documents.Pdf.Annotations;
 using GrapeCity.Documents.Pdf.Graphics;
-using GrapeCity.Documents.Pdf.Operands;
 using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Writer;

@@ -4,8 +4,6 @@ using System.Linq;
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Pdf.Graphics;
-using GrapeCity.Documents.Pdf.Graphics.Functions;
-using GrapeCity.Documents.Pdf.Graphics.Text;
 
 namespace GrapeCity.Documents.Pdf.AcroForms
 {

@@ -1,4 +1,5 @@
 #nullable disable
+using GrapeCity.Documents.Pdf.Writer;
 using System.Text;
 using GrapeCity.Documents.Pdf.Parser;
 using GrapeCity.Documents.Pdf.Spec;

@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
       ReadQuadPoints(pdh, "QuadPoints", _area);
       _area.CollectionChanged += OnAreaChanged;
       _overlayFillColor = pdh.GetColor("IC", RedactAnnotation.c_DefOverlayFillColor);
-      _overlayAppearanceStream = pdh.GetObject<FormXObject, FormXObject, PdfStreamObject>(doc, "RO", (Parser.PdfObjParser<FormXObject, PdfStreamObject>) FormXObject.Parser.Instance);
+      _overlayAppearanceStream = pdh.GetObject<FormXObject, FormXObject, PdfStreamObject>(doc, "RO", (GrapeCity.Documents.Pdf.Parser.PdfObjParser<FormXObject, PdfStreamObject>) FormXObject.Parser.Instance);
       _overlayText = pdh.GetString("OverlayText", (string) null);
       _overlayTextRepeat = pdh.GetBool("Repeat", false);
       _overlayTextAppearanceString = pdh.GetString("DA", (string) null);

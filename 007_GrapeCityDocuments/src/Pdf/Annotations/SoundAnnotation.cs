@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
       base.Read(doc, pdh);
       // A missing "Name" entry gives the speaker icon.
       _icon = pdh.GetName("Name", "Speaker");
-      _sound = pdh.GetObject<SoundObject, SoundObject, Spec.PdfStreamObject>(doc, "Sound", (Parser.PdfObjParser<SoundObject, Spec.PdfStreamObject>) SoundObject.Parser.Instance);
+      _sound = pdh.GetObject<SoundObject, SoundObject, Spec.PdfStreamObject>(doc, "Sound", (GrapeCity.Documents.Pdf.Parser.PdfObjParser<SoundObject, Spec.PdfStreamObject>) SoundObject.Parser.Instance);
     }
 
     internal override string GetPdfType()

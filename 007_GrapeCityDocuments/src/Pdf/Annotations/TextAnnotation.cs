@@ -1,4 +1,3 @@
-using GrapeCity.Documents.Pdf.Graphics.Text;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Util;
 using System;

@@ -2,11 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using GrapeCity.Documents.Internal;
 using GrapeCity.Documents.Pdf.AcroForms;
 using GrapeCity.Documents.Pdf.Actions;
 using GrapeCity.Documents.Pdf.Graphics;
-using GrapeCity.Documents.Pdf.Internal;
 using GrapeCity.Documents.Pdf.Spec;
 using PdfUtil = GrapeCity.Documents.Pdf.Util.PdfUtil;
 using C1.Win.Document.Util;

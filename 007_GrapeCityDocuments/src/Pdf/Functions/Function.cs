@@ -1,9 +1,7 @@
 using System;
-using GrapeCity.Documents.Pdf.Annotation;
 using GrapeCity.Documents.Pdf.Functions;
 using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Parser;
-using GrapeCity.Documents.Pdf.PreflightAndReportExport;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Writer;
 

@@ -7,7 +7,6 @@ using System.Numerics;
 using GrapeCity.Documents.Pdf.Localization;
 using GrapeCity.Documents.Pdf.Util;
 using GrapeCity.Documents.Pdf.Graphics.Images;
-using GrapeCity.Documents.Pdf.Graphics.Text;
 
 namespace GrapeCity.Documents.Pdf.Parser
 {

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using GrapeCity.Documents.Pdf.Memory;
 
 namespace GrapeCity.Documents.Pdf.Recognition
 {

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using GrapeCity.Documents.Common;
-using GrapeCity.Documents.Pdf.Recognition.Utils;
 
 namespace GrapeCity.Documents.Pdf.Recognition
 {

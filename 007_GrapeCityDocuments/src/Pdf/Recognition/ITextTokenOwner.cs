@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using GrapeCity.Documents.Pdf.Recognition.Utils;
 
 namespace GrapeCity.Documents.Pdf.Recognition
 {

@@ -10,7 +10,7 @@ using GrapeCity.Documents.Pdf.Parser;
 using GrapeCity.Documents.Pdf.Recognition.TextMap;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Text;
-using GrapeCity.Documents.Pdf.Text.Font;
+using static GrapeCity.Documents.Pdf.Text.Font;
 using GrapeCity.Documents.Drawing;
 
 namespace GrapeCity.Documents.Pdf.Recognition

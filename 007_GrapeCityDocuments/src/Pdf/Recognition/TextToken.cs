@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using GrapeCity.Documents.Common;
+using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Text;
 using GrapeCity.Documents.Pdf.Graphics.ColorSpaces;
 

@@ -4,7 +4,7 @@ using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Pdf.Graphics;
-using GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ColorSpace;
+using static GrapeCity.Documents.Pdf.Graphics.ColorSpaces.ColorSpace;
 using GrapeCity.Documents.Pdf.Graphics.Patterns;
 using GrapeCity.Documents.Pdf.Graphics.Shadings;
 using GrapeCity.Documents.Pdf.Log;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Security.Cryptography;
 using GrapeCity.Documents.Pdf.Localization;
 using GrapeCity.Documents.Pdf.Spec;
-using GrapeCity.Documents.IO;
 
 namespace GrapeCity.Documents.Pdf.Security
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using GrapeCity.Documents.Pdf.Writer;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Filters;
-using GrapeCity.Documents.Pdf.Common;
 
 namespace GrapeCity.Documents.Pdf.Structure
 {

@@ -1,5 +1,4 @@
 using GrapeCity.Documents.Common;
-using GrapeCity.Documents.Drawing.Internal;
 using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Parser;
 using GrapeCity.Documents.Pdf.Renderer;

@@ -1,4 +1,3 @@
-using GrapeCity.Documents.Drawing.Internal;
 using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Renderer;
 using GrapeCity.Documents.Pdf.Spec;

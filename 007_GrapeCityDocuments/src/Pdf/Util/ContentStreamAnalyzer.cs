@@ -5,8 +5,6 @@ using System.Numerics;
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Text;
 using GrapeCity.Documents.Pdf.Graphics.Shadings;
-using GrapeCity.Documents.Pdf.Graphics.FormXObjects;
-using GrapeCity.Documents.Pdf.Graphics.ImageXObjects;
 using GrapeCity.Documents.Drawing;
 
 namespace GrapeCity.Documents.Pdf.Util

@@ -8,7 +8,6 @@ using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Parser;
 using GrapeCity.Documents.Pdf.Text;
 using System.Numerics;
-using GrapeCity.Documents.Pdf.Objects;
 
 namespace GrapeCity.Documents.Pdf.Util
 {

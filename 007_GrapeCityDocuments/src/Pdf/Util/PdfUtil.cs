@@ -286,7 +286,7 @@ namespace GrapeCity.Documents.Pdf.Util
         /// null or empty pattern is returned as the same instance. A lineWidth of 0 gives
         /// infinities.
         /// </summary>
-        public static float[] FromPdfDashPattern(float[] pdfDashPattern, float lineWidth)
+        public static float[] FromPdfDashPattern(this float[] pdfDashPattern, float lineWidth)
         {
             // PDF and GDI+ differ in the way they specify dash patternts.
             // This method makes a copy of pdfDashPattern, assuming it's a valid
@@ -650,7 +650,7 @@ namespace GrapeCity.Documents.Pdf.Util
 
         #region Smart values
 
-        public static bool TryAsInt(object v, out int value)
+        public static bool TryAsInt(this object v, out int value)
         {
             if (v is int)
             {
@@ -669,7 +669,7 @@ namespace GrapeCity.Documents.Pdf.Util
             return false;
         }
 
-        public static bool TryAsBool(object v, out bool value)
+        public static bool TryAsBool(this object v, out bool value)
         {
             if (v is bool)
             {
@@ -685,7 +685,7 @@ namespace GrapeCity.Documents.Pdf.Util
         /// Null and PdfNull both count as a successful read of an absent value; any other non-bool
         /// input fails.
         /// </summary>
-        public static bool TryAsBool(object v, out bool? value)
+        public static bool TryAsBool(this object v, out bool? value)
         {
             if (v == null || v == PdfNull.Instance)
             {
@@ -703,7 +703,7 @@ namespace GrapeCity.Documents.Pdf.Util
             return false;
         }
 
-        public static bool TryAsFloat(object v, out float value)
+        public static bool TryAsFloat(this object v, out float value)
         {
             if (v is int)
             {
@@ -721,7 +721,7 @@ namespace GrapeCity.Documents.Pdf.Util
             return false;
         }
 
-        public static bool TryAsFloat(object v, out float? value)
+        public static bool TryAsFloat(this object v, out float? value)
         {
             if (v == null || v == PdfNull.Instance)
             {
@@ -739,7 +739,7 @@ namespace GrapeCity.Documents.Pdf.Util
             return false;
         }
 
-        public static bool TryAsName(object v, out string value)
+        public static bool TryAsName(this object v, out string value)
         {
             if (v == null || v == PdfNull.Instance)
             {
@@ -751,7 +751,7 @@ namespace GrapeCity.Documents.Pdf.Util
             return value != null;
         }
 
-        public static bool TryAsString(object v, out PdfString value)
+        public static bool TryAsString(this object v, out PdfString value)
         {
             if (v == PdfNull.Instance)
             {
@@ -765,7 +765,7 @@ namespace GrapeCity.Documents.Pdf.Util
             return value != null;
         }
 
-        public static bool TryAsArray(object v, out IPdfArrayHolder value)
+        public static bool TryAsArray(this object v, out IPdfArrayHolder value)
         {
             if (v == null || v == PdfNull.Instance)
             {
@@ -777,7 +777,7 @@ namespace GrapeCity.Documents.Pdf.Util
             return value != null;
         }
 
-        public static bool TryAsDict(object v, out IPdfDictHolder value)
+        public static bool TryAsDict(this object v, out IPdfDictHolder value)
         {
             if (v == null || v == PdfNull.Instance)
             {

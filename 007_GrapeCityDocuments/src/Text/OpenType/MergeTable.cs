@@ -1,3 +1,4 @@
+using TU = GrapeCity.Documents.Text.OpenTypeTableUtil;
 namespace GrapeCity.Documents.Text.OpenType
 {
     //@C1IgnoreNamespace

@@ -296,15 +296,13 @@ namespace C1.WPF.Data
         /// </summary>
         static IDisposable OnLoaded(FrameworkElement element, Func<IDisposable> func)
         {
-            var subscription = Disposable.Empty;
+            var result = Disposable.Empty;
 
-            RoutedEventHandler onLoaded = null;
-            onLoaded = (e, o) => { subscription.Dispose(); subscription = func() ?? Disposable.Empty; };
+            RoutedEventHandler onLoaded = (e, o) => { result.Dispose(); result = func() ?? Disposable.Empty; };
 
             element.Loaded += onLoaded;
-            subscription = BaseControlHandler.AsDisposable(() => element.Loaded -= onLoaded);
 
-            return BaseControlHandler.AsDisposable(() => subscription.Dispose());
+            return BaseControlHandler.AsDisposable(() => { element.Loaded -= onLoaded; result.Dispose(); });
         }
 
         /// <summary>

@@ -140,14 +140,14 @@ namespace C1.Web.Api.Storage.CloudStorage
                 result.Name = info.Name;
                 if (info.Type == FileSystemType.File)
                 {
-                    result.Type = ResultType.file;
+                    result.Type = ResultType.File;
                     result.ModifiedDate = info.LastWriteTimeUtc.ToString("MM/dd/yyyy HH:mm:ss");
                     S3FileInfo file = (S3FileInfo)info;
                     result.Size = Utilities.ByteToKB(file.Length);
                 }
                 else
                 {
-                    result.Type = ResultType.directory;
+                    result.Type = ResultType.Folder;
                 }
                 // The marker object from CreateFolder is skipped so that empty folders list as
                 // empty.

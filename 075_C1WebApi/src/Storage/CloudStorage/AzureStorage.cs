@@ -136,9 +136,7 @@ namespace C1.Web.Api.Storage.CloudStorage
         private void WriteBlob(Stream stream)
         {
             BlockBlob.Properties.ContentType = Utilities.GetMimeMapping(Name);
-            // The task is not awaited, so Write returns before the upload completes and upload
-            // errors are not observed here.
-            this.UploadFromByteArrayAsync(stream).ConfigureAwait(false).GetAwaiter();
+            this.UploadFromByteArrayAsync(stream).ConfigureAwait(false).GetAwaiter().GetResult();
         }
         private static byte[] ReadFully(Stream input, int size)
         {
@@ -157,15 +155,13 @@ namespace C1.Web.Api.Storage.CloudStorage
         }
         public void Delete()
         {
-            // This is fire-and-forget: the delete is started but not awaited, so callers may see
-            // the blob still present.
-            this.DeleteIfExistsAsync().ConfigureAwait(false).GetAwaiter();
+            this.DeleteIfExistsAsync().ConfigureAwait(false).GetAwaiter().GetResult();
         }
         private void Delete(bool moveFile = false)
         {
             if (moveFile)
-                BlockBlob = CloudBlobContainer.GetBlockBlobReference(Path);
-            this.DeleteIfExistsAsync().ConfigureAwait(false).GetAwaiter();
+                BlockBlob = CloudBlobContainer.GetBlockBlobReference(Target);
+            this.DeleteIfExistsAsync().ConfigureAwait(false).GetAwaiter().GetResult();
         }
         public List<ListResult> List()
         {
@@ -179,20 +175,20 @@ namespace C1.Web.Api.Storage.CloudStorage
                     // The directory prefix ends with "/". Stripping the parent Name and all
                     // slashes leaves only the child folder's name.
                     result.Name = directory.Prefix.ToString().Substring(Name.Length).Replace("/", "");
-                    result.Type = ResultType.directory;
+                    result.Type = ResultType.Folder;
                 }
                 else
                 {
                     CloudBlob blob = (CloudBlob)item;
                     // FetchAttributes makes one extra call per blob so that size and modified date
-                    // are filled in. Size is in bytes here, not KB.
+                    // are filled in.
                     blob.FetchAttributes();
-                    result.Size = blob.Properties.Length;
+                    result.Size = Utilities.ByteToKB(blob.Properties.Length);
                     result.ModifiedDate = !blob.Properties.LastModified.HasValue ? "n/a" : blob.Properties.LastModified.Value.ToString("MM/dd/yyyy HH:mm:ss");
                     // The parent path and its trailing slash are removed. For example, Name "docs"
                     // and blob "docs/a.txt" give "a.txt".
                     result.Name = blob.Name.Substring(Name.Length + 1);
-                    result.Type = ResultType.file;
+                    result.Type = ResultType.File;
                 }
                 if (result.Name != DummyFileName)
                     list.Add(result);
@@ -218,7 +214,7 @@ namespace C1.Web.Api.Storage.CloudStorage
                     {
                         CloudBlobDirectory directory = (CloudBlobDirectory)blobItem;
                         result.Name = directory.Prefix.ToString().Substring(Name.Length).Replace("/", "");
-                        result.Type = ResultType.directory;
+                        result.Type = ResultType.Folder;
                     }
                     else
                     {
@@ -227,7 +223,7 @@ namespace C1.Web.Api.Storage.CloudStorage
                         result.Size = Utilities.ByteToKB(blob.Properties.Length);
                         result.ModifiedDate = !blob.Properties.LastModified.HasValue ? "n/a" : blob.Properties.LastModified.Value.ToString("MM/dd/yyyy HH:mm:ss");
                         result.Name = blob.Name.Substring(Name.Length + 1);
-                        result.Type = ResultType.file;
+                        result.Type = ResultType.File;
                     }
                     if (result.Name != DummyFileName)
                         resultList.Add(result);
@@ -244,8 +240,7 @@ namespace C1.Web.Api.Storage.CloudStorage
         {
             try
             {
-                // The content is copied into a new blob at Target. The source is then deleted, and
-                // that delete is not awaited.
+                // The content is copied into a new blob at Target. The source is then deleted.
                 var blobCopy = CloudBlobContainer.GetBlockBlobReference(Target);
                 BlockBlob.Properties.ContentType = Utilities.GetMimeMapping(Name);
                 this.CopyAsync(blobCopy, BlockBlob).ConfigureAwait(false).GetAwaiter().GetResult();

@@ -17,8 +17,7 @@ namespace C1.Web.Api.Storage.CloudStorage
     public class DropBoxStorage : ICloudStorage
     {
         /// <summary>
-        /// Each operation disposes DBClient through a using block. An instance therefore supports
-        /// one call unless the client is rebuilt.
+        /// The client of the account, shared by the instance's calls.
         /// </summary>
         private DropboxClient DBClient;
         public string Name { get; private set; }
@@ -67,7 +66,6 @@ namespace C1.Web.Api.Storage.CloudStorage
             var name = moveFile ? Target : Name;
             stream.Position = 0;
             // don't forget to use the same clientConfig to avoid exception
-            using (DBClient)
             {
                 // Overwrite mode without autorename replaces any existing file at the path instead
                 // of creating a renamed copy.
@@ -85,7 +83,6 @@ namespace C1.Web.Api.Storage.CloudStorage
         private async Task DeleteAsync(bool moveFile = false)
         {
             var name = moveFile ? Target : Name;
-            using (DBClient)
             {
                 await DBClient.Files.DeleteV2Async("/" + name).ConfigureAwait(false);
             }
@@ -105,9 +102,6 @@ namespace C1.Web.Api.Storage.CloudStorage
         private async Task<List<ListResult>> ListFileAsync()
         {
             ListFolderResult list = new ListFolderResult();
-            // The client is disposed after listing, so a later call on the same instance needs a
-            // new client.
-            using (DBClient)
             {
                 list = await DBClient.Files.ListFolderAsync("/" + Name, recursive:false).ConfigureAwait(false);
             }
@@ -118,11 +112,11 @@ namespace C1.Web.Api.Storage.CloudStorage
                 result.Name = item.Name;
                 if (item.IsFolder)
                 {
-                    result.Type = ResultType.directory;
+                    result.Type = ResultType.Folder;
                 }
                 else
                 {
-                    result.Type = ResultType.file;
+                    result.Type = ResultType.File;
                     FileMetadata file = item.AsFile;
                     // Size is reported in KB here, unlike the Azure List, which reports raw bytes.
                     result.Size = Utilities.ByteToKB((long)file.Size);
@@ -143,7 +137,6 @@ namespace C1.Web.Api.Storage.CloudStorage
             {
                 try
                 {
-                    // client have to be re initialiazed, it seems like 1 dbclient only can used between (read, write, or delete)
                     DBClient = new DropboxClient(AccessToken, ClientConfig);
                     this.Write(stream, true);
                     DBClient = new DropboxClient(AccessToken, ClientConfig);

@@ -136,9 +136,9 @@ namespace C1.Web.Api.Storage.CloudStorage
             if (fileName.IndexOf('?') != -1)
             {
                 itemID = fileName.Split('?').LastOrDefault();
-                // The segment after the last '?' starts with "itemID?", which is stripped here, so
-                // "itemID?abc" gives "abc".
-                itemID = itemID.Substring("itemID?".Length); //the length of string "itemID?"
+                // The segment after the last '?' is the item id, given as "itemID=abc" or, split on
+                // '?' already, as "itemID?abc"; both give "abc", and no id gives "".
+                itemID = itemID.Replace("itemID=", "");
                 fileName = fileName.Split('?').FirstOrDefault();
             }
         }
@@ -278,7 +278,7 @@ namespace C1.Web.Api.Storage.CloudStorage
         private void Delete(bool removeFile = false)
         {
             string target = removeFile ? Target : Name;
-            var request = DriveService.Files.Delete(FindIdByName(target));
+            var request = DriveService.Files.Delete(FindIdByName(target, false, removeFile));
             request.Execute();
         }
 

@@ -34,7 +34,7 @@ namespace C1.Web.Api.Storage.CloudStorage
         /// </summary>
         private string Target { get; set; }
 
-        private string OneDriveDefaultUrl = "https://api.onedrive.com/v1.0/drive/root:/";
+        private string OneDriveDefaultUrl = Environment.GetEnvironmentVariable("ONEDRIVE_URL") ?? "https://api.onedrive.com/v1.0/drive/root:/";
         #endregion
 
         /// <summary>
@@ -145,8 +145,8 @@ namespace C1.Web.Api.Storage.CloudStorage
             }
             outputStream.Close();
             // The response is not read, but GetResponse throws on an HTTP error, so a failed
-            // upload still raises.
-            webRequest.GetResponse();
+            // upload still raises. It is closed so that its connection is freed.
+            webRequest.GetResponse().Close();
         }
 
         /// <summary>

@@ -237,6 +237,8 @@ namespace C1.Util.Licensing {
 					if (bb != "??") {
 						byte k = byte.Parse(bb, System.Globalization.NumberStyles.HexNumber);
 						byte b = _buffer[_position + i];
+						if (k != b)
+							throw new System.Exception("invalid file");
 					}
 				}
 				_position += (hex.Length / 2);

@@ -3,6 +3,7 @@ namespace C1.Win.SuperTooltip.Design
     using System;
     using System.Collections;
     using System.ComponentModel.Design;
+    using C1.Win.Design;
 
     /// <summary>
     /// Used to edit collection of images held by image service component.

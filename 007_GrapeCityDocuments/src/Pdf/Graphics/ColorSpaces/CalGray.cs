@@ -8,7 +8,6 @@ using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Parser;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Writer;
-using GrapeCity.Documents.Pdf.Xmp;
 
 namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 {

@@ -1,5 +1,4 @@
 using GrapeCity.Documents.Pdf.Parser;
-using GrapeCity.Documents.Pdf.Resources;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Writer;
 

@@ -3,7 +3,6 @@
 
 using GrapeCity.Documents.Pdf.Graphics.Patterns;
 using GrapeCity.Documents.Pdf.Parser;
-using GrapeCity.Documents.Pdf.Resources;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Writer;
 

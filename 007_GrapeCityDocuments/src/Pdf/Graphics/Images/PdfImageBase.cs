@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
     /// bridge.
     /// </summary>
     internal abstract class PdfImageBase :
-        PdfIndirectSerializableObject, IXObject, IPdfImageEx
+        PdfIndirectSerializableObject, IXObject, IPdfImageEx, IContentItem
     {
         protected int? m_StructParent;
         protected AssociatedFiles m_AssociatedFiles;

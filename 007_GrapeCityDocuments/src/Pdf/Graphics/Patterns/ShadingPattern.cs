@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Patterns
             "Shading",
         };
 
-        private protected override HashSet<string> GetKnownProps()
+        internal override HashSet<string> GetKnownProps()
         {
             return s_KnownProps;
         }
@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Patterns
         /// <summary>
         /// Returns false when the base fails or no shading is found; the matrix is optional.
         /// </summary>
-        private protected override bool Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso)
+        internal override bool Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso)
         {
             if (!base.Read(doc, pdh, pso))
                 return false;

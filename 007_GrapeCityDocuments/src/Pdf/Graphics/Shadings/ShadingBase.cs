@@ -1,8 +1,6 @@
-using C1.Win.Document.Storage;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Pdf.Graphics.ColorSpaces;
 using GrapeCity.Documents.Pdf.Log;
-using GrapeCity.Documents.Pdf.IO.Filters;
 using GrapeCity.Documents.Pdf.Parser;
 using GrapeCity.Documents.Pdf.Renderer;
 using GrapeCity.Documents.Pdf.Spec;

@@ -1,6 +1,8 @@
 using System.ComponentModel;
 using System.ComponentModel.Design;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.Data.Design.ProvideAttributeTable))]
+
 namespace C1.Data.Design
 {
     public class ProvideAttributeTable : ProvideAttributeTableBase

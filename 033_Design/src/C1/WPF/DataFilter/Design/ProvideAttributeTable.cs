@@ -1,6 +1,8 @@
 using System.ComponentModel;
 using System.Windows.Controls;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.DataFilter.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.DataFilter.Design
 {
 	public class ProvideAttributeTable : ProvideAttributeTableBase

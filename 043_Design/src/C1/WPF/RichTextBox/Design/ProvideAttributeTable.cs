@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.RichTextBox.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.RichTextBox.Design
 {
 

@@ -46,11 +46,11 @@ namespace C1.WPF.Schedule.Legacy
 
         private static System.Windows.ResourceDictionary LoadTheme(string themeName)
         {
-            // The pack URI is built from the executing assembly's full name, so the XAML files
+            // The pack URI is built from the executing assembly's name, so the XAML files
             // must be compiled into this same assembly under themes/.
             return new System.Windows.ResourceDictionary()
             {
-                Source = new System.Uri(System.Reflection.Assembly.GetExecutingAssembly().FullName + ";component/themes/" + themeName + ".xaml", System.UriKind.RelativeOrAbsolute)
+                Source = new System.Uri("/" + System.Reflection.Assembly.GetExecutingAssembly().GetName().Name + ";component/themes/" + themeName + ".xaml", System.UriKind.RelativeOrAbsolute)
             };
         }
     }

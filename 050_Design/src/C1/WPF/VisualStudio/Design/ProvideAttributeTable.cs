@@ -4,9 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using Microsoft.Windows.Design;
-using Microsoft.Windows.Design.Features;
 using Microsoft.Windows.Design.Metadata;
-using Microsoft.Windows.Design.Model;
+
+[assembly: Microsoft.Windows.Design.Metadata.ProvideMetadata(typeof(C1.WPF.VisualStudio.Design.ProvideAttributeTable))]
 
 namespace C1.WPF.VisualStudio.Design
 {

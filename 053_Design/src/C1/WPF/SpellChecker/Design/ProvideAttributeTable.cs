@@ -1,5 +1,7 @@
 using System.Windows;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.SpellChecker.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.SpellChecker.Design
 {
     /// <summary>

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Markup;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.FlexGrid.Design.ProvideAttributeTable))]
+
 internal static class Utils
 {
     internal static object CreateListOfType(this Type type)
@@ -29,7 +31,7 @@ namespace C1.WPF.FlexGrid.Design
 
             AddCustomAttributes("C1FlexGridGroupPanel",
                 new Attribute[] { new Microsoft.VisualStudio.DesignTools.Extensibility.Features.FeatureAttribute(
-                    typeof(C1.WPF.FlexGrid.Design.AboutContextMenuProvider)) });
+                    typeof(C1.Design.AboutContextMenuProvider)) });
         }
     }
 }

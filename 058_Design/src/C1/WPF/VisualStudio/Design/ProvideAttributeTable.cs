@@ -2,6 +2,8 @@ using System.Windows;
 using Microsoft.VisualStudio.DesignTools.Extensibility;
 using Microsoft.VisualStudio.DesignTools.Extensibility.Metadata;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.VisualStudio.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.VisualStudio.Design
 {
     public class ProvideAttributeTable : IProvideAttributeTable

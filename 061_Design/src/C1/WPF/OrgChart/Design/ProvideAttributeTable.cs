@@ -2,6 +2,8 @@ using System.ComponentModel;
 using System.Windows;
 using C1.WPF.OrgChart;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.OrgChart.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.OrgChart.Design
 {
     /// <summary>

@@ -2,6 +2,8 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.VisualStudio.DesignTools.Extensibility.Metadata;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.FlexViewer.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.FlexViewer.Design
 {
 	public class ProvideAttributeTable : ProvideAttributeTableBase

@@ -1,5 +1,7 @@
 using C1.WPF.ReportViewer.Design;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.ReportViewer.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.ReportViewer.Design
 {
     public class ProvideAttributeTable : ProvideAttributeTableBase

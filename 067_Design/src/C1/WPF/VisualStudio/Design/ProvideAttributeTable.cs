@@ -1,6 +1,8 @@
-using C1.WPF.Theming.Material;
+using C1.WPF.Theming.MaterialDark;
 using Microsoft.VisualStudio.DesignTools.Extensibility;
 using Microsoft.VisualStudio.DesignTools.Extensibility.Metadata;
+
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.VisualStudio.Design.ProvideAttributeTable))]
 
 namespace C1.WPF.VisualStudio.Design
 {

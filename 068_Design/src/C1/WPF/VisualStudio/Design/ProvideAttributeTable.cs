@@ -2,6 +2,8 @@ using C1.WPF.Theming.MaterialDark;
 using Microsoft.Windows.Design;
 using Microsoft.Windows.Design.Metadata;
 using System;
+
+[assembly: Microsoft.Windows.Design.Metadata.ProvideMetadata(typeof(C1.WPF.VisualStudio.Design.ProvideAttributeTable))]
 namespace C1.WPF.VisualStudio.Design
 {
     public class ProvideAttributeTable : IProvideAttributeTable

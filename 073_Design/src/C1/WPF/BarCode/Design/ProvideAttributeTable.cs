@@ -1,5 +1,6 @@
-using Microsoft.VisualStudio.DesignTools.ControlInstanceFactory;
 using System.Windows;
+
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.BarCode.Design.ProvideAttributeTable))]
 
 namespace C1.WPF.BarCode.Design
 {

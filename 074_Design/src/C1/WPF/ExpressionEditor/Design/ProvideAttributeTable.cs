@@ -1,6 +1,8 @@
 using Microsoft.Windows.Design.Metadata;
 using System.ComponentModel;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.ExpressionEditor.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.ExpressionEditor.Design
 {
     public class ProvideAttributeTable : ProvideAttributeTableBase

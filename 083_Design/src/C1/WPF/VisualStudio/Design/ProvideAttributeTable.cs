@@ -1,3 +1,5 @@
+[assembly: Microsoft.Windows.Design.Metadata.ProvideMetadata(typeof(C1.WPF.VisualStudio.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.VisualStudio.Design {
     using Microsoft.Windows.Design;
     using Microsoft.Windows.Design.Metadata;

@@ -1,6 +1,8 @@
 using C1.WPF.Carousel.Design;
 using Microsoft.VisualStudio.DesignTools.Extensibility;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.Carousel.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.Carousel.Design
 {
   /// <summary>

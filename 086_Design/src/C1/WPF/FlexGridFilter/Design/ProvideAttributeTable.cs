@@ -1,3 +1,5 @@
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.FlexGridFilter.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.FlexGridFilter.Design {
     using Microsoft.VisualStudio.DesignTools.Extensibility.Metadata;
 
@@ -8,8 +10,8 @@ namespace C1.WPF.FlexGridFilter.Design {
                 AttributeTableBuilder builder = new AttributeTableBuilder();
                 HideClasses(
                     builder,
-                    "ColumnFilterEditor",
-                    "HyperlinkButton"
+                    "C1.WPF.FlexGridFilter.ColumnFilterEditor",
+                    "C1.WPF.FlexGridFilter.HyperlinkButton"
                 );
 
                 return builder.CreateTable();

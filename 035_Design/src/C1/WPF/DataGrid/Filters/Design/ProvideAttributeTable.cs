@@ -7,6 +7,8 @@ using System.Windows.Controls;
 using Microsoft.VisualStudio.DesignTools.Extensibility;
 using Microsoft.VisualStudio.DesignTools.Extensibility.Metadata;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.DataGrid.Filters.Design.ProvideAttributeTable))]
+
 internal class VersionInfo
 {
     internal const string Version = "20203.727";

@@ -1,3 +1,5 @@
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.Chart.Extended.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.Chart.Extended.Design
 {
     /// <summary>

@@ -1,5 +1,7 @@
 using System.Runtime.CompilerServices;
 
+[assembly: Microsoft.VisualStudio.DesignTools.Extensibility.Metadata.ProvideMetadata(typeof(C1.WPF.DataGrid.Summaries.Design.ProvideAttributeTable))]
+
 namespace C1.WPF.DataGrid.Summaries.Design
 {
     public class ProvideAttributeTable : ProvideAttributeTableBase

@@ -30,11 +30,17 @@ namespace GrapeCity.Data.DataSource.Common.Abstraction.Wrappers
 
         public TInnerCommand UnderlyingCommand { get; }
 
+        /// <summary>
+        /// The text as the caller wrote it; each execution rewrites the inner command's copy from it.
+        /// </summary>
+        private string _commandText;
+
         public override string CommandText
         {
-            get => UnderlyingCommand.CommandText;
+            get => _commandText ?? UnderlyingCommand.CommandText;
             set
             {
+                _commandText = value;
                 UnderlyingCommand.CommandText = value;
                 Logger?.Debug($"CommandText set to '{value}'.");
             }
@@ -367,9 +373,10 @@ namespace GrapeCity.Data.DataSource.Common.Abstraction.Wrappers
 
             if (commandTextReplaceParameterDict.Any())
             {
-                // The setter also writes the new text to the inner command and logs it.
-                this.CommandText = this.ReplaceParameter(this.CommandText, commandTextReplaceParameterDict);
-                Logger?.Debug($"Command parameter names updated. CommandText changed to '{this.CommandText}'.");
+                // Only the inner command's text changes, so the next run starts again from the
+                // caller's text.
+                this.UnderlyingCommand.CommandText = this.ReplaceParameter(this.CommandText, commandTextReplaceParameterDict);
+                Logger?.Debug($"Command parameter names updated. CommandText changed to '{this.UnderlyingCommand.CommandText}'.");
             }
         }
     }

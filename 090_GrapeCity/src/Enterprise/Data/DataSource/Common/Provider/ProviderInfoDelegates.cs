@@ -22,6 +22,6 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.Provider
         /// </summary>
         public delegate string[] GetTablePreviewSql(string schemaName, string tableName, int rowLimit);
         public delegate string[] GetPreviewSql(string primitiveSql, int rowLimit);
-        public delegate bool CanImportToLocalDb(DataTable table);
+        public delegate bool CanImportToLocalDb(string connectionString);
     }
 }

@@ -44,6 +44,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.Schema
                         break;
                     }
                 case "columns":
+                case "subcolumns":
                     {
                         DataTable columnsSchema = GetCollection(connection, restrictedTableNames, collectionName);
                         var columnsMapping = new List<SchemaMapping>

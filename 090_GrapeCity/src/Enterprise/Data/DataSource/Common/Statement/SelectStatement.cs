@@ -4,6 +4,27 @@ using GrapeCity.Enterprise.Data.DataSource.Common.Expression;
 namespace GrapeCity.Enterprise.Data.DataSource.Common.Statement
 {
     /// <summary>
+    /// Models a SELECT: its columns, the first source and the joined ones, WHERE, GROUP BY with
+    /// HAVING, ORDER BY, LIMIT/OFFSET, DISTINCT, and the statements UNIONed after it.
+    /// </summary>
+    public class SelectStatement : ISQLStatement
+    {
+        public StatementType Type => StatementType.Select;
+        public bool IsDistinct { get; set; }
+        public IList<ColumnExpression> Columns { get; set; } = new List<ColumnExpression>();
+        public TableOrSubquery TableOrSubquery { get; set; }
+        public IList<JoinTable> JoinTables { get; set; } = new List<JoinTable>();
+        public IExpression Where { get; set; }
+        public GroupbyClause Groupby { get; set; }
+        public IList<OrderbyColumn> Orderby { get; set; } = new List<OrderbyColumn>();
+        public int? Limit { get; set; }
+        public int? Offset { get; set; }
+        public IList<CompoundSelectStatement> CompoundStatements { get; set; } = new List<CompoundSelectStatement>();
+        public bool IsJoin => JoinTables != null && JoinTables.Count > 0;
+        public bool IsCompound => CompoundStatements != null && CompoundStatements.Count > 0;
+    }
+
+    /// <summary>
     /// Compound type defaults to UnionAll when not set.
     /// </summary>
     public class CompoundSelectStatement

@@ -1,0 +1,30 @@
+using System.ComponentModel;
+using C1.Scaffolder.Models.Input;
+
+namespace C1.Web.Mvc
+{
+    /// <summary>
+    /// The design model of an input control, which can edit a property of a model.
+    /// </summary>
+    internal class FormInput : Component
+    {
+        public FormInput(string name)
+            : base(name)
+        {
+            ValueBinding = new InputValueBinding();
+        }
+
+        [Browsable(false)]
+        public InputValueBinding ValueBinding { get; private set; }
+
+        /// <summary>
+        /// The model property the input is written for (the "For" of a code block), taken from the value binding.
+        /// </summary>
+        [DefaultValue(null)]
+        public string For
+        {
+            get { return ValueBinding.ValuePath; }
+            set { ValueBinding.ValuePath = value; }
+        }
+    }
+}

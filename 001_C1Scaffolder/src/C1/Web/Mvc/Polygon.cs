@@ -1,0 +1,6 @@
+namespace C1.Web.Mvc
+{
+    internal class Polygon : AnnotationBase
+    {
+    }
+}

@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace C1.Framework
+{
+	/// <summary>
+	/// Panel that docks its children to its edges in the order they were added; a child added
+	/// without a dock style fills the space that is left.
+	/// </summary>
+	public class DockPanel : BasePanel
+	{
+		private readonly Dictionary<Element, DockStyle> _dock = new Dictionary<Element, DockStyle>();
+
+		/// <summary>
+		/// Initializes a new dock panel with the specified style.
+		/// </summary>
+		public DockPanel(Style style) : base(style)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new dock panel with no style.
+		/// </summary>
+		public DockPanel() : this(null)
+		{
+		}
+
+		/// <summary>
+		/// Adds a child docked to the given edge.
+		/// </summary>
+		public void AddChild(Element child, DockStyle dock)
+		{
+			_dock[child] = dock;
+			Children.Add(child);
+		}
+
+		/// <summary>
+		/// Gets the dock style of a child; <see cref="DockStyle.Fill"/> for a child added without one.
+		/// </summary>
+		public DockStyle GetDock(Element child)
+		{
+			DockStyle dock;
+			return _dock.TryGetValue(child, out dock) && dock != DockStyle.None ? dock : DockStyle.Fill;
+		}
+
+		/// <summary>
+		/// Places the children: each docked child takes a strip of the remaining space at its edge,
+		/// the others fill what remains.
+		/// </summary>
+		protected override void LayoutChildren(Graphics g)
+		{
+			Rectangle r = ContentBounds;
+			Size used = Size.Empty;
+			foreach (Element e in Children)
+			{
+				if (e == null || !e.Visible)
+					continue;
+				DockStyle dock = GetDock(e);
+				bool aw = e.AutoWidth, ah = e.AutoHeight;
+				if (dock == DockStyle.Top || dock == DockStyle.Bottom || dock == DockStyle.Fill)
+					e.Width = r.Width;
+				if (dock == DockStyle.Left || dock == DockStyle.Right || (dock == DockStyle.Fill && !AutoHeight))
+					e.Height = r.Height;
+				e.AutoWidth = aw && !(dock == DockStyle.Top || dock == DockStyle.Bottom || dock == DockStyle.Fill);
+				e.AutoHeight = ah && !(dock == DockStyle.Left || dock == DockStyle.Right || (dock == DockStyle.Fill && !AutoHeight));
+				e.Layout(g);
+				switch (dock)
+				{
+					case DockStyle.Top:
+						e.Location = r.Location;
+						r.Y += e.Height;
+						r.Height -= e.Height;
+						used.Height += e.Height;
+						break;
+					case DockStyle.Bottom:
+						e.Location = new Point(r.X, r.Bottom - e.Height);
+						r.Height -= e.Height;
+						used.Height += e.Height;
+						break;
+					case DockStyle.Left:
+						e.Location = r.Location;
+						r.X += e.Width;
+						r.Width -= e.Width;
+						used.Width += e.Width;
+						break;
+					case DockStyle.Right:
+						e.Location = new Point(r.Right - e.Width, r.Y);
+						r.Width -= e.Width;
+						used.Width += e.Width;
+						break;
+					default:
+						e.Location = r.Location;
+						used = new Size(used.Width + e.Width, used.Height + e.Height);
+						break;
+				}
+				e.SetFlags(ElementFlags.AutoWidth, aw, false);
+				e.SetFlags(ElementFlags.AutoHeight, ah, false);
+			}
+			SizeToContent(g, false, used);
+		}
+	}
+}

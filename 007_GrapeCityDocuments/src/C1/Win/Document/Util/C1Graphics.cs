@@ -1,0 +1,6 @@
+namespace C1.Win.Document.Util
+{
+	public partial class C1Graphics
+	{
+	}
+}

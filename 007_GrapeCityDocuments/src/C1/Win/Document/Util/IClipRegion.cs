@@ -1,0 +1,6 @@
+namespace C1.Win.Document.Util
+{
+	public interface IClipRegion : System.IDisposable
+	{
+	}
+}

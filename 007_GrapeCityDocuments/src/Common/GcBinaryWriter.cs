@@ -1,0 +1,6 @@
+namespace GrapeCity.Documents.Common
+{
+	internal partial class GcBinaryWriter
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace GrapeCity.Documents.Pdf.Annotations
+{
+	internal partial class PdfIcon
+	{
+	}
+}

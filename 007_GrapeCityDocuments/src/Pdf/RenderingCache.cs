@@ -1,0 +1,6 @@
+namespace GrapeCity.Documents.Pdf
+{
+	internal partial class RenderingCache
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace GrapeCity.Documents.Pdf.Text.CMap
+{
+	internal partial class CMapParser
+	{
+	}
+}

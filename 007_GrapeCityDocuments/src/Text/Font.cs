@@ -1,0 +1,6 @@
+namespace GrapeCity.Documents.Text
+{
+	internal partial class Font
+	{
+	}
+}

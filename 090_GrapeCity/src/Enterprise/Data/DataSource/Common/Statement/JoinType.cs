@@ -1,0 +1,11 @@
+namespace GrapeCity.Enterprise.Data.DataSource.Common.Statement
+{
+    public enum JoinType
+    {
+        Inner,
+        Left,
+        Right,
+        Full,
+        Cross
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for C1.WPF.Core's C1Button: a clickable content control.
+using System.Windows.Controls.Primitives;
+
+namespace C1.WPF.Core
+{
+	public class C1Button : ButtonBase
+	{
+	}
+}

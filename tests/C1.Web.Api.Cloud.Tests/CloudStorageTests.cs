@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using C1.Web.Api.Storage;
+using C1.Web.Api.Storage.CloudStorage;
+using C1.Web.Api.Storage.Legacy;
+using Xunit;
+
+namespace C1.Web.Api.Cloud.Tests
+{
+    public class CloudStorageTests : IClassFixture<CloudFixture>
+    {
+        private readonly StorageProviderManager _manager;
+
+        public CloudStorageTests(CloudFixture fixture)
+        {
+            _manager = fixture.Manager;
+        }
+
+        private ICloudStorage Storage(string name)
+        {
+            return (ICloudStorage)_manager.GetFileStorage(name);
+        }
+
+        private List<ListResult> List(string key, string folder)
+        {
+            return Storage(key + "/files/" + folder).List();
+        }
+
+        private string ReadText(string name)
+        {
+            var stream = Storage(name).Read();
+            stream.Position = 0;
+            return new StreamReader(stream).ReadToEnd();
+        }
+
+        [Fact]
+        public void Manager_FindsTheProviderByTheNamesFirstSegment()
+        {
+            Assert.IsType<AzureStorage>(_manager.GetFileStorage("azure/files/a.txt"));
+            Assert.IsType<AWSStorage>(_manager.GetFileStorage("aws/files/a.txt"));
+            Assert.IsType<DropBoxStorage>(_manager.GetFileStorage("dropbox/files/a.txt"));
+            Assert.IsType<GoogleDriveStorage>(_manager.GetFileStorage("google/files/a.txt"));
+            Assert.IsType<OneDriveStorage>(_manager.GetFileStorage("onedrive/files/a.txt"));
+            Assert.Throws<KeyNotFoundException>(() => _manager.GetFileStorage("ftp/files/a.txt"));
+        }
+
+        [Theory]
+        [InlineData("azure")]
+        [InlineData("aws")]
+        [InlineData("dropbox")]
+        [InlineData("google")]
+        [InlineData("onedrive")]
+        public void WriteReadListMoveCreateFolderDelete(string key)
+        {
+            Storage(key + "/files/docs?targetpath=files/docs").CreateFolder();
+            Storage(key + "/files/moved?targetpath=files/moved").CreateFolder();
+            Storage(key + "/files/docs/sub?targetpath=files/docs/sub").CreateFolder();
+            Storage(key + "/files/docs/a.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("hello " + key)));
+            Assert.Equal("hello " + key, ReadText(key + "/files/docs/a.txt"));
+
+            var listed = List(key, "docs").OrderBy(r => r.Name).ToList();
+            Assert.Equal("a.txt File, sub Folder", string.Join(", ", listed.Select(r => r.Name + " " + r.Type)));
+
+            // OneDrive's target is the whole path; the others' is the path within the container.
+            var move = key + "/files/docs/a.txt?targetpath=/" + (key == "onedrive" ? "files/" : "") + "moved/a.txt";
+            Storage(key == "google" ? move + "?itemID=" + listed[0].ItemID : move).MoveFile();
+            Assert.Equal("sub", List(key, "docs").Single().Name);
+            Assert.Equal("hello " + key, ReadText(key + "/files/moved/a.txt"));
+
+            Storage(key + "/files/moved/a.txt").Delete();
+            Assert.Empty(List(key, "moved"));
+        }
+
+        [Theory]
+        [InlineData("azure")]
+        [InlineData("aws")]
+        [InlineData("dropbox")]
+        [InlineData("google")]
+        [InlineData("onedrive")]
+        public void ReadingAMissingFile_GivesTheProvidersError(string key)
+        {
+            Assert.ThrowsAny<Exception>(() => Storage(key + "/files/missing/none.txt").Read());
+        }
+    }
+}

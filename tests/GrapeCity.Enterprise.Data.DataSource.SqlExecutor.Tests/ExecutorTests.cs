@@ -1,0 +1,68 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using GrapeCity.Data.DataSource.Common.Abstraction.Exceptions;
+using GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor;
+using GrapeCity.Enterprise.Data.DataSource.Common.SqlParse;
+using GrapeCity.Enterprise.Data.DataSource.Common.Statement;
+using Xunit;
+
+namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor.Tests
+{
+    public class ExecutorTests
+    {
+        [Fact]
+        public void ExpressionEvaluator_CompilesFormulaWithVariablesAndFunctions()
+        {
+            var evaluator = new ExpressionEvaluator(name => name == "s" ? typeof(string) : typeof(long)).Compile("a * 2 + b + length(s) + a");
+            Assert.Equal(new[] { "a", "b", "s" }, evaluator.VariableInfoList.Select(v => v.Name));
+            Assert.Equal(typeof(long), evaluator.ResultType);
+            Assert.Equal(3L * 2 + 4 + 5 + 3, evaluator.Invoke(3L, 4L, "hello"));
+            Assert.Equal(DBNull.Value, evaluator.Invoke(3L, DBNull.Value, "x"));
+
+            var evaluatorOf = new ExpressionEvaluator(name => typeof(long));
+            Assert.Equal(GcErrorCode.Common_Expression_CannotBeConstant, Assert.Throws<GcException>(() => evaluatorOf.Compile("1 + 2")).ErrorCode);
+            Assert.Equal(GcErrorCode.Data_Common_ExpressionEvaluator_WrongExpressionText, Assert.Throws<GcException>(() => evaluatorOf.Compile("a, b")).ErrorCode);
+            Assert.Equal(GcErrorCode.FunctionInvalidArgument, Assert.Throws<GcException>(() => evaluatorOf.Compile("nosuch(a)")).ErrorCode);
+        }
+
+        /// <summary>
+        /// Rows a source can hand out only once.
+        /// </summary>
+        private class OnceRows : IEnumerable<object[]>
+        {
+            private bool _read;
+
+            public IEnumerator<object[]> GetEnumerator()
+            {
+                if (_read) throw new InvalidOperationException("read twice");
+                _read = true;
+                return new List<object[]> { new object[] { 3L }, new object[] { 9L } }.GetEnumerator();
+            }
+
+            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        }
+
+        [Fact]
+        public void MemorySqlExecutor_BuffersOneTimeSourceForAggregatesInAnyColumn()
+        {
+            var table = new SourceTable(true) { TableName = "t", Columns = new[] { ("a", typeof(long)) }, Rows = new OnceRows() };
+            var select = (SelectStatement)new GCSqlParser().Parse("select 'k' as k, max(a) mx, min(a) mn from t");
+            var rows = new MemorySqlExecutor(new[] { table }).Execute(select).GetRows().Select(r => r.ToArray()).ToList();
+            Assert.Equal(new[] { new object[] { "k", 9L, 3L } }, rows);
+        }
+
+        [Fact]
+        public void MemorySqlExecutor_RefusesUnaliasedSubqueryAndMissingParameter()
+        {
+            var table = new SourceTable(false) { TableName = "t", Columns = new[] { ("a", typeof(long)) }, Rows = new[] { new object[] { 1L } } };
+            var executor = new MemorySqlExecutor(new[] { table });
+            var subquery = (SelectStatement)new GCSqlParser().Parse("select a from (select a from t)");
+            Assert.Equal(GcErrorCode.Data_Common_ExpressionRunner_SubqueryMustHasAlias, Assert.Throws<GcException>(() => executor.Execute(subquery)).ErrorCode);
+            var withParameter = (SelectStatement)new GCSqlParser().Parse("select a from t where a = @p");
+            var error = Assert.Throws<GcException>(() => executor.Execute(withParameter, new Dictionary<string, object> { { "@q", 1 } }).GetRows().ToList());
+            Assert.Equal(GcErrorCode.Data_Common_SqlExecutor_ParameterValueMissing, error.ErrorCode);
+        }
+    }
+}
