@@ -6,5 +6,9 @@ namespace C1.WPF.Grid
 {
 	public class FlexGrid : Control
 	{
+		internal string GetCellText(GridCellType cellType, int row, int column)
+		{
+			return null;
+		}
 	}
 }

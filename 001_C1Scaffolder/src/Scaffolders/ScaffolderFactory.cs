@@ -20,7 +20,7 @@ namespace C1.Scaffolder.Scaffolders
     /// </summary>
     internal static class ScaffolderFactory
     {
-        const string PagePath = "/C1.Scaffolder;component/UI/";
+        const string PagePath = "/C1.Scaffolder;component/src/UI/";
 
         /// <summary>
         /// A scaffolder for a new control of the given name.

@@ -2646,7 +2646,7 @@ namespace C1.Framework
 
 		protected int GetDeviceDPI()
 		{ 
-			return (HostControl is Control vi) ? vi.DeviceDpi : DEFAULT_DPI;
+			return (HostControl is Control vi) ? vi.GetDeviceDpi() : DEFAULT_DPI;
 		}
 
 		private int GetActualDPI()

@@ -90,7 +90,7 @@ namespace C1.Framework
 					if (value != null)
 					{
 						UpdateElementBounds();
-						value.RescaleConstantsForDpi(DeviceDpi);
+						value.RescaleConstantsForDpi(this.GetDeviceDpi());
 						UpdateCursor();
 						ScrollPosition = Point.Empty;
 						Invalidate();

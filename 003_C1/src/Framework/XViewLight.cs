@@ -74,7 +74,7 @@ namespace C1.Framework
                         // a sized tree. A null root only clears state and never triggers a repaint
                         // here.
                         UpdateElementBounds();
-                        value.RescaleConstantsForDpi(DeviceDpi);
+                        value.RescaleConstantsForDpi(this.GetDeviceDpi());
                         UpdateCursor();
                         Invalidate();
                     }

@@ -17,5 +17,13 @@ namespace GrapeCity.Documents.Common
 			Right = right;
 			Bottom = bottom;
 		}
+
+		public static bool operator ==(Offsets a, Offsets b) => a.Left == b.Left && a.Top == b.Top && a.Right == b.Right && a.Bottom == b.Bottom;
+
+		public static bool operator !=(Offsets a, Offsets b) => !(a == b);
+
+		public override bool Equals(object obj) => obj is Offsets o && o == this;
+
+		public override int GetHashCode() => (Left, Top, Right, Bottom).GetHashCode();
 	}
 }

@@ -50,8 +50,8 @@ namespace GrapeCity.Documents.Pdf
             _keywords = pd.GetString("Keywords", string.Empty);
             _producer = pd.GetString("Producer", string.Empty);
             // Missing dates stay null.
-            _creationDate = pd.GetDateTime("CreationDate");
-            _modifyDate = pd.GetDateTime("ModDate");
+            _creationDate = pd.GetDateTime("CreationDate", null);
+            _modifyDate = pd.GetDateTime("ModDate", null);
         }
 
         /// <summary>

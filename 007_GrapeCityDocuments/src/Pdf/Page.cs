@@ -238,7 +238,7 @@ namespace GrapeCity.Documents.Pdf
             if ((doc.Parser.GetParsedObject(ph.ObjID) == null) && ph.Value.ContainsKey("FT"))
             {
               // this is probably a Widget without FormField
-              var f = Field.Parse(doc, ph);
+              var f = Field.Parse(doc, ph, null);
               if (f != null)
               {
                 doc.AcroForm.Fields.AddNoCheckName(f);

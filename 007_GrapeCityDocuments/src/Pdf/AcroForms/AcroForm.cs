@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
                 {
                     if (fieldRefs[i].TryGetReferencedDict(out var value))
                     {
-                        Field field = Field.Parse(Doc, value);
+                        Field field = Field.Parse(Doc, value, null);
                         if (field != null)
                         {
                             // Name checking is bypassed because the file may hold duplicate or

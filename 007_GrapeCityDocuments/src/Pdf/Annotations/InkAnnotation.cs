@@ -7,6 +7,9 @@ using GrapeCity.Documents.Pdf.Util;
 using System.Numerics;
 using System.Collections.ObjectModel;
 
+using FigureEnd = GrapeCity.Documents.Drawing.FigureEnd;
+using FillMode = GrapeCity.Documents.Drawing.FillMode;
+
 namespace GrapeCity.Documents.Pdf.Annotations
 {
     /// <summary>

@@ -8,6 +8,9 @@ using GrapeCity.Documents.Pdf.Util;
 using C1.Win.Interop;
 using System.Numerics;
 
+using FigureEnd = GrapeCity.Documents.Drawing.FigureEnd;
+using FillMode = GrapeCity.Documents.Drawing.FillMode;
+
 namespace GrapeCity.Documents.Pdf.Annotations
 {
     /// <summary>

@@ -11,6 +11,9 @@ using GrapeCity.Documents.Pdf.Util;
 
 using System.Numerics;
 
+using FigureEnd = GrapeCity.Documents.Drawing.FigureEnd;
+using FillMode = GrapeCity.Documents.Drawing.FillMode;
+
 namespace GrapeCity.Documents.Pdf.Annotations
 {
     /// <summary>
@@ -92,7 +95,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                     path.BeginFigure(m.Transform(rect.Left, rect.Bottom));
                     path.AddLine(m.Transform(rect.Right, rect.Bottom));
                     path.EndFigure(FigureEnd.Open);
-                    graphics.DrawPath(path, Border.mi_Color, Border.mi_Width, C1.Win.Document.DashStyle.Solid);
+                    graphics.DrawPath(path, Border.mi_Color, Border.mi_Width, GrapeCity.Documents.Drawing.DashStyle.Solid);
                 }
             }
             else
@@ -112,7 +115,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                     }
                     else
                     {
-                        graphics.DrawPath(path, Border.mi_Color, Border.mi_Width, C1.Win.Document.DashStyle.Solid);
+                        graphics.DrawPath(path, Border.mi_Color, Border.mi_Width, GrapeCity.Documents.Drawing.DashStyle.Solid);
                     }
                 }
             }

@@ -8,6 +8,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Numerics;
 
+using FigureEnd = GrapeCity.Documents.Drawing.FigureEnd;
+using FillMode = GrapeCity.Documents.Drawing.FillMode;
+
 namespace GrapeCity.Documents.Pdf.Annotations
 {
   /// <summary>

@@ -148,7 +148,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         if (color2.IsVisible())
           graphics.FillPolygon(quad, color2);
         if (color1.IsVisible())
-          graphics.DrawPolygon(quad, color1, RedactAnnotation.c_MarkBorderWidth, C1.Win.Document.DashStyle.Solid);
+          graphics.DrawPolygon(quad, color1, RedactAnnotation.c_MarkBorderWidth, GrapeCity.Documents.Drawing.DashStyle.Solid);
       }
       graphics.SetTransform(transform);
     }

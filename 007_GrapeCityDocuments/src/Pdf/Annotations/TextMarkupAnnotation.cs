@@ -13,6 +13,9 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Pdf;
 using GrapeCity.Documents.Pdf.Graphics;
 
+using FigureEnd = GrapeCity.Documents.Drawing.FigureEnd;
+using FillMode = GrapeCity.Documents.Drawing.FillMode;
+
 namespace GrapeCity.Documents.Pdf.Annotations
 {
 	/// <summary>

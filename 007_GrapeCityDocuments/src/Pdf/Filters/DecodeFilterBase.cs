@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Pdf.Filters
         {
             if (filters == null || filters.Length == 0)
             {
-                Util.CopyStream(src, dst, length);
+                GrapeCity.Documents.Common.Util.CopyStream(src, dst, length);
 
                 imageFilterType = ImageFilterType.Raw;
                 imageFilterDecodeParams = null;
@@ -150,7 +150,7 @@ namespace GrapeCity.Documents.Pdf.Filters
 
                         dst1.Seek(0, SeekOrigin.Begin);
                         // swap src1 and dst1
-                        Util.Swap(ref src1, ref dst1);
+                        GrapeCity.Documents.Common.Util.Swap(ref src1, ref dst1);
                     }
 
                     DecodeStream(filters.Length - 1, filters, decodeParams, src1, dst, (int)src1.Length);

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Pdf.Filters
         {
             using (var stream = new ZStreamReader(src, length))
             {
-                Util.CopyStream(stream, dst, false);
+                GrapeCity.Documents.Common.Util.CopyStream(stream, dst, false);
             }
         }
 

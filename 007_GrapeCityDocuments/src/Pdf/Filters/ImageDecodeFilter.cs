@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Pdf.Filters
 
         protected override void DecodeStream(Stream src, Stream dst, int length, IPdfDictHolder pdh)
         {
-            Util.CopyStream(src, dst, length);
+            GrapeCity.Documents.Common.Util.CopyStream(src, dst, length);
         }
     }
 }

@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
 		/// </summary>
 		private PointF GetPoint(float x, float y)
 		{
-			return Util.RotatePoint(x, y, Owner.TextLayer.Cos, Owner.TextLayer.Sin, Position.X, Position.Y);
+			return GrapeCity.Documents.Common.Util.RotatePoint(x, y, Owner.TextLayer.Cos, Owner.TextLayer.Sin, Position.X, Position.Y);
 		}
 
 		public abstract TextToken CreateSame();

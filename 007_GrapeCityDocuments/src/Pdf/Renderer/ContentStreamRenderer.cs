@@ -22,6 +22,9 @@ using Color = System.Drawing.Color;
 using PatternColor = GrapeCity.Documents.Pdf.Graphics.ColorSpaces.Pattern.Color;
 using UncoloredPatternColor = GrapeCity.Documents.Pdf.Graphics.ColorSpaces.UncoloredPattern.Color;
 
+using FigureEnd = GrapeCity.Documents.Drawing.FigureEnd;
+using FillMode = GrapeCity.Documents.Drawing.FillMode;
+
 namespace GrapeCity.Documents.Pdf.Renderer
 {
     internal class ContentStreamRenderer : ContentStreamProcessor

@@ -453,10 +453,10 @@ namespace GrapeCity.Documents.Pdf.Security
             if (password == null)
             {
                 if (IsUserPassword(id, paddedPassword))
-                    m_AccessType = Security.AccessType.User;
+                    m_AccessType = GrapeCity.Documents.Pdf.Security.AccessType.User;
                 else
                 {
-                    m_AccessType = Security.AccessType.InvalidPassword;
+                    m_AccessType = GrapeCity.Documents.Pdf.Security.AccessType.InvalidPassword;
                     throw new PdfPasswordException(); // No valid password found
                 }
             }
@@ -466,7 +466,7 @@ namespace GrapeCity.Documents.Pdf.Security
 
                 // Test against user password first
                 if (IsUserPassword(id, paddedPassword))
-                    m_AccessType = Security.AccessType.User;
+                    m_AccessType = GrapeCity.Documents.Pdf.Security.AccessType.User;
                 else
                 {
                     // Not a user password, assume it's owner password and check
@@ -474,11 +474,11 @@ namespace GrapeCity.Documents.Pdf.Security
                     if (IsOwnerPassword(id, paddedPassword, out userPassword))
                     {
                         paddedPassword = userPassword;
-                        m_AccessType = Security.AccessType.Owner;
+                        m_AccessType = GrapeCity.Documents.Pdf.Security.AccessType.Owner;
                     }
                     else
                     {
-                        m_AccessType = Security.AccessType.InvalidPassword;
+                        m_AccessType = GrapeCity.Documents.Pdf.Security.AccessType.InvalidPassword;
                         throw new PdfPasswordException(); // No valid password found
                     }
                 }

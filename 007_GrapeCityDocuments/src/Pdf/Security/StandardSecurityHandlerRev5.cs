@@ -204,7 +204,7 @@ internal class StandardSecurityHandlerRev5 : StandardSecurityHandlerRev4
 			Array.Copy(m_UserKey, 0, m_Buf, array.Length + 8, m_UserKey.Length);
 			array2 = sHA.ComputeHash(m_Buf, 0, array.Length + 8 + m_UserKey.Length);
 		}
-		if (Util.AreBytesEqual(array2, 0, m_OwnerKey, 0, 32))
+		if (GrapeCity.Documents.Common.Util.AreBytesEqual(array2, 0, m_OwnerKey, 0, 32))
 		{
 			m_AccessType = AccessType.Owner;
 			byte[] array3;
@@ -234,7 +234,7 @@ internal class StandardSecurityHandlerRev5 : StandardSecurityHandlerRev4
 				Array.Copy(m_UserKey, 32, m_Buf, array.Length, 8);
 				array2 = sHA3.ComputeHash(m_Buf, 0, array.Length + 8);
 			}
-			if (Util.AreBytesEqual(array2, 0, m_UserKey, 0, 32))
+			if (GrapeCity.Documents.Common.Util.AreBytesEqual(array2, 0, m_UserKey, 0, 32))
 			{
 				m_AccessType = AccessType.User;
 				byte[] array4;

@@ -28,6 +28,15 @@ namespace GrapeCity.Documents.Pdf.Spec
     }
 
     /// <summary>
+    /// The object parsed from the element as the parser's own type.
+    /// </summary>
+    public static TBase GetObject<TBase, TValue>(this IPdfArrayHolder pah, DrasaRia doc, int index, PdfObjParser<TBase, TValue> parser)
+       where TBase : class, IPdfIndirectSerializableObject
+    {
+      return GetObject<TBase, TBase, TValue>(pah, doc, index, parser);
+    }
+
+    /// <summary>
     /// Replaces references in place with their resolved values, but only for scalar targets.
     /// Dictionaries, streams and arrays stay as PdfRef so the indirect object is not inlined.
     /// Unresolvable references are left as they are.

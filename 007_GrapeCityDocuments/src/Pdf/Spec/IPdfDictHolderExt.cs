@@ -93,6 +93,31 @@ namespace GrapeCity.Documents.Pdf.Spec
             return parser.Parse<TResult>(doc.Parser, value);
         }
 
+        /// <summary>
+        /// The object parsed from the key's value as the parser's own type; null when the key is
+        /// missing.
+        /// </summary>
+        [Pure]
+        public static TBase GetObject<TBase, TValue>(this IPdfDictHolder pdh, DrasaRia doc, string key, PdfObjParser<TBase, TValue> parser)
+            where TBase : class, IPdfIndirectSerializableObject
+        {
+            return GetObject<TBase, TBase, TValue>(pdh, doc, key, parser);
+        }
+
+        [Pure]
+        public static TResult GetObject<TResult>(this IPdfDictHolder pdh, DrasaRia doc, string key, PdfObjParser<TResult, object> parser)
+            where TResult : class, IPdfIndirectSerializableObject
+        {
+            return GetObject<TResult, TResult, object>(pdh, doc, key, parser);
+        }
+
+        [Pure]
+        public static TResult GetObject<TResult>(this IPdfDictHolder pdh, DrasaRia doc, string key, PdfObjParser<TResult, IPdfDictHolder> parser)
+            where TResult : class, IPdfIndirectSerializableObject
+        {
+            return GetObject<TResult, TResult, IPdfDictHolder>(pdh, doc, key, parser);
+        }
+
         public static void GetObject<TResult, TBase, TValue>(this IPdfDictHolder pdh,
             DrasaRia doc, string key, PdfObjParser<TBase, TValue> parser, PdfParser.SetReferenceDelegate setParsedValueMethod)
             where TResult : class, TBase where TBase : class, IPdfIndirectSerializableObject
@@ -655,7 +680,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         /// Adds a warning, if the property exists, but its value is of the wrong type.
         /// </summary>
         [Pure]
-        public static bool TryGetName(this IPdfDictHolder pdh, string key, out string value, bool addWarning = true)
+        public static bool TryGetName(this IPdfDictHolder pdh, string key, out string value, bool mandatory = true)
         {
             if (!pdh.Value.TryGetValue(key, out var objVal))
             {
@@ -674,7 +699,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             value = objVal as string;
             if (value != null)
                 return true;
-            if (addWarning)
+            if (mandatory)
                 DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Name"));
             value = null;
             return false;
@@ -726,6 +751,15 @@ namespace GrapeCity.Documents.Pdf.Spec
         /// <paramref name="defValue"/> is returned if the property does not exists.
         /// Adds a warning, if the property exists, but its value is of the wrong type.
         /// </summary>
+        [Pure]
+        /// <summary>
+        /// Returns property value, or null if the property does not exist.
+        /// </summary>
+        public static T? GetEnum<T>(this IPdfDictHolder pdh, string key) where T : struct
+        {
+            return GetEnum<T>(pdh, key, (T?)null);
+        }
+
         [Pure]
         public static T GetEnum<T>(this IPdfDictHolder pdh, string key, T defValue) where T : struct
         {
@@ -1561,6 +1595,15 @@ namespace GrapeCity.Documents.Pdf.Spec
         }
 
         [Pure]
+        /// <summary>
+        /// Returns property value, or null if the property does not exist.
+        /// </summary>
+        public static RectangleF? GetRect(this IPdfDictHolder pdh, string key)
+        {
+            return GetRect(pdh, key, (RectangleF?)null);
+        }
+
+        [Pure]
         public static RectangleF GetRect(this IPdfDictHolder pdh, string key, RectangleF defValue)
         {
             if (TryGetRect(pdh, key, out var value))
@@ -1648,6 +1691,15 @@ namespace GrapeCity.Documents.Pdf.Spec
             if (TryGetOffsets(pdh, key, out var value))
                 return value;
             return defValue;
+        }
+
+        [Pure]
+        /// <summary>
+        /// Returns property value, or null if the property does not exist.
+        /// </summary>
+        public static Matrix3x2? GetMatrix(this IPdfDictHolder pdh, string key)
+        {
+            return GetMatrix(pdh, key, (Matrix3x2?)null);
         }
 
         [Pure]

@@ -26,6 +26,14 @@ namespace GrapeCity.Documents.Pdf.Spec
 		/// </summary>
 		public DateTime? DateTime => PdfUtil.TryPdfStringToDateTime(new PdfString(_text ?? string.Empty), out var value) ? value : (DateTime?)null;
 
+		public static bool operator ==(PdfDateTime a, PdfDateTime b) => a._text == b._text;
+
+		public static bool operator !=(PdfDateTime a, PdfDateTime b) => a._text != b._text;
+
+		public override bool Equals(object obj) => obj is PdfDateTime d && d._text == _text;
+
+		public override int GetHashCode() => _text?.GetHashCode() ?? 0;
+
 		public override string ToString()
 		{
 			return _text;

@@ -5,6 +5,7 @@ using System.Numerics;
 using System.Text;
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Drawing;
+using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Parser;
 using GrapeCity.Documents.Pdf.Renderer;
 using GrapeCity.Documents.Pdf.Spec;

@@ -14,6 +14,9 @@ using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Localization;
 using Color = System.Drawing.Color;
 
+using FigureEnd = GrapeCity.Documents.Drawing.FigureEnd;
+using FillMode = GrapeCity.Documents.Drawing.FillMode;
+
 namespace GrapeCity.Documents.Pdf.Util
 {
 	static class GcGraphicsExt

@@ -70,13 +70,17 @@ namespace C1.FlexPivot
         /// <summary>Gets the filter of this field.</summary>
         public C1FlexPivotFilter Filter { get; private set; }
 
-        /// <summary>Gets whether the field is in the rows, columns, values or filters.</summary>
+        /// <summary>Gets the list (rows, columns, values or filters) the field is in, or null.</summary>
+        public C1FlexPivotFieldList ParentList { get; internal set; }
+
+        /// <summary>Gets whether the field is in the rows, columns, values or filters; setting false takes it out.</summary>
         public bool IsActive
         {
-            get
+            get { return ParentList != null; }
+            set
             {
-                var e = FlexPivotEngine;
-                return e.RowFields.Contains(this) || e.ColumnFields.Contains(this) || e.ValueFields.Contains(this) || e.FilterFields.Contains(this);
+                if (!value && ParentList != null)
+                    ParentList.Remove(this);
             }
         }
 

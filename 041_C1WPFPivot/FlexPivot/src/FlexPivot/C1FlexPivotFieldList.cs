@@ -1,10 +1,12 @@
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.Linq;
 
 namespace C1.FlexPivot
 {
     /// <summary>
-    /// A list of fields: the source's fields, or the fields in the rows, columns, values or filters. A change updates the engine.
+    /// A list of fields: the source's fields, or the fields in the rows, columns, values or filters. A field is in one of the
+    /// last four at most: adding it to one takes it out of the other. A change updates the engine.
     /// </summary>
     public class C1FlexPivotFieldList : ObservableCollection<C1FlexPivotField>
     {
@@ -42,6 +44,34 @@ namespace C1.FlexPivot
             var field = _engine.Fields[name];
             Add(field);
             return field;
+        }
+
+        protected override void InsertItem(int index, C1FlexPivotField item)
+        {
+            if (this != _engine.Fields)
+            {
+                if (item.ParentList != null && item.ParentList != this)
+                    item.ParentList.Remove(item);
+                item.ParentList = this;
+            }
+            base.InsertItem(index, item);
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            if (this != _engine.Fields)
+                this[index].ParentList = null;
+            base.RemoveItem(index);
+        }
+
+        protected override void ClearItems()
+        {
+            if (this != _engine.Fields)
+            {
+                foreach (var item in this.ToList())
+                    item.ParentList = null;
+            }
+            base.ClearItems();
         }
 
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)

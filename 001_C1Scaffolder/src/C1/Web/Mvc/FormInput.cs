@@ -16,15 +16,5 @@ namespace C1.Web.Mvc
 
         [Browsable(false)]
         public InputValueBinding ValueBinding { get; private set; }
-
-        /// <summary>
-        /// The model property the input is written for (the "For" of a code block), taken from the value binding.
-        /// </summary>
-        [DefaultValue(null)]
-        public string For
-        {
-            get { return ValueBinding.ValuePath; }
-            set { ValueBinding.ValuePath = value; }
-        }
     }
 }

@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.TextMap
 		/// </summary>
 		private PointF GetPoint(float x, float y)
 		{
-			return Util.RotatePoint(x, y, Paragraph.Layer.Cos, Paragraph.Layer.Sin, Position.X, Position.Y);
+			return GrapeCity.Documents.Common.Util.RotatePoint(x, y, Paragraph.Layer.Cos, Paragraph.Layer.Sin, Position.X, Position.Y);
 		}
 
 		/// <summary>

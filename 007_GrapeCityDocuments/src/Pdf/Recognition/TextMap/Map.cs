@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.TextMap
 					currentLayer = line.Paragraph.Layer;
 					float cos = (float)Math.Cos(-currentLayer.RotationAngle);
 					float sin = (float)Math.Sin(-currentLayer.RotationAngle);
-					p = Util.RotatePoint(x, y, cos, sin);
+					p = GrapeCity.Documents.Common.Util.RotatePoint(x, y, cos, sin);
                 }
 				// The first line that contains the point wins. Otherwise HitTest keeps recording
 				// the nearest lines to the left, right, above and below in findInfo.
@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.TextMap
 				var layer = this[li].Paragraph.Layer;
 				// The fallback line may lie in a different layer from the last one in the loop, so
 				// the point is rotated again with that line's own layer.
-				var p2 = Util.RotatePoint(x, y, layer.Cos, layer.Sin);
+				var p2 = GrapeCity.Documents.Common.Util.RotatePoint(x, y, layer.Cos, layer.Sin);
 				info.Pos.LineIndex = li;
 				info.IsInside = false;
 				this[li].GetCharAt(p2, out info.Pos.CharIndex, out info.Pos.IsTrailing, out info.Bounds);
@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.TextMap
 			if (startPos.LineIndex > endPos.LineIndex ||
 				(startPos.LineIndex == endPos.LineIndex && startPos.PosInLine > endPos.PosInLine))
 			{
-				Util.Swap(ref startPos, ref endPos);
+				GrapeCity.Documents.Common.Util.Swap(ref startPos, ref endPos);
 			}
 			GetSelection(startPos.LineIndex, startPos.PosInLine, endPos.LineIndex, endPos.PosInLine, out range, out text);
 		}

@@ -36,10 +36,10 @@ namespace GrapeCity.Documents.Pdf.Recognition.TextMap
 			var sin = Layer.Sin;
 			return new Quadrilateral
 			(
-				Util.RotatePoint(l - last.PositionR.X, last.ToBottomEdgeR, cos, sin, last.Position.X, last.Position.Y),
-				Util.RotatePoint(l - first.PositionR.X, -first.ToTopEdgeR, cos, sin, first.Position.X, first.Position.Y),
-				Util.RotatePoint(r - first.PositionR.X, -first.ToTopEdgeR, cos, sin, first.Position.X, first.Position.Y),
-				Util.RotatePoint(r - last.PositionR.X, last.ToBottomEdgeR, cos, sin, last.Position.X, last.Position.Y)
+				GrapeCity.Documents.Common.Util.RotatePoint(l - last.PositionR.X, last.ToBottomEdgeR, cos, sin, last.Position.X, last.Position.Y),
+				GrapeCity.Documents.Common.Util.RotatePoint(l - first.PositionR.X, -first.ToTopEdgeR, cos, sin, first.Position.X, first.Position.Y),
+				GrapeCity.Documents.Common.Util.RotatePoint(r - first.PositionR.X, -first.ToTopEdgeR, cos, sin, first.Position.X, first.Position.Y),
+				GrapeCity.Documents.Common.Util.RotatePoint(r - last.PositionR.X, last.ToBottomEdgeR, cos, sin, last.Position.X, last.Position.Y)
 			);
 		}
 
