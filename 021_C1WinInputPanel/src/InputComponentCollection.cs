@@ -8,6 +8,8 @@ using C1.Framework;
 
 namespace C1.Win.InputPanel
 {
+	using Strings = C1.Win.InputPanel.Localization.Strings;
+
 	/// <summary>
 	/// Represents a collection of <see cref="InputComponent"/> objects.
 	/// </summary>

@@ -146,54 +146,21 @@ namespace C1.WPF.Pivot
             if (IsNumeric(TypeCode))
             {
                 string current = Format;
-                char formatPrefix = '\0';
-                int digits = 0;
-
-                // Splits the format into a prefix letter and a digit count. For example, "n2"
-                // gives 'n' and 2, and "c" gives 'c' and 0, because parsing an empty remainder
-                // fails.
-                if (!string.IsNullOrEmpty(current))
+                bool? thousands;
+                int digits;
+                int index = NumericFormat.Parse(current, out thousands, out digits);
+                _elementListFormats.SelectedIndex = index;
+                if (thousands.HasValue)
                 {
-                    formatPrefix = current[0];
-                    if (!int.TryParse(current.Substring(1), out digits))
-                    {
-                        digits = 0;
-                    }
+                    _elementChkThousand.IsChecked = thousands;
                 }
-
-                // Only lower-case prefixes match, so "N2" falls through to the custom entry even
-                // though .NET reads it as the same format. Both 'n' and 'f' map to the first
-                // entry, and the thousands check box is what tells them apart.
-                switch (formatPrefix)
+                if (index < 4)
                 {
-                    case 'n':// N
-                        _elementListFormats.SelectedIndex = 0;
-                        _elementChkThousand.IsChecked = true;
-                        _elementNumDec.Value = digits;
-                        break;
-                    case 'f':// F
-                        _elementListFormats.SelectedIndex = 0;
-                        _elementChkThousand.IsChecked = false;
-                        _elementNumDec.Value = digits;
-                        break;
-                    case 'c':
-                        _elementListFormats.SelectedIndex = 1;
-                        _elementNumDec.Value = digits;
-                        break;
-                    case 'p':
-                        _elementListFormats.SelectedIndex = 2;
-                        _elementNumDec.Value = digits;
-                        break;
-                    case 'e':
-                        _elementListFormats.SelectedIndex = 3;
-                        _elementNumDec.Value = digits;
-                        break;
-                    // An empty or unrecognised format selects the custom entry and shows the raw
-                    // string for editing.
-                    default:
-                        _elementListFormats.SelectedIndex = 4;
-                        _elementTxtCustom.Text = current;
-                        break;
+                    _elementNumDec.Value = digits;
+                }
+                else
+                {
+                    _elementTxtCustom.Text = current;
                 }
             }
             else if (TypeCode == TypeCode.DateTime)
@@ -237,29 +204,15 @@ namespace C1.WPF.Pivot
         #region Helpers
 
         /// <summary>
-        /// Builds the format string from the standard-format controls. For example, with index 0,
-        /// thousands checked and 2 decimals, the result is "n2". With index 2 and 1 decimal, it is
-        /// "p1". The custom index (4) does nothing here, because TextChanged sets Format directly
-        /// for it.
+        /// Builds the format string from the standard-format controls (see <see cref="NumericFormat.Build"/>). The custom
+        /// index (4) does nothing here, because TextChanged sets Format directly for it.
         /// </summary>
         private void UpdateNumericFormat()
         {
-            switch (_elementListFormats.SelectedIndex)
+            string format = NumericFormat.Build(_elementListFormats.SelectedIndex, _elementChkThousand.IsChecked.Value, _elementNumDec.Value);
+            if (format != null)
             {
-                case 0:
-                    // The 'n' format inserts group separators and 'f' does not, so the check box
-                    // selects between the two.
-                    Format = string.Format("{0}{1}", _elementChkThousand.IsChecked.Value ? 'n' : 'f', _elementNumDec.Value);
-                    break;
-                case 1:// Currency
-                    Format = string.Format("c{0}", _elementNumDec.Value);
-                    break;
-                case 2:// Percent
-                    Format = string.Format("p{0}", _elementNumDec.Value);
-                    break;
-                case 3:// Scientific
-                    Format = string.Format("e{0}", _elementNumDec.Value);
-                    break;
+                Format = format;
             }
         }
 

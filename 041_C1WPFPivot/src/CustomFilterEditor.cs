@@ -81,14 +81,6 @@ namespace C1.WPF.Pivot
 
                 // filter 2
                 InitializeCondition(Filter.Condition2, _elementCmbOption2, _elementTxtParam2);
-
-
-                // These handlers were already attached in OnAfterApplyTemplate. Adding them again
-                // here means they can run more than once per event.
-                _elementCmbOption1.SelectionChanged += _cmbOp_SelectionChanged;
-                _elementCmbOption2.SelectionChanged += _cmbOp_SelectionChanged;
-                _elementTxtParam1.LostFocus += _txtParm_LostFocus;
-                _elementTxtParam2.LostFocus += _txtParm_LostFocus;
             }
 
         }

@@ -479,10 +479,10 @@ namespace C1.WPF.Pivot
                     _elementChart.ChartType = C1.Chart.ChartType.Column;
                     break;
                 case ChartType.Line:
-                    _elementChart.ChartType = C1.Chart.ChartType.Scatter;
+                    _elementChart.ChartType = C1.Chart.ChartType.Line;
                     break;
                 case ChartType.Scatter:
-                    _elementChart.ChartType = C1.Chart.ChartType.Line;
+                    _elementChart.ChartType = C1.Chart.ChartType.Scatter;
                     break;
             }
 

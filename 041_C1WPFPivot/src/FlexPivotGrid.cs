@@ -71,7 +71,7 @@ namespace C1.WPF.Pivot
                 typeof(FlexPivotGrid),
                 new PropertyMetadata(true, OnCollapsibleSubtotalsPropertyChanged));
 
-            DefaultStyleKeyProperty.OverrideMetadata(typeof(FlexGrid), new FrameworkPropertyMetadata(typeof(FlexGrid)));
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(FlexPivotGrid), new FrameworkPropertyMetadata(typeof(FlexGrid)));
         }
 
         /// <summary>

@@ -256,6 +256,7 @@ namespace C1.WPF.Pivot
 
             // connect elements
             _elementFlexPivotPanel.DataSourceChanged += FlexPivotPanel_DataSourceChanged;
+            _elementFlexPivotPanel.DataEngineConnectionChanged += FlexPivotPanel_DataEngineConnectionChanged;
             // Changes to panel layout and to grid column widths both go through
             // OnViewDefinitionChanged, which drops duplicates by comparing the XML.
             _elementFlexPivotPanel.ViewDefinitionChanged += FlexPivotPanel_ViewDefinitionChanged;
@@ -303,6 +304,8 @@ namespace C1.WPF.Pivot
 
             // connect to grid to save column widths
             _elementFlexPivotGrid.ResizedColumn += FlexPivotGrid_ResizedColumn;
+            // re-draw the chart when the grid is sorted
+            _elementFlexPivotGrid.SortedColumn += FlexPivotGrid_SortedColumn;
 
             // The handler it attaches is empty.
             _elementFlexPivotGrid.Loaded += _elementFlexPivotGrid_Loaded;
@@ -323,8 +326,7 @@ namespace C1.WPF.Pivot
             OnShowRawDataChanged(false);
         }
 
-        // This is not subscribed anywhere in the page's own code. When it is called, it points the
-        // raw grid at the DataEngine view.
+        // Points the raw grid at the DataEngine view when the panel connects to a DataEngine table.
         private void FlexPivotPanel_DataEngineConnectionChanged(object sender, EventArgs e)
         {
             if (_elementRawDataGrid != null)
@@ -752,7 +754,6 @@ namespace C1.WPF.Pivot
 
         private void FlexPivotGrid_SortedColumn(object sender, GridCellRangeEventArgs e)
         {
-            // Not subscribed by the code here.
             _elementFlexPivotChart.UpdateChart();
         }
 

@@ -347,7 +347,7 @@ namespace C1.WPF.Pivot
 			};
 			w.Content = editor;
 			w.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-			// Any close, including cancel, copies the edited clone back into Filter.
+			// Closing with OK (DialogResult true) copies the edited clone back into Filter.
 			w.Closing += new System.ComponentModel.CancelEventHandler(w_Closing);
 
 			w.Height = 240;
@@ -359,6 +359,7 @@ namespace C1.WPF.Pivot
 		{
 			Window w = sender as Window;
 			CustomFilterEditor editor = w.Content as CustomFilterEditor;
+			if (w.DialogResult != true) return;
 
 			Filter.Copy(editor.Filter);
 

@@ -197,30 +197,10 @@ namespace C1.WPF.Pivot
             return ChartPrintHelper.ChartToCanvas(chart, new Rect(0, 0, chartSize.Width, chartSize.Height));
         }
 
-        /// <summary>
-        /// Null or empty text is returned unchanged. Replacement is case-sensitive, and unknown
-        /// tokens stay as typed.
-        /// </summary>
         private string GetHeaderFooter(string content)
         {
-            string value = content;
-            if (!string.IsNullOrEmpty(value))
-            {
-                // _currentPage is zero-based, so the first page prints as 1.
-                value = value.Replace("&[Page]", (_currentPage + 1).ToString());
-                // Date and time are read on every call, so pages can differ if printing crosses a
-                // minute or midnight.
-                value = value.Replace("&[Date]", DateTime.Today.ToShortDateString());
-                value = value.Replace("&[Time]", DateTime.Now.ToShortTimeString());
-                // Without a panel, &[ViewTitle] is left in the text as typed.
-                if (this._flexPivotPanel != null)
-                {
-                    value = value.Replace("&[ViewTitle]", _flexPivotPanel.FlexPivotEngine.GetViewTitle());
-                }
-                // Counts pages across all included sections, not per section.
-                value = value.Replace("&[PageCount]", _pages.Count.ToString());
-            }
-            return value;
+            return HeaderFooterText.Replace(content, _currentPage, _pages.Count,
+                this._flexPivotPanel != null ? _flexPivotPanel.FlexPivotEngine.GetViewTitle() : null);
         }
     }
 }

@@ -244,7 +244,7 @@ namespace C1.Web.Mvc.TransposedMultiRow
 		}
 
 		/// <summary>
-		/// The cast yields null if the info is not a CellInfo, and reading Group would then throw.
+		/// The cast yields null if the info is not a CellInfo; no column is found then.
 		/// </summary>
 		internal override ColumnBase GetColumn(ColumnInfo columnInfo)
 		{
@@ -252,7 +252,7 @@ namespace C1.Web.Mvc.TransposedMultiRow
 
 			// A group out of range, including the -1 default that CellInfo sets, gives null
 			// instead of an exception.
-			if (cellInfo.Group < 0 || cellInfo.Group >= LayoutDefinition.Count)
+			if (cellInfo == null || cellInfo.Group < 0 || cellInfo.Group >= LayoutDefinition.Count)
 			{
 				return null;
 			}

@@ -24,7 +24,7 @@ namespace C1.WPF.Grid
 		{
 			var text = cellContent as TextBlock;
 			if (text != null)
-				text.Text = Grid.GetCellText(cellType, range.Row, range.Column);
+				text.Text = Grid.GetCellText(cellType, range);
 		}
 
 		public virtual void UnbindCellContent(GridCellType cellType, GridCellRange range, FrameworkElement cellContent)

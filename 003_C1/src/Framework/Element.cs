@@ -1389,8 +1389,11 @@ namespace C1.Framework
 				sz = Size.Ceiling(sizef);
 			}
 			else
+			{
 				sz = TextRenderer.MeasureText(g, text, f, new Size(width, 0),
 					s != null ? s.TFormatFlags : default);
+				sz.Width += TextMeasure.DroppedTrailingSpaceWidth(g, text, f);
+			}
 			if (emptyText)
 				sz.Width = 0;
 			return sz;

@@ -236,6 +236,10 @@ namespace C1.Framework
 			set { _hotkeyPrefix = value; }
 		}
 
+		/// <summary>Gets or sets how text that does not fit is cut.</summary>
+		[DefaultValue(StringTrimming.None)]
+		public StringTrimming Trimming { get; set; }
+
 		/// <summary>Gets or sets the indent of the first line of a paragraph, in pixels.</summary>
 		[DefaultValue(0)]
 		public int Indent { get; set; }
@@ -264,6 +268,8 @@ namespace C1.Framework
 				if (_hotkeyPrefix == HotkeyPrefix.None) f |= TextFormatFlags.NoPrefix;
 				else if (_hotkeyPrefix == HotkeyPrefix.Hide) f |= TextFormatFlags.HidePrefix;
 				if (RightToLeft) f |= TextFormatFlags.RightToLeft;
+				if (Trimming == StringTrimming.EllipsisCharacter || Trimming == StringTrimming.EllipsisWord) f |= TextFormatFlags.EndEllipsis;
+				else if (Trimming == StringTrimming.EllipsisPath) f |= TextFormatFlags.PathEllipsis;
 				return f;
 			}
 		}
@@ -277,6 +283,7 @@ namespace C1.Framework
 				sf.Alignment = ToStringAlignment(_horizontalAlignment);
 				sf.LineAlignment = ToStringAlignment(_verticalAlignment);
 				sf.HotkeyPrefix = _hotkeyPrefix;
+				sf.Trimming = Trimming;
 				StringFormatFlags flags = sf.FormatFlags;
 				if (!_wordWrap) flags |= StringFormatFlags.NoWrap;
 				if (RightToLeft) flags |= StringFormatFlags.DirectionRightToLeft;
@@ -449,11 +456,7 @@ namespace C1.Framework
 					return p.Brush;
 				return BrushFromColor(p.BackColor);
 			}
-			set
-			{
-				_backBrushProvider.Brush = value;
-				_backBrushProvider.GradientMode = GradientMode.None;
-			}
+			set { _backBrushProvider.Brush = value; }
 		}
 
 		/// <summary>Gets or sets the background color (the first color of <see cref="BackBrushProvider"/>).</summary>
@@ -475,6 +478,54 @@ namespace C1.Framework
 		{
 			get { return _backBrushProvider; }
 			set { _backBrushProvider = value ?? new BackgroundBrushProvider(); }
+		}
+
+		/// <summary>Gets or sets the second color of a background gradient.</summary>
+		[DefaultValue(typeof(Color), "Transparent")]
+		public Color BackColor2
+		{
+			get { return _backBrushProvider.GradientColor; }
+			set { _backBrushProvider.GradientColor = value; }
+		}
+
+		/// <summary>Gets or sets the kind of background gradient; None paints <see cref="BackColor"/>.</summary>
+		[DefaultValue(GradientMode.None)]
+		public GradientMode GradientMode
+		{
+			get { return _backBrushProvider.GradientMode; }
+			set { _backBrushProvider.GradientMode = value; }
+		}
+
+		/// <summary>Gets or sets the blend of a two-color background gradient.</summary>
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public Blend GradientBlend
+		{
+			get { return _backBrushProvider.Blend; }
+			set { _backBrushProvider.Blend = value; }
+		}
+
+		/// <summary>Gets or sets the colors of a background gradient through several colors.</summary>
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public ColorBlend GradientInterpolationColors
+		{
+			get { return _backBrushProvider.InterpolationColors; }
+			set { _backBrushProvider.InterpolationColors = value; }
+		}
+
+		/// <summary>Gets or sets the center of a radial background gradient, in percent.</summary>
+		[DefaultValue(typeof(Point), "50, 50")]
+		public Point GradientCenter
+		{
+			get { return _backBrushProvider.Center; }
+			set { _backBrushProvider.Center = value; }
+		}
+
+		/// <summary>Gets or sets whether gamma correction is applied to a linear background gradient.</summary>
+		[DefaultValue(true)]
+		public bool GammaCorrection
+		{
+			get { return _backBrushProvider.GammaCorrection; }
+			set { _backBrushProvider.GammaCorrection = value; }
 		}
 
 		/// <summary>Gets or sets the background image.</summary>

@@ -24,6 +24,25 @@ namespace GrapeCity.Documents.Common
 		public static bool LEQ(double a, double b) => b - a > -Epsilon;
 
 		/// <summary>
+		/// Whether the lists hold the same quadrilaterals, corners within Epsilon.
+		/// </summary>
+		public static bool EQ(Quadrilateral[] a, Quadrilateral[] b)
+		{
+			if (a == null || b == null)
+				return a == b;
+			if (a.Length != b.Length)
+				return false;
+			for (int i = 0; i < a.Length; i++)
+			{
+				if (!EQ(a[i].A, b[i].A) || !EQ(a[i].B, b[i].B) || !EQ(a[i].C, b[i].C) || !EQ(a[i].D, b[i].D))
+					return false;
+			}
+			return true;
+		}
+
+		private static bool EQ(PointF a, PointF b) => EQ(a.X, b.X) && EQ(a.Y, b.Y);
+
+		/// <summary>
 		/// The length of the overlap of the ranges [a1, a2] and [b1, b2], 0 when they do not overlap.
 		/// </summary>
 		public static double GetIntersection2(double a1, double a2, double b1, double b2)

@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Drawing
     /// Fills glyphs in the font's em space under matrix, flipping Y so the outlines' upward Y maps
     /// into the device's downward Y.
     /// </summary>
-    public static void DrawGlyphs(C1Graphics g, Font font, ushort[] glyphs, float[] glyphAdvances,
+    public static void DrawGlyphs(this C1Graphics g, Font font, ushort[] glyphs, float[] glyphAdvances,
       string[] glyphUtf16, int length, Color color, Matrix3x2 matrix)
     {
       var oldMatrix = g.GetTransform();
@@ -154,7 +154,7 @@ namespace GrapeCity.Documents.Drawing
       g.SetTransform(oldMatrix);
     }
 
-    internal static void DrawGlyphs(C1Graphics g, CffTable font, ushort[] glyphs, float[] glyphAdvances,
+    internal static void DrawGlyphs(this C1Graphics g, CffTable font, ushort[] glyphs, float[] glyphAdvances,
       string[] glyphUtf16, int length, Color color, Matrix3x2 matrix)
     {
       var oldMatrix = g.GetTransform();
@@ -183,7 +183,7 @@ namespace GrapeCity.Documents.Drawing
       g.SetTransform(oldMatrix);
     }
 
-    public static void DrawVertGlyphs(C1Graphics g, Font font, ushort[] glyphs, float[] glyphAdvances,
+    public static void DrawVertGlyphs(this C1Graphics g, Font font, ushort[] glyphs, float[] glyphAdvances,
       float[] glyphVx, float[] glyphVy,
       string[] glyphUtf16, int length, Color color, Matrix3x2 matrix)
     {
@@ -215,7 +215,7 @@ namespace GrapeCity.Documents.Drawing
       g.SetTransform(oldMatrix);
     }
 
-    public static void DrawVertGlyphs(C1Graphics g, CffTable font, ushort[] glyphs, float[] glyphAdvances,
+    public static void DrawVertGlyphs(this C1Graphics g, CffTable font, ushort[] glyphs, float[] glyphAdvances,
       float[] glyphVx, float[] glyphVy,
       string[] glyphUtf16, int length, Color color, Matrix3x2 matrix)
     {
@@ -245,7 +245,7 @@ namespace GrapeCity.Documents.Drawing
       g.SetTransform(oldMatrix);
     }
 
-    public static PathEx CreateGlyphsPath(C1Graphics g, Font font, ushort[] glyphs, float[] glyphAdvances, int length)
+    public static PathEx CreateGlyphsPath(this C1Graphics g, Font font, ushort[] glyphs, float[] glyphAdvances, int length)
     {
       var pb = g.CreatePath();
       pb.SetFillMode(FillMode.Winding);
@@ -286,7 +286,7 @@ namespace GrapeCity.Documents.Drawing
       return pb;
     }
 
-    public static PathEx CreateGlyphsPath(C1Graphics g, CffTable font, ushort[] glyphs, float[] glyphAdvances, int length)
+    public static PathEx CreateGlyphsPath(this C1Graphics g, CffTable font, ushort[] glyphs, float[] glyphAdvances, int length)
     {
       var pb = g.CreatePath();
       pb.SetFillMode(FillMode.Winding);
@@ -301,7 +301,7 @@ namespace GrapeCity.Documents.Drawing
       pb.Close();
       return pb;
     }
-    public static PathEx CreateVertGlyphsPath(C1Graphics g, Font font, ushort[] glyphs, float[] glyphAdvances,
+    public static PathEx CreateVertGlyphsPath(this C1Graphics g, Font font, ushort[] glyphs, float[] glyphAdvances,
       float[] glyphVx, float[] glyphVy, int length)
     {
       var pb = g.CreatePath();
@@ -376,7 +376,7 @@ namespace GrapeCity.Documents.Drawing
       return pb;
     }
 
-    public static PathEx CreateVertGlyphsPath(C1Graphics g, CffTable font, ushort[] glyphs, float[] glyphAdvances,
+    public static PathEx CreateVertGlyphsPath(this C1Graphics g, CffTable font, ushort[] glyphs, float[] glyphAdvances,
       float[] glyphVx, float[] glyphVy, int length)
     {
       var pb = g.CreatePath();

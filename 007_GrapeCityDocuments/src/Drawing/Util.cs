@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Drawing
       var arcElement = new ArcSegment();
       arcElement.Point = GetPointsByAngle(bounds, endAngle);
       arcElement.Size = new SizeF(bounds.Width / 2, bounds.Height / 2);
-      arcElement.SweepDirection = sweepAngle > 0 ? SweepDirection.Clockwise : SweepDirection.Counterclockwise;
+      arcElement.SweepDirection = sweepAngle > 0 ? SweepDirection.Clockwise : SweepDirection.CounterClockwise;
       arcElement.RotationAngle = 0;
       arcElement.ArcSize = Math.Abs(sweepAngle) < 180 ? ArcSize.Small : ArcSize.Large;
       return arcElement;

@@ -149,7 +149,7 @@ namespace GrapeCity.Documents.Imaging
             List<PointF> pts = new List<PointF> { U.Transform(_startPoint, m) };
             if (_segments != null)
             {
-                for (int i = 0, count = _segments.Count; i < count; i++)
+                for (int i = 0, n = _segments.Count; i < n; i++)
                 {
                     _segments[i].AppendDrawingPoints(pts, m);
                 }
@@ -333,7 +333,7 @@ namespace GrapeCity.Documents.Imaging
             List<PointF> pts = new List<PointF> { _startPoint };
             if (_segments != null)
             {
-                for (int i = 0, count = _segments.Count; i < count; i++)
+                for (int i = 0, n = _segments.Count; i < n; i++)
                 {
                     _segments[i].AppendDrawingPoints(pts);
                 }

@@ -1,3 +1,4 @@
+using GrapeCity.Documents.Pdf.Spec;
 namespace GrapeCity.Documents.Pdf
 {
     internal class AssociatedFiles : GrapeCity.Documents.Common.ObservableCollectionEx<FileSpecification>

@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Pdf
     /// </summary>
     static OutputIntent()
     {
-      using (Stream stream = Util.GetResourceStreamEndsWith(Util.GetTypeAssembly(typeof(DrasaRia)), "sRGB.icm"))
+      using (Stream stream = GrapeCity.Documents.Common.Util.GetResourceStreamEndsWith(GrapeCity.Documents.Common.Util.GetTypeAssembly(typeof(DrasaRia)), "sRGB.icm"))
       {
         byte[] data = new byte[stream.Length];
         // A single Read call is assumed to fill the whole buffer.

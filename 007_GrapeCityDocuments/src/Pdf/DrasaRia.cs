@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Pdf
                 }
                 // Accepts exactly three characters: a major digit of 1 or 2, a dot, then any
                 // digit. "2.0" passes although the message lists only 1.0 to 1.9.
-                if (value.Length != 3 || value[0] != '1' && value[0] != '2' || value[1] != '.' || !Char.IsDigit(value[2]))
+                if (value.Length != 3 || value[0] != '1' && value[0] != '2' || value[1] != '.' || !char.IsDigit(value[2]))
                     throw new Exception(string.Format("Invalid PdfVersion format (supported values are '1.0' through '1.9': {0}", value));
                 _pdfVersion = value;
             }
@@ -810,7 +810,7 @@ namespace GrapeCity.Documents.Pdf
             {
                 for (int i = 0; i < valArray.Value.Count; ++i)
                 {
-                    var outInt = valArray.GetObject<OutputIntent, OutputIntent, IPdfDictHolder>(this, i, Annotations.OutputIntent.Parser.Instance);
+                    var outInt = valArray.GetObject<OutputIntent, OutputIntent, IPdfDictHolder>(this, i, OutputIntent.Parser.Instance);
                     if (outInt != null)
                         OutputIntents.Add(outInt);
                 }

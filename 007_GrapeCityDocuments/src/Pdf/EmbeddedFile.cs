@@ -87,8 +87,8 @@ namespace GrapeCity.Documents.Pdf
             IPdfDictHolder parms;
             if (pso.TryGetDict("Params", out parms))
             {
-                _creationDate = parms.GetDateTime("CreationDate");
-                _modificationDate = parms.GetDateTime("ModDate");
+                _creationDate = parms.GetDateTime("CreationDate", null);
+                _modificationDate = parms.GetDateTime("ModDate", null);
                 PdfString cs;
                 // The checksum is copied out as raw bytes; without a CheckSum entry it stays null.
                 if (parms.TryGetString("CheckSum", out cs, true))

@@ -283,13 +283,13 @@ namespace GrapeCity.Documents.Pdf
         switch (tabs)
         {
           case "S":
-            _annotationsTabsOrder = AnnotationsTabsOrder.StructureOrder;
+            _annotationsTabsOrder = GrapeCity.Documents.Pdf.AnnotationsTabsOrder.StructureOrder;
             break;
           case "R":
-            _annotationsTabsOrder = AnnotationsTabsOrder.RowOrder; 
+            _annotationsTabsOrder = GrapeCity.Documents.Pdf.AnnotationsTabsOrder.RowOrder; 
             break;
           case "C":
-            _annotationsTabsOrder = AnnotationsTabsOrder.ColumnOrder;
+            _annotationsTabsOrder = GrapeCity.Documents.Pdf.AnnotationsTabsOrder.ColumnOrder;
             break;
         }
       }

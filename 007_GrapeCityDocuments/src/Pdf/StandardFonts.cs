@@ -1,9 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GrapeCity.Documents.Text;
+
 namespace GrapeCity.Documents.Pdf
 {
-	internal static partial class StandardFonts
+	/// <summary>
+	/// The 14 standard Type 1 fonts, which a PDF may use without embedding them. Each is taken
+	/// from a font installed on the machine with its metrics (Liberation, metric-compatible, when
+	/// present; else Windows' Arial, Times New Roman and Courier New; else DejaVu); a font none of
+	/// whose candidates is installed is left out.
+	/// </summary>
+	internal static class StandardFonts
 	{
-		internal partial class FontInfo
+		/// <summary>
+		/// A standard font: its PDF name, the installed font standing for it and its tables.
+		/// </summary>
+		internal class FontInfo
 		{
+			public string FontName;
+			public GrapeCity.Documents.Text.Font Font;
+			public FontTables FontTables;
+		}
+
+		private static readonly string[][] s_Candidates =
+		{
+			new[] { "Helvetica", "LiberationSans-Regular.ttf", "arial.ttf", "DejaVuSans.ttf" },
+			new[] { "Helvetica-Bold", "LiberationSans-Bold.ttf", "arialbd.ttf", "DejaVuSans-Bold.ttf" },
+			new[] { "Helvetica-Oblique", "LiberationSans-Italic.ttf", "ariali.ttf", "DejaVuSans-Oblique.ttf" },
+			new[] { "Helvetica-BoldOblique", "LiberationSans-BoldItalic.ttf", "arialbi.ttf", "DejaVuSans-BoldOblique.ttf" },
+			new[] { "Times-Roman", "LiberationSerif-Regular.ttf", "times.ttf", "DejaVuSerif.ttf" },
+			new[] { "Times-Bold", "LiberationSerif-Bold.ttf", "timesbd.ttf", "DejaVuSerif-Bold.ttf" },
+			new[] { "Times-Italic", "LiberationSerif-Italic.ttf", "timesi.ttf", "DejaVuSerif-Italic.ttf" },
+			new[] { "Times-BoldItalic", "LiberationSerif-BoldItalic.ttf", "timesbi.ttf", "DejaVuSerif-BoldItalic.ttf" },
+			new[] { "Courier", "LiberationMono-Regular.ttf", "cour.ttf", "DejaVuSansMono.ttf" },
+			new[] { "Courier-Bold", "LiberationMono-Bold.ttf", "courbd.ttf", "DejaVuSansMono-Bold.ttf" },
+			new[] { "Courier-Oblique", "LiberationMono-Italic.ttf", "couri.ttf", "DejaVuSansMono-Oblique.ttf" },
+			new[] { "Courier-BoldOblique", "LiberationMono-BoldItalic.ttf", "courbi.ttf", "DejaVuSansMono-BoldOblique.ttf" },
+			new[] { "Symbol", "symbol.ttf", "DejaVuSans.ttf" },
+			new[] { "ZapfDingbats", "wingding.ttf", "DejaVuSans.ttf" },
+		};
+
+		/// <summary>
+		/// The standard fonts found, by PDF name.
+		/// </summary>
+		public static readonly Dictionary<string, FontInfo> Fonts = LoadFonts();
+
+		public static GrapeCity.Documents.Text.Font Helvetica => Get("Helvetica");
+
+		public static GrapeCity.Documents.Text.Font HelveticaBold => Get("Helvetica-Bold");
+
+		public static GrapeCity.Documents.Text.Font HelveticaItalic => Get("Helvetica-Oblique");
+
+		public static GrapeCity.Documents.Text.Font HelveticaBoldItalic => Get("Helvetica-BoldOblique");
+
+		public static GrapeCity.Documents.Text.Font ZapfDingbats => Get("ZapfDingbats");
+
+		private static GrapeCity.Documents.Text.Font Get(string name)
+		{
+			return Fonts.TryGetValue(name, out var fi) ? fi.Font : null;
+		}
+
+		private static Dictionary<string, FontInfo> LoadFonts()
+		{
+			var files = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			foreach (var dir in new[] { Environment.GetFolderPath(Environment.SpecialFolder.Fonts), "/usr/share/fonts", "/usr/local/share/fonts" })
+			{
+				if (string.IsNullOrEmpty(dir) || !Directory.Exists(dir))
+					continue;
+				foreach (var f in Directory.EnumerateFiles(dir, "*.ttf", SearchOption.AllDirectories))
+				{
+					var name = Path.GetFileName(f);
+					if (!files.ContainsKey(name))
+						files[name] = f;
+				}
+			}
+			var res = new Dictionary<string, FontInfo>();
+			foreach (var c in s_Candidates)
+			{
+				var path = c.Skip(1).Select(n => files.TryGetValue(n, out var p) ? p : null).FirstOrDefault(p => p != null);
+				if (path == null)
+					continue;
+				try
+				{
+					var font = FontParser.FromFile(path, false, null);
+					res[c[0]] = new FontInfo
+					{
+						FontName = c[0],
+						Font = font,
+						FontTables = font.CreateFontTables(TableTag.hmtx, TableTag.vmtx, TableTag.cmap, TableTag.post),
+					};
+				}
+				catch (Exception)
+				{
+					// An unreadable font file leaves this standard font out.
+				}
+			}
+			return res;
 		}
 	}
 }

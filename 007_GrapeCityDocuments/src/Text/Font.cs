@@ -250,7 +250,7 @@ namespace GrapeCity.Documents.Text
 			switch (tag)
 			{
 				case TableTag.BASE: return new BaselineTable(t);
-				case TableTag.CFF: return new CffTable(U.ReadBytes(t, len));
+				case TableTag.CFF: return new CffTable(t) { FontData = U.ReadBytes(t, len) };
 				case TableTag.CFF2: return new Cff2Table(t);
 				case TableTag.COLR: return new ColorTable(t);
 				case TableTag.GDEF: return new GdefTable(t, numGlyphs);
@@ -345,7 +345,7 @@ namespace GrapeCity.Documents.Text
 
 		public int NumberOfHMetrics => _hhea?.NumberOfHMetrics ?? 0;
 
-		public int NumOfLongVMetrics => _vhea?.NumOfLongVerMetrics ?? 0;
+		public int NumOfLongVMetrics => _vhea?.NumOfLongVMetrics ?? 0;
 
 		public short HorizontalAscender => _hhea?.Ascender ?? 0;
 

@@ -277,7 +277,7 @@ namespace GrapeCity.Documents.Text
 
 		#region ** bitmap metrics
 
-		public struct SmallGlyphMetrics
+		public class SmallGlyphMetrics
 		{
 			public byte Height, Width;
 			public sbyte BearingX, BearingY;
@@ -302,7 +302,7 @@ namespace GrapeCity.Documents.Text
 			}
 		}
 
-		public struct BigGlyphMetrics
+		public class BigGlyphMetrics
 		{
 			public byte Height, Width;
 			public sbyte HoriBearingX, HoriBearingY;

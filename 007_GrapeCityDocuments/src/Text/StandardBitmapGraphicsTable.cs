@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Text
                 {
                     _dupeGlyphID = BE.ReadUSHORT(p + 8);
                 }
-                else if (_graphicType != SbixTag.none)
+                else if (_graphicType != SbixTag.Unknown)
                 {
                     _graphicData = U.ReadBytes(p + 8, dataLength);
                 }

@@ -3,7 +3,7 @@ using System;
 namespace C1.Win.FlexGrid
 {
     /// <summary>
-    /// Specifies how an image is placed in a cell (the older name of AlignImageEnum).
+    /// Specifies how a background image is placed in a cell; its values match AlignImageEnum.
     /// </summary>
     public enum ImageAlignEnum
     {
@@ -16,6 +16,7 @@ namespace C1.Win.FlexGrid
         RightTop,
         RightCenter,
         RightBottom,
+        Scale,
         Stretch,
         Tile,
         Hide,

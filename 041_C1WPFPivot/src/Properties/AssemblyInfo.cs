@@ -1,6 +1,8 @@
-using System.Windows;
-using System.Windows.Markup;
+using System.Runtime.CompilerServices;
 
-[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+#if NETFRAMEWORK
+[assembly: System.Windows.ThemeInfo(System.Windows.ResourceDictionaryLocation.None, System.Windows.ResourceDictionaryLocation.SourceAssembly)]
 // The panel's field template (FlexPivotPanel.GetDefaultItemsTemplate) names this assembly's types under this namespace.
-[assembly: XmlnsDefinition("http://schemas.veltenor.com/winfx/2006/xaml", "C1.WPF.Pivot")]
+[assembly: System.Windows.Markup.XmlnsDefinition("http://schemas.veltenor.com/winfx/2006/xaml", "C1.WPF.Pivot")]
+#endif
+[assembly: InternalsVisibleTo("C1.WPF.Pivot.Tests")]

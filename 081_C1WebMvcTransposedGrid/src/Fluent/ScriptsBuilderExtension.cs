@@ -1,4 +1,5 @@
 using C1.Web.Mvc.Fluent;
+using C1.Web.Mvc.TransposedGrid.WebResources;
 
 namespace C1.Web.Mvc.TransposedGrid.Fluent
 {

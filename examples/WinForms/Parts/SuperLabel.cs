@@ -26,7 +26,7 @@ namespace Examples
 			panel.Children.Add(new TextElement("An element tree: "));
 			panel.Children.Add(new ButtonElement(new Style { BorderColor = Color.Gray, Border = new Thickness(1), Padding = new Thickness(4) }, "a button"));
 			var view = new XView { Dock = DockStyle.Fill, Element = panel };
-			var scroll = new C1ScrollBar(true) { Dock = DockStyle.Right, Maximum = 100, LargeChange = 10 };
+			var scroll = new C1ScrollBar(true) { Dock = DockStyle.Right, Width = 17, Maximum = 100, LargeChange = 10 };
 			scroll.ValueChanged += (s, e) => Console.WriteLine("scroll value: " + scroll.Value);
 			var html = new HtmlRenderer();
 			html.Layout("<p>Rendered <b>HTML</b></p>", form.Font, Brushes.Black, 200);

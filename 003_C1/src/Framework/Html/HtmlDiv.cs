@@ -9,6 +9,7 @@ namespace C1.Framework.Html
 	public class HtmlDiv : ParagraphElement
 	{
 		private static readonly string[] _defaultInlineAtts = new[] { "align", "dir", "bgcolor" };
+		private static readonly string[] _tableParts = new[] { "caption", "thead", "tbody", "tfoot", "tr", "td", "th" };
 
 		/// <summary>The tags that start a block.</summary>
 		internal static string[] _tags = new[]
@@ -94,10 +95,11 @@ namespace C1.Framework.Html
 
 		/// <summary>
 		/// Gets whether a block of the given tag may stand inside this one; when not, this block ends there.
+		/// The parts of a table (rows, cells, caption) stand only in their table, which places them itself.
 		/// </summary>
 		public virtual bool CanNestDiv(string nestedDivTag)
 		{
-			return true;
+			return Array.IndexOf(_tableParts, nestedDivTag) < 0;
 		}
 
 		/// <summary>

@@ -1,3 +1,4 @@
+using GrapeCity.Documents.Pdf.Spec;
 // ReSharper disable once CheckNamespace
 namespace GrapeCity.Documents.Pdf.Actions
 {

@@ -1,3 +1,4 @@
+using GrapeCity.Documents.Pdf.Spec;
 using System;
 
 // ReSharper disable once CheckNamespace

@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             // Read replaces the environment-based name with the value of T, even when T is absent.
             _userName = pdh.GetString("T");
             _richText = pdh.GetString("RC");
-            _creationDate = pdh.GetDateTime("CreationDate");
+            _creationDate = pdh.GetDateTime("CreationDate", null);
             _referenceAnnotation = pdh.GetObject<MarkupAnnotation, AnnotationBase, IPdfDictHolder>(doc, "IRT", AnnotationBase.Parser.Instance);
             // Any RT name other than Group counts as Reply. When RT is absent, the reference type
             // is left unchanged.

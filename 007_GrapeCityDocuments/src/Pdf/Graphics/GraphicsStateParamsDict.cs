@@ -130,7 +130,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
       // and leaves _font null.
       if (pdh.TryGetArray("Font", out arr))
       {
-        if (arr.Value.Count == 2 && arr.TryGetRef(0, out var f) && arr.TryGetFloat(1, out var g))
+        if (arr.Value.Count == 2 && arr.TryGetRef(0, out var f) && arr.TryGetFloat(1, out float g))
         {
           _font = new FontDef(Text.Font.Parser.Instance.Parse<Text.Font>(doc.Parser, f), g);
         }

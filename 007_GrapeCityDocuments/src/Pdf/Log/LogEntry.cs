@@ -12,6 +12,10 @@ namespace GrapeCity.Documents.Pdf.Log
 			_message = message;
 		}
 
+		public LogEntry(LogEntrySeverity severity, string format, params object[] args) : this(severity, string.Format(format, args))
+		{
+		}
+
 		override public string Message { get { return _message; } }
 	}
 }

@@ -133,7 +133,7 @@ namespace GrapeCity.Documents.Pdf.Renderer
                 if (pattern == null)
                     return;
                 // A coloured pattern carries its own colours, so no underlying colour is passed.
-                pattern.FillPath(this, graphicsPath, underlyingColor: null);
+                pattern.FillPath(this, graphicsPath, c: null);
             }
             else
             {
@@ -166,7 +166,7 @@ namespace GrapeCity.Documents.Pdf.Renderer
             bool needsRestoaring = false;
             Matrix3x2 savedTransform = Graphics.GetTransform();
 
-            using (var graphicsPath = CreateGraphicsPath(Graphics, m_CurrentPath, fillRule.HasValue ? fillRule.Value : FillRule.NonZeroWindingNumber))
+            using (var graphicsPath = CreateGraphicsPath(Graphics, m_CurrentPath, fillRule.HasValue ? fillRule.Value : FillRule.Nonzero))
             {
                 if (fillRule.HasValue)
                 {

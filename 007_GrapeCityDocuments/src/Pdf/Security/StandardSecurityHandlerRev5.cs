@@ -206,7 +206,7 @@ internal class StandardSecurityHandlerRev5 : StandardSecurityHandlerRev4
 		}
 		if (GrapeCity.Documents.Common.Util.AreBytesEqual(array2, 0, m_OwnerKey, 0, 32))
 		{
-			m_AccessType = AccessType.Owner;
+			m_AccessType = GrapeCity.Documents.Pdf.Security.AccessType.Owner;
 			byte[] array3;
 			using (SHA256 sHA2 = SHA256.Create())
 			{
@@ -236,7 +236,7 @@ internal class StandardSecurityHandlerRev5 : StandardSecurityHandlerRev4
 			}
 			if (GrapeCity.Documents.Common.Util.AreBytesEqual(array2, 0, m_UserKey, 0, 32))
 			{
-				m_AccessType = AccessType.User;
+				m_AccessType = GrapeCity.Documents.Pdf.Security.AccessType.User;
 				byte[] array4;
 				using (SHA256 sHA4 = SHA256.Create())
 				{
@@ -254,7 +254,7 @@ internal class StandardSecurityHandlerRev5 : StandardSecurityHandlerRev4
 			else
 			{
 				// AccessType is set before throwing so callers can see the failed attempt.
-				m_AccessType = AccessType.InvalidPassword;
+				m_AccessType = GrapeCity.Documents.Pdf.Security.AccessType.InvalidPassword;
 				throw new PdfPasswordException();
 			}
 		}

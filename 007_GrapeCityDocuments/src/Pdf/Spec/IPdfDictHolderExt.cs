@@ -867,6 +867,12 @@ namespace GrapeCity.Documents.Pdf.Spec
         /// The property value should be a PDF Name (not a string).
         /// </summary>
         [Pure]
+        public static PdfEnum<TEnum>? GetPdfEnum<TEnum>(this IPdfDictHolder pdh, string key) where TEnum : struct
+        {
+            return TryGetPdfEnum<TEnum>(pdh, key, out var value) ? value : (PdfEnum<TEnum>?)null;
+        }
+
+        [Pure]
         public static bool TryGetPdfEnum<TEnum>(this IPdfDictHolder pdh, string key, out PdfEnum<TEnum> value) where TEnum : struct
         {
             if (!TryGetName(pdh, key, out var name))

@@ -17,6 +17,14 @@ namespace GrapeCity.Documents.Pdf.Spec
 		{
 		}
 
+		/// <summary>
+		/// A rectangle as [left top right bottom].
+		/// </summary>
+		public PdfArray(System.Drawing.RectangleF rect)
+			: base(new object[] { rect.Left, rect.Top, rect.Right, rect.Bottom })
+		{
+		}
+
 		PdfArray IPdfArrayHolder.Value => this;
 
 		PdfObjID IPdfArrayHolder.ObjID => PdfObjID.Empty;

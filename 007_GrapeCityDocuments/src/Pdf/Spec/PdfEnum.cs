@@ -12,6 +12,11 @@ namespace GrapeCity.Documents.Pdf.Spec
 			Value = value;
 		}
 
+		public static implicit operator TEnum(PdfEnum<TEnum> e)
+		{
+			return e.Value;
+		}
+
 		public override string ToString()
 		{
 			return Value.ToString();

@@ -17,6 +17,8 @@ namespace GrapeCity.Documents.Pdf.Spec
 		/// <summary>
 		/// Reads the referenced object, false when the reference points at nothing.
 		/// </summary>
+		public GrapeCity.Documents.Pdf.Parser.PdfParser Parser => Doc?.Parser;
+
 		public bool TryGetReferencedObj(out PdfObject obj)
 		{
 			obj = Doc?.Parser?.ReadPdfObject(RefID);

@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Pdf.Structure
     {
         public ClassMapDictionary(StructTreeRoot owner)
         {
-            Owner = owner;
+            base.Owner = owner;
         }
 
         /// <summary>

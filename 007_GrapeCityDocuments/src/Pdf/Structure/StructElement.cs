@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Pdf.Structure
         private bool Read(DrasaRia doc, IPdfDictHolder pdh)
         {
             _type = pdh.GetName("S", null!);
-            _id = pdh.GetPdfString("ID");
+            _id = pdh.GetPdfString("ID", null);
             if (pdh.TryGetRef("Pg", out var r))
             {
                 // The page object may not be loaded yet, so the assignment is deferred until the

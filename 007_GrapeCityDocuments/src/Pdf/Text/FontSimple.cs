@@ -1,3 +1,4 @@
+using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Common;
 using GrapeCity.Documents.Pdf.Log;
 using GrapeCity.Documents.Pdf.Parser;

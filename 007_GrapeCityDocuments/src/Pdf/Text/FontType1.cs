@@ -1,3 +1,4 @@
+using GrapeCity.Documents.Pdf.Graphics;
 using System;
 using GrapeCity.Documents.Text;
 using GrapeCity.Documents.Pdf.Renderer;

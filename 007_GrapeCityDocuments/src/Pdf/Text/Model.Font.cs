@@ -328,7 +328,7 @@ namespace GrapeCity.Documents.Pdf.Text
 
 			protected abstract Font.CharInfo CreateCharInfo(uint pdfCode);
 
-			public Font.CharInfo GetCharInfo(uint pdfCode, int pdfCodeLength)
+			public Font.CharInfo GetCharInfo(uint pdfCode, int nOrdinal)
 			{
 				Font.CharInfo ci;
 				// Char info is cached by code alone, so the length stored on first use is the one
@@ -336,7 +336,7 @@ namespace GrapeCity.Documents.Pdf.Text
 				if (this._chars.TryGetValue(pdfCode, out ci)) return ci;
 
 				ci = this.CreateCharInfo(pdfCode);
-				ci.PdfCodeLength = pdfCodeLength;
+				ci.PdfCodeLength = nOrdinal;
 
 				this._chars.Add(pdfCode, ci);
 

@@ -27,8 +27,7 @@ namespace GrapeCity.Documents.Pdf.Util
 
 		internal static PathEx CreatePath(C1Graphics g)
 		{
-			var path = new PathEx(g.CreatePath());
-			return path;
+			return g.CreatePath();
 		}
 
 		/// <summary>
@@ -471,13 +470,13 @@ namespace GrapeCity.Documents.Pdf.Util
 			// Each axis is scaled only when the mode asks for it. With AlwaysScale, bounds of
 			// 100x50 and an image of 200x50, the factors are 0.5 and 1; proportional uses 0.5 for
 			// both and gives 100x25.
-			if (imageScale.Mode == ImageScaleMode.AlwaysScale || (imageSize.Width < bounds.Width && imageScale.Mode == ImageScaleMode.Smaller) || (imageSize.Width > bounds.Width && imageScale.Mode == ImageScaleMode.Bigger))
+			if (imageScale.Mode == ImageScaleMode.Always || (imageSize.Width < bounds.Width && imageScale.Mode == ImageScaleMode.Smaller) || (imageSize.Width > bounds.Width && imageScale.Mode == ImageScaleMode.Bigger))
 			{
 				num = bounds.Width / imageSize.Width;
 			}
 
 			float num2 = 1f;
-			if (imageScale.Mode == ImageScaleMode.AlwaysScale || (imageSize.Height < bounds.Height && imageScale.Mode == ImageScaleMode.Smaller) || (imageSize.Height > bounds.Height && imageScale.Mode == ImageScaleMode.Bigger))
+			if (imageScale.Mode == ImageScaleMode.Always || (imageSize.Height < bounds.Height && imageScale.Mode == ImageScaleMode.Smaller) || (imageSize.Height > bounds.Height && imageScale.Mode == ImageScaleMode.Bigger))
 			{
 				num2 = bounds.Height / imageSize.Height;
 			}

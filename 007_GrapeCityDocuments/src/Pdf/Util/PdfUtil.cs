@@ -249,7 +249,7 @@ namespace GrapeCity.Documents.Pdf.Util
             {
                 PdfContentStreamWriter cw = new PdfContentStreamWriter(null, wr, null, false);
                 col.Write(cw, null, strokeColor);
-                return Encoding.ASCII.GetString(wr.ToArray());
+                return System.Text.Encoding.ASCII.GetString(wr.ToArray());
             }
         }
 
@@ -362,7 +362,7 @@ namespace GrapeCity.Documents.Pdf.Util
             Matrix3x2 rotationMatrix = Matrix3x2.CreateRotation(angleRadians);
 
             // Transform and return point
-            System.Drawing.PointF transformedPoint = Extensions.Transform(rotationMatrix, x, y);
+            System.Drawing.PointF transformedPoint = GrapeCity.Documents.Drawing.Extensions.Transform(rotationMatrix, x, y);
             transformedPoint.X += center.X;
             transformedPoint.Y += center.Y;
             return transformedPoint;

@@ -121,7 +121,7 @@ namespace GrapeCity.Documents.Pdf.Writer
         public void OpSetLineDashPattern(float dashPhase, float[] dashPattern)
         {
             // A null pattern writes an empty array, which is the solid line.
-            if (CurrentGraphicsState.LineDashPhase == dashPhase && Util.AreListsEqual(CurrentGraphicsState.LineDashPattern, dashPattern))
+            if (CurrentGraphicsState.LineDashPhase == dashPhase && GrapeCity.Documents.Common.Util.AreListsEqual(CurrentGraphicsState.LineDashPattern, dashPattern))
             {
                 return;
             }
@@ -372,7 +372,7 @@ namespace GrapeCity.Documents.Pdf.Writer
             }
 
             m_Stream.WriteByte((byte)ch);
-            Util.CopyStream(stream, m_Stream, false);
+            GrapeCity.Documents.Common.Util.CopyStream(stream, m_Stream, false);
             // The last byte is read back to decide whether the next token needs a separator; this
             // needs a seekable stream.
             stream.Seek(-1, SeekOrigin.End);
@@ -551,7 +551,7 @@ namespace GrapeCity.Documents.Pdf.Writer
                 Write(rectangleF);
                 return;
             }
-            else if (Util.TryAsNumber(v, out double number))
+            else if (GrapeCity.Documents.Common.Util.TryAsNumber(v, out double number))
             {
                 Write(number);
                 return;
@@ -642,7 +642,7 @@ namespace GrapeCity.Documents.Pdf.Writer
                 AddDictEntry(key, rectangleF);
                 return;
             }
-            else if (Util.TryAsNumber(v, out double d))
+            else if (GrapeCity.Documents.Common.Util.TryAsNumber(v, out double d))
             {
                 AddDictEntry(key, d);
                 return;

@@ -21,7 +21,7 @@ namespace C1.Win.Input
 
         internal static TimeSpan AdjustOffsetForDaylightTime(DateTime value, TimeSpan gmtOffset, DaylightTimeAdjustment daylightTimeAdjustment, Calendar calendar)
         {
-            if (daylightTimeAdjustment != DaylightTimeAdjustment.None)
+            if (daylightTimeAdjustment != DaylightTimeAdjustment.NoAdjustments)
             {
                 var year = DateTimeCultureHelper.GetYear(value, calendar);
                 // The rule is picked by calendar year. Its start year is excluded and its end year

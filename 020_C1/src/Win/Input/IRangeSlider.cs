@@ -1,5 +1,4 @@
 using C1.Framework;
-using C1.Win.Input.Licensing;
 using C1.Win.Input.Styles;
 using System;
 using System.Drawing.Drawing2D;

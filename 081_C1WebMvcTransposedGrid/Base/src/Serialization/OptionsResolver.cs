@@ -9,9 +9,8 @@ using Newtonsoft.Json.Serialization;
 namespace C1.Web.Mvc.Serialization
 {
     /// <summary>
-    /// Writes a control's options for its client: the controls' own properties in camel case,
-    /// without those hidden from editors (unless marked <see cref="JsonAttribute"/>), nulls and
-    /// default values; the bound items as they are.
+    /// Writes a control's options for its client: its properties in camel case, without those
+    /// hidden from editors (unless marked <see cref="JsonAttribute"/>), nulls and default values.
     /// </summary>
     internal sealed class OptionsResolver : DefaultContractResolver
     {
@@ -26,11 +25,6 @@ namespace C1.Web.Mvc.Serialization
         protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
         {
             var property = base.CreateProperty(member, memberSerialization);
-            if (!(member.DeclaringType.Namespace ?? "").StartsWith("C1.Web.Mvc"))
-            {
-                property.DefaultValueHandling = DefaultValueHandling.Include;
-                return property;
-            }
             property.PropertyName = char.ToLowerInvariant(property.PropertyName[0]) + property.PropertyName.Substring(1);
             var json = member.GetCustomAttribute<JsonAttribute>();
             var browsable = member.GetCustomAttribute<EditorBrowsableAttribute>();

@@ -179,7 +179,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             {
                 Color another = obj as Color;
                 return another != null && this.m_ColorSpace == another.m_ColorSpace &&
-                       Util.AreListsEqual(ColorComponents, another.ColorComponents);
+                       GrapeCity.Documents.Common.Util.AreListsEqual(ColorComponents, another.ColorComponents);
             }
 
             public override int GetHashCode()

@@ -17,6 +17,11 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         PdfIndirectSerializableObject, IXObject, IPdfImageEx, IContentItem
     {
         protected int? m_StructParent;
+
+        /// <summary>
+        /// Stored images are never inline (inline images are PdfInlineImage, which is not a PdfImageBase).
+        /// </summary>
+        internal bool IsInlineImage => false;
         protected AssociatedFiles m_AssociatedFiles;
 
         public abstract GcBitmap GetRenderImage(Color currentUnmaskedColor, Color maskedColor, out bool disposeImage);

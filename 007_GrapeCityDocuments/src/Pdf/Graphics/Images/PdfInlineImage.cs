@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             }
             w.WriteName("I"); w.WriteObject(_interpolate); w.WriteCRLF();
             // The filter name comes from the enum name, so it must match the filter's PDF name.
-            if (_imageFormat != ImageFilterType.Unknown)
+            if (_imageFormat != ImageFilterType.Raw)
             {
                 w.WriteName("F"); w.WriteName(_imageFormat.ToString()); w.WriteCRLF();
                 if (_imageDecodeParams != null && _imageDecodeParams.Value.Count > 0)

@@ -246,7 +246,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.TextMap
 		#region FindText
 		public void FindText(FindTextParams tp, FindTextCallback callback)
 		{
-			var instances = Util.FindTextInstances(tp.Text, Text, 0, Text.Length, int.MaxValue, wholeString: true, matchCase:tp.MatchCase, wholeWord:tp.WholeWord);
+			var instances = GrapeCity.Documents.Common.Util.FindTextInstances(tp.Text, Text, 0, Text.Length, int.MaxValue, forward: true, matchCase: tp.MatchCase, word: tp.WholeWord);
 			if (instances != null && instances.Count > 0)
 			{
 				for (int i = 0; i < instances.Count; i++)
@@ -263,7 +263,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.TextMap
 					GetSelection(startLN, startCN, endLN, endCN, out range, out text);
 					string nearText;
 					int nearStart;
-					Util.GetNearText(Text, start, tp.Text.Length, out nearText, out nearStart);
+					GrapeCity.Documents.Common.Util.GetNearText(Text, start, tp.Text.Length, out nearText, out nearStart);
 				var bounds = new Quadrilateral[range.Count];
                     for (int j = 0; j < bounds.Length; j++)
                     {

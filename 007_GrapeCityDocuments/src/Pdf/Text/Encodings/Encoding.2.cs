@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Pdf.Text.Encodings
 	/// </summary>
 	internal abstract class Encoding : IPdfIndirectSerializableObject
 	{
-		private static readonly Dictionary<string, char> s_GlyphNameToUnicode;
+		private static readonly Dictionary<string, char> s_GlyphNameToUnicode = GlyphList.Create();
 
 		public string[] CodeToGlyphName;
 

@@ -18,6 +18,7 @@ using C1.Win.Input.Utils;
 namespace C1.Win.Input.Base
 {
     using Util = C1.Win.Input.Utils.Util;
+    using Strings = C1.Win.Input.Localization.Strings;
 
     /// <summary>
     /// This base type owns an inner TextBox supplied by the view and forwards its events and
@@ -2111,7 +2112,7 @@ namespace C1.Win.Input.Base
                     break;
                 }
             }
-            if (Multiline && InitialSelection != C1.Win.Input.InitialSelection.Undefined)
+            if (Multiline)
             {
                 ScrollToCaret();
             }

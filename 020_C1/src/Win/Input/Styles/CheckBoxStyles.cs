@@ -1,5 +1,4 @@
 using C1.Win.Themes;
-using C1.Win.Themes.Theming;
 using C1.Win.Input.Localization;
 using C1.Win.Input.Theming;
 

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using C1.Win.Input.Localization;
 using C1.Win.Themes;
-using C1.Win.Theming;
 
 namespace C1.Win.Input.Styles
 {

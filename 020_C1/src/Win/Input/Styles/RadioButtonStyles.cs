@@ -2,7 +2,6 @@ using C1.Framework;
 using C1.Win.Input.Localization;
 using C1.Win.Input.Theming;
 using C1.Win.Themes;
-using C1.Win.Theming;
 
 namespace C1.Win.Input.Styles
 {

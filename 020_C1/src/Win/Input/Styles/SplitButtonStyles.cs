@@ -10,7 +10,6 @@ namespace C1.Win.Input.Styles
     using C1.Framework;
     using C1.Win.Input.Theming;
     using C1.Win.Themes;
-    using C1.Win.Themes.Presentation;
     using System.Reflection;
     using C1.Win.Input.Localization;
 

@@ -204,7 +204,7 @@ namespace C1.Win.Input.Theming
             style.BackColor = SystemColors.ScrollBar;
             style.BorderColor = SystemColors.ActiveBorder;
 
-            DropDownStyle dropDown = theme.DropDown;
+            Styles.DropDownStyle dropDown = theme.DropDown;
 
             // The drop-down panel uses menu colours with a border of 1.
             dropDown.BackColor = SystemColors.Menu;

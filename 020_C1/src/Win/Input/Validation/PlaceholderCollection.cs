@@ -8,6 +8,8 @@ using C1.Win.Input.Localization;
 
 namespace C1.Win.Input.Validation
 {
+    using Strings = C1.Win.Input.Localization.Strings;
+
     [ListBindable(false)]
     public class PlaceholderCollection : ObservableCollection<CustomPlaceholder>
     {

@@ -20,7 +20,7 @@ namespace C1.Win.Input.View
         public void SetCheckState(CheckState checkState)
         {
             // Any state other than Unchecked or Indeterminate shows the Checked glyph.
-            C1PathIcon icon = Utils.Glyphs.Checked;
+            C1Icon icon = Utils.Glyphs.Checked;
             if (checkState == CheckState.Unchecked)
             {
                 icon = Utils.Glyphs.Unchecked;

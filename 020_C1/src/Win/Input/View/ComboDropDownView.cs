@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using C1.Win.Input.Enums;
 using C1.Win.Input.Utils;
 using C1.Win.Themes;
 using C1.Framework;

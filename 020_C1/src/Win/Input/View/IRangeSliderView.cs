@@ -1,6 +1,5 @@
 using System;
 using C1.Win.Input.GrapeCity.Framework.Input;
-using C1.Win.Input.ViewInterface;
 
 namespace C1.Win.Input.View
 {

@@ -2,7 +2,6 @@ using System;
 using Rectangle = System.Drawing.Rectangle;
 using GraphicsPath = System.Drawing.Drawing2D.GraphicsPath;
 using Size = System.Drawing.Size;
-using C1.Win.Input.ViewInterface;
 
 namespace C1.Win.Input.View
 {

@@ -61,7 +61,7 @@ namespace C1.Win.Input.View
 		{
 			get
 			{
-				return !Util.IsObjectDbNull(Holder.DataSource);
+				return !Utils.Util.IsObjectDbNull(Holder.DataSource);
 			}
 		}
 		/// <summary>

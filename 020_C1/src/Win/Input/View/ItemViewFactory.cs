@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using C1.Framework;
-using C1.Win.Input.Enums;
 
 namespace C1.Win.Input.View
 {
@@ -55,8 +54,8 @@ namespace C1.Win.Input.View
           IComboBoxItemView itemView;
           switch (_cachedItemMode)
           {
-            case ComboBoxItemMode.HtmlText:
-            case ComboBoxItemMode.Rich:
+            case ComboBoxItemMode.Html:
+            case ComboBoxItemMode.HtmlPattern:
               itemView = new ComboBoxHtmlItemView(item, _combobox, _combobox.IsRtl);
               break;
             default:

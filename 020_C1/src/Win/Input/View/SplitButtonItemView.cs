@@ -220,7 +220,7 @@ namespace C1.Win.Input.View
             bool newIsHot = IsHot;
             // HotChanged is raised only when the hot flag itself flips; changes to pressed or
             // other flags do not raise it.
-            bool oldIsHot = (oldFlags & ElementFlags.IsHot) == ElementFlags.IsHot;
+            bool oldIsHot = (oldFlags & ElementFlags.Hot) == ElementFlags.Hot;
             if (newIsHot != oldIsHot)
             {
                 OnHotChanged();

@@ -1,6 +1,5 @@
 using C1.Framework;
 using System.Drawing;
-using C1.Restyle;
 using C1.Win.Input.DropDownForm;
 using DockStyle = System.Windows.Forms.DockStyle;
 using System.Diagnostics.CodeAnalysis;

@@ -1,6 +1,26 @@
+using System.Drawing;
+
 namespace C1.Win.Document.Util
 {
-	public partial struct C1TextFormat2
+	/// <summary>
+	/// The font, size and colours of a run of text in a <see cref="C1TextLayout"/>.
+	/// </summary>
+	internal struct C1TextFormat2
 	{
+		public C1TextFormat2(C1TextFormat2 source)
+		{
+			this = source;
+		}
+
+		public IC1FontFaceProvider Font { get; set; }
+
+		/// <summary>
+		/// The size in points.
+		/// </summary>
+		public float FontSize { get; set; }
+
+		public Color ForeColor { get; set; }
+
+		public Color BackColor { get; set; }
 	}
 }

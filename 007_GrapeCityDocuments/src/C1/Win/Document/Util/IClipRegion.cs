@@ -1,6 +1,9 @@
 namespace C1.Win.Document.Util
 {
-	public interface IClipRegion : System.IDisposable
+	/// <summary>
+	/// A clip area made by <see cref="C1Graphics"/>; disposing it releases the area.
+	/// </summary>
+	internal interface IClipRegion : System.IDisposable
 	{
 	}
 }

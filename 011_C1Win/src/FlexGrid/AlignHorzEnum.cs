@@ -1,0 +1,16 @@
+using System;
+
+namespace C1.Win.FlexGrid
+{
+    /// <summary>
+    /// Specifies the horizontal alignment of cell contents.
+    /// </summary>
+    public enum AlignHorzEnum
+    {
+        Near,
+        Center,
+        Far,
+        Justify,
+        General
+    }
+}

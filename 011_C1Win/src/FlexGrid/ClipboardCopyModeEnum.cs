@@ -1,0 +1,16 @@
+using System;
+
+namespace C1.Win.FlexGrid
+{
+    /// <summary>
+    /// Specifies which parts of the grid are copied to the clipboard.
+    /// </summary>
+    public enum ClipboardCopyModeEnum
+    {
+        Disabled,
+        DataOnly,
+        DataAndColumnHeaders,
+        DataAndRowHeaders,
+        DataAndAllHeaders
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace C1.Win.FlexGrid
+{
+    /// <summary>
+    /// Specifies how the grid takes drops.
+    /// </summary>
+    public enum DropModeEnum
+    {
+        None,
+        Manual
+    }
+}

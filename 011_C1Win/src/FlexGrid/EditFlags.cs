@@ -1,0 +1,15 @@
+using System;
+
+namespace C1.Win.FlexGrid
+{
+    /// <summary>
+    /// Specifies how cells start editing.
+    /// </summary>
+    [Flags]
+    public enum EditFlags
+    {
+        None = 0,
+        EditOnRequest = 1,
+        All = EditOnRequest
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace C1.Win.FlexGrid
+{
+    /// <summary>
+    /// The state of the grid's mouse handler.
+    /// </summary>
+    public enum MouseStateEnum
+    {
+        None,
+        Select,
+        Resize,
+        Drag,
+        Freeze
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace C1.Win.FlexGrid
+{
+    /// <summary>
+    /// Specifies when row details are shown.
+    /// </summary>
+    public enum RowDetailsVisibilityMode
+    {
+        Collapsed,
+        VisibleWhenSelected,
+        Visible
+    }
+}

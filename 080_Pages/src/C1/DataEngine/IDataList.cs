@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+namespace C1.DataEngine
+{
+    /// <summary>
+    /// The rows of a table or query, each an array of values in the order of <see cref="Columns"/>.
+    /// </summary>
+    public interface IDataList
+    {
+        List<Column> Columns { get; }
+
+        List<object[]> Rows { get; }
+    }
+}

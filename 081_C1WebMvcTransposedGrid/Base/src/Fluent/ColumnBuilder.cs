@@ -1,0 +1,15 @@
+namespace C1.Web.Mvc.Fluent
+{
+    /// <summary>
+    /// Configures a <see cref="Column"/>.
+    /// </summary>
+    public class ColumnBuilder : ColumnBaseBuilder<Column, ColumnBuilder>
+    {
+        /// <summary>
+        /// Creates the builder of the column.
+        /// </summary>
+        public ColumnBuilder(Column column) : base(column)
+        {
+        }
+    }
+}

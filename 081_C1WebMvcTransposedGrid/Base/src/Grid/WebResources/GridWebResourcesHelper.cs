@@ -1,0 +1,13 @@
+namespace C1.Web.Mvc.Grid.WebResources
+{
+    /// <summary>
+    /// The names of the grid's client resources.
+    /// </summary>
+    internal static class GridWebResourcesHelper
+    {
+        /// <summary>
+        /// The grid's client script, which the grid controls build on.
+        /// </summary>
+        public const string Grid = "C1.Web.Mvc.Client.Grid";
+    }
+}

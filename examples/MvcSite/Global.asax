@@ -1,0 +1,1 @@
+<%@ Application Inherits="MvcSite.MvcApplication" Language="C#" %>
