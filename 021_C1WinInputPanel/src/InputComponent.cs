@@ -184,11 +184,6 @@ namespace C1.Win.InputPanel
 			}
 		}
 
-		internal virtual bool UsePreferredHeight
-		{
-			get { return true; }
-		}
-
 		/// <summary>Gets the items this item owns; null when it owns none.</summary>
 		internal virtual InputComponentCollection GetComponents()
 		{

@@ -35,10 +35,5 @@ namespace C1.Win.InputPanel
 				XInputElement.SetDirty(true);
 			}
 		}
-
-		internal override bool UsePreferredHeight
-		{
-			get { return false; }
-		}
 	}
 }

@@ -62,11 +62,6 @@ namespace C1.Win.InputPanel
 			}
 		}
 
-		internal override bool UsePreferredHeight
-		{
-			get { return false; }
-		}
-
 		internal override void SetControlReadOnly(bool readOnly)
 		{
 		}

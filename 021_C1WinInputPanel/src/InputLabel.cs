@@ -11,10 +11,5 @@ namespace C1.Win.InputPanel
 		{
 			return new Label { AutoSize = false, TextAlign = System.Drawing.ContentAlignment.MiddleLeft, Height = 23 };
 		}
-
-		internal override bool UsePreferredHeight
-		{
-			get { return false; }
-		}
 	}
 }

@@ -28,10 +28,5 @@ namespace C1.Win.InputPanel
 			get { return Bar.Value; }
 			set { Bar.Value = value is DBNull || value == null ? Bar.Minimum : Math.Max(Bar.Minimum, Math.Min(Bar.Maximum, Convert.ToInt32(value, CultureInfo))); }
 		}
-
-		internal override bool UsePreferredHeight
-		{
-			get { return false; }
-		}
 	}
 }

@@ -18,10 +18,5 @@ namespace C1.Win.InputPanel
 		{
 			return new Label { AutoSize = false, Height = 2, BorderStyle = BorderStyle.Fixed3D };
 		}
-
-		internal override bool UsePreferredHeight
-		{
-			get { return false; }
-		}
 	}
 }

@@ -28,6 +28,14 @@ namespace C1.Win.InputPanel
 			_component.UpdateCultureInfo();
 		}
 
+		/// <summary>
+		/// The hosted control keeps its own font and colours; as a child of the panel it takes the
+		/// panel's unless the component sets its own.
+		/// </summary>
+		public override void ApplyStyle()
+		{
+		}
+
 		public override void Layout(System.Drawing.Graphics g)
 		{
 			if (IsDirty)
@@ -35,12 +43,11 @@ namespace C1.Win.InputPanel
 				var control = Control;
 				if (control != null)
 				{
+					var size = control.AutoSize ? control.PreferredSize : control.Size;
 					if (_component.Width > 0)
-						control.Width = _component.Width;
-					control.Height = control.PreferredSize.Height > 0 && _component.UsePreferredHeight ? control.PreferredSize.Height : control.Height;
-					if (control is Label && _component.Width <= 0)
-						control.Width = control.PreferredSize.Width;
-					SetSize(control.Size);
+						size.Width = _component.Width;
+					control.Size = size;
+					SetSize(size);
 				}
 				SetDirty(false);
 			}

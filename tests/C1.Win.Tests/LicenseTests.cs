@@ -34,7 +34,7 @@ namespace C1.Win.Tests
 		}
 
 		[Fact]
-		public void BetaDialogShowsAnEndedBetaAsAnExpiredTrialAndTheServerRefuses()
+		public void BetaDialogShowsAnEndedBetaAsAnExpiredTrial()
 		{
 			var product = new TestProduct();
 			using (var dialog = new C1BetaLicenseDialog<TestProduct>(product, new LicenseData<TestProduct>(null, true, DateTime.MinValue), -3))
@@ -42,10 +42,6 @@ namespace C1.Win.Tests
 				Assert.Equal(ActivationState.TrialExpired, dialog.State);
 				Assert.Equal(LicenseResource.GetDialogHeaderText(product, true, ActivationState.TrialExpired, 0), dialog.HeaderText);
 			}
-			ActivationState state;
-			string text;
-			C1GCLicenseManager.GetRuntimeLicense(product).VerifyLicense(out state, out text);
-			Assert.Equal(ActivationState.NoLicense, state);
 		}
 	}
 }

@@ -45,59 +45,63 @@ namespace C1.Framework
 		}
 
 		/// <summary>
-		/// Places the children: each docked child takes a strip of the remaining space at its edge,
-		/// the others fill what remains.
+		/// Places the children: each docked child, in the order they were added, takes a strip of the
+		/// remaining space at its edge; the children that fill share what remains.
 		/// </summary>
 		protected override void LayoutChildren(Graphics g)
 		{
 			Rectangle r = ContentBounds;
-			Size used = Size.Empty;
-			foreach (Element e in Children)
+			foreach (bool fill in new[] { false, true })
 			{
-				if (e == null || !e.Visible)
-					continue;
-				DockStyle dock = GetDock(e);
-				bool aw = e.AutoWidth, ah = e.AutoHeight;
-				if (dock == DockStyle.Top || dock == DockStyle.Bottom || dock == DockStyle.Fill)
-					e.Width = r.Width;
-				if (dock == DockStyle.Left || dock == DockStyle.Right || (dock == DockStyle.Fill && !AutoHeight))
-					e.Height = r.Height;
-				e.AutoWidth = aw && !(dock == DockStyle.Top || dock == DockStyle.Bottom || dock == DockStyle.Fill);
-				e.AutoHeight = ah && !(dock == DockStyle.Left || dock == DockStyle.Right || (dock == DockStyle.Fill && !AutoHeight));
-				e.Layout(g);
-				switch (dock)
+				foreach (Element e in Children)
 				{
-					case DockStyle.Top:
-						e.Location = r.Location;
-						r.Y += e.Height;
-						r.Height -= e.Height;
-						used.Height += e.Height;
-						break;
-					case DockStyle.Bottom:
-						e.Location = new Point(r.X, r.Bottom - e.Height);
-						r.Height -= e.Height;
-						used.Height += e.Height;
-						break;
-					case DockStyle.Left:
-						e.Location = r.Location;
-						r.X += e.Width;
-						r.Width -= e.Width;
-						used.Width += e.Width;
-						break;
-					case DockStyle.Right:
-						e.Location = new Point(r.Right - e.Width, r.Y);
-						r.Width -= e.Width;
-						used.Width += e.Width;
-						break;
-					default:
-						e.Location = r.Location;
-						used = new Size(used.Width + e.Width, used.Height + e.Height);
-						break;
+					if (e == null || !e.Visible || (GetDock(e) == DockStyle.Fill) != fill)
+						continue;
+					DockStyle dock = GetDock(e);
+					bool aw = e.AutoWidth, ah = e.AutoHeight;
+					bool fullWidth = dock == DockStyle.Top || dock == DockStyle.Bottom || (fill && !AutoWidth);
+					bool fullHeight = dock == DockStyle.Left || dock == DockStyle.Right || (fill && !AutoHeight);
+					if (fullWidth)
+						e.Width = r.Width;
+					if (fullHeight)
+						e.Height = r.Height;
+					e.AutoWidth = aw && !fullWidth;
+					e.AutoHeight = ah && !fullHeight;
+					e.Layout(g);
+					switch (dock)
+					{
+						case DockStyle.Top:
+							e.Location = r.Location;
+							r.Y += e.Height;
+							r.Height -= e.Height;
+							break;
+						case DockStyle.Bottom:
+							e.Location = new Point(r.X, r.Bottom - e.Height);
+							r.Height -= e.Height;
+							break;
+						case DockStyle.Left:
+							e.Location = r.Location;
+							r.X += e.Width;
+							r.Width -= e.Width;
+							break;
+						case DockStyle.Right:
+							e.Location = new Point(r.Right - e.Width, r.Y);
+							r.Width -= e.Width;
+							break;
+						default:
+							e.Location = r.Location;
+							break;
+					}
+					e.SetFlags(ElementFlags.AutoWidth, aw, false);
+					e.SetFlags(ElementFlags.AutoHeight, ah, false);
 				}
-				e.SetFlags(ElementFlags.AutoWidth, aw, false);
-				e.SetFlags(ElementFlags.AutoHeight, ah, false);
 			}
-			SizeToContent(g, false, used);
+			// An auto-sized panel takes the size of the box around its children.
+			Rectangle content = ContentBounds, box = new Rectangle(content.Location, Size.Empty);
+			foreach (Element e in Children)
+				if (e != null && e.Visible)
+					box = Rectangle.Union(box, e.Bounds);
+			SizeToContent(g, false, new Size(box.Right - content.X, box.Bottom - content.Y));
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace C1.Framework
 	/// A property left unset (null font or brush) is taken from the parent element.
 	/// </summary>
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class Style
+	public class Style : IDisposable
 	{
 		#region Fields
 
@@ -94,6 +94,20 @@ namespace C1.Framework
 			if (HotPressed != null) s.HotPressed = HotPressed.Clone();
 			if (Disabled != null) s.Disabled = Disabled.Clone();
 			return s;
+		}
+
+		/// <summary>
+		/// Releases the state styles and the dynamic values of the style; fonts and brushes may be shared
+		/// with other styles and stay.
+		/// </summary>
+		public void Dispose()
+		{
+			foreach (var state in new[] { Hot, Pressed, HotPressed, Disabled })
+				if (state != null && state != this)
+					state.Dispose();
+			Hot = Pressed = HotPressed = Disabled = null;
+			Owner = null;
+			FrozenDS = null;
 		}
 
 		#endregion

@@ -548,9 +548,8 @@ namespace GrapeCity.Documents.Pdf
             finally
             {
                 // The callbacks are cleared even on failure, so a later load never re-runs them.
-                // If Parser is null here, for example because the PdfParser constructor threw,
-                // this line raises NullReferenceException and it replaces the original exception.
-                Parser.ParsingFinishedCallbacks.Clear();
+                // Parser is null when the PdfParser constructor threw; the original error stands.
+                Parser?.ParsingFinishedCallbacks.Clear();
             }
         }
 

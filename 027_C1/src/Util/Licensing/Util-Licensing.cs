@@ -144,9 +144,9 @@ namespace C1.Util.Licensing
 									continue;
 								}
 								int publicKeyTokenIndex = assemblyName.LastIndexOf("PublicKeyToken=", StringComparison.OrdinalIgnoreCase);
-								// Compares only the tail from "PublicKeyToken=" onward. If a
-								// caller has no token, the index is -1 and Substring throws.
-								string shortAssemblyName = assemblyName.Substring(publicKeyTokenIndex);
+								// Compares only the tail from "PublicKeyToken=" onward; a caller
+								// with no token has no tail and never equals ours.
+								string shortAssemblyName = publicKeyTokenIndex >= 0 ? assemblyName.Substring(publicKeyTokenIndex) : null;
 								// compare tokens
 								if (shortAssemblyName == shortOurAssemblyName)
 								{
@@ -248,7 +248,8 @@ namespace C1.Util.Licensing
 
 		private static void ShowAboutBox(Type type, ILicenseData<C1Product> licInfo)
 		{
-			ProviderInfo.ShowLicenseDialogCore(_product, licInfo.State, licInfo);
+			// Before the first Validate there is no licence data yet: no licence is shown.
+			ProviderInfo.ShowLicenseDialogCore(_product, licInfo != null ? licInfo.State : ActivationState.NoLicense, licInfo);
 		}
 
 		internal static void ShowAboutBox(Type type, ILicenseData<C1Product> licInfo, bool designTime)

@@ -719,7 +719,17 @@ namespace C1.Win.TreeView
 
         internal IC1TreeEditor GetDefaultEditor(C1TreeViewEditorType type)
         {
-            return _defaultEditor;
+            // The editor made for the column's type is kept; another type gets a new editor.
+            if (_defaultEditor != null && type == _editorType)
+            {
+                return _defaultEditor;
+            }
+            switch (type)
+            {
+                case C1TreeViewEditorType.Text:
+                    return new TreeTextEditor();
+            }
+            return null;
         }
 
         internal TreeColumnStyles GetActualColumnStyles()

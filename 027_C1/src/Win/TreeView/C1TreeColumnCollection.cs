@@ -59,7 +59,7 @@ namespace C1.Win.TreeView
 			_list.Insert(index, column);
 			column.Parent = this;
 			column.SetParentStyleProvider(_model.TreeStyleProvider);
-			column.ResetStyles();
+			column.Styles.SetDefaultStyles(_model.TreeStyleProvider.GetDefaultTreeColumnStyles(), true);
 			column.HeaderTextChanged += Column_Changed;
 			column.WidthChanged += Column_Changed;
 			column.AutoWidthChanged += Column_Changed;

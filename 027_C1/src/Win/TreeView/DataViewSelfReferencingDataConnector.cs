@@ -75,7 +75,7 @@ namespace C1.Win.TreeView
             // EventsLook is held only during the table edit, so the resulting ListChanged is
             // ignored.
             EventsLook = true;
-            SourceDataView.Table.Rows.Add(new object[] { data });
+            SourceDataView.Table.Rows.Add((System.Data.DataRow)data);
             EventsLook = false;
         }
 

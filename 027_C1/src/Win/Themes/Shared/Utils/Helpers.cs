@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Drawing.Drawing2D;
 using System.Drawing;
+using C1.Framework;
 
 namespace C1.Win.Themes.Shared.Utils
 {
