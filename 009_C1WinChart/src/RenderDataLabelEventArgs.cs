@@ -18,11 +18,7 @@ namespace C1.Win.Chart
             get;
             set;
         }
-        /// <summary>
-        /// The series argument is cast to Series, so passing an ISeries of any other type throws
-        /// InvalidCastException.
-        /// </summary>
-        internal RenderDataLabelEventArgs(IRenderEngine engine, string text, ISeries series, int index, PointF point) : base(engine, (Series)series, index, point)
+        internal RenderDataLabelEventArgs(IRenderEngine engine, string text, ISeries series, int index, PointF point) : base(engine, series as Series, index, point)
         {
             // Text starts as the label text the chart produced; a handler can replace it before
             // the label is drawn.

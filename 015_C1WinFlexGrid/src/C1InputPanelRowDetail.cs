@@ -113,11 +113,11 @@ namespace C1.Win.FlexGrid
                 {
                     items.RemoveAt(0);
                 }
-                if (items[0] is InputDataNavigator)
+                if (items.Count > 0 && items[0] is InputDataNavigator)
                 {
                     items.RemoveAt(0);
                 }
-                if (items[0] is InputSeparator)
+                if (items.Count > 0 && items[0] is InputSeparator)
                 {
                     items.RemoveAt(0);
                 }

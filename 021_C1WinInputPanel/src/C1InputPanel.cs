@@ -30,7 +30,7 @@ namespace C1.Win.InputPanel
 		{
 			_items = new InputComponentCollection(this);
 			Element = _root;
-			AutoSizeElement = AutoSizeElement.Width;
+			AutoSizeElement = AutoSizeElement.Width | AutoSizeElement.Height;
 		}
 
 		/// <summary>Gets the items of the panel.</summary>

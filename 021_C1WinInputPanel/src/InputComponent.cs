@@ -44,11 +44,7 @@ namespace C1.Win.InputPanel
 			get
 			{
 				if (_element == null)
-				{
 					_element = CreateElement();
-					if (_element.Control != null)
-						_element.Control.Enabled = Enabled;
-				}
 				return _element;
 			}
 		}
@@ -97,20 +93,6 @@ namespace C1.Win.InputPanel
 		/// <summary>Gets or sets a value indicating whether the next item starts a new row.</summary>
 		[DefaultValue(false)]
 		public virtual bool Break { get; set; }
-
-		/// <summary>Gets or sets a value indicating whether the item can be used.</summary>
-		[DefaultValue(true)]
-		public bool Enabled
-		{
-			get { return _enabled; }
-			set
-			{
-				_enabled = value;
-				if (_element?.Control != null)
-					_element.Control.Enabled = value;
-			}
-		}
-		private bool _enabled = true;
 
 		/// <summary>Gets or sets a value indicating whether the item's value can't be changed.</summary>
 		[DefaultValue(false)]
@@ -214,7 +196,7 @@ namespace C1.Win.InputPanel
 			if (textBox != null)
 				textBox.ReadOnly = readOnly;
 			else if (Control != null && SupportsValue)
-				Control.Enabled = _enabled && !readOnly;
+				Control.Enabled = !readOnly;
 		}
 
 		#region Binding

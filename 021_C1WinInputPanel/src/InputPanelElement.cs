@@ -40,6 +40,7 @@ namespace C1.Win.InputPanel
 				var input = child as XInputElement;
 				breakRow = input != null && input.Component.Break;
 			}
+			SizeToContent(g, false, new Size(r.Width, p.Y + rowHeight - r.Y));
 		}
 	}
 }

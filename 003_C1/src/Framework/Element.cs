@@ -2039,6 +2039,7 @@ namespace C1.Framework
 				disposeImage = true;
 			}
 			var sz = img.Size;
+			scale = scale.ToBasic(sz, rc.Size);
 			switch (scale)
 			{
 				case ImageScaling.Stretch:

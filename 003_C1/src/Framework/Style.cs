@@ -57,6 +57,22 @@ namespace C1.Framework
 		}
 
 		/// <summary>
+		/// Initializes a new named style.
+		/// </summary>
+		public Style(string name)
+		{
+			Name = name;
+		}
+
+		/// <summary>
+		/// Initializes a new style whose dynamic values the owner computes (see <see cref="Owner"/>).
+		/// </summary>
+		public Style(object owner)
+		{
+			Owner = owner;
+		}
+
+		/// <summary>
 		/// Gets the style used where an element has none: the default control font and text color.
 		/// </summary>
 		public static Style DefaultStyle
@@ -254,6 +270,10 @@ namespace C1.Framework
 		[DefaultValue(StringTrimming.None)]
 		public StringTrimming Trimming { get; set; }
 
+		/// <summary>Gets or sets whether text keeps the font's padding around it (no <see cref="TextFormatFlags.NoPadding"/>).</summary>
+		[DefaultValue(false)]
+		public bool FontPadding { get; set; }
+
 		/// <summary>Gets or sets the indent of the first line of a paragraph, in pixels.</summary>
 		[DefaultValue(0)]
 		public int Indent { get; set; }
@@ -267,7 +287,7 @@ namespace C1.Framework
 		{
 			get
 			{
-				TextFormatFlags f = TextFormatFlags.NoPadding;
+				TextFormatFlags f = FontPadding ? TextFormatFlags.Default : TextFormatFlags.NoPadding;
 				switch (_horizontalAlignment)
 				{
 					case Alignment.Center: f |= TextFormatFlags.HorizontalCenter; break;

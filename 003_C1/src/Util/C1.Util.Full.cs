@@ -64,7 +64,7 @@ public partial class FontSubSet
     else
     {
       BidiClass bidiClass = UCDTables.GetBidiClass(cp);
-      if (bidiClass == BidiClass.L || bidiClass == BidiClass.R)
+      if (bidiClass == BidiClass.R || bidiClass == BidiClass.AL)
         gi.Flags |= GlyphFlags.NoKerning;
     }
     ljGlyph = glyphInfo;

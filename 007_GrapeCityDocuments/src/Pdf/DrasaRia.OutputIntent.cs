@@ -51,11 +51,11 @@ namespace GrapeCity.Documents.Pdf
 
       // The initial GTS_PDFA1 default is overwritten here even when S is missing from the
       // dictionary.
-      _subtype = pdh.GetName("S");
-      _outputConditionIdentifier = pdh.GetString("OutputConditionIdentifier");
-      _outputCondition = pdh.GetString("OutputCondition");
-      _registryName = pdh.GetString("RegistryName");
-      _info = pdh.GetString("Info");
+      _subtype = pdh.GetName("S", null);
+      _outputConditionIdentifier = pdh.GetString("OutputConditionIdentifier", null);
+      _outputCondition = pdh.GetString("OutputCondition", null);
+      _registryName = pdh.GetString("RegistryName", null);
+      _info = pdh.GetString("Info", null);
       _destOutputProfile = pdh.GetObject<ICCProfile, ICCProfile, PdfStreamObject>(doc, "DestOutputProfile", ICCProfile.Parser.Instance);
 
       DrasaRia.ParserLog?.EndOperation();

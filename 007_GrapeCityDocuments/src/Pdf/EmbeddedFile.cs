@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Pdf
                 // The checksum is copied out as raw bytes; without a CheckSum entry it stays null.
                 if (parms.TryGetString("CheckSum", out cs, true))
                     _checkSum = cs.ToArray();
-                _size = parms.GetInt("Size");
+                _size = parms.GetInt("Size", null);
             }
             // The stream is marked as an embedded file so decryption treats it with the
             // embedded-file stream rules before it is kept as the data.

@@ -133,16 +133,16 @@ namespace GrapeCity.Documents.Pdf
 		{
 			//Type? = FileSpec. [8.17.2]
 			//CI = ? (PDF collection. [8.31.2.2])
-			_fileSystem = pdh.GetName("FS");
+			_fileSystem = pdh.GetName("FS", null);
 			_ID = FileID.Create(doc, pdh, "ID");
 			_volatile = pdh.GetBool("V", c_DefVolatile);
-			_desc = pdh.GetString("Desc");
-			_file.FileName = pdh.GetString("F");
-			_unicodeFile.FileName = pdh.GetString("UF");
-			_DOSFile.FileName = pdh.GetString("DOS");
-			_macFile.FileName = pdh.GetString("Mac");
-			_unixFile.FileName = pdh.GetString("Unix");
-			_relationship = pdh.GetName("AFRelationship");
+			_desc = pdh.GetString("Desc", null);
+			_file.FileName = pdh.GetString("F", null);
+			_unicodeFile.FileName = pdh.GetString("UF", null);
+			_DOSFile.FileName = pdh.GetString("DOS", null);
+			_macFile.FileName = pdh.GetString("Mac", null);
+			_unixFile.FileName = pdh.GetString("Unix", null);
+			_relationship = pdh.GetName("AFRelationship", null);
 
 			if (pdh.TryGetDict("EF", out var efs))
 			{

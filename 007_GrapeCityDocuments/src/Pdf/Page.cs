@@ -274,9 +274,9 @@ namespace GrapeCity.Documents.Pdf
         }
       }
 
-      _structParents = pdh.GetInt("StructParents");
+      _structParents = pdh.GetInt("StructParents", null);
 
-      string tabs = pdh.GetName("Tabs");
+      string tabs = pdh.GetName("Tabs", null);
       // Tab order values other than S, R and C leave the order unset.
       if (!string.IsNullOrEmpty(tabs))
       {
@@ -299,7 +299,7 @@ namespace GrapeCity.Documents.Pdf
 
       _userUnit = pdh.GetFloat("UserUnit", 1);
 
-      _transitionDuration = pdh.GetFloat("Dur");
+      _transitionDuration = pdh.GetFloat("Dur", null);
       _transitionEffect = pdh.GetObject<TransitionEffect, TransitionEffect, IPdfDictHolder>(doc, "Trans", TransitionEffect.Parser.Instance);
 
       // copy pageProps...

@@ -8,8 +8,8 @@ namespace GrapeCity.Documents.Pdf
 {
 	/// <summary>
 	/// The 14 standard Type 1 fonts, which a PDF may use without embedding them. Each is taken
-	/// from a font installed on the machine with its metrics (Liberation, metric-compatible, when
-	/// present; else Windows' Arial, Times New Roman and Courier New; else DejaVu); a font none of
+	/// from a font installed on the machine with its metrics (Windows' Arial, Times New Roman and
+	/// Courier New; else DejaVu; else Liberation, whose glyphs are not all named); a font none of
 	/// whose candidates is installed is left out.
 	/// </summary>
 	internal static class StandardFonts
@@ -26,18 +26,18 @@ namespace GrapeCity.Documents.Pdf
 
 		private static readonly string[][] s_Candidates =
 		{
-			new[] { "Helvetica", "LiberationSans-Regular.ttf", "arial.ttf", "DejaVuSans.ttf" },
-			new[] { "Helvetica-Bold", "LiberationSans-Bold.ttf", "arialbd.ttf", "DejaVuSans-Bold.ttf" },
-			new[] { "Helvetica-Oblique", "LiberationSans-Italic.ttf", "ariali.ttf", "DejaVuSans-Oblique.ttf" },
-			new[] { "Helvetica-BoldOblique", "LiberationSans-BoldItalic.ttf", "arialbi.ttf", "DejaVuSans-BoldOblique.ttf" },
-			new[] { "Times-Roman", "LiberationSerif-Regular.ttf", "times.ttf", "DejaVuSerif.ttf" },
-			new[] { "Times-Bold", "LiberationSerif-Bold.ttf", "timesbd.ttf", "DejaVuSerif-Bold.ttf" },
-			new[] { "Times-Italic", "LiberationSerif-Italic.ttf", "timesi.ttf", "DejaVuSerif-Italic.ttf" },
-			new[] { "Times-BoldItalic", "LiberationSerif-BoldItalic.ttf", "timesbi.ttf", "DejaVuSerif-BoldItalic.ttf" },
-			new[] { "Courier", "LiberationMono-Regular.ttf", "cour.ttf", "DejaVuSansMono.ttf" },
-			new[] { "Courier-Bold", "LiberationMono-Bold.ttf", "courbd.ttf", "DejaVuSansMono-Bold.ttf" },
-			new[] { "Courier-Oblique", "LiberationMono-Italic.ttf", "couri.ttf", "DejaVuSansMono-Oblique.ttf" },
-			new[] { "Courier-BoldOblique", "LiberationMono-BoldItalic.ttf", "courbi.ttf", "DejaVuSansMono-BoldOblique.ttf" },
+			new[] { "Helvetica", "arial.ttf", "DejaVuSans.ttf", "LiberationSans-Regular.ttf" },
+			new[] { "Helvetica-Bold", "arialbd.ttf", "DejaVuSans-Bold.ttf", "LiberationSans-Bold.ttf" },
+			new[] { "Helvetica-Oblique", "ariali.ttf", "DejaVuSans-Oblique.ttf", "LiberationSans-Italic.ttf" },
+			new[] { "Helvetica-BoldOblique", "arialbi.ttf", "DejaVuSans-BoldOblique.ttf", "LiberationSans-BoldItalic.ttf" },
+			new[] { "Times-Roman", "times.ttf", "DejaVuSerif.ttf", "LiberationSerif-Regular.ttf" },
+			new[] { "Times-Bold", "timesbd.ttf", "DejaVuSerif-Bold.ttf", "LiberationSerif-Bold.ttf" },
+			new[] { "Times-Italic", "timesi.ttf", "DejaVuSerif-Italic.ttf", "LiberationSerif-Italic.ttf" },
+			new[] { "Times-BoldItalic", "timesbi.ttf", "DejaVuSerif-BoldItalic.ttf", "LiberationSerif-BoldItalic.ttf" },
+			new[] { "Courier", "cour.ttf", "DejaVuSansMono.ttf", "LiberationMono-Regular.ttf" },
+			new[] { "Courier-Bold", "courbd.ttf", "DejaVuSansMono-Bold.ttf", "LiberationMono-Bold.ttf" },
+			new[] { "Courier-Oblique", "couri.ttf", "DejaVuSansMono-Oblique.ttf", "LiberationMono-Italic.ttf" },
+			new[] { "Courier-BoldOblique", "courbi.ttf", "DejaVuSansMono-BoldOblique.ttf", "LiberationMono-BoldItalic.ttf" },
 			new[] { "Symbol", "symbol.ttf", "DejaVuSans.ttf" },
 			new[] { "ZapfDingbats", "wingding.ttf", "DejaVuSans.ttf" },
 		};
@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Pdf
 		private static Dictionary<string, FontInfo> LoadFonts()
 		{
 			var files = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-			foreach (var dir in new[] { Environment.GetFolderPath(Environment.SpecialFolder.Fonts), "/usr/share/fonts", "/usr/local/share/fonts" })
+			foreach (var dir in new[] { "Environment.GetFolderPath(Environment.SpecialFolder.Fonts)", "/usr/share/fonts", "/usr/local/share/fonts" })
 			{
 				if (string.IsNullOrEmpty(dir) || !Directory.Exists(dir))
 					continue;

@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Pdf
             _centerWindow = pdh.GetBool("CenterWindow", c_DefCenterWindow);
             // No default is passed here, so a missing entry leaves the value null and the key
             // absent.
-            _displayDocTitle = pdh.GetBool("DisplayDocTitle");
+            _displayDocTitle = pdh.GetBool("DisplayDocTitle", null);
 
             _nonFullScreenPageMode = pdh.GetEnum("NonFullScreenPageMode", c_DefNonFullScreenPageMode);
             _direction = pdh.GetEnum("Direction", c_DefDirection);

@@ -201,7 +201,7 @@ namespace C1.Chart
                         var r = new _Rect(Math.Min(x1, x2), Math.Min(y1, y2), Math.Abs(x2 - x1) + 1, Math.Abs(y2 - y1) + 1);
                         engine.DrawRect(r.Left, r.Top, r.Width, r.Height);
 
-                        ((Chart as IHitTester).Add(r, seriesIndex, j * rowCount + i, x + 0.5 * stepX, y + 0.5 * stepY));
+                        (Chart as IHitTester).Add(r, seriesIndex, j * rowCount + i, x + 0.5 * stepX, y + 0.5 * stepY);
                     }
                 }
 
@@ -220,15 +220,15 @@ namespace C1.Chart
             var data = Data;
             if (data != null)
             {
+                // The ranges follow RenderData: rows lie along x unless the chart is rotated.
+                bool rotated = Chart != null && Chart.IsRotated();
                 if (dim == 0)
                 {
-                    // The x range uses the column count, but RenderData maps rows to x when not
-                    // rotated, so the two agree only for some shapes.
-                    return new double[] { _hmap.StartX, data.GetLength(1) * _hmap.StepX + _hmap.StartX };
+                    return new double[] { _hmap.StartX, data.GetLength(rotated ? 1 : 0) * _hmap.StepX + _hmap.StartX };
                 }
                 if (dim == 1)
                 {
-                    return new double[] { _hmap.StartY, data.GetLength(0) * _hmap.StepY + _hmap.StartY };
+                    return new double[] { _hmap.StartY, data.GetLength(rotated ? 0 : 1) * _hmap.StepY + _hmap.StartY };
                 }
             }
             return null;

@@ -14,6 +14,7 @@ namespace C1.Win.FlexGrid
     using C1.Win.FlexGrid.Util.Serializers;
     using C1.Win.FlexGrid.Util.Styles;
     using C1.Win.Themes.Shared;
+    using Style = C1.Win.FlexGrid.Util.Styles.Style;
 
     /// <summary>
     /// Represents a full-featured data grid with outline trees, cell merging, and many other advanced features.
@@ -1413,10 +1414,8 @@ namespace C1.Win.FlexGrid
             if (!MergeCell(row, col))
                 return base.CheckNodeChildren(row, col, level);
             CellRange mr = GetMergedRange(row, col);
-            // This value of row is not used afterwards: the bottom row of the merge is always
-            // passed to the base class.
-            row = SubtotalPosition == RowPosition.Above ? mr.r2 : mr.r1;
-            return base.CheckNodeChildren(mr.r2, col, level);
+            row = SubtotalPosition == SubtotalPositionEnum.AboveData ? mr.r2 : mr.r1;
+            return base.CheckNodeChildren(row, col, level);
         }
         #endregion
 
@@ -1709,7 +1708,7 @@ namespace C1.Win.FlexGrid
 
                 // count space for the sort glyph
                 int sortGlyphWidth = 0;
-                if (col.AllowSorting && ShowSortPosition != ShowSortEnum.None)
+                if (col.AllowSorting && ShowSortPosition != ShowSortPositionEnum.None)
                 {
                     // Glyph space comes from GlyphRow if it is set; otherwise it comes from the
                     // last fixed row.

@@ -405,7 +405,7 @@ namespace C1.Win.FlexGrid
 
 					// empty area - draw with border only
 					CellStyle cs = Styles[CellStyleEnum.EmptyArea];
-					if (cs.Border.Style != TableBorderStyle.None)
+					if (cs.Border.Style != BorderStyleEnum.None)
 					{
 						cs._style.Render(g, rc, string.Empty, null, C1.Win.FlexGrid.Util.Styles.RenderFlags.Border);
 						Rectangle rc2 = rc; rc2.Width = 1; cs._style.Render(g, rc2, string.Empty, null, C1.Win.FlexGrid.Util.Styles.RenderFlags.Border);

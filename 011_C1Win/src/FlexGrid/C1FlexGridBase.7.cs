@@ -25,7 +25,7 @@ namespace C1.Win.FlexGrid
             // style and nothing else is drawn.
             if (Rows.Count == 0 || Cols.Count == 0)
             {
-                C1.Win.FlexGrid.Util.Styles.Style s = Styles[CellStyleEnum.EmptyArea];
+                CellStyle s = Styles[CellStyleEnum.EmptyArea];
                 g.FillRectangle(s.BackColorBrush, base.ClientRectangle);
                 return;
             }

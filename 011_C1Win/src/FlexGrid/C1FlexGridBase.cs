@@ -14,6 +14,7 @@ using System.Windows.Automation.Provider;
 using System.Security.Cryptography;
 using C1.Win.FlexGrid.Util;
 using C1.Util.Licensing;
+using C1.Util.Win;
 using C1.Util.Localization;
 using C1.Win.CoditionalFormatting;
 
@@ -1010,7 +1011,7 @@ namespace C1.Win.FlexGrid
         }
         private void HandleRowDetailsVisibilityMode(CellRange oldRange, CellRange newRange)
         {
-            if (_rowDetailProvider != null && _rowDetailsVisibilityMode == DetailsVisibilityMode.SelectedRowDetails)
+            if (_rowDetailProvider != null && _rowDetailsVisibilityMode == RowDetailsVisibilityMode.VisibleWhenSelected)
             {
                 BeginUpdate();
                 ApplyRowDetailsState(oldRange,true);

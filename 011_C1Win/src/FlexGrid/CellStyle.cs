@@ -231,6 +231,44 @@ namespace C1.Win.FlexGrid
 		}
 
 		/// <summary>
+		/// Gets the attributes the style sets itself.
+		/// </summary>
+		[Browsable(false)]
+		public DefinedElement DefinedElements
+		{
+			get
+			{
+				DefinedElement d = DefinedElement.None;
+				foreach (object key in _style.GetAttributeHashTable().Keys)
+				{
+					switch ((string)key)
+					{
+						case "BackColor": d |= DefinedElement.BackColor; break;
+						case "ForeColor": d |= DefinedElement.ForeColor; break;
+						case "Font": d |= DefinedElement.Font; break;
+						case "Border": d |= DefinedElement.Border; break;
+						case "Margins": d |= DefinedElement.Margins; break;
+						case "AlignHorz": case "AlignVert": d |= DefinedElement.TextAlign; break;
+						case "TextEffect": d |= DefinedElement.TextEffect; break;
+						case "AlignImage": d |= DefinedElement.ImageAlign; break;
+						case "Display": d |= DefinedElement.Display; break;
+						case "Format": d |= DefinedElement.Format; break;
+						case "BackImage": d |= DefinedElement.BackgroundImage; break;
+					}
+				}
+				return d;
+			}
+		}
+
+		/// <summary>
+		/// Draws a cell with the style.
+		/// </summary>
+		public void Render(Graphics g, Rectangle rc, string str)
+		{
+			_style.Render(g, rc, str);
+		}
+
+		/// <summary>
 		/// Gets the rectangle the content takes inside a cell rectangle.
 		/// </summary>
 		public Rectangle GetContentRectangle(Rectangle rc)

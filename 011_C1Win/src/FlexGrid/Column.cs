@@ -30,7 +30,7 @@ namespace C1.Win.FlexGrid
 		private RightToLeft _rightToLeft;
 		private ShowButtonsEnum _showButtons = ShowButtonsEnum.Inherit;
 		private Sparkline _sparkline;
-		private List<ValidationRule> _editorValidation;
+		private ValidationRuleCollection _editorValidation;
 
 		internal Column(ColumnCollection cols, int dataIndex) : base(cols)
 		{
@@ -193,6 +193,15 @@ namespace C1.Win.FlexGrid
 		}
 
 		/// <summary>
+		/// Gets or sets the value of the column's cell in a row.
+		/// </summary>
+		public object this[int row]
+		{
+			get { return Grid.GetData(row, Index); }
+			set { Grid.SetData(row, Index, value, true); }
+		}
+
+		/// <summary>
 		/// Gets or sets whether the column's values may be empty.
 		/// </summary>
 		[DefaultValue(true)]
@@ -343,7 +352,7 @@ namespace C1.Win.FlexGrid
 		/// Gets the rules the column's editor values must keep.
 		/// </summary>
 		[Browsable(false)]
-		public List<ValidationRule> EditorValidation
+		public ValidationRuleCollection EditorValidation
 		{
 			get
 			{

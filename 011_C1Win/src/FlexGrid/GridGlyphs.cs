@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Resources;
 using C1.Framework;
 using C1.Win.FlexGrid.Util.Styles;
+using Style = C1.Win.FlexGrid.Util.Styles.Style;
 
 namespace C1.Win.FlexGrid
 {

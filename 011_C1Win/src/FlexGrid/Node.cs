@@ -28,11 +28,11 @@ namespace C1.Win.FlexGrid
 		}
 
 		/// <summary>
-		/// Gets or sets the outline level of the node (leaves lie one level below every node).
+		/// Gets or sets the outline level of the node (-1 for a row that is not a node).
 		/// </summary>
 		public int Level
 		{
-			get { return _row.IsNode ? _row._nodeLevel : int.MaxValue; }
+			get { return _row.IsNode ? _row._nodeLevel : -1; }
 			set
 			{
 				_row._nodeLevel = (short)value;
@@ -88,7 +88,7 @@ namespace C1.Win.FlexGrid
 			{
 				case NodeTypeEnum.Parent:
 					for (int i = index - 1; i >= rows.Fixed; i--)
-						if (rows[i].IsNode && rows[i]._nodeLevel < level)
+						if (rows[i].IsNode && (!_row.IsNode || rows[i]._nodeLevel < level))
 							return rows[i].Node;
 					return null;
 				case NodeTypeEnum.FirstChild:

@@ -102,6 +102,26 @@ namespace C1.Win.FlexGrid
 			}
 		}
 
+		/// <summary>
+		/// Gets the offset of the row or column from the first one.
+		/// </summary>
+		internal int Beg
+		{
+			get
+			{
+				if (_coll != null) _coll.Update();
+				return _offset;
+			}
+		}
+
+		/// <summary>
+		/// Gets the offset of the end of the row or column.
+		/// </summary>
+		internal int End
+		{
+			get { return Beg + SizeDisplay; }
+		}
+
 		internal void SetSize(int value)
 		{
 			if (_size != value)

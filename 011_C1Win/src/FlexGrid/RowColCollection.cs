@@ -32,6 +32,14 @@ namespace C1.Win.FlexGrid
 		}
 
 		/// <summary>
+		/// Gets a row or column by its position.
+		/// </summary>
+		public RowCol this[int index]
+		{
+			get { return (RowCol)List[index]; }
+		}
+
+		/// <summary>
 		/// Gets or sets the number of items in the collection.
 		/// </summary>
 		public abstract int Count { get; set; }
@@ -192,7 +200,7 @@ namespace C1.Win.FlexGrid
 				else hi = mid - 1;
 			}
 			RowCol item = (RowCol)List[lo];
-			return position < item._offset + item.SizeDisplay || lo == List.Count - 1 ? lo : -1;
+			return position < item._offset + item.SizeDisplay ? lo : -1;
 		}
 
 		/// <summary>

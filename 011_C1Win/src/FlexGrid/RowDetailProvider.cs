@@ -3,7 +3,7 @@ using System;
 namespace C1.Win.FlexGrid
 {
     /// <summary>
-    /// Creates the detail control of a row.
+    /// Creates the detail control of a row of a grid.
     /// </summary>
-    public delegate IC1FlexGridRowDetail RowDetailProvider(C1FlexGridBase grid, int rowIndex);
+    public delegate IC1FlexGridRowDetail RowDetailProvider(C1FlexGrid grid, int rowIndex);
 }

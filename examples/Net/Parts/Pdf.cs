@@ -12,8 +12,8 @@ namespace Examples
         private static int Pdf(string[] args)
         {
             var doc = new DrasaRia();
-            using (var stream = File.OpenRead(args[0]))
-                doc.Load(stream, args.Length > 1 ? args[1] : null);
+            using var stream = File.OpenRead(args[0]); // the document reads from it while used
+            doc.Load(stream, args.Length > 1 ? args[1] : null);
             Console.WriteLine($"PDF {doc.PdfVersion}, {doc.Pages.Count} page(s), encrypted: {doc.Security.DecryptHandler != null}");
             foreach (var page in doc.Pages)
                 Console.WriteLine($"page {page.Index + 1} '{page.GetLabel()}' {page.Size.Width}x{page.Size.Height}: {page.GetText().Trim()}");

@@ -14,8 +14,8 @@ namespace Examples
         private static int PdfRender(string[] args)
         {
             var doc = new DrasaRia();
-            using (var stream = File.OpenRead(args[0]))
-                doc.Load(stream);
+            using var stream = File.OpenRead(args[0]); // the document reads from it while used
+            doc.Load(stream);
             var page = doc.Pages[int.Parse(args[1]) - 1];
             float dpi = args.Length > 3 ? float.Parse(args[3]) : 96;
             var size = page.GetRenderSize(dpi, dpi);

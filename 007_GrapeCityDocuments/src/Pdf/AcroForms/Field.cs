@@ -125,9 +125,9 @@ namespace GrapeCity.Documents.Pdf.AcroForms
     /// </summary>
     internal virtual bool Read(DrasaRia doc, IPdfDictHolder pdh)
     {
-      _name = pdh.GetString("T");
-      _alternateName = pdh.GetString("TU");
-      _mappingName = pdh.GetString("TM");
+      _name = pdh.GetString("T", null);
+      _alternateName = pdh.GetString("TU", null);
+      _mappingName = pdh.GetString("TM", null);
       _events.Read(doc, pdh);
       _maxLen = pdh.GetInt("MaxLen", 0);
       // Left null when Q is absent, so ActualJustification can fall back to the parent instead of

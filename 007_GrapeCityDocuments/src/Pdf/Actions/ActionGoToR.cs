@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Pdf.Actions
             this._file = pdh.GetObject<FileSpecification>(doc, "F", FileSpecification.Parser.Instance);
             this._dest = pdh.GetObject<DestinationBase>(doc, "D", DestinationBase.Parser.Instance);
             // A missing NewWindow key reads as false.
-            this._newWindow = pdh.GetBool("NewWindow");
+            this._newWindow = pdh.GetBool("NewWindow", false);
         }
 
         public FileSpecification File

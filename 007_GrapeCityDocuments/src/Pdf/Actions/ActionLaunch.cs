@@ -52,11 +52,11 @@ namespace GrapeCity.Documents.Pdf.Actions
 
             private void Read(IPdfDictHolder pdh)
             {
-                _fileName = pdh.GetString("F");
-                _directory = pdh.GetString("D");
+                _fileName = pdh.GetString("F", null);
+                _directory = pdh.GetString("D", null);
                 // A missing or unrecognized O falls back to Open.
                 _operation = pdh.GetEnum("O", c_DefOperationType);
-                _parameter = pdh.GetString("P");
+                _parameter = pdh.GetString("P", null);
             }
 
             /// <summary>
@@ -141,7 +141,7 @@ namespace GrapeCity.Documents.Pdf.Actions
 
             this._file = pdh.GetObject<FileSpecification>(doc, "F", FileSpecification.Parser.Instance);
             this._win = pdh.GetObject<WinAttrs>(doc, "Win", WinAttrs.Parser.Instance);
-            this._newWindow = pdh.GetBool("NewWindow");
+            this._newWindow = pdh.GetBool("NewWindow", false);
         }
 
         public FileSpecification File

@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Pdf.Actions
         {
             base.Read(doc, pdh);
             // Any name is accepted as is; nothing checks it against the navigation constants.
-            _name = pdh.GetName("N");
+            _name = pdh.GetName("N", null);
         }
 
         public string Name

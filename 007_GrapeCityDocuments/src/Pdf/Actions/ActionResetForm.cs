@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Pdf.Actions
         private protected override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
-            Flags flags = (Flags)pdh.GetInt("Flags");
+            Flags flags = (Flags)pdh.GetInt("Flags", null);
             ReadProcessedFields(pdh, (flags & Flags.IncludeExclude) != 0);
         }
     }

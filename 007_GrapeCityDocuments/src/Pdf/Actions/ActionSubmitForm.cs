@@ -87,7 +87,7 @@ namespace GrapeCity.Documents.Pdf.Actions
         {
             base.Read(doc, pdh);
             _URI = pdh.GetObject(doc, "F", FileSpecification.Parser.Instance);
-            var flags = (Flags)pdh.GetInt("Flags");
+            var flags = (Flags)pdh.GetInt("Flags", null);
             _includeFieldsWithNoValue = (flags & Flags.IncludeNoValueFields) != 0;
 
             // submit format

@@ -26,9 +26,9 @@ namespace GrapeCity.Documents.Pdf.Actions
         private protected override void Read(DrasaRia doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
-            this._URI = pdh.GetString("URI");
+            this._URI = pdh.GetString("URI", null);
             // A missing IsMap key reads as false.
-            this._isMap = pdh.GetBool("IsMap");
+            this._isMap = pdh.GetBool("IsMap", false);
         }
 
         public string URI

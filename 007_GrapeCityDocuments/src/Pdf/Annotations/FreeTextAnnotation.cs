@@ -67,10 +67,10 @@ namespace GrapeCity.Documents.Pdf.Annotations
     {
       base.Read(doc, pdh);
 
-      _defaultAppearanceString = pdh.GetString("DA");
+      _defaultAppearanceString = pdh.GetString("DA", null);
 
       _justification = (VariableTextJustification)pdh.GetInt("Q", (int)c_DefJustification);
-      _styleString = pdh.GetString("DS");
+      _styleString = pdh.GetString("DS", null);
 
       // Only 4 or 6 numbers are accepted, giving 2 or 3 callout points; other lengths leave no
       // callout line.

@@ -39,8 +39,8 @@ namespace GrapeCity.Documents.Pdf.Annotations
         {
             base.Read(doc, pdh);
             // Read replaces the environment-based name with the value of T, even when T is absent.
-            _userName = pdh.GetString("T");
-            _richText = pdh.GetString("RC");
+            _userName = pdh.GetString("T", null);
+            _richText = pdh.GetString("RC", null);
             _creationDate = pdh.GetDateTime("CreationDate", null);
             _referenceAnnotation = pdh.GetObject<MarkupAnnotation, AnnotationBase, IPdfDictHolder>(doc, "IRT", AnnotationBase.Parser.Instance);
             // Any RT name other than Group counts as Reply. When RT is absent, the reference type
@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
                     _referenceType = AnnotationReferenceType.Reply;
                 }
             }
-            _subject = pdh.GetString("Subj");
+            _subject = pdh.GetString("Subj", null);
             // Assigned through the property so that the popup's Parent is linked back to this
             // annotation.
             Popup = pdh.GetObject<PopupAnnotation, AnnotationBase, IPdfDictHolder>(doc, "Popup", AnnotationBase.Parser.Instance);

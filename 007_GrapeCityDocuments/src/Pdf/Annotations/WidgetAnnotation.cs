@@ -275,7 +275,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         {
             base.Read(doc, pdh);
 
-            this._defaultAppearanceString = pdh.GetString("DA");
+            this._defaultAppearanceString = pdh.GetString("DA", null);
             this._highlighting = ReadHighlightingMode(pdh, "H", c_DefHighlighting);
 
             if (pdh.TryGetDict("MK", out var mk))
@@ -299,7 +299,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 
             // This stays null when Q is absent, so ActualJustification can fall back to the
             // field's value.
-            this._justification = pdh.GetInt("Q");
+            this._justification = pdh.GetInt("Q", null);
         }
 
         internal override string GetPdfType()

@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
     /// </summary>
     private void Read(DrasaRia doc, IPdfDictHolder pdh)
     {
-      _lineWidth = pdh.GetFloat("LW");
+      _lineWidth = pdh.GetFloat("LW", null);
 
       // The integer is cast to the enum without a range check. Values without a mapping then fail
       // in GraphicsState.CreateGlyphStrokePen.
@@ -112,7 +112,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
         _lineCapStyle = (LineCapStyle)i;
       if (pdh.TryGetInt("LJ", out i))
         _lineJoinStyle = (LineJoinStyle)i;
-      _miterLimit = pdh.GetFloat("ML");
+      _miterLimit = pdh.GetFloat("ML", null);
 
       // A missing or non-array D leaves _dashPattern null.
       if (pdh.TryGetArray("D", out var arr))
@@ -120,11 +120,11 @@ namespace GrapeCity.Documents.Pdf.Graphics
         _dashPattern = PdfDashPattern.Parse(arr);
       }
 
-      _renderingIntent = pdh.GetEnum<RenderingIntent>("RI");
+      _renderingIntent = pdh.GetEnum<RenderingIntent>("RI", null);
 
-      _applyOverprint = pdh.GetBool("OP");
-      _applyNonStrokeOverprint = pdh.GetBool("op");
-      _overprintMode = pdh.GetInt("OPM");
+      _applyOverprint = pdh.GetBool("OP", null);
+      _applyNonStrokeOverprint = pdh.GetBool("op", null);
+      _overprintMode = pdh.GetInt("OPM", null);
 
       // Font must be a two-element array of a font reference and a size. Any other shape is logged
       // and leaves _font null.
@@ -143,14 +143,14 @@ namespace GrapeCity.Documents.Pdf.Graphics
       _undercolorRemovalFunction = Function.Read(doc, pdh, "UCR", "UCR2");
       _transferFunction = FunctionArray.Read(doc, pdh, "TR", "TR2");
 
-      _flatnessTolerance = pdh.GetFloat("FL");
-      _smoothnessTolerance = pdh.GetFloat("SM");
-      _automaticStrokeAdjustment = pdh.GetBool("SA");
-      _blendMode = pdh.GetEnum<BlendMode>("BM");
-      _alphaStroking = pdh.GetFloat("CA");
-      _alphaNonStroking = pdh.GetFloat("ca");
-      _alphaIsShape = pdh.GetBool("AIS");
-      _textKnockout = pdh.GetBool("TK");
+      _flatnessTolerance = pdh.GetFloat("FL", null);
+      _smoothnessTolerance = pdh.GetFloat("SM", null);
+      _automaticStrokeAdjustment = pdh.GetBool("SA", null);
+      _blendMode = pdh.GetEnum<BlendMode>("BM", null);
+      _alphaStroking = pdh.GetFloat("CA", null);
+      _alphaNonStroking = pdh.GetFloat("ca", null);
+      _alphaIsShape = pdh.GetBool("AIS", null);
+      _textKnockout = pdh.GetBool("TK", null);
       _softMask = pdh.GetObject<SoftMaskBase, SoftMaskBase, object>(doc, "SMask", SoftMaskBase.Parser.Instance);
 
       //other props:

@@ -117,7 +117,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
 
 			// A missing ColorTransform entry stays null here, and each component-count case below
 			// then picks its own default.
-			int? colorTransform = stream.DecodeParams?.GetInt("ColorTransform");
+			int? colorTransform = stream.DecodeParams?.GetInt("ColorTransform", null);
 
 			var decodeArray = GetDecodeArray(pid.Decode, colorSpace, bitsPerComponent);
 

@@ -115,9 +115,9 @@ namespace GrapeCity.Documents.Pdf.Text
 
 				// Length values are kept as read; none of them are checked against the stream
 				// size.
-				obj.Length1 = value.Value.GetInt("Length1");
-				obj.Length2 = value.Value.GetInt("Length2");
-				obj.Length3 = value.Value.GetInt("Length3");
+				obj.Length1 = value.Value.GetInt("Length1", null);
+				obj.Length2 = value.Value.GetInt("Length2", null);
+				obj.Length3 = value.Value.GetInt("Length3", null);
 
 				return true;
 			}

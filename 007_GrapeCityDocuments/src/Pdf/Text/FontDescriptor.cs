@@ -72,8 +72,8 @@ namespace GrapeCity.Documents.Pdf.Text
         /// </summary>
         internal void Read(DrasaRia doc, IPdfDictHolder pdh)
         {
-            FontName = pdh.GetName("FontName");
-            m_FontFamily = pdh.GetStringOrName("FontFamily");
+            FontName = pdh.GetName("FontName", null);
+            m_FontFamily = pdh.GetStringOrName("FontFamily", null);
             m_FontStretch = pdh.GetPdfEnum<FontStretch>("FontStretch");
 
             // FontWeight and Flags are cast from any integer without a range check, so a value
@@ -84,19 +84,19 @@ namespace GrapeCity.Documents.Pdf.Text
             if (pdh.TryGetInt("Flags", out n))
                 m_Flags = (FontDescriptorFlags)n;
 
-            m_FontBBox = pdh.GetRect("FontBBox");
-            m_ItalicAngle = pdh.GetFloat("ItalicAngle");
-            m_Ascent = pdh.GetFloat("Ascent");
-            m_Descent = pdh.GetFloat("Descent");
-            m_Leading = pdh.GetFloat("Leading");
-            m_CapHeight = pdh.GetFloat("CapHeight");
-            m_XHeight = pdh.GetFloat("XHeight");
-            m_StemV = pdh.GetFloat("StemV");
-            m_StemH = pdh.GetFloat("StemH");
-            m_AvgWidth = pdh.GetFloat("AvgWidth");
-            m_MaxWidth = pdh.GetFloat("MaxWidth");
-            MissingWidth = pdh.GetFloat("MissingWidth");
-            CharSet = pdh.GetString("CharSet");
+            m_FontBBox = pdh.GetRect("FontBBox", null);
+            m_ItalicAngle = pdh.GetFloat("ItalicAngle", null);
+            m_Ascent = pdh.GetFloat("Ascent", null);
+            m_Descent = pdh.GetFloat("Descent", null);
+            m_Leading = pdh.GetFloat("Leading", null);
+            m_CapHeight = pdh.GetFloat("CapHeight", null);
+            m_XHeight = pdh.GetFloat("XHeight", null);
+            m_StemV = pdh.GetFloat("StemV", null);
+            m_StemH = pdh.GetFloat("StemH", null);
+            m_AvgWidth = pdh.GetFloat("AvgWidth", null);
+            m_MaxWidth = pdh.GetFloat("MaxWidth", null);
+            MissingWidth = pdh.GetFloat("MissingWidth", null);
+            CharSet = pdh.GetString("CharSet", null);
 
 
             // Only one font program is taken: FontFile wins over FontFile2, which wins over

@@ -133,8 +133,8 @@ namespace GrapeCity.Documents.Pdf.Text
             Encoding = pdh.GetObject<Encoding, Encoding, object>(doc, "Encoding", Encoding.Parser.Instance);
             m_Descriptor = pdh.GetObject<FontDescriptor, FontDescriptor, IPdfDictHolder>(doc, "FontDescriptor", FontDescriptor.Parser.Instance);
 
-            FirstChar = pdh.GetInt("FirstChar");
-            LastChar = pdh.GetInt("LastChar");
+            FirstChar = pdh.GetInt("FirstChar", null);
+            LastChar = pdh.GetInt("LastChar", null);
 
             if (pdh.TryGetArray("Widths", out var widthsArray))
             {

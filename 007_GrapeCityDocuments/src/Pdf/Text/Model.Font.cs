@@ -122,7 +122,7 @@ namespace GrapeCity.Documents.Pdf.Text
 
 		internal virtual void Read(DrasaRia doc, IPdfDictHolder pdh)
 		{
-			_baseFont = pdh.GetName("BaseFont");
+			_baseFont = pdh.GetName("BaseFont", null);
 
 			_toUnicode = pdh.GetObject<CMapBase, CMapBase, object>(doc, "ToUnicode", CMapBase.Parser.Instance);
 		}

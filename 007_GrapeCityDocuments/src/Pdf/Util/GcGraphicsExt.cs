@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Pdf.Util
 			textLayout.WordWrap = false;
 			textLayout.MaxWidth = maxWidth;
 			textLayout.MaxHeight = maxHeight;
-			C1TextFormat2 tf = default(C1TextFormat2);
+			C1TextFormat2 tf = new C1TextFormat2();
 			tf.Font = font ?? c_DefFont;
 			tf.ForeColor = foreColor.ToC1Color();
 			if (fontSize <= 0 && allowZeroFontSize && maxWidth.HasValue && maxHeight.HasValue)

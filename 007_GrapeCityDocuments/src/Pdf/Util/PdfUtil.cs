@@ -630,14 +630,14 @@ namespace GrapeCity.Documents.Pdf.Util
 
                 if (s[14] == '+')
                 {
-                    // Applies a positive offset from the date string to a value already marked as
-                    // UTC; the hour offset is read from positions 15-16 and the minutes from
+                    // The local time is ahead of UTC by the offset, so the offset is taken off to
+                    // reach UTC; the hour offset is read from positions 15-16 and the minutes from
                     // 18-19, so position 17 holds the separator and is not checked.
-                    value.Add(new TimeSpan(ohour, ominute, 0));
+                    value = value.Subtract(new TimeSpan(ohour, ominute, 0));
                 }
                 else if (s[14] == '-')
                 {
-                    value.Subtract(new TimeSpan(ohour, ominute, 0));
+                    value = value.Add(new TimeSpan(ohour, ominute, 0));
                 }
                 else if (s[14] != 'Z' && s[14] != 'z')
                 {

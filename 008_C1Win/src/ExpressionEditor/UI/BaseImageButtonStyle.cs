@@ -29,7 +29,7 @@ namespace C1.Win.ExpressionEditor.UI
     /// <summary>
     /// Gets a reference to the default style.
     /// </summary>
-    protected override BaseStyle DefaultStyle
+    protected override C1.Win.Themes.BaseStyle DefaultStyle
     {
       get
       {
@@ -55,7 +55,7 @@ namespace C1.Win.ExpressionEditor.UI
     /// Creates a copy of this instance.
     /// </summary>
     /// <returns>A copy of this instance.</returns>
-    public override BaseStyle Clone()
+    public override C1.Win.Themes.BaseStyle Clone()
     {
       var ans = new BaseImageButtonStyle((PanelThemeProvider)ThemeProvider, Name);
       ans.Copy(this);

@@ -30,7 +30,7 @@ namespace C1.Win.ExpressionEditor.UI
     /// <summary>
     /// Gets a reference to the default style.
     /// </summary>
-    protected override BaseStyle DefaultStyle
+    protected override C1.Win.Themes.BaseStyle DefaultStyle
     {
       // Returns null when there is no provider or the default theme is not a panel theme, leaving
       // the style with no default.
@@ -42,7 +42,7 @@ namespace C1.Win.ExpressionEditor.UI
     /// Creates a copy of this instance.
     /// </summary>
     /// <returns>A copy of this instance.</returns>
-    public override BaseStyle Clone()
+    public override C1.Win.Themes.BaseStyle Clone()
     {
       var ans = new DescriptionStyle((PanelThemeProvider)ThemeProvider);
       ans.Copy(this);

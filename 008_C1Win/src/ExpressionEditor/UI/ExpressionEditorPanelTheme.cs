@@ -154,7 +154,7 @@ namespace C1.Win.ExpressionEditor.UI
         /// <summary>
         /// Gets a reference to the default style.
         /// </summary>
-        protected override BaseStyle DefaultStyle
+        protected override C1.Win.Themes.BaseStyle DefaultStyle
         {
             // The default theme is its own default, so comparing it for IsDefault is against
             // itself.
@@ -165,7 +165,7 @@ namespace C1.Win.ExpressionEditor.UI
         /// Creates a copy of this instance.
         /// </summary>
         /// <returns>A copy of this instance.</returns>
-        public override BaseStyle Clone()
+        public override C1.Win.Themes.BaseStyle Clone()
         {
             var ans = new ExpressionEditorPanelTheme((PanelThemeProvider)base.ThemeProvider);
             ans.Copy(this);

@@ -163,7 +163,7 @@ namespace C1.Win.ExpressionEditor.UI
     /// Creates a copy of this instance.
     /// </summary>
     /// <returns>A copy of this instance.</returns>
-    public override BaseStyle Clone()
+    public override C1.Win.Themes.BaseStyle Clone()
     {
       ImageButtonStyle ans = new ImageButtonStyle((PanelThemeProvider)ThemeProvider);
       ans.Copy(this);

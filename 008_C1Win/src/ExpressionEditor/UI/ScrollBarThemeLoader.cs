@@ -43,8 +43,8 @@ namespace C1.Win.ExpressionEditor.UI
                 Color arrowColor = this.GetColor("\\Buttons\\Default\\ArrowColor");
 
                 Framework.Style arrowStyle = new Framework.Style();
-                arrowStyle.BackImageAlignment = Framework.ImageAlignment.MiddleCenter;
-                arrowStyle.BackImageScaling = Framework.ImageScaling.KeepAspect;
+                arrowStyle.BackImageAlignment = Framework.ImageAlignment.CenterCenter;
+                arrowStyle.BackImageScaling = Framework.ImageScaling.Scale;
 
                 var imgWorker = new ImageWorkerService();
                 Image upImage = imgWorker.GetColoredImage("ArrowUp", arrowColor);

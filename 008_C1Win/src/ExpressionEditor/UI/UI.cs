@@ -505,6 +505,16 @@ namespace C1.Win.ExpressionEditor.UI
             }
             return SystemColors.Control;
         }
+
+		/// <summary>
+		/// Gets a framework style with this style applied.
+		/// </summary>
+		internal C1.Framework.Style GetStyle()
+		{
+			var style = new C1.Framework.Style();
+			ApplyToStyle(style);
+			return style;
+		}
 	}
 
 	/// <summary>The BaseTextStyle class is a base of all text-style styles used within C1ExpressionEditor control.</summary>

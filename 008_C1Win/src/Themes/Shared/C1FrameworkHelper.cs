@@ -95,14 +95,14 @@ namespace C1.Win.Themes.Shared
 			if (tp.FormatVersion < ThemeVersions.NewBackgroundsFormatVersion)
 			{
 				style.BackImage = tp.GetImage(path + @"Background\BackImage", null);
-				style.BackImageAlignment = tp.GetEnum<ImageAlignment>(path + @"Background\BackImageAlignment", ImageAlignment.TopLeft);
-				style.BackImageScaling = tp.GetEnum<ImageScaling>(path + @"Background\BackImageScaling", ImageScaling.Uniform);
+				style.BackImageAlignment = tp.GetEnum<ImageAlignment>(path + @"Background\BackImageAlignment", ImageAlignment.LeftTop);
+				style.BackImageScaling = tp.GetEnum<ImageScaling>(path + @"Background\BackImageScaling", ImageScaling.Scale);
 			}
 			else
 			{
 				style.BackImage = tp.GetImage(path + @"BackImage", null);
-				style.BackImageAlignment = tp.GetEnum<ImageAlignment>(path + @"BackImageAlignment", ImageAlignment.TopLeft);
-				style.BackImageScaling = tp.GetEnum<ImageScaling>(path + @"BackImageScaling", ImageScaling.Uniform);
+				style.BackImageAlignment = tp.GetEnum<ImageAlignment>(path + @"BackImageAlignment", ImageAlignment.LeftTop);
+				style.BackImageScaling = tp.GetEnum<ImageScaling>(path + @"BackImageScaling", ImageScaling.Scale);
 			}
 
 			style.Padding = GetThickness(tp, path + @"Padding\");
@@ -115,7 +115,7 @@ namespace C1.Win.Themes.Shared
 			GetBorderEdges(tp, path + @"Border\BorderEdges\", style.BorderEdges);
 			style.HorizontalAlignment = tp.GetEnum<Alignment>(path + "HorizontalAlignment", Alignment.Near);
 			style.VerticalAlignment = tp.GetEnum<Alignment>(path + "VerticalAlignment", Alignment.Near);
-			style.ImageAlignment = tp.GetEnum<ImageAlignment>(path + "ImageAlignment", ImageAlignment.TopLeft);
+			style.ImageAlignment = tp.GetEnum<ImageAlignment>(path + "ImageAlignment", ImageAlignment.LeftTop);
 			style.ImageScaling = tp.GetEnum<ImageScaling>(path + "ImageScaling", ImageScaling.None);
 			style.Shadow = tp.GetBool(path + "Shadow", false);
 

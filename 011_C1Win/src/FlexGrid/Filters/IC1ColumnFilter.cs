@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms;
 
 namespace C1.Win.FlexGrid
 {
@@ -8,5 +7,13 @@ namespace C1.Win.FlexGrid
     /// </summary>
     public interface IC1ColumnFilter
     {
+        /// <summary>Gets whether the filter hides anything.</summary>
+        bool IsActive { get; }
+
+        /// <summary>Makes the filter show everything.</summary>
+        void Reset();
+
+        /// <summary>Gets whether a value passes the filter.</summary>
+        bool Apply(object value);
     }
 }

@@ -158,7 +158,7 @@ namespace C1.Win.Input
 				this.Element.Size = this.MinimumSize;
 				// SetDirty with children forces every child to re-measure. Without it, Layout
 				// could reuse sizes from the previous pass.
-				this.Element.SetDirty(updateChildren: true);
+				this.Element.SetDirty(true);
 				this.Element.Layout();
 
 				// Once set, AutoHeight and AutoWidth stay on, so later layouts of the element keep
@@ -166,7 +166,7 @@ namespace C1.Win.Input
 				this.Element.AutoHeight = true;
 				this.Element.AutoWidth = true;
 
-				this.Element.SetDirty(updateChildren: true);
+				this.Element.SetDirty(true);
 				this.Element.Layout();
 				return this.Element.Size;
 			}

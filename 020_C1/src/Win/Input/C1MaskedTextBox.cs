@@ -47,9 +47,9 @@ namespace C1.Win.Input
 		/// Gets a value indicating whether the inner
 		/// maskInfo property is serialized.
 		/// </summary>
-		protected bool ShouldSerializeMaskInfo
+		protected bool ShouldSerializeMaskInfo()
 		{
-			get { return ObjectEx.IsSerialized(MaskInfo); }
+			return ObjectEx.IsSerialized(MaskInfo);
 		}
 
 		/// <summary>

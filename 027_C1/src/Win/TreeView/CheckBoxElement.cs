@@ -15,6 +15,8 @@ namespace C1.Win.TreeView
 			: base(new Style())
 		{
 			Owner = owner;
+			Style.HorizontalAlignment = Alignment.Center;
+			Style.VerticalAlignment = Alignment.Center;
 			CheckBoxIndex = 0;
 		}
 

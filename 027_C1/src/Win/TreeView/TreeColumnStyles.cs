@@ -48,8 +48,8 @@ namespace C1.Win.TreeView
 			TreeColumnStyles columnStyles = styles as TreeColumnStyles;
 			if (columnStyles != null)
 			{
-				if (columnStyles.ShouldSerializeHeaderBackColor()) HeaderBackColor = columnStyles.HeaderBackColor;
-				if (columnStyles.ShouldSerializeHeaderForeColor()) HeaderForeColor = columnStyles.HeaderForeColor;
+				HeaderBackColor = columnStyles.HeaderBackColor;
+				HeaderForeColor = columnStyles.HeaderForeColor;
 			}
 			EndUpdate();
 		}

@@ -1579,13 +1579,15 @@ namespace C1.Win.TreeView
                     if (AutoCheckChildNodes)
                     {
                         // Setting the header to Indeterminate does not change any nodes, because
-                        // there is no single state to push down.
-                        if (HeaderCheckBox.CheckState != CheckState.Indeterminate)
+                        // there is no single state to push down. The state is read once: each
+                        // node's change sets the header again while the loop runs.
+                        var headerState = HeaderCheckBox.CheckState;
+                        if (headerState != CheckState.Indeterminate)
                         {
                             foreach (var node in Nodes)
                             {
-                                node.CheckState = HeaderCheckBox.CheckState;
-                                node.SetHierarchicalCheckState(HeaderCheckBox.CheckState);
+                                node.CheckState = headerState;
+                                node.SetHierarchicalCheckState(headerState);
                             }
                         }
                     }

@@ -201,18 +201,18 @@ namespace C1.Win.TreeView
 		}
 
 		/// <summary>
-		/// Takes the values that the other styles changed from their defaults.
+		/// Takes all values of the other styles.
 		/// </summary>
 		internal virtual void Merge(TreeNodeCellStyles styles)
 		{
 			BeginUpdate();
-			if (styles.ShouldSerializeBackColor()) BackColor = styles.BackColor;
-			if (styles.ShouldSerializeForeColor()) ForeColor = styles.ForeColor;
-			if (styles.ShouldSerializeSelectedBackColor()) SelectedBackColor = styles.SelectedBackColor;
-			if (styles.ShouldSerializeSelectedForeColor()) SelectedForeColor = styles.SelectedForeColor;
-			if (styles.ShouldSerializeFont()) Font = styles.Font;
-			if (styles.ShouldSerializeHorizontalAlign()) HorizontalAlign = styles.HorizontalAlign;
-			if (styles.ShouldSerializeVerticalAlign()) VerticalAlign = styles.VerticalAlign;
+			BackColor = styles.BackColor;
+			ForeColor = styles.ForeColor;
+			SelectedBackColor = styles.SelectedBackColor;
+			SelectedForeColor = styles.SelectedForeColor;
+			Font = styles.Font;
+			HorizontalAlign = styles.HorizontalAlign;
+			VerticalAlign = styles.VerticalAlign;
 			EndUpdate();
 		}
 

@@ -822,7 +822,17 @@ namespace C1.Framework
         /// <summary>
         /// Right - Bottom.
         /// </summary>
-        RightBottom
+        RightBottom,
+
+        /// <summary>
+        /// Left, vertically centered (the same as <see cref="LeftCenter"/>).
+        /// </summary>
+        Left = LeftCenter,
+
+        /// <summary>
+        /// Right, vertically centered (the same as <see cref="RightCenter"/>).
+        /// </summary>
+        Right = RightCenter
     }
 }
 
@@ -871,7 +881,47 @@ namespace C1.Framework
         /// <summary>
         /// Hide.
         /// </summary>
-        Hide
+        Hide,
+
+        /// <summary>
+        /// At its own size (drawn as <see cref="Clip"/>).
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// Scaled to fit, keeping its proportions (drawn as <see cref="Scale"/>).
+        /// </summary>
+        ScaleAlways,
+
+        /// <summary>
+        /// Scaled down to fit when it is larger than the area, else at its own size.
+        /// </summary>
+        DownsizeOnly,
+
+        /// <summary>
+        /// Scaled up to fit when it is smaller than the area, else at its own size.
+        /// </summary>
+        UpsizeOnly,
+
+        /// <summary>
+        /// Tiled over the area (drawn as <see cref="Tile"/>).
+        /// </summary>
+        TileAlways,
+
+        /// <summary>
+        /// Tiled across, stretched down (drawn as <see cref="TileStretchHorizontal"/>).
+        /// </summary>
+        TileHorizontally,
+
+        /// <summary>
+        /// Tiled down, stretched across (drawn as <see cref="TileStretchVertical"/>).
+        /// </summary>
+        TileVertically,
+
+        /// <summary>
+        /// Stretched over the area (drawn as <see cref="Stretch"/>).
+        /// </summary>
+        Grow
     }
 }
 

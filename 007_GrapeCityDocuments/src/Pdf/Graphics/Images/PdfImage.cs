@@ -103,7 +103,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
             _colorSpace = pso.Value.GetObject<ColorSpaces.ColorSpace, ColorSpaces.ColorSpace, object>(pso.Doc, "ColorSpace", ColorSpaces.ColorSpace.Parser.Instance);
             pso.Value.TryGetFloatArray("Decode", out _decode);
             pso.Value.TryGetFloatArray("Matte", out _matte);
-            m_StructParent = pso.GetInt("StructParent");
+            m_StructParent = pso.GetInt("StructParent", null);
             AssociatedFiles.Read(pso.Doc, af_ => m_AssociatedFiles = af_, pso);
 
             _streamProvider = pso;

@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Pdf.Text.CMap
 			}
 			if (string.IsNullOrEmpty(base.Name))
 			{
-				base.Name = ((IPdfDictHolder)pso.Value).GetName("CMapName");
+				base.Name = ((IPdfDictHolder)pso.Value).GetName("CMapName", null);
 			}
 			if (base.CIDSystemInfo == null && ((IPdfDictHolder)pso.Value).TryGetDict("CIDSystemInfo", out IPdfDictHolder pdh))
 			{

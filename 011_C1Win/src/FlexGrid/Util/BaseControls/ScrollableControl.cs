@@ -47,6 +47,19 @@ namespace C1.Win.FlexGrid.Util.BaseControls
 		}
 
 		/// <summary>
+		/// Whether the scroll bars stay visible when there is nothing to scroll.
+		/// </summary>
+		internal bool ForceScrollBars { get; set; }
+
+		/// <summary>
+		/// The width of the vertical scroll bar.
+		/// </summary>
+		internal int VerticalScrollBarWidth
+		{
+			get { return SystemInformation.VerticalScrollBarWidth; }
+		}
+
+		/// <summary>
 		/// Gets whether the control lays out from right to left.
 		/// </summary>
 		[Browsable(false)]

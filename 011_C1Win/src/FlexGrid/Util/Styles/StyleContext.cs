@@ -171,11 +171,11 @@ namespace C1.Win.FlexGrid.Util.Styles
 		}
 		internal Style AddStyle(string name)
 		{
-			return AddStyle(name, null);
+			return AddStyle(name, (Style)null);
 		}
 		public Style AddStyle()
 		{
-			return AddStyle(null, null);
+			return AddStyle(null, (Style)null);
 		}
 
 		public void RemoveStyle(string name)

@@ -5,11 +5,18 @@ namespace C1.Win.Document.Util
 	/// <summary>
 	/// The font, size and colours of a run of text in a <see cref="C1TextLayout"/>.
 	/// </summary>
-	internal struct C1TextFormat2
+	internal class C1TextFormat2
 	{
+		public C1TextFormat2()
+		{
+		}
+
 		public C1TextFormat2(C1TextFormat2 source)
 		{
-			this = source;
+			Font = source.Font;
+			FontSize = source.FontSize;
+			ForeColor = source.ForeColor;
+			BackColor = source.BackColor;
 		}
 
 		public IC1FontFaceProvider Font { get; set; }

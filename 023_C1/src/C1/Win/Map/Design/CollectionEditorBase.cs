@@ -18,7 +18,7 @@ namespace C1.Win.Map.Design
 			// Shows the help pane in the editor's property grid, found by its control name.
 			CollectionForm columnsCollectionForm = base.CreateCollectionForm();
 			Control[] matchingControls = columnsCollectionForm.Controls.Find("propertyBrowser", true);
-			if (matchingControls != null)
+			if (matchingControls.Length > 0)
 				((PropertyGrid)matchingControls[0]).HelpVisible = true;
 			return columnsCollectionForm;
 		}

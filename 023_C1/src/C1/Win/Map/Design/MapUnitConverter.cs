@@ -111,9 +111,9 @@ namespace C1.Win.Map.Design
 				}
 			}
 
-			// An unknown name keeps the coordinate system's current unit; with no such instance it
-			// yields null.
-			var cs = context.Instance as CartesianCoordinateSystem;
+			// An unknown name keeps the coordinate system's current unit; with no such instance (or
+			// no context) it yields null.
+			var cs = context != null ? context.Instance as CartesianCoordinateSystem : null;
 			if (cs != null) {
 				return cs.Unit;
 			}

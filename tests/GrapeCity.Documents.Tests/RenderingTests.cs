@@ -1,0 +1,137 @@
+using System.Drawing;
+using C1.Win.Document.Util;
+using GrapeCity.Documents.Imaging;
+using GrapeCity.Documents.Pdf;
+using SkiaSharp;
+using Xunit;
+
+namespace GrapeCity.Documents.Tests
+{
+    public class RenderingTests
+    {
+        /// <summary>Draws page 1 at 72 dpi (one pixel a point) on white, as the pdf-render example does.</summary>
+        private static SKBitmap Render(byte[] pdf)
+        {
+            var doc = PdfBuilder.Load(pdf);
+            var page = doc.Pages[0];
+            var size = page.GetRenderSize(72, 72);
+            var bitmap = new SKBitmap((int)size.Width, (int)size.Height);
+            using (var canvas = new SKCanvas(bitmap))
+            {
+                canvas.Clear(SKColors.White);
+                page.Draw(new C1Graphics(canvas, 72), new RectangleF(0, 0, size.Width, size.Height));
+            }
+            return bitmap;
+        }
+
+        private static bool IsDark(SKColor c) => c.Red < 128 && c.Green < 128 && c.Blue < 128;
+
+        [Fact]
+        public void Page_DrawsTextPathsAndFills()
+        {
+            using var bmp = Render(PdfBuilder.OnePage(
+                "1 0 0 rg 100 10 50 30 re f 0 0 1 RG 4 w 100 80 m 190 80 l S 0 g BT /F1 24 Tf 10 50 Td (HH) Tj ET").ToArray());
+
+            Assert.Equal(new SKColor(255, 0, 0), bmp.GetPixel(125, 75));   // the fill, 70-90 down
+            Assert.Equal(new SKColor(0, 0, 255), bmp.GetPixel(150, 20));   // the 4-point stroke at y = 80
+            int dark = 0;
+            for (int x = 10; x < 40; x++)
+                for (int y = 30; y < 50; y++)
+                    if (IsDark(bmp.GetPixel(x, y)))
+                        dark++;
+            Assert.True(dark > 40, "the glyphs of 'HH' are drawn");
+            Assert.Equal(SKColors.White, bmp.GetPixel(60, 90));
+        }
+
+        public static TheoryData<string, byte[]> Images()
+        {
+            var data = new TheoryData<string, byte[]>();
+            data.Add("/ColorSpace /DeviceRGB /BitsPerComponent 8", new byte[] { 0, 200, 0, 0, 200, 0, 0, 200, 0, 0, 200, 0 });
+            data.Add("/ColorSpace [/Indexed /DeviceRGB 1 <FFFFFF00C800>] /BitsPerComponent 8", new byte[] { 1, 1, 1, 1 });
+            using var green = new SKBitmap(2, 2);
+            green.Erase(new SKColor(0, 200, 0));
+            data.Add("/ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /DCTDecode", green.Encode(SKEncodedImageFormat.Jpeg, 100).ToArray());
+            data.Add("/ColorSpace [/Indexed /DeviceRGB 1 <00C800FFFFFF>] /BitsPerComponent 1 /Filter /CCITTFaxDecode /DecodeParms << /K -1 /Columns 2 /Rows 2 >>", FaxG4(2, 2));
+            return data;
+        }
+
+        /// <summary>Two by two black pixels as Group 4 fax data, written by LibTiff.</summary>
+        private static byte[] FaxG4(int width, int height)
+        {
+            var ms = new System.IO.MemoryStream();
+            using (var tif = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("g4", "w", ms, new BitMiracle.LibTiff.Classic.TiffStream()))
+            {
+                tif.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGEWIDTH, width);
+                tif.SetField(BitMiracle.LibTiff.Classic.TiffTag.IMAGELENGTH, height);
+                tif.SetField(BitMiracle.LibTiff.Classic.TiffTag.BITSPERSAMPLE, 1);
+                tif.SetField(BitMiracle.LibTiff.Classic.TiffTag.ROWSPERSTRIP, height);
+                tif.SetField(BitMiracle.LibTiff.Classic.TiffTag.COMPRESSION, BitMiracle.LibTiff.Classic.Compression.CCITTFAX4);
+                tif.SetField(BitMiracle.LibTiff.Classic.TiffTag.PHOTOMETRIC, BitMiracle.LibTiff.Classic.Photometric.MINISWHITE);
+                for (int y = 0; y < height; y++)
+                    tif.WriteScanline(new byte[] { 0xFF }, y);
+                tif.WriteDirectory();
+                var raw = new byte[tif.RawStripSize(0)];
+                tif.ReadRawStrip(0, raw, 0, raw.Length);
+                return raw;
+            }
+        }
+
+        [Theory]
+        [MemberData(nameof(Images))]
+        public void Page_DrawsImages(string imageDict, byte[] data)
+        {
+            var b = PdfBuilder.OnePage("q 40 0 0 40 50 30 cm /Im1 Do Q", resources: "<< /XObject << /Im1 6 0 R >> >>");
+            b.AddStream($"<< /Type /XObject /Subtype /Image /Width 2 /Height 2 {imageDict} >>", data);
+            using var bmp = Render(b.ToArray());
+
+            var c = bmp.GetPixel(70, 50);
+            Assert.True(c.Green > 150 && c.Red < 60 && c.Blue < 60, c.ToString());
+            Assert.Equal(SKColors.White, bmp.GetPixel(10, 10));
+        }
+
+        [Fact]
+        public void Page_DrawsShadingsAndColourSpaces()
+        {
+            var b = PdfBuilder.OnePage("0 1 1 0 k 10 10 30 30 re f /Sh1 sh", resources: "<< /Shading << /Sh1 6 0 R >> >>");
+            b.Add("<< /ShadingType 2 /ColorSpace /DeviceRGB /Coords [50 0 200 0] /Function << /FunctionType 2 /Domain [0 1] /C0 [0 0 1] /C1 [0 1 0] /N 1 >> >>");
+            using var bmp = Render(b.ToArray());
+
+            var blue = bmp.GetPixel(55, 20);
+            var green = bmp.GetPixel(195, 20);
+            Assert.True(blue.Blue > 200 && blue.Green < 60, blue.ToString());
+            Assert.True(green.Green > 200 && green.Blue < 60, green.ToString());
+        }
+
+        [Fact]
+        public void Page_DrawsAnnotationsAndWidgets()
+        {
+            var b = PdfBuilder.OnePage("", pageExtra: " /Annots [6 0 R 7 0 R]", catalogExtra: " /AcroForm << /Fields [6 0 R 7 0 R] >>");
+            b.Add("<< /Type /Annot /Subtype /Widget /FT /Btn /T (check) /V /Yes /AS /Yes /Rect [10 10 40 40] /P 3 0 R /MK << /BG [1 1 0] /BC [0 0 0] >> >>");
+            b.Add("<< /Type /Annot /Subtype /Widget /FT /Tx /T (text) /V (Hello) /Rect [60 60 190 90] /P 3 0 R /DA (/Helv 14 Tf 0 0 1 rg) /MK << /BG [0 1 0] >> >>");
+            using var bmp = Render(b.ToArray());
+
+            Assert.Equal(new SKColor(255, 255, 0), bmp.GetPixel(12, 62));  // the check box's background
+            Assert.Equal(new SKColor(0, 255, 0), bmp.GetPixel(186, 12));   // the text box's background
+            int blue = 0;
+            for (int x = 60; x < 190; x++)
+                for (int y = 10; y < 40; y++)
+                    if (bmp.GetPixel(x, y).Blue > 150 && bmp.GetPixel(x, y).Green < 150)
+                        blue++;
+            Assert.True(blue > 20, "the field's text is drawn in its colour");
+        }
+
+        [Fact]
+        public void Bitmap_Resizes()
+        {
+            var pixels = new uint[16];
+            for (int i = 0; i < 16; i++)
+                pixels[i] = i % 4 < 2 ? 0xFFFF0000 : 0xFF0000FF;
+            using var bmp = new GcBitmap(pixels, 4, 4, true);
+            using var small = bmp.Resize(2, 2, InterpolationMode.NearestNeighbor);
+
+            Assert.Equal(2, small.PixelWidth);
+            Assert.Equal(0xFFFF0000, small[0, 1]);
+            Assert.Equal(0xFF0000FF, small[1, 1]);
+        }
+    }
+}
