@@ -68,6 +68,13 @@ namespace C1.Win.ExpressionEditor.Tests
 			Assert.True(editor.TextBox.SelectionFont.Underline);
 			editor.TextBox.Select(2, 1);
 			Assert.False(editor.TextBox.SelectionFont.Underline);
+			Func<C1.Win.SuperTooltip.C1SuperTooltipBase, bool> shown = t => ((Control)typeof(C1.Win.SuperTooltip.C1SuperTooltipBase).GetField("_tipWindow", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(t)).Visible;
+			var hover = typeof(ColoredRichTextBox).GetMethod("OnWordMouseEnter", BindingFlags.Instance | BindingFlags.NonPublic);
+			hover.Invoke(editor.TextBox, new object[] { new WordLocationEventArgs(Point.Empty, "Nope", 11) });
+			Assert.True(shown(editor.TextBox.ToolTipError));
+			hover.Invoke(editor.TextBox, new object[] { new WordLocationEventArgs(Point.Empty, "Price", 1) });
+			Assert.True(shown(editor.TextBox.ToolTipDescription));
+			Assert.False(shown(editor.TextBox.ToolTipError));
 			editor.UnderlineErrors = false;
 			editor.TextBox.Select(12, 1);
 			Assert.False(editor.TextBox.SelectionFont.Underline);
@@ -128,9 +135,10 @@ namespace C1.Win.ExpressionEditor.Tests
 		[Fact]
 		public void ThePanelInsertsOperatorsFieldsAndFunctionsIntoItsEditor()
 		{
-			var editor = Editor(EngineTests.Orders());
+			var editor = Behind<C1ExpressionEditor>();
 			var panel = Behind<C1ExpressionEditorPanel>();
 			panel.ExpressionEditor = editor;
+			editor.DataSource = EngineTests.Orders();
 			Func<StackPanel, string, ButtonElement> button = (p, text) => p.Children.OfType<ButtonElement>().First(b => b.GetTextElement().Text == text);
 
 			button(panel.ItemsPanel, "Price").PerformClick();

@@ -69,7 +69,9 @@ namespace GrapeCity.Documents.Tests
                 tif.SetField(BitMiracle.LibTiff.Classic.TiffTag.PHOTOMETRIC, BitMiracle.LibTiff.Classic.Photometric.MINISWHITE);
                 for (int y = 0; y < height; y++)
                     tif.WriteScanline(new byte[] { 0xFF }, y);
-                tif.WriteDirectory();
+            }
+            using (var tif = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("g4", "r", new System.IO.MemoryStream(ms.ToArray()), new BitMiracle.LibTiff.Classic.TiffStream()))
+            {
                 var raw = new byte[tif.RawStripSize(0)];
                 tif.ReadRawStrip(0, raw, 0, raw.Length);
                 return raw;
@@ -92,7 +94,7 @@ namespace GrapeCity.Documents.Tests
         [Fact]
         public void Page_DrawsShadingsAndColourSpaces()
         {
-            var b = PdfBuilder.OnePage("0 1 1 0 k 10 10 30 30 re f /Sh1 sh", resources: "<< /Shading << /Sh1 6 0 R >> >>");
+            var b = PdfBuilder.OnePage("0 1 1 0 k 10 10 30 30 re f q 50 0 150 100 re W n /Sh1 sh Q", resources: "<< /Shading << /Sh1 6 0 R >> >>");
             b.Add("<< /ShadingType 2 /ColorSpace /DeviceRGB /Coords [50 0 200 0] /Function << /FunctionType 2 /Domain [0 1] /C0 [0 0 1] /C1 [0 1 0] /N 1 >> >>");
             using var bmp = Render(b.ToArray());
 

@@ -203,6 +203,7 @@ namespace C1.Win.ExpressionEditor
 			_model.Engine = engine;
 			_model.Lexer = lexer ?? engine as IExpressionLexer;
 			UpdateView();
+			ItemsChanged?.Invoke(this, EventArgs.Empty);
 		}
 
 		/// <summary>
@@ -228,6 +229,11 @@ namespace C1.Win.ExpressionEditor
 		#endregion
 
 		#region ** internal
+
+		/// <summary>
+		/// Occurs when the fields or the engine change, and with them the items an expression can use.
+		/// </summary>
+		internal event EventHandler ItemsChanged;
 
 		internal ColoredRichTextBox TextBox
 		{
@@ -306,6 +312,7 @@ namespace C1.Win.ExpressionEditor
 			}
 			SetManager(null);
 			UpdateView();
+			ItemsChanged?.Invoke(this, EventArgs.Empty);
 		}
 
 		/// <summary>

@@ -89,7 +89,11 @@ namespace C1.Win.ExpressionEditor
 			get { return _editor; }
 			set
 			{
+				if (_editor != null)
+					_editor.ItemsChanged -= Editor_ItemsChanged;
 				_editor = value;
+				if (_editor != null)
+					_editor.ItemsChanged += Editor_ItemsChanged;
 				UpdateButtons();
 			}
 		}
@@ -102,6 +106,11 @@ namespace C1.Win.ExpressionEditor
 		public List<ItemType> Categories
 		{
 			get { return _categories; }
+		}
+
+		private void Editor_ItemsChanged(object sender, EventArgs e)
+		{
+			UpdateButtons();
 		}
 
 		[System.Reflection.Obfuscation(Exclude = true)]

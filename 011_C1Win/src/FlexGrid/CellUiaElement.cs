@@ -5,10 +5,10 @@ using Uia = System.Windows.Automation.Provider;
 namespace C1.Win.FlexGrid
 {
 	/// <summary>
-	/// The UI Automation element of a cell: its name and value; a node cell of the tree column has the
+	/// The UI Automation element of a cell: its name and bounds; a node cell of the tree column has the
 	/// outline button as its child (and is that button's fragment root).
 	/// </summary>
-	internal class CellUiaElement : Uia.IRawElementProviderFragmentRoot, Uia.IValueProvider
+	internal class CellUiaElement : Uia.IRawElementProviderFragmentRoot
 	{
 		private readonly GridUiaElement _root;
 		private readonly int _row, _col;
@@ -27,7 +27,7 @@ namespace C1.Win.FlexGrid
 
 		object Uia.IRawElementProviderSimple.GetPatternProvider(int patternId)
 		{
-			return patternId == ValuePatternIdentifiers.Pattern.Id ? this : null;
+			return null;
 		}
 
 		object Uia.IRawElementProviderSimple.GetPropertyValue(int propertyId)
@@ -102,21 +102,6 @@ namespace C1.Win.FlexGrid
 		Uia.IRawElementProviderFragment Uia.IRawElementProviderFragmentRoot.GetFocus()
 		{
 			return this;
-		}
-
-		bool Uia.IValueProvider.IsReadOnly
-		{
-			get { return !Grid.IsEditingAllowed(_row, _col); }
-		}
-
-		string Uia.IValueProvider.Value
-		{
-			get { return Grid.GetDataDisplay(_row, _col); }
-		}
-
-		void Uia.IValueProvider.SetValue(string value)
-		{
-			Grid.SetData(_row, _col, value);
 		}
 	}
 }

@@ -8,6 +8,7 @@ namespace C1.Win.FlexGrid
     public enum DropModeEnum
     {
         None,
-        Manual
+        Manual,
+        Automatic
     }
 }

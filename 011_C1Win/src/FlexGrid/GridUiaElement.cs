@@ -39,7 +39,7 @@ namespace C1.Win.FlexGrid
 
 		Uia.IRawElementProviderSimple Uia.IRawElementProviderSimple.HostRawElementProvider
 		{
-			get { return Uia.AutomationInteropProvider.HostProviderFromHandle(Grid.Handle); }
+			get { return null; }
 		}
 
 		Uia.IRawElementProviderFragment Uia.IRawElementProviderFragment.Navigate(Uia.NavigateDirection direction)

@@ -218,11 +218,17 @@ namespace GrapeCity.Documents.Pdf.AcroForms
     public static readonly ListBoxWriter Instance = new ListBoxWriter();
 
     /// <summary>
-    /// The base draws nothing, so list boxes get no drawn widget here.
+    /// Draws the items from the field's top index on, the selected ones highlighted.
     /// </summary>
     public override void DrawAnnotation(C1Graphics graphics, Field field, WidgetAnnotation wa)
     {
-      base.DrawAnnotation(graphics, field, wa);
+      var fmt = new C1TextFormat2();
+      if (fmt.Font == null)
+        fmt.Font = c_DefFont;
+      wa.ParseAppearanceString(wa.DefaultAppearanceString, fmt, true);
+
+      var lb = field as ListBoxField;
+      graphics.DrawListBox(wa.Rect, GetItems(field), lb?.SelectedIndexes, lb?.TopIndex ?? 0, fmt, wa.BackColor, wa.Border, field.Required);
     }
   }
 

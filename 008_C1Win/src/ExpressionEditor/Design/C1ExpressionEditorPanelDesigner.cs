@@ -19,9 +19,7 @@ namespace C1.Win.ExpressionEditor.Design
 		{
 			base.Initialize(component);
 
-			// Only the Control check is made; a Control of another type leaves _panel null and the
-			// next line throws.
-			if (!(component is Control))
+			if (!(component is C1ExpressionEditorPanel))
 			{
 				throw new ArgumentException();
 			}

@@ -18,9 +18,7 @@ namespace C1.Win.ExpressionEditor.Design
 		{
 			base.Initialize(component);
 
-			// A non-null component of another type still leaves the field null, and the verb line
-			// then throws.
-			if (component == null)
+			if (!(component is ExpressionEditorCollection))
 			{
 				throw new ArgumentException();
 			}

@@ -31,16 +31,15 @@ namespace C1.Win.ExpressionEditor.Design
         {
             // The reset button is added only when the edited collection belongs to a panel.
             CollectionForm cf = base.CreateCollectionForm();
-            if (base.Context.Instance is C1ExpressionEditorPanel)
+            // The OK/Cancel button table is the OK button's parent.
+            TableLayoutPanel layout = (cf.AcceptButton as Control)?.Parent as TableLayoutPanel;
+            if (base.Context.Instance is C1ExpressionEditorPanel && layout != null)
             {
                 Button btn = new Button();
                 btn.Name = "btnResetCategories";
                 btn.Text = Localization.DesignStrings.ResetCategories;
                 btn.AutoSize = true;
                 btn.Click += new EventHandler(Btn_Click);
-                // Relies on the base form's control layout: the seventh child of the first control
-                // is the OK/Cancel button table; a different layout makes this cast or index fail.
-                TableLayoutPanel layout = (TableLayoutPanel)cf.Controls[0].Controls[6];
                 layout.ColumnCount = 3;
                 // Moves the two existing buttons right one column so the reset button takes column
                 // 0.

@@ -67,8 +67,8 @@ namespace GrapeCity.Documents.Pdf.Codecs.Tiff
 					tw.WriteRawStrip(0, compData, compData.Length);
 					tw.WriteDirectory();
 				}
-				ms.Position = 0;
-				using (var tr = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("fax", "r", ms, new TiffStream()))
+				// Closing the writer closes its stream, so the written bytes are read from a copy.
+				using (var tr = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("fax", "r", new MemoryStream(ms.ToArray()), new TiffStream()))
 				{
 					int stride = (w + 7) >> 3;
 					var row = new byte[Math.Max(tr.ScanlineSize(), stride)];
