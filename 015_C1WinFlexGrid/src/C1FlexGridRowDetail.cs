@@ -86,7 +86,8 @@ namespace C1.Win.FlexGrid
             size.Width = proposedSize.Width;
             // For example, with a 17-pixel scrollbar and the last row ending at 100, the height is
             // 17 + 100 + 4 = 121. The width is always taken from the proposed size.
-            size.Height = SystemInformation.HorizontalScrollBarHeight + C1FlexGrid.Rows[C1FlexGrid.Rows.Count - 1].Bottom + 4; // Bottom is left for bottom grid border
+            int bottom = C1FlexGrid.Rows.Count > 0 ? C1FlexGrid.Rows[C1FlexGrid.Rows.Count - 1].Bottom : 0;
+            size.Height = SystemInformation.HorizontalScrollBarHeight + bottom + 4; // Bottom is left for bottom grid border
             this.Size = size;
 
         }

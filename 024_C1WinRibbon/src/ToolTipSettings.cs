@@ -7,6 +7,7 @@ using System.Xml;
 using C1.Framework;
 using C1.Win.SuperTooltip;
 using C1.Win.Ribbon.Localization;
+using ToolTipGradient = C1.Win.SuperTooltip.BackgroundGradient;
 
 namespace C1.Win.Ribbon
 {
@@ -34,6 +35,9 @@ namespace C1.Win.Ribbon
         private bool _defaultUseFading;
         private bool _serializeRoundedCorners;
         private bool _serializeUseFading;
+        private bool _serializeBackgroundGradient;
+        private bool _serializeShadow;
+        private bool _serializeBorder;
 
         #endregion
 
@@ -220,28 +224,28 @@ namespace C1.Win.Ribbon
             XmlUtil.Write(writer, "automaticDelay", AutomaticDelay, 900);
             XmlUtil.Write(writer, "autoPopDelay", AutoPopDelay, 1000000);
             XmlUtil.Write(writer, "showAlways", ShowAlways, false);
-            if (ShouldSerializeInitialDelay)
+            if (ShouldSerializeInitialDelay())
                 writer.WriteAttributeString("initialDelay", InitialDelay.ToString());
-            if (ShouldSerializeReshowDelay)
+            if (ShouldSerializeReshowDelay())
                 writer.WriteAttributeString("reshowDelay", ReshowDelay.ToString());
-            if (ShouldSerializeBackgroundGradient)
+            if (ShouldSerializeBackgroundGradient())
                 writer.WriteAttributeString("backgroundGradient", BackgroundGradient.ToString());
-            if (ShouldSerializeBackColor)
+            if (ShouldSerializeBackColor())
                 writer.WriteAttributeString("backColor0x", ((uint)BackColor.ToArgb()).ToString("X8"));
-            if (ShouldSerializeForeColor)
+            if (ShouldSerializeForeColor())
                 writer.WriteAttributeString("foreColor0x", ((uint)ForeColor.ToArgb()).ToString("X8"));
-            if (ShouldSerializeFont)
+            if (ShouldSerializeFont())
             {
                 string fontValue =
                     TypeDescriptor.GetConverter(typeof (Font)).ConvertToString(null,
                                                                               CultureInfo.InvariantCulture, Font);
                 writer.WriteAttributeString("font", fontValue);
             }
-            if (ShouldSerializeShadow)
+            if (ShouldSerializeShadow())
                 writer.WriteAttributeString("shadow", Shadow.ToString());
-            if (ShouldSerializeBorder)
+            if (ShouldSerializeBorder())
                 writer.WriteAttributeString("border", Border.ToString());
-            if (ShouldSerializeBorderColor)
+            if (ShouldSerializeBorderColor())
                 writer.WriteAttributeString("borderColor0x", ((uint)BorderColor.ToArgb()).ToString("X8"));
             if (BackgroundImage != null)
                 XmlUtil.WriteImage(writer, "backgroundImage", BackgroundImage);
@@ -298,7 +302,7 @@ namespace C1.Win.Ribbon
                 // new one, and a font chosen through the Font property is kept. If the two lines
                 // were swapped, the check would compare against the new default and leave the
                 // tooltip on the old font.
-                if (!ShouldSerializeFont)
+                if (!ShouldSerializeFont())
                     _toolTip.Font = value;
                 _defaultFont = value;
             }
@@ -311,7 +315,7 @@ namespace C1.Win.Ribbon
             {
                 // The default gradient reaches the tooltip only while the gradient has not been
                 // set explicitly. The flag does not depend on the current value.
-                if (!ShouldSerializeBackgroundGradient)
+                if (!ShouldSerializeBackgroundGradient())
                     _toolTip.BackgroundGradient = value;
                 _defaultGradient = value;
             }
@@ -325,7 +329,7 @@ namespace C1.Win.Ribbon
                 // Same order rule as DefaultFont: test against the old default first, then store
                 // the new one. This path writes the tooltip directly, so it skips the alpha check
                 // in the BackColor setter.
-                if (!ShouldSerializeBackColor)
+                if (!ShouldSerializeBackColor())
                     _toolTip.BackColor = value;
                 _defaultBackColor = value;
             }
@@ -341,7 +345,7 @@ namespace C1.Win.Ribbon
             get { return _defaultForeColor; }
             set
             {
-                if (!ShouldSerializeForeColor)
+                if (!ShouldSerializeForeColor())
                     _toolTip.ForeColor = value;
                 _defaultForeColor = value;
             }
@@ -357,7 +361,7 @@ namespace C1.Win.Ribbon
             get { return _defaultBorderColor; }
             set
             {
-                if (!ShouldSerializeBorderColor)
+                if (!ShouldSerializeBorderColor())
                     _toolTip.BorderColor = value;
                 _defaultBorderColor = value;
             }
@@ -373,7 +377,7 @@ namespace C1.Win.Ribbon
             get { return _defaultBorder; }
             set
             {
-                if (!ShouldSerializeBorder)
+                if (!ShouldSerializeBorder())
                     _toolTip.Border = value;
                 _defaultBorder = value;
             }
@@ -389,7 +393,7 @@ namespace C1.Win.Ribbon
             get { return _defaultShadow; }
             set
             {
-                if (!ShouldSerializeShadow)
+                if (!ShouldSerializeShadow())
                     _toolTip.Shadow = value;
                 _defaultShadow = value;
             }
@@ -557,11 +561,11 @@ namespace C1.Win.Ribbon
         /// Tells whether the InitialDelay property should be persisted.
         /// </summary>
         /// <value>true if the InitialDelay proeprty should be persisted; otherwise false.</value>
-        protected bool ShouldSerializeInitialDelay
+        protected bool ShouldSerializeInitialDelay()
         {
             // This uses a comparison with AutomaticDelay, not a flag. An InitialDelay equal to
             // AutomaticDelay counts as default and is not saved.
-            get { return InitialDelay != AutomaticDelay; }
+            return InitialDelay != AutomaticDelay;
         }
 
         /// <summary>
@@ -601,11 +605,11 @@ namespace C1.Win.Ribbon
         /// Tells whether the ReshowDelay property should be persisted.
         /// </summary>
         /// <value>true if the ReshowDelay property should be persisted; otherwise, false.</value>
-        protected bool ShouldSerializeReshowDelay
+        protected bool ShouldSerializeReshowDelay()
         {
             // The default is AutomaticDelay / 5 with integer division: 900 gives 180, and 904 also
             // gives 180. A ReshowDelay equal to that value is not saved.
-            get { return ReshowDelay != AutomaticDelay / 5; }
+            return ReshowDelay != AutomaticDelay / 5;
         }
 
         /// <summary>
@@ -636,7 +640,7 @@ namespace C1.Win.Ribbon
                 // Gradient, shadow, border, rounded corners and fading track a flag rather than
                 // comparing values. Once one is set through its property, it is saved even when it
                 // equals the default, until the matching Reset clears the flag.
-                ShouldSerializeBackgroundGradient = true;
+                _serializeBackgroundGradient = true;
             }
         }
 
@@ -644,7 +648,10 @@ namespace C1.Win.Ribbon
         /// Gets a value indicating whether the BackgroundGradient property has been modified and should be persisted.
         /// </summary>
         /// <value>true of the BackgroundGradient property should be persisted; otherwise, false.</value>
-        protected bool ShouldSerializeBackgroundGradient { get; private set; }
+        protected bool ShouldSerializeBackgroundGradient()
+        {
+            return _serializeBackgroundGradient;
+        }
 
         /// <summary>
         /// Resets the BackgroundGradient property to its default value.
@@ -652,7 +659,7 @@ namespace C1.Win.Ribbon
         protected void ResetBackgroundGradient()
         {
             _toolTip.BackgroundGradient = _defaultGradient;
-            ShouldSerializeBackgroundGradient = false;
+            _serializeBackgroundGradient = false;
         }
 
         /// <summary>
@@ -684,15 +691,12 @@ namespace C1.Win.Ribbon
         /// Gets a value indicating whether the BackColor property has been modified and should be persisted.
         /// </summary>
         /// <value>true of the BackColor property should be persisted; otherwise, false.</value>
-        protected bool ShouldSerializeBackColor
+        protected bool ShouldSerializeBackColor()
         {
-            get
-            {
-                // This is a value comparison with no flag. Setting BackColor to the default makes
-                // it unsaved. After DefaultBackColor changes, the same color is judged against the
-                // new default.
-                return BackColor != _defaultBackColor;
-            }
+            // This is a value comparison with no flag. Setting BackColor to the default makes
+            // it unsaved. After DefaultBackColor changes, the same color is judged against the
+            // new default.
+            return BackColor != _defaultBackColor;
         }
 
         /// <summary>
@@ -729,12 +733,9 @@ namespace C1.Win.Ribbon
         /// Gets a value indicating whether the ForeColor property has been modified and should be persisted.
         /// </summary>
         /// <value>true of the ForeColor property should be persisted; otherwise, false.</value>
-        protected bool ShouldSerializeForeColor
+        protected bool ShouldSerializeForeColor()
         {
-            get
-            {
-                return ForeColor != _defaultForeColor;
-            }
+            return ForeColor != _defaultForeColor;
         }
 
         /// <summary>
@@ -768,11 +769,11 @@ namespace C1.Win.Ribbon
         /// Gets a value indicating whether the Font property has been modified and should be persisted.
         /// </summary>
         /// <value>true of the Font property should be persisted; otherwise, false.</value>
-        protected bool ShouldSerializeFont
+        protected bool ShouldSerializeFont()
         {
             // The comparison goes through Font.Equals on the default font. A null default font
             // throws here, so the constructor argument and DefaultFont must not be null.
-            get { return !_defaultFont.Equals(Font); }
+            return !_defaultFont.Equals(Font);
         }
 
         /// <summary>
@@ -800,7 +801,7 @@ namespace C1.Win.Ribbon
             set
             {
                 _toolTip.Shadow = value;
-                ShouldSerializeShadow = true;
+                _serializeShadow = true;
             }
         }
 
@@ -808,7 +809,10 @@ namespace C1.Win.Ribbon
         /// Gets a value indicating whether the Shadow property has been modified and should be persisted.
         /// </summary>
         /// <value>true of the Shadow property should be persisted; otherwise, false.</value>
-        protected bool ShouldSerializeShadow { get; private set; }
+        protected bool ShouldSerializeShadow()
+        {
+            return _serializeShadow;
+        }
 
         /// <summary>
         /// Resets the Shadow property to its default value.
@@ -816,7 +820,7 @@ namespace C1.Win.Ribbon
         protected void ResetShadow()
         {
             _toolTip.Shadow = _defaultShadow;
-            ShouldSerializeShadow = false;
+            _serializeShadow = false;
         }
 
         /// <summary>
@@ -836,7 +840,7 @@ namespace C1.Win.Ribbon
             set
             {
                 _toolTip.Border = value;
-                ShouldSerializeBorder = true;
+                _serializeBorder = true;
             }
         }
 
@@ -844,7 +848,10 @@ namespace C1.Win.Ribbon
         /// Gets a value indicating whether the Border property has been modified and should be persisted.
         /// </summary>
         /// <value>true of the Border property should be persisted; otherwise, false.</value>
-        protected bool ShouldSerializeBorder { get; private set; }
+        protected bool ShouldSerializeBorder()
+        {
+            return _serializeBorder;
+        }
 
         /// <summary>
         /// Resets the Border property to its default value.
@@ -852,7 +859,7 @@ namespace C1.Win.Ribbon
         protected void ResetBorder()
         {
             _toolTip.Border = _defaultBorder;
-            ShouldSerializeBorder = false;
+            _serializeBorder = false;
         }
 
         /// <summary>
@@ -879,11 +886,11 @@ namespace C1.Win.Ribbon
         /// Gets a value indicating whether the BorderColor property has been modified and should be persisted.
         /// </summary>
         /// <value>true of the BorderColor property should be persisted; otherwise, false.</value>
-        protected bool ShouldSerializeBorderColor
+        protected bool ShouldSerializeBorderColor()
         {
             // This is a value comparison with no flag. Setting BorderColor to the default makes it
             // unsaved.
-            get { return BorderColor != _defaultBorderColor; }
+            return BorderColor != _defaultBorderColor;
         }
 
         /// <summary>

@@ -7,6 +7,14 @@ using System.IO;
 
 namespace Microsoft.DotNet.DesignTools.Protocol.DataPipe
 {
+    /// <summary>Nested values: an object written as its own properties, read back by the same delegate's counterpart.</summary>
+    public static class DataPipeObjectExtensions
+    {
+        public static void WriteObject<T>(this IDataPipeWriter writer, T value, Action<IDataPipeWriter, T> write) { write(writer, value); }
+
+        public static T ReadObject<T>(this IDataPipeReader reader, Func<IDataPipeReader, T> read) { return read(reader); }
+    }
+
     public interface IDataPipeWriter
     {
         void Write(string name, string value);
@@ -27,6 +35,12 @@ namespace Microsoft.DotNet.DesignTools.Protocol.DataPipe
     {
         private readonly List<object> _objects = new List<object>();
         private readonly MemoryStream _stream = new MemoryStream();
+        private readonly Func<object, object> _resolve;
+
+        public DataPipe() : this(null) { }
+
+        /// <summary>A pipe whose reading end maps each object it reads (a client proxy to the server's object, and back).</summary>
+        public DataPipe(Func<object, object> resolve) { _resolve = resolve; }
 
         public IDataPipeWriter CreateWriter() { return new Writer(this); }
 
@@ -97,7 +111,8 @@ namespace Microsoft.DotNet.DesignTools.Protocol.DataPipe
                 if (!Next(name, 'O'))
                     throw new InvalidDataException("The pipe holds no object '" + name + "' here.");
                 var handle = _reader.ReadInt32();
-                return handle < 0 ? null : _pipe._objects[handle];
+                var value = handle < 0 ? null : _pipe._objects[handle];
+                return _pipe._resolve == null ? value : _pipe._resolve(value);
             }
         }
     }

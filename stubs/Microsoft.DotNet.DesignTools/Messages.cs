@@ -75,6 +75,9 @@ namespace Microsoft.DotNet.DesignTools.Protocol.Notifications
         public override NotificationData ReadData(IDataPipeReader reader) { return CreateNotificationData(reader); }
     }
 
+    /// <summary>Handles a notification the server sent about the proxy's object.</summary>
+    public delegate void NotificationHandler<TData>(object sender, string name, TData data) where TData : NotificationData;
+
     /// <summary>Marks a notification the designer host looks up by name.</summary>
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExportNotificationAttribute : Attribute { }

@@ -9,7 +9,19 @@ namespace Microsoft.DotNet.DesignTools.Protocol.Values
         protected abstract T Deserialize(IDataPipeReader reader);
 
         protected abstract void Serialize(T value, IDataPipeWriter writer);
+
+        /// <summary>What the host does with a value of <typeparamref name="T"/>: writes it at one end and reads it at the other.</summary>
+        public T Send(T value)
+        {
+            var pipe = new DataPipe.DataPipe();
+            Serialize(value, pipe.CreateWriter());
+            return Deserialize(pipe.CreateReader());
+        }
     }
+
+    /// <summary>Marks a value serializer the designer host composes.</summary>
+    [System.AttributeUsage(System.AttributeTargets.Class)]
+    public sealed class ExportValueSerializerAttribute : System.Attribute { }
 }
 
 namespace Microsoft.DotNet.DesignTools.Protocol.Values.Primitives

@@ -157,7 +157,7 @@ namespace C1.Win.ExpressionEditor.Tests
 		public void TheGridsCollectionEvaluatesEachColumnPerRow()
 		{
 			// the calls of the grid's expression helper (011 ExpressionHelper.cs): loaded by name, used by reflection
-			var assembly = Assembly.Load("C1.Win.ExpressionEditor");
+			var assembly = Assembly.Load("C1.Win.ExpressionEditor.5");
 			var editors = assembly.CreateInstance("C1.Win.ExpressionEditor.ExpressionEditorCollection");
 			var type = editors.GetType();
 			var table = EngineTests.Orders();

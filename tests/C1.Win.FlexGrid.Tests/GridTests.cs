@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.IO;
 using System.Windows.Forms;
 using Xunit;
 
@@ -12,27 +13,238 @@ namespace C1.Win.FlexGrid.Tests
 	/// </summary>
 	internal class TestGrid : C1FlexGridBase
 	{
-		internal TestGrid()
+		internal TestGrid(int rows = 6, int cols = 3)
 		{
 			Initialize();
 			EndInit();
+			Rows.Count = rows;
+			Cols.Count = cols;
+		}
+
+		internal void Key(Keys key)
+		{
+			OnKeyDown(new KeyEventArgs(key));
 		}
 	}
 
 	public class GridTests
 	{
+		private static TestGrid Numbers()
+		{
+			// column 1: groups, column 2: values
+			var grid = new TestGrid();
+			string[] groups = { "b", "a", "b", "a", "b" };
+			for (int r = 1; r < 6; r++)
+			{
+				grid[r, 1] = groups[r - 1];
+				grid[r, 2] = r * 10;
+			}
+			return grid;
+		}
+
 		[Fact]
-		public void UnboundData()
+		public void LicenceRefusesTheGrid()
+		{
+			Assert.Throws<LicenseException>(() => new C1FlexGrid());
+		}
+
+		[Fact]
+		public void UnboundDataIsCoercedToTheColumnType()
 		{
 			using (var grid = new TestGrid())
 			{
-				grid.Rows.Count = 5;
-				grid.Cols.Count = 3;
+				grid.Cols[2].DataType = typeof(int);
 				grid[1, 1] = "a";
-				grid.SetData(2, 2, 42);
+				grid[1, 2] = "42";
 				Assert.Equal("a", grid[1, 1]);
-				Assert.Equal(42, grid.GetData(2, 2));
+				Assert.Equal(42, grid[1, 2]);
+				Assert.Throws<InvalidCastException>(() => grid.SetData(2, 2, "x", true));
 			}
+		}
+
+		[Fact]
+		public void BoundDataShowsTheTableAndWritesBack()
+		{
+			var table = new DataTable();
+			table.Columns.Add("Name", typeof(string));
+			table.Columns.Add("Price", typeof(decimal));
+			table.Rows.Add("Tea", 4.5m);
+			table.Rows.Add("Coffee", 7m);
+			using (var grid = new TestGrid())
+			{
+				grid.DataSource = table;
+				Assert.Equal(3, grid.Cols.Count);
+				Assert.Equal(3, grid.Rows.Count);
+				Assert.Equal("Price", grid.Cols[2].Name);
+				Assert.Equal("Coffee", grid[2, 1]);
+				grid[2, 2] = "8.5";
+				Assert.Equal(8.5m, table.Rows[1]["Price"]);
+				table.Rows.Add("Milk", 1m);
+				Assert.Equal(4, grid.Rows.Count);
+				Assert.Throws<InvalidOperationException>(() => grid.Rows.Count = 10);
+			}
+		}
+
+		[Fact]
+		public void SelectionFollowsKeysAndStaysInTheGrid()
+		{
+			using (var grid = new TestGrid())
+			{
+				grid.Select(1, 1);
+				grid.Key(Keys.Down);
+				grid.Key(Keys.Right);
+				Assert.Equal(2, grid.Row);
+				Assert.Equal(2, grid.Col);
+				grid.Key(Keys.Right);
+				Assert.Equal(2, grid.Col);
+				grid.Key(Keys.Shift | Keys.Down);
+				Assert.Equal(new[] { 2, 2, 3, 2 }, new[] { grid.Selection.r1, grid.Selection.c1, grid.Selection.r2, grid.Selection.c2 });
+				grid.Rows.Count = 2;
+				Assert.Equal(1, grid.Row);
+			}
+		}
+
+		[Fact]
+		public void FindRowSearchesAColumn()
+		{
+			using (var grid = Numbers())
+			{
+				Assert.Equal(2, grid.FindRow("a", 1, 1, false, true, false));
+				Assert.Equal(4, grid.FindRow("a", 3, 1, false, true, false));
+				Assert.Equal(2, grid.FindRow("a", 5, 1, false, true, true));
+				Assert.Equal(-1, grid.FindRow("c", 1, 1, false, true, true));
+			}
+		}
+
+		[Fact]
+		public void SortOrdersRowsByColumns()
+		{
+			using (var grid = Numbers())
+			{
+				grid.Sort(SortFlags.Descending, 2);
+				Assert.Equal(50, grid[1, 2]);
+				Assert.Equal(10, grid[5, 2]);
+				grid.Sort(SortFlags.Ascending, 1, 2);
+				Assert.Equal(new object[] { "a", 20, "a", 40, "b", 10 }, new[] { grid[1, 1], grid[1, 2], grid[2, 1], grid[2, 2], grid[3, 1], grid[3, 2] });
+			}
+		}
+
+		[Fact]
+		public void FiltersAndSearchHideRows()
+		{
+			using (var grid = Numbers())
+			{
+				grid.AllowFiltering = true;
+				var filter = (ColumnFilter)grid.Cols[1].Filter;
+				filter.ValueFilter.ShowValues = new object[] { "a" };
+				grid.ApplyFilters();
+				Assert.Equal(new[] { false, true, false, true, false }, new[] { grid.Rows[1].Visible, grid.Rows[2].Visible, grid.Rows[3].Visible, grid.Rows[4].Visible, grid.Rows[5].Visible });
+				filter.Reset();
+				var condition = new ConditionFilter();
+				condition.Condition1.Operator = ConditionOperator.GreaterThan;
+				condition.Condition1.Parameter = 25;
+				grid.Cols[2].Filter = condition;
+				grid.ApplyFilters();
+				Assert.False(grid.Rows[2].Visible);
+				Assert.True(grid.Rows[3].Visible);
+				grid.Cols[2].Filter.Reset();
+				grid.ApplyFilters();
+				grid.ApplySearch("50", false, true);
+				Assert.True(grid.Rows[5].Visible);
+				Assert.False(grid.Rows[1].Visible);
+			}
+		}
+
+		[Fact]
+		public void SubtotalsMakeAnOutlineThatCollapses()
+		{
+			using (var grid = Numbers())
+			{
+				grid.Sort(SortFlags.Ascending, 1);
+				grid.Tree.Column = 1;
+				grid.Subtotal(AggregateEnum.Sum, 0, 1, 2, "Total {0}");
+				Assert.Equal(8, grid.Rows.Count);
+				Row node = grid.Rows[1];
+				Assert.True(node.IsNode);
+				Assert.Equal(60m, Convert.ToDecimal(grid[1, 2]));
+				Assert.Equal(60d, grid.Aggregate(AggregateEnum.Sum, 2, 2, 3, 2));
+				node.Node.Collapsed = true;
+				Assert.False(grid.Rows[2].IsVisible);
+				Assert.True(grid.Rows[4].IsVisible);
+				node.Node.Collapsed = false;
+				Assert.True(grid.Rows[2].IsVisible);
+				grid.Subtotal(AggregateEnum.Clear);
+				Assert.Equal(6, grid.Rows.Count);
+			}
+		}
+
+		[Fact]
+		public void StylesApplyToCellsAndRoundTripAsText()
+		{
+			using (var grid = Numbers())
+			{
+				CellStyle red = grid.Styles.Add("Red");
+				red.ForeColor = System.Drawing.Color.Red;
+				grid.SetCellStyle(1, 1, "Red");
+				Assert.Equal(System.Drawing.Color.Red, grid.GetCellStyleDisplay(1, 1).ForeColor);
+				Assert.Equal(grid.Styles.Normal.ForeColor, grid.GetCellStyleDisplay(1, 2).ForeColor);
+				string styles = grid.StyleInfo;
+				using (var other = new TestGrid())
+				{
+					other.StyleInfo = styles;
+					Assert.Equal(System.Drawing.Color.Red, other.Styles["Red"].ForeColor);
+				}
+			}
+		}
+
+		[Fact]
+		public void ClipboardTextAndXmlRoundTrip()
+		{
+			using (var grid = Numbers())
+			{
+				grid.Select(1, 1, 2, 2);
+				Assert.Equal("b\t10\ra\t20", grid.Clip);
+				grid.Select(4, 1, 4, 2);
+				grid.Clip = "c\t7";
+				Assert.Equal("c", grid[4, 1]);
+				var ms = new MemoryStream();
+				grid.WriteXml(ms);
+				ms.Position = 0;
+				using (var copy = new TestGrid(2, 2))
+				{
+					copy.ReadXml(ms);
+					Assert.Equal(6, copy.Rows.Count);
+					Assert.Equal(50, copy[5, 2]);
+					Assert.Equal("c", copy[4, 1]);
+				}
+			}
+		}
+
+		[Fact]
+		public void FootersShowAggregates()
+		{
+			using (var grid = Numbers())
+			{
+				grid.Cols[2].Name = "Value";
+				var footer = new FooterDescription { Caption = "Sum" };
+				footer.Aggregates.Add(new AggregateDefinition { PropertyName = "Value", Aggregate = AggregateEnum.Sum });
+				grid.Footers.Descriptions.Add(footer);
+				grid.UpdateFooters();
+				Row last = grid.Rows[grid.Rows.Count - 1];
+				Assert.True(last.IsFooter);
+				Assert.Equal("150", grid[last.Index, 2]);
+				Assert.Equal("Sum", grid[last.Index, 0]);
+			}
+		}
+
+		[Fact]
+		public void EditorValidationRulesRejectValues()
+		{
+			var rule = new StringLengthRule { MaximumLength = 3 };
+			Assert.Equal(EditorValidationFailedReason.StringLength, rule.Validate("long"));
+			Assert.Equal(EditorValidationFailedReason.None, rule.Validate("ok"));
+			Assert.Equal(EditorValidationFailedReason.Required, new RequiredRule().Validate(""));
+			Assert.Equal(EditorValidationFailedReason.Range, new RangeRule { Minimum = 1, Maximum = 5 }.Validate(9));
 		}
 	}
 }

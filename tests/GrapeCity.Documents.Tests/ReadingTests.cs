@@ -151,5 +151,21 @@ namespace GrapeCity.Documents.Tests
             Assert.True(native.CreateFontTables(Text.TableTag.cmap).Cmap.Map('Y') > 0);
             Assert.Equal("HiYo", doc.Pages[0].GetText().Trim());
         }
+
+        [Fact]
+        public void Type0Font_IdentityEncoding_MapsTwoByteCodesToGlyphs()
+        {
+            var b = PdfBuilder.OnePage("BT /F1 12 Tf 10 50 Td <002B0048> Tj ET");
+            b.Set(4, "<< /Type /Font /Subtype /Type0 /BaseFont /Embedded /Encoding /Identity-H /DescendantFonts [6 0 R] /ToUnicode 8 0 R >>");
+            b.Add("<< /Type /Font /Subtype /CIDFontType2 /BaseFont /Embedded /CIDSystemInfo << /Registry (Adobe) /Ordering (Identity) /Supplement 0 >> /DW 600 >>");
+            b.Add("<< >>");
+            b.AddStream("<< >>", "/CIDInit /ProcSet findresource begin 12 dict begin begincmap 1 begincodespacerange <0000> <FFFF> endcodespacerange 2 beginbfchar <002B> <0048> <0048> <0065> endbfchar endcmap end end");
+            var doc = PdfBuilder.Load(b.ToArray());
+
+            var font = (Pdf.Text.FontType0)doc.GetFonts().Single();
+            Assert.Equal("Identity-H", font.Encoding.Name);
+            Assert.IsType<Pdf.Text.CMap.CMap>(font.Encoding); // the predefined map, shipped with the assembly
+            Assert.Equal("He", doc.Pages[0].GetText().Trim());
+        }
     }
 }

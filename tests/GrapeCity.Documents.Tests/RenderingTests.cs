@@ -107,19 +107,31 @@ namespace GrapeCity.Documents.Tests
         [Fact]
         public void Page_DrawsAnnotationsAndWidgets()
         {
-            var b = PdfBuilder.OnePage("", pageExtra: " /Annots [6 0 R 7 0 R]", catalogExtra: " /AcroForm << /Fields [6 0 R 7 0 R] >>");
-            b.Add("<< /Type /Annot /Subtype /Widget /FT /Btn /T (check) /V /Yes /AS /Yes /Rect [10 10 40 40] /P 3 0 R /MK << /BG [1 1 0] /BC [0 0 0] >> >>");
-            b.Add("<< /Type /Annot /Subtype /Widget /FT /Tx /T (text) /V (Hello) /Rect [60 60 190 90] /P 3 0 R /DA (/Helv 14 Tf 0 0 1 rg) /MK << /BG [0 1 0] >> >>");
+            var b = PdfBuilder.OnePage("", pageExtra: " /MediaBox [0 0 300 200] /Annots [6 0 R 7 0 R 8 0 R 9 0 R 10 0 R]", catalogExtra: " /AcroForm << /Fields [6 0 R 7 0 R 8 0 R 9 0 R] >>");
+            b.Add("<< /Type /Annot /Subtype /Widget /FT /Tx /T (text) /V (Hello) /Rect [10 150 140 180] /P 3 0 R /DA (/Helv 14 Tf 0 0 1 rg) /MK << /BG [0 1 0] >> >>");
+            b.Add("<< /Type /Annot /Subtype /Widget /FT /Ch /Ff 131072 /T (combo) /Opt [(One) (Two)] /V (Two) /Rect [10 100 140 130] /P 3 0 R /DA (/Helv 12 Tf 0 g) /MK << /BG [1 1 0] >> >>");
+            b.Add("<< /Type /Annot /Subtype /Widget /FT /Ch /T (list) /Opt [(Alpha) (Beta)] /V (Beta) /Rect [160 100 290 190] /P 3 0 R /DA (/Helv 12 Tf 0 g) >>");
+            b.Add("<< /Type /Annot /Subtype /Widget /FT /Btn /Ff 65536 /T (push) /Rect [10 60 140 90] /P 3 0 R /DA (/Helv 12 Tf 1 0 0 rg) /MK << /BG [0.8 0.8 0.8] /CA (Press) >> >>");
+            b.Add("<< /Type /Annot /Subtype /Square /Rect [160 10 290 60] /C [1 0 0] /IC [0 0 1] /BS << /W 3 >> /P 3 0 R >>");
             using var bmp = Render(b.ToArray());
 
-            Assert.Equal(new SKColor(255, 255, 0), bmp.GetPixel(12, 62));  // the check box's background
-            Assert.Equal(new SKColor(0, 255, 0), bmp.GetPixel(186, 12));   // the text box's background
-            int blue = 0;
-            for (int x = 60; x < 190; x++)
-                for (int y = 10; y < 40; y++)
-                    if (bmp.GetPixel(x, y).Blue > 150 && bmp.GetPixel(x, y).Green < 150)
-                        blue++;
-            Assert.True(blue > 20, "the field's text is drawn in its colour");
+            Assert.Equal(new SKColor(0, 255, 0), bmp.GetPixel(136, 22));     // text box background
+            Assert.True(Count(bmp, 10, 20, 140, 50, c => c.Blue > 150 && c.Green < 150) > 20, "the text box's text in its colour");
+            Assert.Equal(new SKColor(255, 255, 0), bmp.GetPixel(136, 72));   // combo box background
+            Assert.Equal(new SKColor(153, 193, 218), bmp.GetPixel(280, 25)); // the list box's selected item
+            Assert.True(Count(bmp, 10, 110, 140, 140, c => c.Red > 150 && c.Green < 100) > 10, "the button's caption");
+            Assert.Equal(new SKColor(0, 0, 255), bmp.GetPixel(225, 165));    // the square's interior
+            Assert.True(Count(bmp, 155, 150, 165, 180, c => c.Red > 200 && c.Blue < 80) > 10, "the square's border");
+        }
+
+        private static int Count(SKBitmap bmp, int x0, int y0, int x1, int y1, System.Func<SKColor, bool> match)
+        {
+            int n = 0;
+            for (int x = x0; x < x1; x++)
+                for (int y = y0; y < y1; y++)
+                    if (match(bmp.GetPixel(x, y)))
+                        n++;
+            return n;
         }
 
         [Fact]

@@ -270,6 +270,10 @@ namespace C1.Framework
 		[DefaultValue(StringTrimming.None)]
 		public StringTrimming Trimming { get; set; }
 
+		/// <summary>Gets or sets the format string of the values shown with this style (set by the theme loaders).</summary>
+		[DefaultValue(null)]
+		public string Format { get; set; }
+
 		/// <summary>Gets or sets whether text keeps the font's padding around it (no <see cref="TextFormatFlags.NoPadding"/>).</summary>
 		[DefaultValue(false)]
 		public bool FontPadding { get; set; }

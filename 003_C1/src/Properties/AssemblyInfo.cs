@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 // C1.Win is the base of the WinForms control assemblies: they use its internal shared layer
 // (licensing runtime, theme proxy and brushes, localization), and its tests reach behind the checks.
 [assembly: InternalsVisibleTo("C1.Win.Tests")]
-[assembly: InternalsVisibleTo("C1.Win.ExpressionEditor")]
+[assembly: InternalsVisibleTo("C1.Win.ExpressionEditor.5")]
 [assembly: InternalsVisibleTo("C1.Win.FlexGrid")]
 [assembly: InternalsVisibleTo("C1.Win.FlexReport")]
 [assembly: InternalsVisibleTo("C1.Win.FlexReport.CustomFields")]

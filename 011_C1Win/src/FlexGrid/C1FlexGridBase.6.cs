@@ -237,9 +237,8 @@ namespace C1.Win.FlexGrid
 
 						case NativeMembers.SB_PAGEUP:
 
-							// Row 0 is never tested because the loop stops at i > 0. If no row
-							// above starts before the view top, the position goes to 0.
-							for (int n = Math.Min(Rows.Count - 1, (Rows.GetItemAt(rc.Top - rc.Height) + 2)), i = n; i > 0; i--)
+							// If no row above starts before the view top, the position goes to 0.
+							for (int n = Math.Min(Rows.Count - 1, (Rows.GetItemAt(rc.Top - rc.Height) + 2)), i = n; i >= 0; i--)
 							{
 								int top = Rows[i].Top;
 								if (top < rc.Top)

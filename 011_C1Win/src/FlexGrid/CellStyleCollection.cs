@@ -28,7 +28,7 @@ namespace C1.Win.FlexGrid
 		/// <summary>Gets the built-in style of a kind.</summary>
 		public CellStyle this[CellStyleEnum style]
 		{
-			get { return new CellStyle(_styleCtx.GetStyle(style.ToString())); }
+			get { return new CellStyle(_styleCtx.GetStyle(GetName(style))); }
 		}
 
 		/// <summary>Gets a style by its index in <see cref="CellStyleEnum"/>.</summary>
@@ -59,6 +59,14 @@ namespace C1.Win.FlexGrid
 		public CellStyle SelectedColumnHeader { get { return this[CellStyleEnum.SelectedColumnHeader]; } }
 		/// <summary>Gets the style of the headers of selected rows.</summary>
 		public CellStyle SelectedRowHeader { get { return this[CellStyleEnum.SelectedRowHeader]; } }
+
+		/// <summary>
+		/// The name of a built-in style (Group0 is the Subtotal0 style).
+		/// </summary>
+		private static string GetName(CellStyleEnum style)
+		{
+			return style == CellStyleEnum.Subtotal0 ? "Subtotal0" : style.ToString();
+		}
 
 		/// <summary>
 		/// Adds a custom style based on the Normal style.
@@ -132,10 +140,9 @@ namespace C1.Win.FlexGrid
 			Style normal = _styleCtx.AddStyle("Normal");
 			if (font != null)
 				normal.SetAttribute("Font", font);
-			foreach (CellStyleEnum e in Enum.GetValues(typeof(CellStyleEnum)))
+			foreach (string name in Enum.GetNames(typeof(CellStyleEnum)))
 			{
-				string name = e.ToString();
-				if (name != "Normal" && !_styleCtx.HasStyle(name))
+				if (name != "Normal" && name != "Group0" && !_styleCtx.HasStyle(name))
 					_styleCtx.AddStyle(name, normal);
 			}
 			SetDefaults();

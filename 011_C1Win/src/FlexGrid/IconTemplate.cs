@@ -34,9 +34,7 @@ namespace C1.Win.FlexGrid
 
         public static C1IconTemplate Checked { get; private set; } = new C1IconTemplate(() =>
         {
-            // The key reads Unchecked although this template draws the check mark, so it matches
-            // the key used by the Unchecked template.
-            return new C1PathIcon("C1IconTemplate_Unchecked")
+            return new C1PathIcon("C1IconTemplate_Checked")
             {
                 Data = "M 0,0 12,0 12,0.5 0,0.5 z M 0,0.5 0.5,0.5 0.5,11 0,11 z M 10.5,0.5 12,0.5 12,11 10.5,11 z M 0,10.5 12,10.5 12,12 0,12 z M 1.5,6.25 4.5,10 10,4 10,2 4.5,8 1.5,4.25 z",
                 Size = new Size(13, 13),

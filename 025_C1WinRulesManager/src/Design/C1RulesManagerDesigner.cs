@@ -26,9 +26,8 @@ namespace C1.Win.RulesManager.Design
         public override void Initialize(IComponent component)
         {
             base.Initialize(component);
-            // Rejects anything that is not a Control; a Control that is not a C1RulesManager still
-            // passes and leaves _control null.
-            if (!(component is System.Windows.Forms.Control))
+            // Rejects anything that is not a C1RulesManager, so _control is never null.
+            if (!(component is C1RulesManager))
             {
                 throw new ArgumentException();
             }

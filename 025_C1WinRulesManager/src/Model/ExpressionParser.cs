@@ -61,10 +61,10 @@ namespace C1.Win.RulesManager.Model
 					return string.Format("{0}<>{1}", _fullName, formula1);
 				case ExpressionType.InRange:
 					// InRange becomes Iif([F]>=a,[F]<=b,false), so a value counts only when
-					// a<=F<=b. NotInRange uses the inverse form ending in ",true)".
+					// a<=F<=b. NotInRange becomes Iif([F]>=a,[F]>b,true): true when F<a or F>b.
 					return string.Format("Iif({0}>={1},{0}<={2},false)", _fullName, formula1, formula2);
 				case ExpressionType.NotInRange:
-					return string.Format("Iif({0}<{1},{0}>{2},true)", _fullName, formula1, formula2);
+					return string.Format("Iif({0}>={1},{0}>{2},true)", _fullName, formula1, formula2);
 				default:
 					// Formula and any condition without its own case pass formula1 through
 					// unchanged.
@@ -233,8 +233,8 @@ namespace C1.Win.RulesManager.Model
 					int e = -1;
 					var skip = 1;
 					// skip is 2 for InRange so that the comparison's "=" in ">=" and "<=" is
-					// skipped along with the operator; the NotInRange operators are a single
-					// character.
+					// skipped along with the operator; NotInRange's first operator is ">=" and its
+					// second ">", a single character.
 					if (expression.EndsWith(",false)"))
 					{
 						skip = 2;
@@ -248,7 +248,7 @@ namespace C1.Win.RulesManager.Model
 					}
 					if (e > 0)
 					{
-						index = index + _fullName.Length + skip;
+						index = index + _fullName.Length + 2;
 						int c = expression.IndexOf(_fullName, index);
 						if (c > 0)
 						{

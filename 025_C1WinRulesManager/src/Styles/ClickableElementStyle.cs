@@ -2,7 +2,6 @@ using System;
 using C1.Win.Themes;
 using System.ComponentModel;
 using System.Drawing.Design;
-using C1.Win.Themes.Manager;
 using C1.Framework;
 using C1.Win.RulesManager.Localization;
 
@@ -103,7 +102,7 @@ namespace C1.Win.RulesManager.Styles
 		public StateElementStyle Pressed
 		{
 			get { return (StateElementStyle)GetProperty("Pressed"); }
-			set { SetProperty("Pressed", value); }
+			set { SetProperty(value, "Pressed"); }
 		}
 		internal bool ShouldSerializePressed()
 		{

@@ -3,7 +3,6 @@ using C1.Win.Themes;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using C1.Win.RulesManager.Drawing;
 using System.Drawing.Imaging;
 using System.ComponentModel;
 using System.Drawing.Design;
@@ -305,9 +304,7 @@ namespace C1.Win.RulesManager.Styles
 		/// <returns>A new style that is a copy of this instance.</returns>
 		public override BaseStyle Clone()
 		{
-			// The copy is a CommonStyle, not a TextBoxStyle, so a caller cannot cast the result
-			// back to TextBoxStyle.
-			var c = new CommonStyle((RulesThemeProvider)ThemeProvider!);
+			var c = new TextBoxStyle((RulesThemeProvider)ThemeProvider!);
 			c.Copy(this);
 			return c;
 		}

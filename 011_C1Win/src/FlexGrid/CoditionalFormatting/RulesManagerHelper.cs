@@ -33,7 +33,7 @@ namespace C1.Win.FlexGrid.CoditionalFormatting
             if (_grid == null)
                 return null;
 
-            int index = Math.Min(0, _grid._cols.Fixed);
+            int index = _grid._cols.Fixed;
             List<string> items = new List<string>();
             for (int i = index; i < _grid._cols.Count; i++)
             {

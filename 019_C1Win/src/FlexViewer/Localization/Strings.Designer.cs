@@ -2007,42 +2007,42 @@ namespace C1.Win.FlexViewer.Localization {
             /// <summary>
             ///    Gets Rotate90ClockwiseItem constant.
             ///    <para>
-            ///    Localized string: 'Rotate 90� Clockwise'.
+            ///    Localized string: 'Rotate 90° Clockwise'.
             ///    </para>
             /// </summary>
             [C1.Win.Localization.EndUserLocalizeOptions()]
             public static string Rotate90ClockwiseItem {
                 get {
                     return C1.Win.Localization.StringsManager.GetString(System.Reflection.MethodInfo.GetCurrentMethod()
-                        , "Rotate 90� Clockwise");
+                        , "Rotate 90° Clockwise");
                 }
             }
             
             /// <summary>
             ///    Gets Rotate90CounterClockwiseItem constant.
             ///    <para>
-            ///    Localized string: 'Rotate 90� Counter-Clockwise'.
+            ///    Localized string: 'Rotate 90° Counter-Clockwise'.
             ///    </para>
             /// </summary>
             [C1.Win.Localization.EndUserLocalizeOptions()]
             public static string Rotate90CounterClockwiseItem {
                 get {
                     return C1.Win.Localization.StringsManager.GetString(System.Reflection.MethodInfo.GetCurrentMethod()
-                        , "Rotate 90� Counter-Clockwise");
+                        , "Rotate 90° Counter-Clockwise");
                 }
             }
             
             /// <summary>
             ///    Gets Rotate180Item constant.
             ///    <para>
-            ///    Localized string: 'Rotate 180�'.
+            ///    Localized string: 'Rotate 180°'.
             ///    </para>
             /// </summary>
             [C1.Win.Localization.EndUserLocalizeOptions()]
             public static string Rotate180Item {
                 get {
                     return C1.Win.Localization.StringsManager.GetString(System.Reflection.MethodInfo.GetCurrentMethod()
-                        , "Rotate 180�");
+                        , "Rotate 180°");
                 }
             }
             

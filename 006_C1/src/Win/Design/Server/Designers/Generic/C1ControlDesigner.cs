@@ -76,7 +76,7 @@ namespace C1.Win.Design.Server.Designers.Generic
                 return string.Empty;
             string product = productAtt.Product;
             if (product.StartsWith("VelteNor", StringComparison.OrdinalIgnoreCase))
-                product = product.Substring(12);
+                product = product.Substring("VelteNor".Length);
             return product.Trim();
         }
 
