@@ -40,9 +40,9 @@ namespace C1.Win.FlexReport.CustomFields
 				using (Graphics gt = Graphics.FromImage(test))
 				{
 					gt.PageUnit = GraphicsUnit.Pixel;
+					dpiX = gt.DpiX;
+					dpiY = gt.DpiY;
 				}
-				dpiX = test.HorizontalResolution;
-				dpiY = test.VerticalResolution;
 			}
 			finally
 			{

@@ -83,9 +83,9 @@ namespace C1.Win.FlexReport
             newTransform.M11 = _zoomFactor;
             newTransform.M22 = _zoomFactor;
             dc.SetTransform(ref newTransform);
-            _solidBrush.SetColor(Theme.BrickUnderMouseBorderColor);
-            dc.FillRectangle(bp.Bricks[_mouseHTI.BrickIdx].Bounds, _solidBrush);
             _solidBrush.SetColor(Theme.BrickUnderMouseFillColor);
+            dc.FillRectangle(bp.Bricks[_mouseHTI.BrickIdx].Bounds, _solidBrush);
+            _solidBrush.SetColor(Theme.BrickUnderMouseBorderColor);
             dc.DrawRectangle(bp.Bricks[_mouseHTI.BrickIdx].Bounds, _solidBrush, 1.0f / _zoomFactor);
           }
         }
@@ -227,7 +227,7 @@ namespace C1.Win.FlexReport
 
     public bool Copy()
     {
-      if (!CanCut) return false;
+      if (!CanCopy) return false;
 
       var fields = new FieldsHolder();
       fields.Fields = new List<FieldBase>();
@@ -249,7 +249,7 @@ namespace C1.Win.FlexReport
 
     public bool Delete()
     {
-      if (!CanCut) return false;
+      if (!CanDelete) return false;
 
       _owner.DeleteSelection();
       return true;

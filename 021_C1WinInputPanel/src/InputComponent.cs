@@ -270,8 +270,8 @@ namespace C1.Win.InputPanel
 		}
 
 		/// <summary>
-		/// Writes the control's value to the field of the current record, and raises
-		/// <see cref="ChangeCommitted"/>. A value the field can't take is shown back as it was.
+		/// Writes the control's value to the field of the current record (in an edit of the record), and
+		/// raises <see cref="ChangeCommitted"/>. A value the field can't take is shown back as it was.
 		/// </summary>
 		internal void CommitValue()
 		{
@@ -289,6 +289,9 @@ namespace C1.Win.InputPanel
 					value = null;
 				if (Equals(_field.GetValue(_manager.Current), value))
 					return;
+				// As a binding does, the record is put in edit first: the value is pending until the edit
+				// ends, when the record is left or its owner ends it.
+				(_manager.Current as IEditableObject)?.BeginEdit();
 				_field.SetValue(_manager.Current, value);
 			}
 			catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException || ex is ArgumentException)

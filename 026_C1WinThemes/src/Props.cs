@@ -12,8 +12,8 @@ namespace C1.Win.Themes {
   /// <summary>A theme property holding a boolean.</summary>
   public class BoolProp : ThemeItem { public override Type ValueType { get { return typeof(bool); } } }
 
-  /// <summary>A theme property holding the centre of a radial gradient.</summary>
-  public class GradientCenterProp : ThemeItem { public override Type ValueType { get { return typeof(PointF); } } }
+  /// <summary>A theme property holding the centre of a radial gradient, in percent of the width and height.</summary>
+  public class GradientCenterProp : ThemeItem { public override Type ValueType { get { return typeof(Point); } } }
 
   /// <summary>A theme property holding a string.</summary>
   public class StringProp : ThemeItem { public override Type ValueType { get { return typeof(string); } } }

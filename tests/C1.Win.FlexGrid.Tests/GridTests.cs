@@ -21,6 +21,11 @@ namespace C1.Win.FlexGrid.Tests
 			Cols.Count = cols;
 		}
 
+		internal void Paint(System.Drawing.Graphics g)
+		{
+			OnPaint(new PaintEventArgs(g, ClientRectangle));
+		}
+
 		internal void Key(Keys key)
 		{
 			OnKeyDown(new KeyEventArgs(key));
@@ -63,6 +68,30 @@ namespace C1.Win.FlexGrid.Tests
 		}
 
 		[Fact]
+		public void EditorWritesItsValueAndChecksItsRules()
+		{
+			using (var form = new Form())
+			using (var grid = Numbers())
+			{
+				form.Controls.Add(grid);
+				form.Show();
+				grid.Cols[2].DataType = typeof(int);
+				grid.Cols[2].EditorValidation.Add(new RangeRule { Minimum = 0, Maximum = 100 });
+				Assert.True(grid.StartEditing(1, 2, '7', true));
+				grid.Editor.Text = "77";
+				Assert.True(grid.FinishEditing());
+				Assert.Equal(77, grid[1, 2]);
+				Assert.Null(grid.Editor);
+				grid.StartEditing(1, 2, '5', true);
+				grid.Editor.Text = "500";
+				Assert.False(grid.FinishEditing());
+				Assert.NotNull(grid.Editor);
+				Assert.True(grid.FinishEditing(true));
+				Assert.Equal(77, grid[1, 2]);
+			}
+		}
+
+		[Fact]
 		public void BoundDataShowsTheTableAndWritesBack()
 		{
 			var table = new DataTable();
@@ -101,6 +130,27 @@ namespace C1.Win.FlexGrid.Tests
 				Assert.Equal(new[] { 2, 2, 3, 2 }, new[] { grid.Selection.r1, grid.Selection.c1, grid.Selection.r2, grid.Selection.c2 });
 				grid.Rows.Count = 2;
 				Assert.Equal(1, grid.Row);
+			}
+		}
+
+		[Fact]
+		public void PaintsCellsAndHitTestsThem()
+		{
+			using (var form = new Form { ClientSize = new System.Drawing.Size(400, 200) })
+			using (var grid = Numbers())
+			{
+				grid.Dock = DockStyle.Fill;
+				form.Controls.Add(grid);
+				form.Show();
+				var rc = grid.GetCellRect(2, 2);
+				using (var bmp = new System.Drawing.Bitmap(grid.Width, grid.Height))
+				using (var g = System.Drawing.Graphics.FromImage(bmp))
+					grid.Paint(g);
+				HitTestInfo hit = grid.HitTest(rc.X + 2, rc.Y + 2);
+				Assert.Equal(HitTestTypeEnum.Cell, hit.Type);
+				Assert.Equal(2, hit.Row);
+				Assert.Equal(2, hit.Column);
+				Assert.Equal(HitTestTypeEnum.ColumnHeader, grid.HitTest(rc.X + 2, 2).Type);
 			}
 		}
 
@@ -162,10 +212,11 @@ namespace C1.Win.FlexGrid.Tests
 			{
 				grid.Sort(SortFlags.Ascending, 1);
 				grid.Tree.Column = 1;
-				grid.Subtotal(AggregateEnum.Sum, 0, 1, 2, "Total {0}");
+				grid.Subtotal(AggregateEnum.Sum, 0, 1, 2, "Total {value}");
 				Assert.Equal(8, grid.Rows.Count);
 				Row node = grid.Rows[1];
 				Assert.True(node.IsNode);
+				Assert.Equal("Total a", grid[1, 1]);
 				Assert.Equal(60m, Convert.ToDecimal(grid[1, 2]));
 				Assert.Equal(60d, grid.Aggregate(AggregateEnum.Sum, 2, 2, 3, 2));
 				node.Node.Collapsed = true;
@@ -185,9 +236,9 @@ namespace C1.Win.FlexGrid.Tests
 			{
 				CellStyle red = grid.Styles.Add("Red");
 				red.ForeColor = System.Drawing.Color.Red;
-				grid.SetCellStyle(1, 1, "Red");
-				Assert.Equal(System.Drawing.Color.Red, grid.GetCellStyleDisplay(1, 1).ForeColor);
-				Assert.Equal(grid.Styles.Normal.ForeColor, grid.GetCellStyleDisplay(1, 2).ForeColor);
+				grid.SetCellStyle(3, 1, "Red");
+				Assert.Equal(System.Drawing.Color.Red, grid.GetCellStyleDisplay(3, 1).ForeColor);
+				Assert.Equal(grid.Styles.Normal.ForeColor, grid.GetCellStyleDisplay(3, 2).ForeColor);
 				string styles = grid.StyleInfo;
 				using (var other = new TestGrid())
 				{
@@ -234,6 +285,31 @@ namespace C1.Win.FlexGrid.Tests
 				Assert.True(last.IsFooter);
 				Assert.Equal("150", grid[last.Index, 2]);
 				Assert.Equal("Sum", grid[last.Index, 0]);
+			}
+		}
+
+		[Fact]
+		public void ConditionalFormattingSeesTheGridAsAFormattableView()
+		{
+			using (var form = new Form { ClientSize = new System.Drawing.Size(400, 200) })
+			using (var grid = Numbers())
+			{
+				grid.Cols[0].Name = "Key";
+				grid.Cols[1].Name = "Group";
+				grid.Cols[2].Name = "Value";
+				var view = (C1.Win.CoditionalFormatting.IFormattableView)grid;
+				Assert.Equal(new[] { "Group", "Value" }, view.GetFieldNames());
+				Assert.Equal(30, view.GetValue(3, "Value"));
+				var seen = new System.Collections.Generic.List<string>();
+				view.ItemFormatting += (s, e) => seen.Add(e.Item + e.Field);
+				grid.Dock = DockStyle.Fill;
+				form.Controls.Add(grid);
+				form.Show();
+				using (var bmp = new System.Drawing.Bitmap(grid.Width, grid.Height))
+				using (var g = System.Drawing.Graphics.FromImage(bmp))
+					grid.Paint(g);
+				Assert.Contains("1Group", seen);
+				Assert.Contains("5Value", seen);
 			}
 		}
 

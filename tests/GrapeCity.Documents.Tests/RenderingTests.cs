@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using C1.Win.Document.Util;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Pdf;
@@ -41,6 +42,48 @@ namespace GrapeCity.Documents.Tests
                         dark++;
             Assert.True(dark > 40, "the glyphs of 'HH' are drawn");
             Assert.Equal(SKColors.White, bmp.GetPixel(60, 90));
+        }
+
+        /// <summary>
+        /// A CFF font program with one glyph, "H", drawn as a 500 × 700 box (charset format 0,
+        /// the standard encoding, no subroutines).
+        /// </summary>
+        private static byte[] BoxCff()
+        {
+            byte[] Index(params byte[][] items)
+            {
+                var res = new System.Collections.Generic.List<byte> { 0, (byte)items.Length, 1, 1 };
+                int off = 1;
+                foreach (var it in items) { off += it.Length; res.Add((byte)off); }
+                foreach (var it in items) res.AddRange(it);
+                return res.ToArray();
+            }
+            byte[] Int(int v) => new byte[] { 29, (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
+            var head = new byte[] { 1, 0, 4, 1 };
+            var name = Index(System.Text.Encoding.ASCII.GetBytes("Box"));
+            var charset = new byte[] { 0, 0, 41 };   // glyph 1 is SID 41, "H"
+            var charStrings = Index(new byte[] { 14 }, new byte[] { 0xEF, 0x8B, 21, 0xF8, 0x88, 6, 0xF9, 0x50, 7, 0xFC, 0x88, 6, 14 });
+            int topLength = 3 * 5 + 5 + 3;           // charset, CharStrings, Private (size, offset)
+            int topIndexLength = 4 + 1 + topLength;
+            int charsetOffset = head.Length + name.Length + topIndexLength + 2 + 2;
+            int charStringsOffset = charsetOffset + charset.Length;
+            int privateOffset = charStringsOffset + charStrings.Length;
+            var top = Int(charsetOffset).Concat(new byte[] { 15 }).Concat(Int(charStringsOffset)).Concat(new byte[] { 17 })
+                .Concat(Int(0)).Concat(Int(privateOffset)).Concat(new byte[] { 18 }).ToArray();
+            return head.Concat(name).Concat(Index(top)).Concat(new byte[] { 0, 0, 0, 0 }).Concat(charset).Concat(charStrings).ToArray();
+        }
+
+        [Fact]
+        public void Page_DrawsEmbeddedCffGlyphs()
+        {
+            var b = PdfBuilder.OnePage("0 g BT /F1 100 Tf 10 20 Td (H) Tj ET");
+            b.Set(4, "<< /Type /Font /Subtype /Type1 /BaseFont /Box /FirstChar 72 /LastChar 72 /Widths [600] /FontDescriptor 6 0 R >>");
+            b.Add("<< /Type /FontDescriptor /FontName /Box /Flags 4 /FontBBox [0 0 600 700] /ItalicAngle 0 /Ascent 700 /Descent 0 /CapHeight 700 /StemV 80 /FontFile3 7 0 R >>");
+            b.AddStream("<< /Subtype /Type1C >>", BoxCff());
+            using var bmp = Render(b.ToArray());
+
+            Assert.True(IsDark(bmp.GetPixel(45, 15)) && IsDark(bmp.GetPixel(45, 75)));   // the box (x 20-70, y 10-80), not a letter H
+            Assert.Equal(SKColors.White, bmp.GetPixel(90, 50));
         }
 
         public static TheoryData<string, byte[]> Images()

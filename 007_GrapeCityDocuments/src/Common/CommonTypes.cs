@@ -1,5 +1,12 @@
 namespace GrapeCity.Documents.Common
 {
+#if REPEATED_IOWNEDOBJECT // repeats IOwnedObject, which is built from its fuller copy
+	interface IOwnedObject
+	{
+		object Owner { get; set; }
+	}
+#endif
+
 	/// <summary>
 	/// Compares through in parameters, so large structs are passed by reference and not copied.
 	/// </summary>

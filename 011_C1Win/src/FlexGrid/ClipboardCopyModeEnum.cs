@@ -7,10 +7,10 @@ namespace C1.Win.FlexGrid
     /// </summary>
     public enum ClipboardCopyModeEnum
     {
-        Disabled,
         DataOnly,
         DataAndColumnHeaders,
         DataAndRowHeaders,
-        DataAndAllHeaders
+        DataAndAllHeaders,
+        Disabled
     }
 }

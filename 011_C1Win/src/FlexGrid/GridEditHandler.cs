@@ -131,7 +131,7 @@ namespace C1.Win.FlexGrid
 				cb.Fill(row, col);
 				return cb;
 			}
-			return new TextBox { BorderStyle = BorderStyle.None, Visible = false };
+			return new TextBoxEditor(_grid.GridModel.GetCellDataType(row, col));
 		}
 
 		private string GetEditText(int row, int col)

@@ -224,7 +224,7 @@ namespace C1.Win.FlexGrid
                     return _deviceDpi;
                 }
 
-                int viewDeviceDpi = view.DeviceDpi;
+                int viewDeviceDpi = view.GetDeviceDpi();
                 // When the view's DPI changes, every cached renderer is rescaled in place instead
                 // of being rebuilt.
                 if (_deviceDpi != viewDeviceDpi)

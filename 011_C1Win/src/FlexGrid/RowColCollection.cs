@@ -259,17 +259,32 @@ namespace C1.Win.FlexGrid
 
 		internal virtual void NotifyViews(GridChangedTypeEnum action)
 		{
-			if (_grid != null) _grid.NotifyViews(action);
+			NotifyViews(action, -1, -1, -1, -1);
 		}
 
 		internal virtual void NotifyViews(GridChangedTypeEnum action, int row, int col)
 		{
-			if (_grid != null) _grid.NotifyViews(action, row, col);
+			NotifyViews(action, row, col, -1, -1);
 		}
 
+		/// <summary>
+		/// Tells the views of a change; adding or removing items first keeps the selection inside the grid.
+		/// </summary>
 		internal virtual void NotifyViews(GridChangedTypeEnum action, int r1, int c1, int r2, int c2)
 		{
-			if (_grid != null) _grid.NotifyViews(action, r1, c1, r2, c2);
+			if (_grid == null)
+				return;
+			switch (action)
+			{
+				case GridChangedTypeEnum.RowAdded:
+				case GridChangedTypeEnum.RowRemoved:
+				case GridChangedTypeEnum.ColAdded:
+				case GridChangedTypeEnum.ColRemoved:
+					if (_grid._selHandler != null && _grid._rows != null && _grid._cols != null)
+						_grid._selHandler.Validate(action);
+					break;
+			}
+			_grid.NotifyViews(action, r1, c1, r2, c2);
 		}
 	}
 }

@@ -3,7 +3,7 @@ using System;
 namespace C1.Win.FlexGrid
 {
     /// <summary>
-    /// Flags kept by each row and column.
+    /// Flags kept by each row and column (a group header is a node made by grouping or subtotals).
     /// </summary>
     [Flags]
     public enum RowColFlags
@@ -14,7 +14,7 @@ namespace C1.Win.FlexGrid
         IsCollapsed = 4,
         Node = 8,
         New = 16,
-        GroupHeader = 32,
-        Footer = 64
+        Footer = 32,
+        GroupHeader = Node | 64
     }
 }

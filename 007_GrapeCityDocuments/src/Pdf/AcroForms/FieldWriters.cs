@@ -232,6 +232,40 @@ namespace GrapeCity.Documents.Pdf.AcroForms
     }
   }
 
+#if REPEATED_TEXTBOXWRITER // repeats TextBoxWriter.cs, the fuller copy (multiline and password), which is built
+  internal class TextBoxWriter : FieldWriter
+  {
+    public static readonly TextBoxWriter Instance = new TextBoxWriter();
+
+    /// <summary>
+    /// A null value draws as empty text. Any other non-string value uses ToString.
+    /// </summary>
+    protected static string GetTextToDraw(Field field)
+    {
+      switch (field.Value)
+      {
+        case string s:
+          return s;
+        case null:
+          return "";
+      }
+
+      return field.Value.ToString();
+    }
+
+    public override void DrawAnnotation(C1Graphics graphics, Field field, WidgetAnnotation wa)
+    {
+      var text = GetTextToDraw(field);
+      var fmt = new C1TextFormat2();
+      if (fmt.Font == null)
+        fmt.Font = c_DefFont;
+      wa.ParseAppearanceString(wa.DefaultAppearanceString, fmt, true);
+
+      graphics.DrawTextBox(wa.Rect, text, fmt, wa.BackColor, wa.Border, wa.ActualJustification, field.Required);
+    }
+  }
+#endif
+
   internal class CombTextBoxWriter : TextBoxWriter
   {
     public static readonly CombTextBoxWriter Instance = new CombTextBoxWriter();

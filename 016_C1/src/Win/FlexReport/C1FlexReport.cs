@@ -14,6 +14,7 @@ namespace C1.Win.FlexReport
 		public C1FlexReport()
 		{
 			Sections = new List<Section>();
+			Width = 9360;
 		}
 
 		/// <summary>
@@ -23,6 +24,9 @@ namespace C1.Win.FlexReport
 		public static string DefaultBasePath { get; set; }
 
 		public List<Section> Sections { get; private set; }
+
+		/// <summary>Gets or sets the width of the report's content in twips (6.5 inches by default).</summary>
+		public double Width { get; set; }
 
 		/// <summary>Gets the script context of the report.</summary>
 		[Browsable(false)]

@@ -18,13 +18,11 @@ namespace C1.Win.Design.Client
             ShowInTaskbar = false;
             ClientSize = new Size(360, 120);
 
-            ProductLabel = new Label { Dock = DockStyle.Fill, Padding = new Padding(12), Text = productName + Environment.NewLine + "Version " + version };
+            var label = new Label { Dock = DockStyle.Fill, Padding = new Padding(12), Text = productName + Environment.NewLine + "Version " + version };
             var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
-            Controls.Add(ProductLabel);
+            Controls.Add(label);
             Controls.Add(ok);
             AcceptButton = ok;
         }
-
-        internal Label ProductLabel { get; private set; }
     }
 }

@@ -74,7 +74,7 @@ namespace C1.Win.Design.Client.TypeRouting
     {
         private readonly TypeRoutingDefinition[] _definitions = new TypeRoutingDefinition[]
         {
-            RerouteTypeConverter<C1.Framework.ThicknessConverter>("C1.Win.Design.ThicknessConverter")
+            RerouteTypeConverter<C1.Framework.ThicknessConverter>("C1.Framework.ThicknessConverter")
         };
 
         public override IEnumerable<TypeRoutingDefinition> GetDefinitions() => _definitions;

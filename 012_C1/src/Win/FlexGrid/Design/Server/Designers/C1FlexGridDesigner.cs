@@ -163,7 +163,11 @@ namespace C1.Win.FlexGrid.Design.Server.Designers
         public bool ShowHiddenColumns
         {
             get => _flex != null && _flex.ShowHiddenColumns;
-            set => _flex.ShowHiddenColumns = value;
+            set
+            {
+                if (_flex != null)
+                    _flex.ShowHiddenColumns = value;
+            }
         }
 
         /// <summary>

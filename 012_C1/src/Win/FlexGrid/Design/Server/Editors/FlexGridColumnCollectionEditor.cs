@@ -78,7 +78,7 @@ namespace C1.Win.FlexGrid.Design.Server.Editors
                 // it takes, before it is inserted. Non-column entries are skipped.
                 newVal._coll = coll;
                 newVal._dataIndex = coll.Count;
-                coll.Insert(index, newVal);
+                coll.Insert(coll.Count, newVal);
             }
 
             // Clamps fixed and frozen counts, e.g. Fixed 3 with 2 columns left gives Fixed 2 and

@@ -98,7 +98,7 @@ namespace C1.Win.FlexGrid.Design.Server.Editors
             var index = 22;
             // Removes styles at index 22 until only the built-in ones remain. Adding from value
             // also starts at 22, so the first 22 entries of the edited list are never re-added.
-            while (index != coll.Count)
+            while (coll.Count > index)
             {
                 coll.Remove(index);
             }

@@ -54,15 +54,15 @@ namespace C1.Win.InputPanel.Design.Server.Editors
         }
 
         /// <summary>
-        /// The item types come from the panel that owns the edited collection. ToArray throws if
-        /// GetTypes returns null for an empty list.
+        /// The item types come from the panel that owns the edited collection; none when GetTypes
+        /// returns null for an empty list.
         /// </summary>
         protected override Type[] CreateNewItemTypes()
         {
             var inputComponentCollection = GetInputComponentCollection();
             var input = inputComponentCollection?.InputPanel;
             if (input != null)
-                return TypeItem.GetTypes(input.GetEditorNewItemTypes()).ToArray();
+                return TypeItem.GetTypes(input.GetEditorNewItemTypes())?.ToArray();
             else
                 return null;
         }
