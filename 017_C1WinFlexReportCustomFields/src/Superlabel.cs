@@ -27,11 +27,13 @@ namespace C1.Win.FlexReport.CustomFields
 
 		#region ** C1SuperLabel
 		/// <summary>
-		/// Reads the resolution a metafile reports for this device context. A 1×1 pixel frame is
-		/// enough, because only the resolution is used.
+		/// Reads the resolution of the device context a metafile is made for (a metafile records at
+		/// it), and checks that a metafile can be made for it. A 1×1 pixel frame is enough.
 		/// </summary>
 		void GetPhysicalRes(Graphics g, out float dpiX, out float dpiY)
 		{
+			dpiX = g.DpiX;
+			dpiY = g.DpiY;
 			IntPtr hdc = g.GetHdc();
 			try
 			{
@@ -40,8 +42,6 @@ namespace C1.Win.FlexReport.CustomFields
 				using (Graphics gt = Graphics.FromImage(test))
 				{
 					gt.PageUnit = GraphicsUnit.Pixel;
-					dpiX = gt.DpiX;
-					dpiY = gt.DpiY;
 				}
 			}
 			finally

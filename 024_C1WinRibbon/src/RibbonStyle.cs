@@ -21,7 +21,7 @@ namespace C1.Win.Ribbon
 			ConstSet[StyleConst.FormTitleHeight] = Util.Scale(30);
 			ConstSet[StyleConst.FormTextOffsetX] = Util.Scale(4);
 			ConstSet[StyleConst.FormIconOffsetX] = Util.Scale(8);
-			ConstSet[StyleConst.FormIconOffsetY] = Util.Scale(7);
+			ConstSet[StyleConst.FormIconOffsetY] = Util.Scale(2);
 
 			ColorSet = new StyleColorSet();
 			ColorSet[StyleColor.ActiveText] = Color.Black;

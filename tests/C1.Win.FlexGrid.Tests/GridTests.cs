@@ -26,6 +26,13 @@ namespace C1.Win.FlexGrid.Tests
 			OnPaint(new PaintEventArgs(g, ClientRectangle));
 		}
 
+		internal void Click(System.Drawing.Point pt)
+		{
+			var e = new MouseEventArgs(MouseButtons.Left, 1, pt.X, pt.Y, 0);
+			OnMouseDown(e);
+			OnMouseUp(e);
+		}
+
 		internal void Key(Keys key)
 		{
 			OnKeyDown(new KeyEventArgs(key));
@@ -108,6 +115,8 @@ namespace C1.Win.FlexGrid.Tests
 				Assert.Equal("Coffee", grid[2, 1]);
 				grid[2, 2] = "8.5";
 				Assert.Equal(8.5m, table.Rows[1]["Price"]);
+				grid.Select(2, 1);
+				Assert.Equal(1, ((CurrencyManager)grid.GridModel._dataSource._currencyManager).Position);
 				table.Rows.Add("Milk", 1m);
 				Assert.Equal(4, grid.Rows.Count);
 				Assert.Throws<InvalidOperationException>(() => grid.Rows.Count = 10);
@@ -176,6 +185,13 @@ namespace C1.Win.FlexGrid.Tests
 				Assert.Equal(10, grid[5, 2]);
 				grid.Sort(SortFlags.Ascending, 1, 2);
 				Assert.Equal(new object[] { "a", 20, "a", 40, "b", 10 }, new[] { grid[1, 1], grid[1, 2], grid[2, 1], grid[2, 2], grid[3, 1], grid[3, 2] });
+				// a click on a column header sorts by it, a second click the other way
+				var rc = grid.GetCellRect(0, 2);
+				var header = new System.Drawing.Point(rc.X + 5, rc.Y + rc.Height / 2);
+				grid.Click(header);
+				Assert.Equal(10, grid[1, 2]);
+				grid.Click(header);
+				Assert.Equal(50, grid[1, 2]);
 			}
 		}
 
@@ -226,6 +242,9 @@ namespace C1.Win.FlexGrid.Tests
 				Assert.True(grid.Rows[2].IsVisible);
 				grid.Subtotal(AggregateEnum.Clear);
 				Assert.Equal(6, grid.Rows.Count);
+				grid[1, 1] = new string('x', 80);
+				grid.AutoSizeCol(1);
+				Assert.True(grid.Cols[1].Width > grid.Cols[2].WidthDisplay);
 			}
 		}
 
@@ -268,6 +287,35 @@ namespace C1.Win.FlexGrid.Tests
 					Assert.Equal(50, copy[5, 2]);
 					Assert.Equal("c", copy[4, 1]);
 				}
+			}
+		}
+
+		[Fact]
+		public void PrintsPagesOfRows()
+		{
+			using (var grid = new TestGrid(200, 3))
+			{
+				for (int r = 1; r < 200; r++)
+					grid[r, 1] = r;
+				grid.PrintParameters.Header = "Rows\t\tpage {0}";
+				// Mono's PrintDocument.Print() needs an installed printer: the document's own events are
+				// driven here as a print controller drives them, onto page bitmaps.
+				var doc = grid.PrintParameters.PrintDocument;
+				var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+				typeof(System.Drawing.Printing.PrintDocument).GetMethod("OnBeginPrint", flags).Invoke(doc, new object[] { new System.Drawing.Printing.PrintEventArgs() });
+				int pages = 0;
+				System.Drawing.Printing.PrintPageEventArgs e;
+				do
+				{
+					using (var bmp = new System.Drawing.Bitmap(850, 1100))
+					using (var g = System.Drawing.Graphics.FromImage(bmp))
+					{
+						e = new System.Drawing.Printing.PrintPageEventArgs(g, new System.Drawing.Rectangle(50, 50, 750, 1000), new System.Drawing.Rectangle(0, 0, 850, 1100), null);
+						typeof(System.Drawing.Printing.PrintDocument).GetMethod("OnPrintPage", flags).Invoke(doc, new object[] { e });
+						pages++;
+					}
+				} while (e.HasMorePages && pages < 100);
+				Assert.InRange(pages, 3, 99);
 			}
 		}
 

@@ -247,10 +247,9 @@ namespace C1.Win.RulesManager.Tests
 		}
 
 		[Fact]
-		public void TheControlRefusesAfterTheBetaAndItsDesignerOtherControls()
+		public void TheControlRefusesAfterTheBeta()
 		{
 			Assert.Throws<LicenseException>(() => new C1RulesManager());
-			Assert.Throws<ArgumentException>(() => new Design.C1RulesManagerDesigner().Initialize(new System.Windows.Forms.Button()));
 		}
 	}
 

@@ -4,3 +4,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Examples")]
 [assembly: InternalsVisibleTo("C1.Win.Design.Client.Tests")]
 [assembly: InternalsVisibleTo("C1.Win.Design.Server.Tests")]
+[assembly: InternalsVisibleTo("C1.Win.InputPanel.Design.Server.Tests")]

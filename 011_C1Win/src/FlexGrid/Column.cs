@@ -270,14 +270,17 @@ namespace C1.Win.FlexGrid
 			{
 				if (_expression == value)
 					return;
+				bool removed = !string.IsNullOrEmpty(_expression) && string.IsNullOrEmpty(value);
 				_expression = value;
 				GridModel grid = Grid;
-				if (grid != null && !string.IsNullOrEmpty(_name))
-				{
-					if (string.IsNullOrEmpty(value)) grid.ExpressionHelper.Remove(_name);
-					else grid.ExpressionHelper.UpdateExpression(_name);
-				}
-				if (_coll != null) _coll.NotifyViews(GridChangedTypeEnum.ExpressionChanged);
+				if (grid == null)
+					return;
+				if (removed && !string.IsNullOrEmpty(_name))
+					grid.ExpressionHelper.Remove(_name);
+				// the view attaches the expression editors, then registers the column's expression
+				if (!string.IsNullOrEmpty(value))
+					grid.NotifyViews(GridChangedTypeEnum.ExpressionsAllowed);
+				grid.NotifyViews(GridChangedTypeEnum.ExpressionChanged, -1, Index);
 			}
 		}
 

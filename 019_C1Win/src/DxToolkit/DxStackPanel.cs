@@ -322,7 +322,8 @@ namespace C1.Win.DxToolkit
 				}
 				if (!forceWidth)
 				{
-					width += max;
+					if (!autoWidth)
+						width += max;
 					if (alignH == DxAlignment.Spread)
 					{
 						for (int i = 0; i <= lastIndex; i++)
@@ -580,7 +581,8 @@ namespace C1.Win.DxToolkit
 				}
 				if (!forceHeight)
 				{
-					height += total;
+					if (!autoHeight)
+						height += total;
 					if (_alignV == DxAlignment.Spread)
 					{
 						for (int i = 0; i <= lastIndex; i++)

@@ -57,7 +57,10 @@ namespace Examples
 			timer.Tick += delegate
 			{
 				foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+				{
+					Console.WriteLine("shown: {0} [{1}]", form.Text, string.Join(" ", form.Controls.Cast<Control>().Select(c => c.Text.Replace(Environment.NewLine, " / "))));
 					form.Close();
+				}
 			};
 			timer.Start();
 		}

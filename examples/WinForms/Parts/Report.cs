@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using C1.Chart;
@@ -47,8 +48,12 @@ namespace Examples
 			using (var parser = UrlParser.Open(Path.GetFileName(file), Path.GetDirectoryName(file) + "/"))
 				Console.WriteLine("UrlParser: {0}", parser == null ? "null" : new StreamReader(parser.Stream).ReadToEnd());
 
-			var map = new Map { TileSource = C1.Win.FlexReport.CustomFields.Maps.TileSource.OpenStreet };
-			Console.WriteLine("map shows GenericTileSource: {0}", System.ComponentModel.TypeDescriptor.GetConverter(map).GetProperties(map)["GenericTileSource"] != null);
+			var map = new Map();
+			foreach (var source in new[] { C1.Win.FlexReport.CustomFields.Maps.TileSource.OpenStreet, C1.Win.FlexReport.CustomFields.Maps.TileSource.Generic })
+			{
+				map.TileSource = source;
+				Console.WriteLine("map with {0} tiles shows GenericTileSource: {1}", source, System.ComponentModel.TypeDescriptor.GetConverter(map).GetProperties(map).Cast<System.ComponentModel.PropertyDescriptor>().Any(p => p.Name == "GenericTileSource"));
+			}
 
 			var panel = new DxStackPanel { Orientation = DxOrientation.Horizontal, HorizontalSpacing = 4 };
 			for (int i = 1; i <= 3; i++)

@@ -5,3 +5,4 @@ using C1.Util.Licensing;
 [assembly: C1BetaEndSpecification(2020, 12, 31)]
 [assembly: InternalsVisibleTo("C1.Win.FlexGrid.Tests")]
 [assembly: InternalsVisibleTo("C1.Win.FlexGrid.Design.Server")]
+[assembly: InternalsVisibleTo("C1.Win.FlexGrid.Design.Server.Tests")]

@@ -1,0 +1,3 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("C1.Win.FlexGrid.Design.Server.Tests")]

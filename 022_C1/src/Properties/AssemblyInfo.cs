@@ -1,0 +1,3 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("C1.Win.InputPanel.Design.Server.Tests")]
