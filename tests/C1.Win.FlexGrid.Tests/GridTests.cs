@@ -160,6 +160,10 @@ namespace C1.Win.FlexGrid.Tests
 				Assert.Equal(2, hit.Row);
 				Assert.Equal(2, hit.Column);
 				Assert.Equal(HitTestTypeEnum.ColumnHeader, grid.HitTest(rc.X + 2, 2).Type);
+				// selecting a cell out of view scrolls to it
+				grid.Rows.Count = 200;
+				grid.Select(150, 2);
+				Assert.InRange(grid.TopRow, 100, 150);
 			}
 		}
 

@@ -20,6 +20,11 @@ namespace C1.Win.FlexReport.Tests
 				}
 				return bmp;
 			}
+
+			public void Hover(int x, int y)
+			{
+				OnMouseMove(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.None, 0, x, y, 0));
+			}
 		}
 
 		private static C1FlexReport Report(out Field field)
@@ -57,7 +62,15 @@ namespace C1.Win.FlexReport.Tests
 
 			designer.Selector.Select(designer.Bands[1].Id, true, true);
 			Assert.False(designer.Delete());
+			designer.SelectField(fields[0], false, false, false);
 			Assert.False(designer.Cut());
+			Assert.True(designer.Copy());
+
+			report.Sections[1].SubSections.Add(new SubSection(report.Sections[1]));
+			designer.UpdateFromReport();
+			designer.Selector.Select(designer.Bands[1].Id, true, true);
+			Assert.True(designer.Delete());
+			Assert.Single(report.Sections[1].SubSections);
 		}
 
 		[Fact]
@@ -78,6 +91,14 @@ namespace C1.Win.FlexReport.Tests
 				Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel((int)pageRight, (int)header.CaptionHeight + 5).ToArgb());
 				Assert.NotEqual(Color.White.ToArgb(), bmp.GetPixel(100, (int)(header.GetTotalHeight(1) + designer.Bands[1].CaptionHeight + 5)).ToArgb());
 				Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(100, (int)header.CaptionHeight + 40).ToArgb());
+			}
+
+			designer.Hover(50, (int)designer.Bands[0].CaptionHeight + 25);
+			using (var bmp = designer.Draw())
+			{
+				int top = (int)designer.Bands[0].CaptionHeight + 10;
+				Assert.Equal(designer.Theme.BrickUnderMouseBorderColor.ToArgb(), bmp.GetPixel(50, top).ToArgb());
+				Assert.NotEqual(designer.Theme.BrickUnderMouseBorderColor.ToArgb(), bmp.GetPixel(50, top + 15).ToArgb());
 			}
 		}
 	}

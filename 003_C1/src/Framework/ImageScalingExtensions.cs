@@ -4,7 +4,7 @@ namespace C1.Framework
 {
 	/// <summary>
 	/// Turns the <see cref="ImageScaling"/> names that describe when to scale (None, ScaleAlways,
-	/// DownsizeOnly, UpsizeOnly, TileAlways, TileHorizontally, TileVertically, Grow) into the ways an
+	/// DownsizeOnly, UpsizeOnly, TileAlways, TileHorizontally, TileVertically, Grow, Center, Uniform) into the ways an
 	/// image is drawn (Clip, Scale, Stretch, Tile, TileStretch...).
 	/// </summary>
 	internal static class ImageScalingExtensions
@@ -17,7 +17,9 @@ namespace C1.Framework
 			switch (scale)
 			{
 				case ImageScaling.None: return ImageScaling.Clip;
+				case ImageScaling.Center: return ImageScaling.Clip;
 				case ImageScaling.ScaleAlways: return ImageScaling.Scale;
+				case ImageScaling.Uniform: return ImageScaling.Scale;
 				case ImageScaling.DownsizeOnly:
 					return image.Width > area.Width || image.Height > area.Height ? ImageScaling.Scale : ImageScaling.Clip;
 				case ImageScaling.UpsizeOnly:

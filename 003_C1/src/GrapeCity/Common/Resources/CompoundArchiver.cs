@@ -921,7 +921,17 @@ namespace C1.Framework
         /// <summary>
         /// Stretched over the area (drawn as <see cref="Stretch"/>).
         /// </summary>
-        Grow
+        Grow,
+
+        /// <summary>
+        /// At its own size, placed by the alignment (drawn as <see cref="Clip"/>).
+        /// </summary>
+        Center,
+
+        /// <summary>
+        /// Scaled to fit, keeping its proportions (drawn as <see cref="Scale"/>).
+        /// </summary>
+        Uniform
     }
 }
 

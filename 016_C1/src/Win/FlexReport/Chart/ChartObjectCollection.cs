@@ -29,11 +29,6 @@ namespace C1.Win.FlexReport.Chart
 		}
 
 		/// <summary>Gets whether the user may not add or remove items (the items are fixed).</summary>
-		public bool IsReadOnly
-		{
-			get { return InternalIsReadOnly(); }
-		}
-
 		internal virtual bool InternalIsReadOnly()
 		{
 			return false;

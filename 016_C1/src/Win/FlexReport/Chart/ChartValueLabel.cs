@@ -7,9 +7,5 @@ namespace C1.Win.FlexReport.Chart
 	{
 		/// <summary>Gets the collection holding the label, or null.</summary>
 		public ChartValueLabelsCollection Parent { get; internal set; }
-
-		public double Value { get; set; }
-
-		public string Text { get; set; }
 	}
 }
