@@ -113,7 +113,8 @@ namespace C1.Win.FlexGrid
 					throw new ArgumentException(RuntimeStrings.Errors.InvalidFileFormat, "fileFormat");
 			}
 
-			using (StreamWriter sw = new StreamWriter(stream, encoding))
+			// leave the caller's stream open
+			using (StreamWriter sw = new StreamWriter(stream, encoding, 1024, true))
 			{
 				SaveGridText(sw, flags, sepCell, sepRow);
 			}
@@ -406,10 +407,10 @@ namespace C1.Win.FlexGrid
 			Dictionary<Point, Dictionary<Style, IStyle>>
 				styles = new Dictionary<Point, Dictionary<Style, IStyle>>();
 
-			// prepare data for outlining
+			// prepare data for outlining: a node row heads its children, so summary rows are above their detail
 			if (outline)
 			{
-				sheet.Outline.SummaryRow = SummaryRow.Below;
+				sheet.Outline.SummaryRow = SummaryRow.Above;
 			}
 
 			// rows
@@ -463,9 +464,8 @@ namespace C1.Win.FlexGrid
 
 					if (node.Collapsed)
 					{
-						// Collapsing is set on the node row (1-based nRow), which sits above the
-						// grouped detail because the summary row is configured below... the node
-						// row then hides its group.
+						// Collapsing is set on the node row (1-based nRow), the summary row above
+						// its grouped detail: the node row then hides its group.
 						sheet.Range[string.Format("{0}:{1}", nRow, nRow)].ShowDetail = false;
 					}
 				}

@@ -1075,6 +1075,92 @@ namespace C1.Win.FlexGrid
 
         #endregion
 
+        #region File-based persistence
+
+        /// <summary>
+        /// Saves the contents of the grid to a text file (UTF-8) or an Excel workbook.
+        /// </summary>
+        /// <param name="fileName">Name of the file to write.</param>
+        /// <param name="format">The format of the file.</param>
+        /// <param name="flags">What to write: fixed cells, visible or selected rows only, and so on.</param>
+        public void SaveGrid(string fileName, FileFormatEnum format, FileFlags flags)
+        {
+            SaveGrid(fileName, format, flags, new System.Text.UTF8Encoding(false));
+        }
+
+        /// <summary>
+        /// Saves the contents of the grid to a text file in a given encoding, or to an Excel workbook.
+        /// </summary>
+        /// <param name="fileName">Name of the file to write.</param>
+        /// <param name="format">The format of the file.</param>
+        /// <param name="flags">What to write: fixed cells, visible or selected rows only, and so on.</param>
+        /// <param name="encoding">The encoding of a text file.</param>
+        public void SaveGrid(string fileName, FileFormatEnum format, FileFlags flags, System.Text.Encoding encoding)
+        {
+            new Exporter(this).SaveGrid(fileName, format, flags, encoding);
+        }
+
+        /// <summary>
+        /// Saves the contents of the grid to a stream as text (UTF-8) or as an Excel workbook; the stream stays open.
+        /// </summary>
+        /// <param name="stream">The stream to write into.</param>
+        /// <param name="format">The format of the contents.</param>
+        /// <param name="flags">What to write: fixed cells, visible or selected rows only, and so on.</param>
+        public void SaveGrid(Stream stream, FileFormatEnum format, FileFlags flags)
+        {
+            SaveGrid(stream, format, flags, new System.Text.UTF8Encoding(false));
+        }
+
+        /// <summary>
+        /// Saves the contents of the grid to a stream as text in a given encoding, or as an Excel workbook;
+        /// the stream stays open.
+        /// </summary>
+        /// <param name="stream">The stream to write into.</param>
+        /// <param name="format">The format of the contents.</param>
+        /// <param name="flags">What to write: fixed cells, visible or selected rows only, and so on.</param>
+        /// <param name="encoding">The encoding of the text.</param>
+        public void SaveGrid(Stream stream, FileFormatEnum format, FileFlags flags, System.Text.Encoding encoding)
+        {
+            new Exporter(this).SaveGrid(stream, format, flags, encoding);
+        }
+
+        /// <summary>
+        /// Saves the contents of the grid to a new Excel workbook.
+        /// </summary>
+        /// <param name="fileName">Name of the .xlsx file to write.</param>
+        /// <param name="flags">What to write: fixed cells, outline, merged ranges, and so on.</param>
+        public void SaveExcel(string fileName, FileFlags flags)
+        {
+            SaveExcel(fileName, null, flags, null);
+        }
+
+        /// <summary>
+        /// Saves the contents of the grid to a sheet of an Excel workbook: with a sheet name, the sheet is
+        /// added to the workbook the file holds (replacing a sheet of that name).
+        /// </summary>
+        /// <param name="fileName">Name of the .xlsx file to write.</param>
+        /// <param name="sheetName">Name of the sheet, or null for a new workbook.</param>
+        /// <param name="flags">What to write: fixed cells, outline, merged ranges, and so on.</param>
+        /// <param name="printerSettings">The page setup of the sheet, or null.</param>
+        public void SaveExcel(string fileName, string sheetName, FileFlags flags, PrinterSettings printerSettings)
+        {
+            new Exporter(this).SaveGridExcel(fileName, sheetName, flags, printerSettings);
+        }
+
+        /// <summary>
+        /// Saves the contents of the grid to a stream as an Excel workbook of one sheet.
+        /// </summary>
+        /// <param name="stream">The stream to write into.</param>
+        /// <param name="sheetName">Name of the sheet, or null.</param>
+        /// <param name="flags">What to write: fixed cells, outline, merged ranges, and so on.</param>
+        /// <param name="printerSettings">The page setup of the sheet, or null.</param>
+        public void SaveExcel(Stream stream, string sheetName, FileFlags flags, PrinterSettings printerSettings)
+        {
+            new Exporter(this).SaveGridExcel(stream, sheetName, flags, printerSettings);
+        }
+
+        #endregion
+
         #region Event generation
         /// <summary>
         /// Handles model's changed event.
@@ -1344,6 +1430,7 @@ namespace C1.Win.FlexGrid
 			int fixedCount = rcc.Fixed;
 			if (excludeFrozen)
 				fixedCount += rcc.Frozen;
+			fixedCount = Math.Min(fixedCount, rcc.Count);
 			if (fixedCount > 0)
 			{
 				// The scrollable area starts where the last fixed or frozen cell ends. Example:
@@ -1356,6 +1443,7 @@ namespace C1.Win.FlexGrid
 			fixedCount = rcc.Fixed;
 			if (excludeFrozen)
 				fixedCount += rcc.Frozen;
+			fixedCount = Math.Min(fixedCount, rcc.Count);
 			if (fixedCount > 0)
 			{
 				rc.Y = rcc[fixedCount - 1].End;

@@ -17,6 +17,11 @@ namespace C1.Win.FlexGrid
 	{
 		internal Style _style;
 
+		/// <summary>Initializes a style of a name that belongs to no collection yet.</summary>
+		public CellStyle(string name) : this(new Style(name))
+		{
+		}
+
 		internal CellStyle(Style style)
 		{
 			_style = style;
@@ -282,6 +287,14 @@ namespace C1.Win.FlexGrid
 		internal CellStyle Clone()
 		{
 			return new CellStyle(_style.DeepClone());
+		}
+
+		/// <summary>
+		/// Copies the attributes another style sets (not those it inherits) to this style.
+		/// </summary>
+		internal void MergeWith(CellStyle sourceStyle)
+		{
+			_style.MergeWith(sourceStyle._style);
 		}
 
 		private static Color BrushColor(object brush)

@@ -31,10 +31,37 @@ namespace C1.Win.FlexGrid
 			get { return new CellStyle(_styleCtx.GetStyle(GetName(style))); }
 		}
 
-		/// <summary>Gets a style by its index in <see cref="CellStyleEnum"/>.</summary>
+		private readonly System.Collections.Generic.List<Style> _custom = new System.Collections.Generic.List<Style>();
+
+		/// <summary>Gets a style by its index: the built-in ones in <see cref="CellStyleEnum"/> order, then the custom ones.</summary>
 		public CellStyle this[int index]
 		{
-			get { return this[(CellStyleEnum)index]; }
+			get { return index < BuiltIn ? this[(CellStyleEnum)index] : new CellStyle(_custom[index - BuiltIn]); }
+		}
+
+		private const int BuiltIn = 22;
+
+		/// <summary>Gets the index of a style, or -1.</summary>
+		public int IndexOf(CellStyle style)
+		{
+			for (int i = 0; i < Count; i++)
+				if (this[i]._style == style._style)
+					return i;
+			return -1;
+		}
+
+		/// <summary>Adds a style made outside the collection.</summary>
+		public CellStyle Add(CellStyle style)
+		{
+			_styleCtx._styles.Add(style.Name, style._style);
+			_custom.Add(style._style);
+			return style;
+		}
+
+		/// <summary>Removes the custom style at an index.</summary>
+		public void Remove(int index)
+		{
+			Remove(this[index].Name);
 		}
 
 		/// <summary>Gets a style by its name.</summary>
@@ -82,6 +109,7 @@ namespace C1.Win.FlexGrid
 		public CellStyle Add(string name, CellStyle basedOn)
 		{
 			Style s = _styleCtx.AddStyle(name, basedOn != null ? basedOn._style : _styleCtx.GetStyle("Normal"));
+			_custom.Add(s);
 			return new CellStyle(s);
 		}
 
@@ -92,6 +120,7 @@ namespace C1.Win.FlexGrid
 		{
 			if (Enum.IsDefined(typeof(CellStyleEnum), name))
 				throw new ArgumentException(RuntimeStrings.Errors.StyleNotDefined, name);
+			_custom.Remove(_styleCtx.GetStyle(name));
 			_styleCtx.RemoveStyle(name);
 		}
 

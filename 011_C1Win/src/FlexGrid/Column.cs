@@ -32,6 +32,11 @@ namespace C1.Win.FlexGrid
 		private Sparkline _sparkline;
 		private ValidationRuleCollection _editorValidation;
 
+		/// <summary>Initializes a column that belongs to no collection yet.</summary>
+		public Column() : this(null, -1)
+		{
+		}
+
 		internal Column(ColumnCollection cols, int dataIndex) : base(cols)
 		{
 			_dataIndex = dataIndex;

@@ -107,6 +107,27 @@ namespace C1.Win.FlexGrid
 		}
 
 		/// <summary>
+		/// Gets the range of the node: its row and the rows below it, down to the next node of the
+		/// same or a lower level (or footer), across the scrollable columns.
+		/// </summary>
+		public CellRange GetCellRange()
+		{
+			RowCollection rows = Rows;
+			int index = _row.Index, last = index;
+			if (_row.IsNode)
+			{
+				for (int i = index + 1; i < rows.Count; i++, last++)
+				{
+					Row r = rows[i];
+					if ((r.IsNode || r.IsFooter) && r._nodeLevel <= _row._nodeLevel)
+						break;
+				}
+			}
+			GridModel grid = _row.Grid;
+			return new CellRange(grid, index, grid._cols.Fixed, last, grid._cols.Count - 1);
+		}
+
+		/// <summary>
 		/// Hides or shows the rows below the node: a row is hidden when any node above it within this
 		/// node is collapsed.
 		/// </summary>

@@ -48,6 +48,7 @@ namespace C1.Win.FlexGrid
 			public static string InvalidAggregateEnumValue { get { return Get(MethodBase.GetCurrentMethod(), "Invalid aggregate function."); } }
 			public static string InvalidDataRowPos { get { return Get(MethodBase.GetCurrentMethod(), "Data rows of a bound grid cannot be moved."); } }
 			public static string InvalidExpressionColumnName { get { return Get(MethodBase.GetCurrentMethod(), "Invalid expression column name."); } }
+			public static string InvalidFileFormat { get { return Get(MethodBase.GetCurrentMethod(), "Invalid file format."); } }
 			public static string InvalidParamInSubtotalCall { get { return Get(MethodBase.GetCurrentMethod(), "Invalid parameter in Subtotal call."); } }
 			public static string PropIsReadOnly { get { return Get(MethodBase.GetCurrentMethod(), "This property cannot be changed while the grid is bound."); } }
 			public static string StyleNotDefined { get { return Get(MethodBase.GetCurrentMethod(), "Style is not defined."); } }

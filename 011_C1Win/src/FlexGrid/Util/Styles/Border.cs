@@ -6,45 +6,11 @@ using System.Drawing.Printing;
 namespace C1.Win.FlexGrid.Util.Styles
 {
 	/// <summary>
-	/// The border of a cell style: a flat line of a colour and width on the right and bottom edges
-	/// (as <see cref="Direction"/> says), or a raised/inset 3D frame.
+	/// The border of a cell style as the renderer draws it: a flat line on the right and bottom edges
+	/// (as <see cref="CellBorder.Direction"/> says), or a raised/inset 3D frame.
 	/// </summary>
-	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public class Border
+	public class Border : CellBorder
 	{
-		private Color _color = SystemColors.ControlDark;
-		private int _width = 1;
-		private BorderStyleEnum _style = BorderStyleEnum.Flat;
-		private BorderDirEnum _direction = BorderDirEnum.Both;
-
-		/// <summary>Gets or sets the colour of the border.</summary>
-		public Color Color
-		{
-			get { return _color; }
-			set { _color = value; }
-		}
-
-		/// <summary>Gets or sets the width of the border in pixels.</summary>
-		public int Width
-		{
-			get { return _width; }
-			set { _width = Math.Max(0, value); }
-		}
-
-		/// <summary>Gets or sets the style of the border.</summary>
-		public BorderStyleEnum Style
-		{
-			get { return _style; }
-			set { _style = value; }
-		}
-
-		/// <summary>Gets or sets which edges get the border.</summary>
-		public BorderDirEnum Direction
-		{
-			get { return _direction; }
-			set { _direction = value; }
-		}
-
 		internal Border Clone()
 		{
 			return (Border)MemberwiseClone();

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using C1.Framework;
+using Xunit;
+
+namespace C1.Win.FlexGrid.Tests
+{
+	public class GroupPanelStyleTests
+	{
+		/// <summary>A theme as the theme proxy reads it: values by path.</summary>
+		private class Theme
+		{
+			internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+			public bool HasValue(string path) { return Values.ContainsKey(path); }
+			public Color GetColor(string path) { return (Color)Values[path]; }
+			public Padding GetThickness(string path) { return (Padding)Values[path]; }
+		}
+
+		[Fact]
+		public void GroupPanelStyleResetsAppliesAThemeAndMerges()
+		{
+			var provider = new GroupPanelThemeProvider();
+			GroupPanelCommonStyle style = ((GroupPanelStyles)provider.CurrentTheme).Common;
+			Assert.True(style.IsDefault);
+			style.Padding = new Thickness(9);
+			style.Hot.BackColor = Color.Pink;
+			Assert.True(style.ShouldSerializePadding() && style.ShouldSerializeHot());
+			style.ResetPadding();
+			style.ResetHot();
+			Assert.True(style.IsDefault);
+
+			var theme = new Theme();
+			theme.Values[@"C1FlexGrid\GroupPanel\Common\BackColor"] = Color.Red;
+			theme.Values[@"C1FlexGrid\GroupPanel\Common\Padding"] = new Padding(1);
+			theme.Values[@"C1FlexGrid\GroupPanel\Common\Hot\BackColor"] = Color.Green;
+			var proxy = System.Activator.CreateInstance(typeof(C1.Win.Themes.BaseThemeProvider).Assembly.GetType("C1.Win.Themes.Shared.C1ThemeProxy"), theme);
+			typeof(GroupPanelCommonStyle).GetMethod("ApplyTheme", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(style, new[] { proxy });
+			Assert.Equal(Color.Red, style.BackColor);
+			Assert.Equal(Color.Green, style.Hot.BackColor);
+			Assert.Equal(new Thickness(1), style.Padding);
+			// the states take the normal state's padding
+			Assert.Equal(new Thickness(1), style.Hot.Style.Padding);
+			Assert.Equal(Color.Blue, style.DragMarkerColor);
+
+			GroupPanelCommonStyle other = ((GroupPanelStyles)new GroupPanelThemeProvider().CurrentTheme).Common;
+			other.Merge(style.Style);
+			Assert.Equal(Color.Red, other.BackColor);
+			Assert.Equal(Color.Green, other.Hot.BackColor);
+			Assert.Equal(new Thickness(1), other.Padding);
+		}
+	}
+}
