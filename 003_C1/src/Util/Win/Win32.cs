@@ -6,7 +6,7 @@ namespace C1.Util.Win
 	/// <summary>
 	/// Windows API calls shared by the controls.
 	/// </summary>
-	internal static class Win32
+	internal static partial class Win32
 	{
 		/// <summary>WM_UPDATEUISTATE action: set the flags.</summary>
 		internal const int UIS_SET = 1;

@@ -5,11 +5,11 @@ using System.Runtime.InteropServices;
 namespace C1.Util.Win
 {
 	/// <summary>
-	/// The Windows API calls of the expression editor's rich text box, which C1.Win's Win32 lacks:
+	/// The Windows API calls of the expression editor's rich text box:
 	/// the character under a point and the measuring of a formatted range. Under Mono, user32 goes
-	/// to the stand-in stubs/win32 (see C1.Win.ExpressionEditor.dll.config).
+	/// to the stand-in stubs/win32 (see C1.Win.dll.config).
 	/// </summary>
-	internal static class Win32
+	internal static partial class Win32
 	{
 		internal static class Msg
 		{

@@ -1,6 +1,3 @@
-// The Windows calls of the grid. The foundation (003, C1.Win) has its own C1.Util.Win.Win32 with the
-// calls its controls make; this class, of the same name, holds those the grid makes and takes its place
-// inside the grid's assembly (the compiler prefers the type in source) until the two are joined.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -12,7 +9,7 @@ namespace C1.Util.Win
 	/// <summary>
 	/// Windows API calls the grid makes.
 	/// </summary>
-	internal static class Win32
+	internal static partial class Win32
 	{
 		/// <summary>
 		/// Window messages the grid handles.
