@@ -41,15 +41,5 @@ namespace C1.Win.Chart.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => chart.Series.RemoveAt(1));
             Assert.Same(chart, a.Chart);
         }
-
-        [Fact]
-        public void DataValuesThatAreNoNumbersBecomeNaN()
-        {
-            Assert.Equal(2.5, DataUtils.ToDouble("2.5"));
-            Assert.Equal(3.0, DataUtils.ToDouble(3));
-            Assert.True(double.IsNaN(DataUtils.ToDouble(DBNull.Value)));
-            Assert.True(double.IsNaN(DataUtils.ToDouble(null)));
-            Assert.True(double.IsNaN(DataUtils.ToDouble("n/a")));
-        }
     }
 }

@@ -154,27 +154,19 @@ namespace C1.Win.ExpressionEditor.Tests
 		}
 
 		[Fact]
-		public void TheGridsCollectionEvaluatesEachColumnPerRow()
+		public void TheGridsCollectionFollowsRenamedAndRemovedColumns()
 		{
-			// the calls of the grid's expression helper (011 ExpressionHelper.cs): loaded by name, used by reflection
-			var assembly = Assembly.Load("C1.Win.ExpressionEditor.5");
-			var editors = assembly.CreateInstance("C1.Win.ExpressionEditor.ExpressionEditorCollection");
-			var type = editors.GetType();
-			var table = EngineTests.Orders();
-			type.GetProperty("DataSource").SetValue(editors, table, null);
-			type.GetMethod("Update").Invoke(editors, new object[] { "Total", "[Price] * [Qty]" });
-			Assert.True((bool)type.GetMethod("Rename").Invoke(editors, new object[] { "Total", "Amount" }));
-			var values = new List<object>();
-			foreach (DataRowView row in table.DefaultView)
-			{
-				type.GetProperty("ItemContext").SetValue(editors, row, null);
-				values.Add(type.GetMethod("Evaluate", new[] { typeof(string) }).Invoke(editors, new object[] { "Amount" }));
-			}
-			Assert.Equal(new object[] { 13.5m, 14.50m, null }, values);
-			Assert.True((bool)type.GetMethod("Remove").Invoke(editors, new object[] { "Amount" }));
-			Assert.False((bool)type.GetMethod("Remove").Invoke(editors, new object[] { "Amount" }));
-			var ex = Assert.Throws<TargetInvocationException>(() => type.GetMethod("Evaluate", new[] { typeof(string) }).Invoke(editors, new object[] { "Amount" }));
-			Assert.Contains("'Amount'", ex.InnerException.Message);
+			// the grid's cells through the collection are tested in C1.Win.FlexGrid.Tests (ExpressionColumnTests)
+			var editors = new ExpressionEditorCollection { DataSource = EngineTests.Orders() };
+			editors.Update("Total", "[Price] * [Qty]");
+			editors.Update("Other", "1");
+			Assert.False(editors.Rename("Total", "Other"));
+			Assert.True(editors.Rename("Total", "Amount"));
+			editors.ItemContext = ((DataTable)editors.DataSource).DefaultView[0];
+			Assert.Equal(13.5m, editors.Evaluate("Amount"));
+			Assert.True(editors.Remove("Amount"));
+			Assert.False(editors.Remove("Amount"));
+			Assert.Contains("'Amount'", Assert.Throws<ArgumentException>(() => editors.Evaluate("Amount")).Message);
 		}
 
 		[Fact]

@@ -153,21 +153,25 @@ namespace GrapeCity.Enterprise.Data.DataSource.Json.Tests
         [Fact]
         public void Cache_KeysResultsByTextAndParameters()
         {
-            var json = Staff.Replace("ann", "cached-ann");
-            using (var connection = new GcJsonConnection(Embedded(json, ";Use Cache=true;Cache Expiration Mode=Sliding;Cache Expiration=5")))
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, Staff);
+            var cs = $"URI={file};JSONPATH=$.staff[*];Use Cache=true;Cache Expiration Mode=Sliding;Cache Expiration=5";
+            Assert.Equal("ann", Query(cs, "select name from DefaultTable where id = @id", ("@id", 1)).Single()[0]);
+            File.WriteAllText(file, Staff.Replace("ann", "ann2").Replace("bob", "bob2").Replace("cy", "cy2"));
+            using (var connection = new GcJsonConnection(cs))
             {
                 connection.Open();
                 var command = connection.CreateCommand();
                 command.CommandText = "select name from DefaultTable where id = @id";
                 var parameter = new GCDbParameter("@id", 1);
                 command.Parameters.Add(parameter);
-                Assert.Equal("cached-ann", command.ExecuteScalar());
+                Assert.Equal("ann", command.ExecuteScalar());
                 parameter.Value = 2;
-                Assert.Equal("bob", command.ExecuteScalar());
+                Assert.Equal("bob2", command.ExecuteScalar());
                 command.CommandText = "select name from DefaultTable where id = @id + 1";
-                Assert.Equal("cy", command.ExecuteScalar());
+                Assert.Equal("cy2", command.ExecuteScalar());
             }
-            var absolute = new GcJsonConnection(Embedded(json, ";Use Cache=true;Cache Expiration Mode=Absolute"));
+            var absolute = new GcJsonConnection(Embedded(Staff, ";Use Cache=true;Cache Expiration Mode=Absolute"));
             absolute.Open();
             var error = Assert.Throws<GcException>(() => absolute.CreateCommand().CommandText = "select name from DefaultTable");
             Assert.Equal(GcErrorCode.MissedSettingValue, error.ErrorCode);

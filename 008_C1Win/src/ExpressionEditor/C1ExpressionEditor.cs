@@ -32,7 +32,6 @@ namespace C1.Win.ExpressionEditor
 		private bool _syntaxHighlighting;
 		private bool _underlineErrors;
 		private bool _updating;
-		private object _itemContext;
 		private CurrencyManager _manager;
 
 		#endregion
@@ -113,22 +112,6 @@ namespace C1.Win.ExpressionEditor
 		{
 			get { return _model.DataEngine?.DataMember ?? string.Empty; }
 			set { SetDataSource(DataSource, value); }
-		}
-
-		/// <summary>
-		/// Gets or sets the item (row) the result is computed for; when null, the current row of
-		/// the data source.
-		/// </summary>
-		[Browsable(false)]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public object ItemContext
-		{
-			get { return _itemContext; }
-			set
-			{
-				_itemContext = value;
-				UpdateResult();
-			}
 		}
 
 		/// <summary>
@@ -274,8 +257,8 @@ namespace C1.Win.ExpressionEditor
 		{
 			get
 			{
-				if (_itemContext != null || DataSource == null || BindingContext == null)
-					return _itemContext;
+				if (DataSource == null || BindingContext == null)
+					return null;
 				SetManager((CurrencyManager)BindingContext[DataSource, DataMember]);
 				return _manager.Position < 0 ? null : _manager.Current;
 			}

@@ -1,22 +1,10 @@
-using System;
-using System.Windows.Controls.Primitives;
-
 namespace C1.WPF.Data
 {
     /// <summary>
-    /// The typed handler of C1.WPF.FlexGrid.C1FlexGrid: its vertical scroll bar scrolls by rows, so its value is
-    /// the first row in view and its viewport the number of rows in view.
+    /// The typed handler of C1.WPF.FlexGrid.C1FlexGrid: its vertical scroll bar scrolls by rows too, so it finds the
+    /// rows in view as <see cref="C1DataGridHandler"/> does.
     /// </summary>
-    public class C1FlexGridHandler : ControlHandler
+    public class C1FlexGridHandler : C1DataGridHandler
     {
-        internal override bool GetVisibleRows(ScrollBar verticalScrollBar, out int first, out int count)
-        {
-            first = count = -1;
-            if (verticalScrollBar == null)
-                return false;
-            first = (int)verticalScrollBar.Value;
-            count = (int)Math.Ceiling(verticalScrollBar.ViewportSize) + 1;
-            return true;
-        }
     }
 }

@@ -1,0 +1,13 @@
+using System;
+namespace GrapeCity.Documents.Tests {
+public class TmpJ { [Xunit.Fact] public void J() {
+  var g4 = RenderingTests.FaxG4(2,2);
+  for (int n = 1; n <= g4.Length; n++) {
+  var d = RenderingTests.Jbig2(g4.AsSpan(0, n).ToArray());
+  try {
+  var dec = new org.jpedal.jbig2.decoders.JBIG2StreamDecoder();
+  dec.decodeJBIG2(d);
+  var bm = dec.findPageSegement(1).PageBitmap;
+  Console.WriteLine("OUT " + n + " " + Convert.ToHexString(bm.getData(true)) + " " + Convert.ToHexString(bm.getData(false)));
+  } catch (Exception e) { Console.WriteLine("OUT " + n + " " + e.GetType().Name + " " + e.StackTrace.Split('\n')[0]); }
+}}}}
