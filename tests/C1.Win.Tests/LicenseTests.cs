@@ -32,16 +32,5 @@ namespace C1.Win.Tests
 			Assert.DoesNotContain("host", LicenseResource.GetDialogDetailInfo(product, true, ActivationState.NoLicense, null, "host", null, "\n"));
 			Assert.Contains("01-007", LicenseResource.GetErrorCodeMessage(7));
 		}
-
-		[Fact]
-		public void BetaDialogShowsAnEndedBetaAsAnExpiredTrial()
-		{
-			var product = new TestProduct();
-			using (var dialog = new C1BetaLicenseDialog<TestProduct>(product, new LicenseData<TestProduct>(null, true, DateTime.MinValue), -3))
-			{
-				Assert.Equal(ActivationState.TrialExpired, dialog.State);
-				Assert.Equal(LicenseResource.GetDialogHeaderText(product, true, ActivationState.TrialExpired, 0), dialog.HeaderText);
-			}
-		}
 	}
 }

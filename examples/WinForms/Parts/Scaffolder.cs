@@ -6,6 +6,7 @@ using System.Linq;
 using C1.Scaffolder;
 using C1.Scaffolder.Scaffolders;
 using C1.Scaffolder.VS;
+using C1.Util.Licensing;
 using C1.Web.Mvc.Services;
 using EnvDTE;
 using VisualStudio.Host;
@@ -46,6 +47,11 @@ namespace Examples
             var services = new ServiceContainer();
             services.AddService(typeof(DTE), project.DTE);
             Console.WriteLine("insert enabled (no control at the caret): " + (C1ControlUpdater.GetControl(services) == null));
+
+            // The configuration dialog's licence check comes first: on a new machine a trial, with its nag (the about box).
+            var licence = ProviderInfo.Validate(typeof(C1ScaffolderCodeGeneratorFactory), null, false);
+            if (licence.ShouldNag)
+                ShowForm(new AboutForm(typeof(C1ScaffolderCodeGeneratorFactory), licence, true));
 
             // Insert: the selection and configuration dialogs' part (FlexGrid, id "grid"), then what the insert command generates.
             var scaffolder = ScaffolderFactory.CreateInstance(services, null, "FlexGrid", true);

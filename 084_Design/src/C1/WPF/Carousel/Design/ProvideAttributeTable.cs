@@ -26,6 +26,8 @@ namespace C1.WPF.Carousel.Design
       // Hides the internal layout panel from the designer's browsable lists, since users work with
       // the carousel control itself.
       NoBrowsable("C1CarouselPanel");
+      // The About menu of the design assembly, on the control it is made for.
+      AddCustomAttributes("C1CarouselPanel", new Microsoft.VisualStudio.DesignTools.Extensibility.Features.FeatureAttribute(typeof(AboutContextMenuProvider)));
     }
   }
 }
