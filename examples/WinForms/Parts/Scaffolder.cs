@@ -50,6 +50,7 @@ namespace Examples
 
             // The configuration dialog's licence check comes first: on a new machine a trial, with its nag (the about box).
             var licence = ProviderInfo.Validate(typeof(C1ScaffolderCodeGeneratorFactory), null, false);
+            Console.WriteLine("TMP nag=" + licence.ShouldNag + " " + AboutForm.GetStatusText(licence));
             if (licence.ShouldNag)
                 ShowForm(new AboutForm(typeof(C1ScaffolderCodeGeneratorFactory), licence, true));
 
