@@ -242,6 +242,27 @@ namespace C1.Win.TreeView.Tests
 		}
 
 		[Fact]
+		public void ExpressionColumnsJoinTheExpressionEditors()
+		{
+			var tree = NewTree();
+			var table = NewTable();
+			tree.BindingInfo.KeyField = "ID";
+			tree.BindingInfo.ParentKeyField = "ParentID";
+			tree.BindingInfo.DataSource = table;
+			tree.BindingInfo.AutoGenerateColumns = false;
+			var total = new C1TreeColumn("Total", "Total", "");
+			total.ExpressionInfo.IsEditable = true;
+			total.ExpressionInfo.Expressions = new[] { "[Price] * 2" };
+			tree.Columns.Add(total);
+			var editors = (C1.Win.ExpressionEditor.ExpressionEditorCollection)tree.Model.Expressions.ExpressionEditors;
+			Assert.Same(table, editors.DataSource);
+			total.ExpressionInfo.Expressions = new[] { "[Price] * 3" };
+			total.Name = "Sum";
+			editors.ItemContext = table.Rows[1];
+			Assert.Equal(4.5, Convert.ToDouble(editors.Evaluate("Sum")));
+		}
+
+		[Fact]
 		public void SearchesNodes()
 		{
 			var tree = NewTree();

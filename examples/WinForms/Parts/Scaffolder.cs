@@ -17,8 +17,8 @@ namespace Examples
     {
         /// <summary>
         /// Does Visual Studio's and the dialogs' part for the scaffolder (001/002) on a small ASP.NET MVC 5 project it
-        /// makes (in the folder given, or a temporary one): inserts a FlexGrid into the open view, finds it at the caret
-        /// and updates it, then prints the files the editors wrote.
+        /// makes (in the folder given, or a temporary one): behind the trial's licence check, inserts a FlexGrid into the
+        /// open view, finds it at the caret and updates it, then prints the files the editors wrote.
         /// </summary>
         [Part("scaffolder")]
         private static int Scaffolder(string[] args)
@@ -50,7 +50,6 @@ namespace Examples
 
             // The configuration dialog's licence check comes first: on a new machine a trial, with its nag (the about box).
             var licence = ProviderInfo.Validate(typeof(C1ScaffolderCodeGeneratorFactory), null, false);
-            Console.WriteLine("TMP nag=" + licence.ShouldNag + " " + AboutForm.GetStatusText(licence));
             if (licence.ShouldNag)
                 ShowForm(new AboutForm(typeof(C1ScaffolderCodeGeneratorFactory), licence, true));
 
