@@ -59,6 +59,10 @@ namespace C1.Win.FlexViewer.Tests
 			Assert.Equal(new[] { 1f, 73f }, Layout(panel, 94, 40, true));
 			panel.VerticalAlignment = DxAlignment.Far;
 			Assert.Equal(new[] { 29f, 19f }, Layout(panel, 94, 40, false));
+
+			panel = Panel(DxOrientation.Vertical, 10, 20);
+			panel.HorizontalAlignment = DxAlignment.Far;
+			Assert.Equal(new[] { 39f, 29f }, Layout(panel, 50, 0, true));
 		}
 
 		private class TableResources : ResourceManager

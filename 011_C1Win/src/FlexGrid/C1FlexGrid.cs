@@ -145,7 +145,9 @@ namespace C1.Win.FlexGrid
         /// </summary>
         public C1FlexGrid()
         {
-            C1.Util.Licensing.ProviderInfo.Validate(typeof(C1FlexGrid), this);
+            // a refused grid releases the window its base constructor made, so nothing paints it
+            try { C1.Util.Licensing.ProviderInfo.Validate(typeof(C1FlexGrid), this); }
+            catch { Dispose(); throw; }
             Initialize();
         }
 

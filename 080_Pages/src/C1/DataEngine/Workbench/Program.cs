@@ -1,3 +1,10 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using ElectronNET.API;
 using Microsoft.AspNetCore.Builder;
@@ -20,6 +27,7 @@ namespace C1.DataEngine.Workbench
 
         public static async Task Main(string[] args)
         {
+            var standIn = args.Any(a => a.StartsWith("/electronPort", StringComparison.OrdinalIgnoreCase)) ? null : StartHostStandIn(ref args);
             var host = Host.CreateDefaultBuilder(args).ConfigureWebHostDefaults(web => web
                 .UseElectron(args)
                 // The pages take JSON bodies from the workbench's own scripts.
@@ -34,6 +42,50 @@ namespace C1.DataEngine.Workbench
                 await Electron.WindowManager.CreateWindowAsync();
             }
             await host.WaitForShutdownAsync();
+            standIn?.Kill();
+        }
+
+        /// <summary>
+        /// With no Electron host, starts the host's stand-in (stubs/ElectronHost, Node) on a free port and
+        /// adds that port to the arguments, so that the pages run as a web app; without Node or the
+        /// stand-in the app runs with no host.
+        /// </summary>
+        private static Process StartHostStandIn(ref string[] args)
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "stubs", "ElectronHost", "main.js")))
+            {
+                dir = dir.Parent;
+            }
+            if (dir == null)
+            {
+                return null;
+            }
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            try
+            {
+                var standIn = Process.Start(new ProcessStartInfo("node", $"main.js {port}") { WorkingDirectory = Path.Combine(dir.FullName, "stubs", "ElectronHost") });
+                while (!standIn.HasExited)
+                {
+                    try
+                    {
+                        new TcpClient("127.0.0.1", port).Dispose();
+                        args = args.Append("/electronPort=" + port).ToArray();
+                        return standIn;
+                    }
+                    catch (SocketException)
+                    {
+                        Thread.Sleep(100);
+                    }
+                }
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+            }
+            return null;
         }
     }
 }
