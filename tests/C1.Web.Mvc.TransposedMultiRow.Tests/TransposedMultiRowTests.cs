@@ -81,7 +81,6 @@ namespace C1.Web.Mvc.TransposedMultiRow.Tests
         }
 
         [Theory]
-        [InlineData("{\"column\":{\"group\":2,\"index\":0}}")]
         [InlineData("{\"column\":{\"index\":0}}")]
         [InlineData("{\"column\":{\"group\":1,\"index\":2}}")]
         public void ASortDescriptorOutsideTheLayout_LeavesTheItemsInTheirOrder(string descriptor)

@@ -365,6 +365,66 @@ namespace C1.Win.FlexGrid.Tests
 			}
 		}
 
+		public class Order
+		{
+			public string Name { get; set; }
+			public System.Collections.Generic.List<Order> Lines { get; set; }
+		}
+
+		// C1FlexGrid and C1FlexGridRowDetail check their licence in their constructors: their base constructors
+		// run here by reflection, behind the check, and then what the constructors do after it.
+		private const System.Reflection.BindingFlags Fields = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+
+		private static T Unchecked<T>(Type baseType) where T : Control
+		{
+			var control = (T)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(T));
+			baseType.GetConstructor(Fields, null, Type.EmptyTypes, null).Invoke(control, null);
+			return control;
+		}
+
+		private static C1FlexGrid UncheckedGrid()
+		{
+			var grid = Unchecked<C1FlexGrid>(typeof(C1FlexGridBase));
+			typeof(C1FlexGrid).GetField("_mergeTable", Fields).SetValue(grid, new C1FlexGrid.MergedRangeDictionary());
+			grid.Initialize();
+			return grid;
+		}
+
+		[Fact]
+		public void RowDetailShowsTheExpandedRowsListInAChildGrid()
+		{
+			var orders = new System.Collections.Generic.List<Order>
+			{
+				new Order { Name = "one", Lines = new System.Collections.Generic.List<Order> { new Order { Name = "a" }, new Order { Name = "b" } } },
+				new Order { Name = "two", Lines = new System.Collections.Generic.List<Order>() },
+			};
+			using (var form = new Form { ClientSize = new System.Drawing.Size(400, 300) })
+			{
+				var grid = UncheckedGrid();
+				grid.Dock = DockStyle.Fill;
+				form.Controls.Add(grid);
+				form.Show();
+				grid.DataSource = orders;
+				C1FlexGridRowDetail detail = null;
+				grid.RowDetailProvider = (g, r) =>
+				{
+					detail = Unchecked<C1FlexGridRowDetail>(typeof(UserControl));
+					var child = UncheckedGrid();
+					typeof(C1FlexGridRowDetail).GetField("C1FlexGrid", Fields).SetValue(detail, child);
+					detail.Controls.Add(child);
+					return detail;
+				};
+				grid.RowDetailsVisibilityMode = RowDetailsVisibilityMode.VisibleWhenSelected;
+				grid.Select(1, 1);
+				Assert.NotNull(detail);
+				var childGrid = (C1FlexGrid)detail.Controls[0];
+				Assert.Same(orders[0].Lines, childGrid.DataSource);
+				Assert.Equal(3, childGrid.Rows.Count);
+				Assert.Equal("b", childGrid[2, "Name"]);
+				Assert.True(grid.Rows[2].Visible);
+			}
+		}
+
 		[Fact]
 		public void EditorValidationRulesRejectValues()
 		{

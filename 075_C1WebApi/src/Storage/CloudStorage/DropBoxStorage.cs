@@ -118,7 +118,7 @@ namespace C1.Web.Api.Storage.CloudStorage
                 {
                     result.Type = ResultType.File;
                     FileMetadata file = item.AsFile;
-                    // Size is reported in KB here, unlike the Azure List, which reports raw bytes.
+                    // Size is reported in KB, as the other providers report it.
                     result.Size = Utilities.ByteToKB((long)file.Size);
                     result.ModifiedDate = file.ServerModified.ToString("MM/dd/yyyy HH:mm:ss");
                 }
