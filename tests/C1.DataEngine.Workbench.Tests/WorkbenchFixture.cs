@@ -40,7 +40,7 @@ namespace C1.DataEngine.Workbench.Tests
             var hostDir = Path.Combine(root, "stubs", "ElectronHost");
             if (!Directory.Exists(Path.Combine(hostDir, "node_modules")))
             {
-                Process.Start(new ProcessStartInfo("npm", "install --no-audit --no-fund") { WorkingDirectory = hostDir }).WaitForExit();
+                Process.Start(new ProcessStartInfo("npm", "ci --no-audit --no-fund") { WorkingDirectory = hostDir }).WaitForExit();
             }
             int socketPort = FreePort(), webPort = FreePort();
             var listening = new ManualResetEventSlim();

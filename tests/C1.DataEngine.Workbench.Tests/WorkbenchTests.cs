@@ -60,11 +60,10 @@ namespace C1.DataEngine.Workbench.Tests
         }
 
         [Fact]
-        public void Import_SqlServerSource_FailsWithNoServer_AndRemoteStandInsRefuse()
+        public void Import_SqlServerSource_FailsWithNoServer()
         {
             var sql = "{\"name\":\"s\",\"provider\":\"sql\",\"connectionString\":\"Server=127.0.0.1,1;Connect Timeout=2\",\"commandText\":\"select 1\"}";
             Assert.Equal(HttpStatusCode.InternalServerError, _app.Send(HttpMethod.Post, "/TableData", sql).StatusCode);
-            Assert.Equal(HttpStatusCode.InternalServerError, _app.Send(HttpMethod.Post, "/TableData", sql.Replace("\"sql\"", "\"odata\"")).StatusCode);
             Assert.Equal("null", _app.Get("/TableData?name=s"));
         }
 

@@ -8,6 +8,6 @@ public class TmpJ { [Xunit.Fact] public void J() {
   var dec = new org.jpedal.jbig2.decoders.JBIG2StreamDecoder();
   dec.decodeJBIG2(d);
   var bm = dec.findPageSegement(1).PageBitmap;
-  Console.WriteLine("OUT " + n + " " + Convert.ToHexString(bm.getData(true)) + " " + Convert.ToHexString(bm.getData(false)));
-  } catch (Exception e) { Console.WriteLine("OUT " + n + " " + e.GetType().Name + " " + e.StackTrace.Split('\n')[0]); }
+  System.IO.File.AppendAllText("/tmp/v15_out.txt", "\n" + "OUT " + n + " " + Convert.ToHexString(bm.getData(true)) + " " + Convert.ToHexString(bm.getData(false)));
+  } catch (Exception e) { System.IO.File.AppendAllText("/tmp/v15_out.txt", "\n" + "OUT " + n + " " + e.GetType().Name + " " + e.StackTrace.Split('\n')[0]); }
 }}}}
