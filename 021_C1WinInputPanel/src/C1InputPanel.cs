@@ -15,6 +15,7 @@ namespace C1.Win.InputPanel
 	/// record (creating a header, a navigator and an editor for each field when it has no items yet).
 	/// </summary>
 	[ToolboxItem(true)]
+	[Designer("C1.Win.InputPanel.Design.C1InputPanelDesigner, C1.Win.InputPanel.5.Design, Version=5.0.20203.468")]
 	public class C1InputPanel : XView, IInputComponent, ISupportInitialize
 	{
 		private readonly InputPanelElement _root = new InputPanelElement();

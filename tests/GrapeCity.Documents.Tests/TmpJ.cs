@@ -2,7 +2,7 @@ using System;
 namespace GrapeCity.Documents.Tests {
 public class TmpJ { [Xunit.Fact] public void J() {
   var g4 = RenderingTests.FaxG4(2,2);
-  for (int n = 1; n <= g4.Length; n++) {
+  for (int n = g4.Length; n >= 2; n--) {
   var d = RenderingTests.Jbig2(g4.AsSpan(0, n).ToArray());
   try {
   var dec = new org.jpedal.jbig2.decoders.JBIG2StreamDecoder();

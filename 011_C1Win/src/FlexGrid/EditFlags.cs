@@ -10,6 +10,7 @@ namespace C1.Win.FlexGrid
     {
         None = 0,
         EditOnRequest = 1,
+        DelayedCommit = 0x10,
         All = EditOnRequest
     }
 }

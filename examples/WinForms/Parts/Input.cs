@@ -11,7 +11,7 @@ namespace Examples
 	internal static partial class Program
 	{
 		/// <summary>
-		/// C1.Win.Input (020) and C1.Win.InputPanel (021): the licensed input controls refuse to start (the beta of
+		/// C1.Win.Input (020) and C1.Win.InputPanel (021): the licensed input controls and the grid row detail refuse to start (the beta of
 		/// this 2020 build is over); a C1TextBox keeps its value in step with a field, checked by post-validation with
 		/// the error shown; an input panel bound to the table creates an editor for each field, shows the current
 		/// record, moves through the records and writes an edited value back.
@@ -19,7 +19,7 @@ namespace Examples
 		[Part("input")]
 		private static int Input(string[] args)
 		{
-			foreach (var create in new Func<Control>[] { () => new C1Label(), () => new C1NumericEdit(), () => new C1MaskedTextBox() })
+			foreach (var create in new Func<Control>[] { () => new C1Label(), () => new C1NumericEdit(), () => new C1MaskedTextBox(), () => new C1.Win.FlexGrid.C1InputPanelRowDetail() })
 			{
 				try
 				{
