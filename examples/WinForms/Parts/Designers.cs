@@ -14,22 +14,26 @@ namespace Examples
 	internal static partial class Program
 	{
 		/// <summary>
-		/// The WinForms designers (004, 005, 006) doing the host's part, as Visual Studio and its designer server would:
+		/// The WinForms designers (004, 005, 006, 022) doing the host's part, as Visual Studio and its designer server would:
 		/// the server designs a control and the client proxies it; the About verb's notification shows the about box on
-		/// the client; the icon editor the routing names adds a 16x16 icon; the thickness converter is routed by name.
+		/// the client; the input panel's Load/Save XML verbs show the client's file dialog; the icon editor the routing
+		/// names adds a 16x16 icon; the thickness converter is routed by name.
 		/// </summary>
 		[Part("designers")]
 		private static int Designers(string[] args)
 		{
-			var server = new DesignToolsServer(typeof(C1ControlDesigner).Assembly);
+			var server = new DesignToolsServer(typeof(C1ControlDesigner).Assembly, System.Reflection.Assembly.Load("C1.Win.InputPanel.Design.Server"));
 			var client = new DesignToolsClient(server, typeof(C1.Win.Design.Protocol.Endpoints.EndpointNames).Assembly, typeof(C1.Win.Design.Client.AboutForm).Assembly);
 
 			// The label names no designer of its own: the host gives it the generic C1 control designer.
 			TypeDescriptor.AddAttributes(typeof(C1SuperLabel), new DesignerAttribute("C1.Win.Design.C1ControlDesigner, C1.Win.5.Design"));
 			var label = server.CreateComponent(typeof(C1SuperLabel));
 			client.CreateDesigner(label, "C1.Win.Design.C1ControlDesigner");
+			// The input panel's designer (022): its Load/Save XML verbs ask the client, which shows the file dialog.
+			var panel = server.CreateComponent(typeof(C1.Win.InputPanel.C1InputPanel));
+			client.GetProxy(panel);
 			CloseModalAfter(Environment.GetEnvironmentVariable("EXAMPLES_CLOSE_MS"));
-			foreach (DesignerVerb verb in server.GetDesigner(label).Verbs)
+			foreach (DesignerVerb verb in server.GetDesigner(label).Verbs.Cast<DesignerVerb>().Concat(server.GetDesigner(panel).Verbs.Cast<DesignerVerb>()))
 			{
 				Console.WriteLine("verb: " + verb.Text);
 				verb.Invoke();
