@@ -95,12 +95,12 @@ namespace GrapeCity.Documents.Tests
             green.Erase(new SKColor(0, 200, 0));
             data.Add("/ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /DCTDecode", green.Encode(SKEncodedImageFormat.Jpeg, 100).ToArray());
             data.Add("/ColorSpace [/Indexed /DeviceRGB 1 <00C800FFFFFF>] /BitsPerComponent 1 /Filter /CCITTFaxDecode /DecodeParms << /K -1 /Columns 2 /Rows 2 >>", FaxG4(2, 2));
-            data.Add("/ColorSpace [/Indexed /DeviceRGB 1 <00C800FFFFFF>] /BitsPerComponent 1 /Filter /JBIG2Decode", Jbig2(FaxG4(2, 2)));
+            data.Add("/ColorSpace [/Indexed /DeviceRGB 1 <00C800FFFFFF>] /BitsPerComponent 1 /Filter /JBIG2Decode", Jbig2());
             return data;
         }
 
         /// <summary>Two by two black pixels as Group 4 fax data, written by LibTiff.</summary>
-        internal static byte[] FaxG4(int width, int height)
+        private static byte[] FaxG4(int width, int height)
         {
             var ms = new System.IO.MemoryStream();
             using (var tif = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("g4", "w", ms, new BitMiracle.LibTiff.Classic.TiffStream()))
@@ -123,17 +123,17 @@ namespace GrapeCity.Documents.Tests
         }
 
         /// <summary>
-        /// An embedded JBIG2 stream of 2 × 2 pixels: a page information segment and an immediate
-        /// lossless generic region coded with MMR (the Group 4 data).
+        /// An embedded JBIG2 stream of 2 × 2 black pixels: a page information segment and an
+        /// immediate lossless generic region coded with MMR (rows V_L2 V0, V0 V0; no EOFB).
         /// </summary>
-        internal static byte[] Jbig2(byte[] mmr)
+        private static byte[] Jbig2()
         {
             byte[] Be(int v) => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
             byte[] Segment(int number, byte type, byte[] body) =>
                 Be(number).Concat(new byte[] { type, 0, 1 }).Concat(Be(body.Length)).Concat(body).ToArray();
-            var page = Be(2).Concat(Be(2)).Concat(Be(0)).Concat(Be(0)).Concat(new byte[] { 0, 0, 0 }).ToArray();
-            var region = Be(2).Concat(Be(2)).Concat(Be(0)).Concat(Be(0)).Concat(new byte[] { 0, 1 }).Concat(mmr).ToArray();
-            return Segment(0, 48, page).Concat(Segment(1, 39, region)).Concat(Segment(2, 49, new byte[0])).ToArray();
+            var size = Be(2).Concat(Be(2)).Concat(Be(0)).Concat(Be(0));
+            return Segment(0, 48, size.Concat(new byte[] { 0, 0, 0 }).ToArray())
+                .Concat(Segment(1, 39, size.Concat(new byte[] { 0, 1, 0x0B, 0x80 }).ToArray())).ToArray();
         }
 
         [Theory]
