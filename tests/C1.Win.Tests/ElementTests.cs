@@ -15,6 +15,11 @@ namespace C1.Win.Tests
 				OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, pt.X, pt.Y, 0));
 				OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, pt.X, pt.Y, 0));
 			}
+
+			public void Paint(Graphics g)
+			{
+				OnPaint(new PaintEventArgs(g, ClientRectangle));
+			}
 		}
 
 		[Fact]
@@ -38,6 +43,25 @@ namespace C1.Win.Tests
 				view.Click(new Point(button.Left + 5, button.Top + 5));
 				view.Click(new Point(label.Left + 2, label.Top + 2));
 				Assert.Equal(1, clicks);
+			}
+		}
+
+		[Fact]
+		public void ViewShowsAHostedControlOverItsElement()
+		{
+			var box = new TextBox();
+			var panel = new StackPanel(new Style { Padding = new Thickness(4) }, false);
+			panel.Children.Add(new ControlHostElement(box) { Width = 100, Height = 20 });
+			using (var form = new Form())
+			using (var view = new TestView { Size = new Size(300, 100), Element = panel })
+			using (var bmp = new Bitmap(300, 100))
+			using (var g = Graphics.FromImage(bmp))
+			{
+				form.Controls.Add(view);
+				form.Show();
+				view.Paint(g);
+				Assert.True(box.Visible);
+				Assert.Equal(new Rectangle(4, 4, 100, 20), box.Bounds);
 			}
 		}
 

@@ -96,6 +96,9 @@ namespace GrapeCity.Documents.Tests
             data.Add("/ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /DCTDecode", green.Encode(SKEncodedImageFormat.Jpeg, 100).ToArray());
             data.Add("/ColorSpace [/Indexed /DeviceRGB 1 <00C800FFFFFF>] /BitsPerComponent 1 /Filter /CCITTFaxDecode /DecodeParms << /K -1 /Columns 2 /Rows 2 >>", FaxG4(2, 2));
             data.Add("/ColorSpace [/Indexed /DeviceRGB 1 <00C800FFFFFF>] /BitsPerComponent 1 /Filter /JBIG2Decode", Jbig2());
+            // Two by two green pixels as a JPEG 2000 codestream (written by OpenJPEG, lossless).
+            data.Add("/Filter /JPXDecode", System.Convert.FromHexString(
+                "ff4fff51002f000000000002000000020000000000000000000000020000000200000000000000000003070101070101070101ff52000c00000001010004040001ff5c00044040ff90000a0000000000230001ff93c3e70808818e7fdf802008857452df802008857452ffd9"));
             return data;
         }
 
@@ -165,12 +168,13 @@ namespace GrapeCity.Documents.Tests
         [Fact]
         public void Page_DrawsAnnotationsAndWidgets()
         {
-            var b = PdfBuilder.OnePage("", pageExtra: " /MediaBox [0 0 300 200] /Annots [6 0 R 7 0 R 8 0 R 9 0 R 10 0 R]", catalogExtra: " /AcroForm << /Fields [6 0 R 7 0 R 8 0 R 9 0 R] >>");
+            var b = PdfBuilder.OnePage("", pageExtra: " /MediaBox [0 0 300 200] /Annots [6 0 R 7 0 R 8 0 R 9 0 R 10 0 R 11 0 R]", catalogExtra: " /AcroForm << /Fields [6 0 R 7 0 R 8 0 R 9 0 R 11 0 R] >>");
             b.Add("<< /Type /Annot /Subtype /Widget /FT /Tx /T (text) /V (Hello) /Rect [10 150 140 180] /P 3 0 R /DA (/Helv 14 Tf 0 0 1 rg) /MK << /BG [0 1 0] >> >>");
             b.Add("<< /Type /Annot /Subtype /Widget /FT /Ch /Ff 131072 /T (combo) /Opt [(One) (Two)] /V (Two) /Rect [10 100 140 130] /P 3 0 R /DA (/Helv 12 Tf 0 g) /MK << /BG [1 1 0] >> >>");
             b.Add("<< /Type /Annot /Subtype /Widget /FT /Ch /T (list) /Opt [(Alpha) (Beta)] /V (Beta) /Rect [160 100 290 190] /P 3 0 R /DA (/Helv 12 Tf 0 g) >>");
             b.Add("<< /Type /Annot /Subtype /Widget /FT /Btn /Ff 65536 /T (push) /Rect [10 60 140 90] /P 3 0 R /DA (/Helv 12 Tf 1 0 0 rg) /MK << /BG [0.8 0.8 0.8] /CA (Press) >> >>");
             b.Add("<< /Type /Annot /Subtype /Square /Rect [160 10 290 60] /C [1 0 0] /IC [0 0 1] /BS << /W 3 >> /P 3 0 R >>");
+            b.Add("<< /Type /Annot /Subtype /Widget /FT /Btn /T (check) /V /Yes /AS /Yes /Rect [160 65 195 95] /P 3 0 R /DA (/ZaDb 0 Tf 0 0 1 rg) >>");
             using var bmp = Render(b.ToArray());
 
             Assert.Equal(new SKColor(0, 255, 0), bmp.GetPixel(136, 22));     // text box background
@@ -180,6 +184,7 @@ namespace GrapeCity.Documents.Tests
             Assert.True(Count(bmp, 10, 110, 140, 140, c => c.Red > 150 && c.Green < 100) > 10, "the button's caption");
             Assert.Equal(new SKColor(0, 0, 255), bmp.GetPixel(225, 165));    // the square's interior
             Assert.True(Count(bmp, 155, 150, 165, 180, c => c.Red > 200 && c.Blue < 80) > 10, "the square's border");
+            Assert.True(Count(bmp, 160, 105, 195, 135, c => c.Blue > 150 && c.Red < 100) > 20, "the check box's check mark");
         }
 
         private static int Count(SKBitmap bmp, int x0, int y0, int x1, int y1, System.Func<SKColor, bool> match)

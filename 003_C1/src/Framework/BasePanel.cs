@@ -57,13 +57,22 @@ namespace C1.Framework
 		}
 
 		/// <summary>
-		/// Lays out each visible child that needs it; panels override it to place the children.
+		/// Lays out each visible child that needs it where it stands and sizes the panel to their extent;
+		/// panels override it to place the children.
 		/// </summary>
 		protected virtual void LayoutChildren(Graphics g)
 		{
+			// Children stand in the panel's bounds; the content area starts at the padding, border and margins.
+			Point p = ContentBounds.Location;
+			Size size = Size.Empty;
 			foreach (Element e in Children)
-				if (e != null && e.Visible && e.IsDirty)
-					e.Layout(g);
+				if (e != null && e.Visible)
+				{
+					if (e.IsDirty)
+						e.Layout(g);
+					size = new Size(Math.Max(size.Width, e.Left + e.Width - p.X), Math.Max(size.Height, e.Top + e.Height - p.Y));
+				}
+			SizeToContent(g, false, size);
 		}
 
 		/// <summary>
