@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Pdf
 		private static Dictionary<string, FontInfo> LoadFonts()
 		{
 			var files = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-			foreach (var dir in new[] { "Environment.GetFolderPath(Environment.SpecialFolder.Fonts)", "/usr/share/fonts", "/usr/local/share/fonts" })
+			foreach (var dir in new[] { Environment.GetFolderPath(Environment.SpecialFolder.Fonts), "/usr/share/fonts", "/usr/local/share/fonts" })
 			{
 				if (string.IsNullOrEmpty(dir) || !Directory.Exists(dir))
 					continue;

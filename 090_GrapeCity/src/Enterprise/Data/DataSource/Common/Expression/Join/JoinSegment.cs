@@ -1,5 +1,3 @@
-using GrapeCity.Enterprise.Data.DataSource.Common.Statement;
-
 namespace GrapeCity.Enterprise.Data.DataSource.Common.Expression.Join
 {
     /// <summary>
@@ -7,6 +5,5 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.Expression.Join
     /// </summary>
     public class JoinSegment
     {
-        public JoinTable JoinTable { get; set; }
     }
 }
