@@ -7,6 +7,7 @@ namespace C1.Win.FlexReport.CustomFields
     using System.IO;
     using System.Net;
     using C1.FlexMap;
+    using C1.Win.Document.Serialization;
     using C1.Win.FlexReport.CustomFields.Maps;
 
     /// <summary>
@@ -194,5 +195,29 @@ namespace C1.Win.FlexReport.CustomFields
                     break;
             }
         }
+
+        #region PropsTable
+
+        private static readonly IC1PropsTable s_PropsTable = new PropsTable();
+
+        internal override IC1PropsTable GetPropsTable()
+        {
+            return s_PropsTable;
+        }
+
+        /// <summary>The map's own settings after the field's; the layers, which hold their records' sources, are not written.</summary>
+        private class PropsTable : FieldPropsTable<Map>
+        {
+            public PropsTable()
+            {
+                RegisterProp("TileSource", (w, o) => w.WriteEnum("TileSource", o.TileSource, Maps.TileSource.None), (r, o) => o.TileSource = r.ReadEnum<Maps.TileSource>());
+                RegisterProp("GenericTileSource", (w, o) => w.WriteIfNotNullOrEmpty("GenericTileSource", o.GenericTileSource), (r, o) => o.GenericTileSource = r.ReadString());
+                RegisterProp("CenterLatitude", (w, o) => w.WriteDouble("CenterLatitude", o.CenterLatitude, 0), (r, o) => o.CenterLatitude = r.ReadDouble());
+                RegisterProp("CenterLongitude", (w, o) => w.WriteDouble("CenterLongitude", o.CenterLongitude, 0), (r, o) => o.CenterLongitude = r.ReadDouble());
+                RegisterProp("Zoom", (w, o) => w.WriteDouble("Zoom", o.Zoom, 1), (r, o) => o.Zoom = (int)r.ReadDouble());
+            }
+        }
+
+        #endregion
     }
 }

@@ -26,7 +26,7 @@ namespace C1.Win.Themes {
     public virtual string ValueToString(ThemeItem ti) {
       if (ti.Value == null)
         return null;
-      return TypeDescriptor.GetConverter(ti.ValueType).ConvertToString(null, CultureInfo.InvariantCulture, ti.Value);
+      return Format(ti);
     }
 
     /// <summary>
@@ -35,7 +35,7 @@ namespace C1.Win.Themes {
     /// </summary>
     public virtual bool ValueFromString(ThemeItem ti, string s, SerializerLog log) {
       try {
-        ti.Value = TypeDescriptor.GetConverter(ti.ValueType).ConvertFromString(null, CultureInfo.InvariantCulture, s);
+        ti.Value = Parse(ti, s);
         return true;
       }
       catch (Exception ex) {
@@ -46,6 +46,27 @@ namespace C1.Win.Themes {
         }
         throw;
       }
+    }
+
+    /// <summary>
+    /// Returns the type converter that writes and reads the value of TI.
+    /// </summary>
+    protected virtual TypeConverter GetConverter(ThemeItem ti) {
+      return TypeDescriptor.GetConverter(ti.ValueType);
+    }
+
+    /// <summary>
+    /// Returns the value of TI, which is not null, as an invariant string.
+    /// </summary>
+    protected virtual string Format(ThemeItem ti) {
+      return GetConverter(ti).ConvertToString(null, CultureInfo.InvariantCulture, ti.Value);
+    }
+
+    /// <summary>
+    /// Returns the value for TI that the invariant string S holds; throws when S does not convert.
+    /// </summary>
+    protected virtual object Parse(ThemeItem ti, string s) {
+      return GetConverter(ti).ConvertFromString(null, CultureInfo.InvariantCulture, s);
     }
   }
 }

@@ -4,6 +4,10 @@ using System.Drawing.Design;
 using System.Reflection;
 using System.Security.Permissions;
 using System.Windows.Forms;
+using System.ComponentModel;
+using System.Drawing;
+using C1.Framework;
+using C1.Win.Util;
 
 
 using C1.Win.Themes;
@@ -127,6 +131,20 @@ namespace C1.Win.Themes {
       // A null item yields false. Any ImageProp subclass is accepted.
       return ti is ImageProp;
     }
+
+    /// <summary>
+    /// Returns the image of TI as a base64 string.
+    /// </summary>
+    protected override string Format(ThemeItem ti) {
+      return BinarySerializer.ImageToBase64String((Image)ti.Value);
+    }
+
+    /// <summary>
+    /// Returns the image a base64 string holds.
+    /// </summary>
+    protected override object Parse(ThemeItem ti, string s) {
+      return BinarySerializer.ImageFromBase64String(s);
+    }
   }
 
   /// <summary>
@@ -175,6 +193,13 @@ namespace C1.Win.Themes {
       // matters if other blend types derive from it.
       return ti is BlendProp;
     }
+
+    /// <summary>
+    /// Returns the converter that writes and reads a blend as a string of position,factor pairs.
+    /// </summary>
+    protected override TypeConverter GetConverter(ThemeItem ti) {
+      return new BlendConverter();
+    }
   }
   
     /// <summary>
@@ -190,6 +215,13 @@ namespace C1.Win.Themes {
     public override bool CanReference(ThemeItem ti) {
       // Only ColorBlendProp and its subclasses match. A null item yields false.
       return ti is ColorBlendProp;
+    }
+
+    /// <summary>
+    /// Returns the converter that writes and reads a colour blend as a string of position|colour pairs.
+    /// </summary>
+    protected override TypeConverter GetConverter(ThemeItem ti) {
+      return new ColorBlendConverter();
     }
   }
 

@@ -276,7 +276,7 @@ namespace C1.WPF.DataPager
 
         private async void OnButtonClicked(object sender, RoutedEventArgs e)
         {
-            int idx = (int)((FrameworkElement)sender).Tag;
+            int idx = (int)(sender as Button).Tag;
             await MoveToPage(idx);
         }
 

@@ -195,6 +195,8 @@ namespace C1.WPF.Pivot
                 // All five lists accept drops, including the master field list, which deactivates
                 // fields dropped onto it.
                 _dd.RegisterDropTarget(targetElement, true);
+                // A list without its own item template shows its fields as draggable items.
+                targetElement.ItemTemplate = targetElement.ItemTemplate ?? GetDefaultDataTemplate();
             }
 
             _dd.DragLeave += new DragDropEventHandler(_dd_DragLeave);

@@ -1,10 +1,12 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.Json;
 using C1.DataEngine;
+using C1.FlexPivot;
 using Npgsql;
 using Xunit;
 
@@ -120,6 +122,38 @@ namespace C1.DataEngine.Workbench.Tests
             Assert.Equal("null", _app.Get("/TableData?name=dorders"));
             Assert.Equal("null", _app.Get("/TableData?name=dq"));
             Assert.False(File.Exists(Path.Combine(_app.Folder, "dorders.rows.json")));
+        }
+
+        [Fact]
+        public void FlexPivot_ConnectsToImportedTable_AndPivotsIt()
+        {
+            _app.Import("porders", "json", "URI=orders.json;JSONPATH=$.orders[*]");
+            var workspace = new Workspace();
+            workspace.Init(_app.Folder);
+            var engine = new C1FlexPivotEngine { Workspace = workspace, ShowKeyColumns = false, DataEngineViewLimit = 2 };
+            engine.ConnectDataEngine("porders");
+            engine.RowFields.Add("customer");
+            engine.ValueFields.Add("amount");
+            var rows = engine.FlexPivotTable.Rows.Cast<DataRow>();
+            Assert.Equal(new[] { "ann", "bob", "cy", "" }, rows.Select(r => string.Join("/", engine.GetFlexPivotKey(r).Values)));
+            Assert.Equal(new[] { 17.5, 3, 1, 21.5 }, rows.Select(r => (double)r[0]));
+            Assert.Equal(2, engine.DataEngineView.Count);
+        }
+
+        [Fact]
+        public void FlexPivot_ConnectsToQueryByName_RefusesOtherNames()
+        {
+            _app.Import("fqorders", "json", "URI=orders.json;JSONPATH=$.orders[*]");
+            Query("fq", "[{\"table\":\"fqorders\",\"column\":\"customer\"},{\"table\":\"fqorders\",\"column\":\"amount\",\"op\":\"sum\",\"alias\":\"total\"}]");
+            var workspace = new Workspace();
+            workspace.Init(_app.Folder);
+            var engine = new C1FlexPivotEngine { Workspace = workspace };
+            engine.ConnectDataEngine("fq");
+            Assert.Equal(new[] { "customer", "total" }, engine.Fields.Select(f => f.Name));
+            Assert.Throws<ArgumentOutOfRangeException>(() => engine.ConnectDataEngine("nope"));
+            engine.ConnectDataEngine(null);
+            Assert.False(engine.IsDataEngineConnected);
+            Assert.Empty(engine.Fields);
         }
 
         [Fact]

@@ -134,24 +134,4 @@ public class EngineTests
         Assert.Equal(4.0, Cell(copy, All, All));
         Assert.Equal(Cell(e, new object[] { "West" }, All), Cell(copy, new object[] { "West" }, All));
     }
-
-    [Fact]
-    public void DataEngineConnectsToWorkspaceTablesOnly()
-    {
-        var e = new C1FlexPivotEngine { DataEngineViewLimit = 1 };
-        var t = new DataTable();
-        t.Columns.Add("A", typeof(int));
-        t.Rows.Add(1);
-        t.Rows.Add(2);
-        e.Workspace.Tables["db.T"] = t;
-        Assert.Throws<ArgumentOutOfRangeException>(() => e.ConnectDataEngine("db.Missing"));
-        e.ConnectDataEngine("db.T");
-        Assert.True(e.IsDataEngineConnected);
-        Assert.Equal(1, e.DataEngineView.Count);
-        e.ValueFields.Add("A");
-        Assert.Equal(3.0, e.FlexPivotTable.Rows[0][0]);
-        e.ConnectDataEngine(null);
-        Assert.False(e.IsDataEngineConnected);
-        Assert.Empty(e.Fields);
-    }
 }

@@ -68,6 +68,21 @@ namespace C1.Win.Design.Server.Tests
         }
 
         [Fact]
+        public void AboutVerbOfTheLabelShowsItsAssemblyProductAndVersion()
+        {
+            // As the designers example joins them: the label gets the generic C1 control designer.
+            DesignToolsClient client;
+            var server = Server(out client);
+            TypeDescriptor.AddAttributes(typeof(C1.Win.SuperTooltip.C1SuperLabel), new DesignerAttribute("C1.Win.Design.C1ControlDesigner, C1.Win.5.Design"));
+            var label = server.CreateComponent(typeof(C1.Win.SuperTooltip.C1SuperLabel));
+            client.CreateDesigner(label, "C1.Win.Design.C1ControlDesigner");
+
+            var verb = server.GetDesigner(label).Verbs.Cast<System.ComponentModel.Design.DesignerVerb>().Single();
+            var shown = ReadModal(verb.Invoke, f => f.Controls.OfType<Label>().Single().Text);
+            Assert.Equal("Basic Library for .NET" + Environment.NewLine + "Version 5.0.20203.468", shown);
+        }
+
+        [Fact]
         public void IconCollectionEditorCreatesSixteenPixelIconsOfEachKind()
         {
             DesignToolsClient client;

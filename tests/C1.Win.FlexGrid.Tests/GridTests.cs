@@ -375,14 +375,14 @@ namespace C1.Win.FlexGrid.Tests
 		// run here by reflection, behind the check, and then what the constructors do after it.
 		private const System.Reflection.BindingFlags Fields = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 
-		private static T Unchecked<T>(Type baseType) where T : Control
+		internal static T Unchecked<T>(Type baseType) where T : Control
 		{
 			var control = (T)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(T));
 			baseType.GetConstructor(Fields, null, Type.EmptyTypes, null).Invoke(control, null);
 			return control;
 		}
 
-		private static C1FlexGrid UncheckedGrid()
+		internal static C1FlexGrid UncheckedGrid()
 		{
 			var grid = Unchecked<C1FlexGrid>(typeof(C1FlexGridBase));
 			typeof(C1FlexGrid).GetField("_mergeTable", Fields).SetValue(grid, new C1FlexGrid.MergedRangeDictionary());

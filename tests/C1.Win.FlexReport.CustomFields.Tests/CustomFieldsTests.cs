@@ -37,6 +37,36 @@ namespace C1.Win.FlexReport.CustomFields.Tests
 		}
 
 		[Fact]
+		public void CopiedFieldsKeepTheirSettingsThroughTheClipboard()
+		{
+			var report = new C1FlexReport();
+			var fields = report.AddSection("Detail", 2880).SubSections[0].Fields;
+			var label = new SuperLabel { Name = "Html", Width = 2880, Height = 720, Text = "<b>red</b>", ForeColor = Color.Red, AutoHeight = AutoSizeBehavior.Up, MarginLeft = 30 };
+			label.Font.Font = new Font("Arial", 12f, FontStyle.Bold);
+			label.Border.Bottom.Width = 20;
+			var para = new ParagraphField { Name = "Para", Top = 900, Width = 2880, Height = 400, RightToLeft = System.Windows.Forms.RightToLeft.Yes };
+			para.Content.Add("Hello, ");
+			para.Content.Add("paragraph");
+			fields.Add(label);
+			fields.Add(para);
+			var designer = new C1FlexReportDesigner { Report = report };
+			designer.SelectField(label, true, true, true);
+			designer.SelectField(para, false, false, true);
+			Assert.True(designer.Copy());
+			Assert.True(designer.Paste());
+			Assert.True(designer.Paste());
+
+			Assert.Equal(new[] { "Html", "Para", "Html1", "Para1", "Html2", "Para2" }, fields.Select(f => f.Name));
+			Assert.Equal(new[] { 0.0, 900, 144, 1044, 288, 1188 }, fields.Select(f => f.Top));
+			foreach (var copy in new[] { fields[2], fields[4] }.Cast<SuperLabel>())
+				Assert.True(copy.ForeColor == Color.Red && copy.Font.Font.Equals(label.Font.Font) && copy.Text == label.Text && copy.AutoHeight == AutoSizeBehavior.Up
+					&& copy.MarginLeft == 30 && copy.Border.Bottom.Width == 20 && copy.Width == 2880 && copy.Height == 720);
+			foreach (var copy in new[] { fields[3], fields[5] }.Cast<ParagraphField>())
+				Assert.True(copy.Content.OfType<ParagraphText>().Select(t => t.Text.Value).SequenceEqual(new[] { "Hello, ", "paragraph" })
+					&& copy.RightToLeft == System.Windows.Forms.RightToLeft.Yes && copy.Width == 2880 && copy.Height == 400);
+		}
+
+		[Fact]
 		public void MapHidesGenericTileSourceUnlessGeneric()
 		{
 			var map = new Map { TileSource = TileSource.OpenStreet };

@@ -47,6 +47,45 @@ namespace C1.Win.Themes.Tests
 			Assert.Null(new VcBool().GetEnumType());
 		}
 
+		private static T RoundTrip<T>(T ti) where T : ThemeItem, new()
+		{
+			var copy = new T();
+			Assert.True(Pick(ti).ValueFromString(copy, Pick(ti).ValueToString(ti), null), typeof(T).Name);
+			return copy;
+		}
+
+		[Fact]
+		public void ImagesBlendsAndColorBlendsRoundTrip()
+		{
+			var bmp = new Bitmap(3, 2);
+			bmp.SetPixel(1, 1, Color.FromArgb(255, 10, 20, 30));
+			var image = (Bitmap)RoundTrip(new ImageProp { Value = bmp }).Value;
+			Assert.Equal(bmp.Size, image.Size);
+			Assert.Equal(bmp.GetPixel(1, 1).ToArgb(), image.GetPixel(1, 1).ToArgb());
+
+			var blend = new System.Drawing.Drawing2D.Blend(3) { Positions = new[] { 0f, 0.25f, 1f }, Factors = new[] { 0f, 0.5f, 1f } };
+			var blendBack = (System.Drawing.Drawing2D.Blend)RoundTrip(new BlendProp { Value = blend }).Value;
+			Assert.Equal(blend.Positions, blendBack.Positions);
+			Assert.Equal(blend.Factors, blendBack.Factors);
+
+			var colors = new System.Drawing.Drawing2D.ColorBlend(2) { Positions = new[] { 0f, 1f }, Colors = new[] { Color.Red, Color.FromArgb(128, 1, 2, 3) } };
+			var colorsBack = (System.Drawing.Drawing2D.ColorBlend)RoundTrip(new ColorBlendProp { Value = colors }).Value;
+			Assert.Equal(colors.Positions, colorsBack.Positions);
+			Assert.Equal(colors.Colors, colorsBack.Colors);
+		}
+
+		[Fact]
+		public void AMalformedBlendIsLoggedAndLeavesTheValue()
+		{
+			var log = new SerializerLog();
+			var ti = new BlendProp { Name = "Blend" };
+			Assert.True(Pick(ti).ValueFromString(ti, "0,0;1,1", log));
+			var blend = ti.Value;
+			Assert.False(Pick(ti).ValueFromString(ti, "0,0;0.5,1", log));
+			Assert.Same(blend, ti.Value);
+			Assert.Same(ti, Assert.Single(log).Item);
+		}
+
 		[Fact]
 		public void ValuesThatDoNotConvertAreLogged()
 		{

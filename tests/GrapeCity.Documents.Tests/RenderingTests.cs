@@ -187,6 +187,32 @@ namespace GrapeCity.Documents.Tests
             Assert.True(Count(bmp, 160, 105, 195, 135, c => c.Blue > 150 && c.Red < 100) > 20, "the check box's check mark");
         }
 
+        [Fact]
+        public void Page_DrawsZapfDingbatsAndSymbolGlyphs_AndTextWithNoColourInBlack()
+        {
+            var b = PdfBuilder.OnePage("BT /F2 80 Tf 10 10 Td (4) Tj ET BT /F1 40 Tf 110 50 Td (a) Tj /F3 40 Tf 40 0 Td (a) Tj ET",
+                resources: "<< /Font << /F1 4 0 R /F2 6 0 R /F3 7 0 R >> >>", pageExtra: " /Annots [8 0 R]", catalogExtra: " /AcroForm << /Fields [8 0 R] >>");
+            b.Set(4, "<< /Type /Font /Subtype /Type1 /BaseFont /Symbol >>");
+            b.Add("<< /Type /Font /Subtype /Type1 /BaseFont /ZapfDingbats >>");
+            b.Add("<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>");
+            b.Add("<< /Type /Annot /Subtype /Widget /FT /Tx /T (name) /V (Value) /Rect [110 5 190 30] /P 3 0 R >>");
+            using var bmp = Render(b.ToArray());
+
+            // ZapfDingbats "4" is a20, the check mark (x 14-76, y 34-90): ink at the tip of its long
+            // stroke, none at the top left, where the empty box of a glyph not found has its corner.
+            Assert.True(Count(bmp, 55, 34, 75, 50, IsDark) > 20, "the check mark's long stroke");
+            Assert.Equal(0, Count(bmp, 14, 34, 34, 50, IsDark));
+            // Symbol's code "a" is alpha, not the Latin a that Helvetica draws beside it.
+            Assert.True(Count(bmp, 110, 20, 150, 52, IsDark) > 40, "the alpha");
+            int differ = 0;
+            for (int x = 110; x < 150; x++)
+                for (int y = 20; y < 52; y++)
+                    if (IsDark(bmp.GetPixel(x, y)) != IsDark(bmp.GetPixel(x + 40, y)))
+                        differ++;
+            Assert.True(differ > 40, "alpha differs from a");
+            Assert.True(Count(bmp, 110, 70, 190, 95, IsDark) > 20, "the field's value with no /DA in black");
+        }
+
         private static int Count(SKBitmap bmp, int x0, int y0, int x1, int y1, System.Func<SKColor, bool> match)
         {
             int n = 0;

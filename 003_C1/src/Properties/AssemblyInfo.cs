@@ -1,4 +1,12 @@
+using System.Reflection;
 using System.Runtime.CompilerServices;
+using C1.Util.Licensing;
+
+// Title, description, product and version come from C1.Util.Licensing's AssemblyNames and VersionConst.
+[assembly: AssemblyTitle(AssemblyNames.Title)]
+[assembly: AssemblyDescription(AssemblyNames.Desc)]
+[assembly: AssemblyProduct(AssemblyNames.Desc)]
+[assembly: AssemblyVersion(VersionConst.VerString)]
 
 // C1.Win is the base of the WinForms control assemblies: they use its internal shared layer
 // (licensing runtime, theme proxy and brushes, localization), and its tests reach behind the checks.

@@ -9,8 +9,9 @@ namespace GrapeCity.Documents.Pdf
 	/// <summary>
 	/// The 14 standard Type 1 fonts, which a PDF may use without embedding them. Each is taken
 	/// from a font installed on the machine with its metrics (Windows' Arial, Times New Roman and
-	/// Courier New; else DejaVu; else Liberation, whose glyphs are not all named); a font none of
-	/// whose candidates is installed is left out.
+	/// Courier New; else DejaVu; else Liberation, whose glyphs are not all named); Symbol and
+	/// ZapfDingbats from the URW base 35 OpenType fonts, whose glyphs carry the PostScript names
+	/// (alpha, a20) the encodings give; a font none of whose candidates is installed is left out.
 	/// </summary>
 	internal static class StandardFonts
 	{
@@ -38,8 +39,8 @@ namespace GrapeCity.Documents.Pdf
 			new[] { "Courier-Bold", "courbd.ttf", "DejaVuSansMono-Bold.ttf", "LiberationMono-Bold.ttf" },
 			new[] { "Courier-Oblique", "couri.ttf", "DejaVuSansMono-Oblique.ttf", "LiberationMono-Italic.ttf" },
 			new[] { "Courier-BoldOblique", "courbi.ttf", "DejaVuSansMono-BoldOblique.ttf", "LiberationMono-BoldItalic.ttf" },
-			new[] { "Symbol", "symbol.ttf", "DejaVuSans.ttf" },
-			new[] { "ZapfDingbats", "wingding.ttf", "DejaVuSans.ttf" },
+			new[] { "Symbol", "StandardSymbolsPS.otf", "symbol.ttf", "DejaVuSans.ttf" },
+			new[] { "ZapfDingbats", "D050000L.otf", "wingding.ttf", "DejaVuSans.ttf" },
 		};
 
 		/// <summary>
@@ -69,7 +70,7 @@ namespace GrapeCity.Documents.Pdf
 			{
 				if (string.IsNullOrEmpty(dir) || !Directory.Exists(dir))
 					continue;
-				foreach (var f in Directory.EnumerateFiles(dir, "*.ttf", SearchOption.AllDirectories))
+				foreach (var f in Directory.EnumerateFiles(dir, "*.?tf", SearchOption.AllDirectories))
 				{
 					var name = Path.GetFileName(f);
 					if (!files.ContainsKey(name))
@@ -89,7 +90,7 @@ namespace GrapeCity.Documents.Pdf
 					{
 						FontName = c[0],
 						Font = font,
-						FontTables = font.CreateFontTables(TableTag.hmtx, TableTag.vmtx, TableTag.cmap, TableTag.post),
+						FontTables = font.CreateFontTables(TableTag.hmtx, TableTag.vmtx, TableTag.cmap, TableTag.post, TableTag.CFF),
 					};
 				}
 				catch (Exception)

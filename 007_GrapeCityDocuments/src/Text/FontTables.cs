@@ -1167,12 +1167,13 @@ namespace GrapeCity.Documents.Text
         /// <returns>true if the glyph was found; otherwise, false.</returns>
         public bool TryGetGlyphIndex(string glyphName, out ushort glyphIndex)
         {
-            // glyphIndex is 0 whenever the lookup cannot run because post is absent.
+            // glyphIndex is 0 when no table names the glyph: post, or the CFF charset of a
+            // PostScript-flavoured font, whose post table names none.
             glyphIndex = 0;
-            if (Post == null)
-                return false;
+            if (Post != null && Post.TryGetGlyphIndex(glyphName, out glyphIndex))
+                return true;
 
-            return Post.TryGetGlyphIndex(glyphName, out glyphIndex);
+            return Cff != null && Cff.TryGetGID(glyphName, out glyphIndex);
         }
 
         /// <summary>

@@ -280,7 +280,7 @@ namespace C1.Win.ExpressionEditor
 			UpdateResult();
 		}
 
-		private void SetDataSource(object dataSource, string dataMember)
+		internal void SetDataSource(object dataSource, string dataMember)
 		{
 			var engine = _model.DataEngine;
 			if (engine == null)

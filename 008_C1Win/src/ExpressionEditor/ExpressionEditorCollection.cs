@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
 using C1.ExpressionEditor.Engine;
 using C1.Util.Licensing;
 using C1.Win.ExpressionEditor.Design;
@@ -18,6 +20,9 @@ namespace C1.Win.ExpressionEditor
 	{
 		private readonly ExpressionEngine _engine = new ExpressionEngine();
 		private readonly Dictionary<string, string> _expressions = new Dictionary<string, string>();
+		// the dialog is made on the first open (behind the editor's licence check) and shown again after
+		private ExpressionEditorForm _form;
+		private object _theme;
 
 		/// <summary>
 		/// Gets or sets the data source whose fields the expressions use.
@@ -103,11 +108,51 @@ namespace C1.Win.ExpressionEditor
 		}
 
 		/// <summary>
+		/// Shows the expression editor dialog over the data source for a column's expression, with the
+		/// given caption at the given screen location; returns the edited expression on OK, else the
+		/// column's expression as it was.
+		/// </summary>
+		public string OpenExpressionEditorForm(string name, string caption, bool showApplyButton, Point location)
+		{
+			string expression;
+			_expressions.TryGetValue(name, out expression);
+			if (_form == null)
+				_form = new ExpressionEditorForm();
+			_form.ThemeChanged(_theme);
+			_form.Editor.SetDataSource(DataSource, DataMember);
+			_form.Text = caption;
+			_form.StartPosition = FormStartPosition.Manual;
+			_form.Location = location;
+			_form.ShowApplyButton = showApplyButton;
+			_form.Expression = expression;
+			return _form.ShowDialog() == DialogResult.OK ? _form.Expression : expression;
+		}
+
+		/// <summary>
+		/// Keeps a theme (such as the grid's) for the expression editor dialog, applied each time it is
+		/// shown; null restores the defaults.
+		/// </summary>
+		public void ThemeChanged(object theme)
+		{
+			_theme = theme;
+		}
+
+		/// <summary>
 		/// Shows the about box.
 		/// </summary>
 		public void ShowAboutBox()
 		{
 			ProviderInfo.ShowAboutBox(this);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && _form != null)
+			{
+				_form.Dispose();
+				_form = null;
+			}
+			base.Dispose(disposing);
 		}
 
 		private string GetExpression(string name)

@@ -61,6 +61,11 @@ namespace C1.Win.ExpressionEditor
 			set { _editor.Expression = value; }
 		}
 
+		internal C1ExpressionEditor Editor
+		{
+			get { return _editor; }
+		}
+
 		/// <summary>
 		/// Gets or sets whether the Apply button is shown.
 		/// </summary>

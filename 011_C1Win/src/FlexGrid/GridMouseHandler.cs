@@ -8,7 +8,7 @@ namespace C1.Win.FlexGrid
 	/// <summary>
 	/// Handles the mouse: hit-testing, selecting cells (Shift extends, dragging extends, Ctrl toggles
 	/// rows in list-box mode), resizing columns and rows at their edges, sorting by a header click,
-	/// outline buttons, check boxes, filter icons and editing on double click.
+	/// outline buttons, check boxes, filter and expression icons and editing on double click.
 	/// </summary>
 	internal class GridMouseHandler : IDisposable
 	{
@@ -52,6 +52,10 @@ namespace C1.Win.FlexGrid
 					return new HitTestInfo(x, y, row, col, HitTestTypeEnum.ColumnResize, false);
 				if (row == _grid.Rows.GetGlyphRow() && _grid.AllowFiltering && !fixedCol && x >= rc.Right - GlyphWidth && x <= rc.Right)
 					return new HitTestInfo(x, y, row, col, HitTestTypeEnum.FilterIcon, true);
+				// the expression glyph is drawn left of the filter glyph
+				int right = rc.Right - (_grid.AllowFiltering ? GlyphWidth : 0);
+				if (row == _grid.Rows.GetGlyphRow() && !fixedCol && x >= right - GlyphWidth && x < right && _grid.GridModel.ExpressionHelper.IsColumnExpressionEditable(col))
+					return new HitTestInfo(x, y, row, col, HitTestTypeEnum.ExpressionIcon, false);
 				return new HitTestInfo(x, y, row, col, fixedCol ? HitTestTypeEnum.None : HitTestTypeEnum.ColumnHeader, false);
 			}
 			if (fixedCol)
@@ -97,6 +101,7 @@ namespace C1.Win.FlexGrid
 					_grid.SetTempCursor(cols ? GridCursors.ResizeCol : GridCursors.ResizeRow);
 					return;
 				case HitTestTypeEnum.FilterIcon:
+				case HitTestTypeEnum.ExpressionIcon:
 				case HitTestTypeEnum.ColumnHeader:
 					return;
 				case HitTestTypeEnum.OutlineTree:
@@ -171,6 +176,8 @@ namespace C1.Win.FlexGrid
 				return;
 			if (up.Type == HitTestTypeEnum.FilterIcon && _down.Type == HitTestTypeEnum.FilterIcon)
 				_grid._filterHandler.HandleClick(up);
+			else if (up.Type == HitTestTypeEnum.ExpressionIcon && _down.Type == HitTestTypeEnum.ExpressionIcon)
+				_grid.GridModel.ExpressionHelper.OpenExpressionEditorForm(up.Column);
 			else if (up.Type == HitTestTypeEnum.ColumnHeader && _down.Type == HitTestTypeEnum.ColumnHeader
 				&& _grid.AllowSorting != AllowSortingEnum.None && _grid.Cols[up.Column].AllowSorting)
 				_grid.MouseSort(up.Column);

@@ -37,9 +37,9 @@ namespace GrapeCity.Enterprise.Data.DataSource.Json.Internal
         public override GetPreviewSql FuncGetPreviewSql => GetDefaultFunc_GetPreviewSql(new GCSqlParser());
 
         /// <summary>
-        /// The JSON provider runs its queries itself, through no other provider.
+        /// Queries are reported as run through the adapter named here.
         /// </summary>
-        public override GetUnderlyingProviderName FuncGetUnderlyingProviderName => providerName => null;
+        public override GetUnderlyingProviderName FuncGetUnderlyingProviderName => providerName => "PostgresAdapter";
 
         /// <summary>
         /// A source can be imported into a local database only when the network loader cannot load

@@ -31,9 +31,15 @@ namespace Examples
             Console.WriteLine($"{GcErrorCode.ConnectionIsNotOpen}: {new GcException(GcErrorCode.ConnectionIsNotOpen).Message}");
 
             string source = args.Length > 0 ? args[0] : "EmbeddedData=Hello from an embedded source";
-            using (var reader = new StreamReader(SourceLoaderProvider.GetLoader(source).Load(source)))
+            var loader = SourceLoaderProvider.GetLoader(source);
+            if (loader == null)
             {
-                Console.WriteLine($"{SourceLoaderProvider.GetLoader(source).GetDescription(source)}: {reader.ReadToEnd()}");
+                Console.WriteLine($"No loader reads the source \"{source}\".");
+                return 1;
+            }
+            using (var reader = new StreamReader(loader.Load(source)))
+            {
+                Console.WriteLine($"{loader.GetDescription(source)}: {reader.ReadToEnd()}");
             }
 
             if (args.Length > 1)

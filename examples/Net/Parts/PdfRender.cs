@@ -9,13 +9,13 @@ namespace Examples
 {
     internal static partial class Program
     {
-        /// <summary>pdf-render FILE PAGE OUT.png [DPI]: draws a page (1-based) with its annotations and form fields into a PNG.</summary>
+        /// <summary>pdf-render FILE PAGE OUT.png [DPI] [PASSWORD]: draws a page (1-based) with its annotations and form fields into a PNG (decrypting the file with the password).</summary>
         [Part("pdf-render")]
         private static int PdfRender(string[] args)
         {
             var doc = new DrasaRia();
             using var stream = File.OpenRead(args[0]); // the document reads from it while used
-            doc.Load(stream);
+            doc.Load(stream, args.Length > 4 ? args[4] : null);
             var page = doc.Pages[int.Parse(args[1]) - 1];
             float dpi = args.Length > 3 ? float.Parse(args[3]) : 96;
             var size = page.GetRenderSize(dpi, dpi);

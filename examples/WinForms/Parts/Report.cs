@@ -17,7 +17,8 @@ namespace Examples
 		/// <summary>
 		/// The report parts (016-019): a report with an HTML super label, a paragraph field and a chart
 		/// field in the designer control; the chart's series is saved as report XML and read back; the
-		/// super label is copied and pasted through the clipboard; a resource file is opened by name; the
+		/// red super label and the paragraph field are copied and pasted twice through the clipboard, each
+		/// copy's settings printed; a resource file is opened by name; the
 		/// map field's properties hide GenericTileSource; a viewer stack panel lays out three elements.
 		/// </summary>
 		[Part("report")]
@@ -25,7 +26,7 @@ namespace Examples
 		{
 			var report = new C1FlexReport();
 			var fields = report.AddSection("Detail", 2880).SubSections[0].Fields;
-			var label = (SuperLabel)fields.Add(new SuperLabel { Name = "Html", Width = 2880, Height = 720, Text = "<b>Super</b> <i>label</i>", AutoHeight = AutoSizeBehavior.Up });
+			var label = (SuperLabel)fields.Add(new SuperLabel { Name = "Html", Width = 2880, Height = 720, Text = "<b>Super</b> <i>label</i>", AutoHeight = AutoSizeBehavior.Up, ForeColor = Color.Red });
 			var paragraph = new ParagraphField { Name = "Para", Top = 900, Width = 2880, Height = 400 };
 			paragraph.Content.Add("Hello, ");
 			paragraph.Content.Add("paragraph");
@@ -68,9 +69,16 @@ namespace Examples
 			form.Shown += delegate
 			{
 				designer.SelectField(label, true, true, true);
+				designer.SelectField(paragraph, false, false, true);
 				designer.Copy();
 				designer.Paste();
-				Console.WriteLine("pasted: {0} fields", fields.Count);
+				designer.Paste();
+				foreach (var copy in fields.Skip(3))
+				{
+					var copyXml = new MemoryStream();
+					new C1ReportSerializer().Serialize(new System.Xml.XmlTextWriter(copyXml, Encoding.UTF8), copy, "Pasted");
+					Console.WriteLine(Encoding.UTF8.GetString(copyXml.ToArray()));
+				}
 			};
 			ShowForm(form);
 			return 0;

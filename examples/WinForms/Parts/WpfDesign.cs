@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Microsoft.VisualStudio.DesignTools.Extensibility;
@@ -28,14 +29,23 @@ namespace Examples
                 + string.Concat(item.Properties.SelectMany(p => p.Collection).Select(c => "\n" + show(c, indent + "  ")));
             var context = new EditingContext();
             var names = args.Length > 0 ? args : new[] { "C1.WPF.RichTextBox.4.5.2.DesignTools", "C1.WPF.RichTextBox.Ribbon.DesignTools", "C1.WPF.Theming.Office2007.4.5.2.DesignTools", "C1.WPF.4.5.2.DesignTools" };
+            // Each table is built in its own folder, NNN_*/bin/CONFIG/net48 beside what it needs, as this example is in examples/WinForms/bin/CONFIG/net48.
+            var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             foreach (var name in names)
             {
-                var provider = Assembly.Load(name).GetCustomAttribute<ProvideMetadataAttribute>().MetadataProviderType;
+                var file = Directory.GetDirectories(Path.Combine(output.FullName, "../../../../..")).Select(d => Path.Combine(d, "bin", output.Parent.Name, output.Name, name + ".dll")).FirstOrDefault(File.Exists);
+                var provider = file == null ? null : Assembly.LoadFrom(file).GetCustomAttribute<ProvideMetadataAttribute>()?.MetadataProviderType;
+                if (provider == null)
+                {
+                    Console.WriteLine("== " + name + ": no designer table has this name");
+                    continue;
+                }
                 Console.WriteLine("== " + name + ": " + provider.FullName);
                 AttributeTable table;
                 try
                 {
-                    table = ((IProvideAttributeTable)Activator.CreateInstance(provider)).AttributeTable;
+                    var instance = Activator.CreateInstance(provider);
+                    table = instance is IProvideAttributeTable ? ((IProvideAttributeTable)instance).AttributeTable : ((Microsoft.Windows.Design.Metadata.IProvideAttributeTable)instance).AttributeTable;
                 }
                 catch (Exception ex)
                 {

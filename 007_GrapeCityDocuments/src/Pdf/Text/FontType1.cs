@@ -67,13 +67,14 @@ namespace GrapeCity.Documents.Pdf.Text
       public StandardFontRenderer(FontType1 pdfFont, StandardFonts.FontInfo fontInfo) : base(pdfFont)
       {
         Encoding = pdfFont.Encoding;
-        // Without an Encoding entry ZapfDingbats uses its own built-in encoding and every other
-        // standard font uses WinAnsi.
+        // Without an Encoding entry ZapfDingbats uses its own built-in encoding, Symbol the
+        // built-in encoding of the font standing for it (left null) and every other standard font
+        // uses WinAnsi.
         if (Encoding == null)
         {
           if (pdfFont.BaseFont == "ZapfDingbats")
             Encoding = GrapeCity.Documents.Pdf.Text.Encodings.ZapfDingbatsEncoding.Instance;
-          else
+          else if (pdfFont.BaseFont != "Symbol")
             Encoding = GrapeCity.Documents.Pdf.Text.Encodings.WinAnsiEncoding.Instance;
         }
         FontInfo = fontInfo;
@@ -91,9 +92,12 @@ namespace GrapeCity.Documents.Pdf.Text
         }
         charInfo.IsSpace = !string.IsNullOrEmpty(charInfo.Text) && charInfo.Text.Length == 1 && charInfo.Text[0] == ' ';
         // The glyph is found by name through the encoding, not by code, so one font serves any
-        // encoding.
-        var name = Encoding.CodeToGlyphName[pdfCode];
-        FontInfo.FontTables.TryGetGlyphIndex(name, out charInfo.GlyphIndex);
+        // encoding; with no encoding (Symbol) the code goes through the font's own (its cmap).
+        var name = Encoding?.CodeToGlyphName[pdfCode];
+        if (Encoding == null)
+          charInfo.GlyphIndex = FontInfo.FontTables.MapChar((byte)pdfCode);
+        else
+          FontInfo.FontTables.TryGetGlyphIndex(name, out charInfo.GlyphIndex);
         charInfo.FontGlyphWidth = FontInfo.FontTables.GetGlyphWidth(charInfo.GlyphIndex) / (float)FontInfo.Font.UnitsPerEm;
         charInfo.FontGlyphHeight = FontInfo.FontTables.GetGlyphHeight(charInfo.GlyphIndex) / (float)FontInfo.Font.UnitsPerEm;
         // A Widths array from the PDF overrides the font metrics. It is indexed by the byte code

@@ -89,18 +89,29 @@ namespace C1.Win.FlexReport
 			return new RectangleF(bounds.Location, size);
 		}
 
-		public override void Serialize(C1WriterBase writer)
+		#region PropsTable
+
+		private static readonly IC1PropsTable s_PropsTable = new FieldPropsTable<Field>();
+
+		internal override IC1PropsTable GetPropsTable()
 		{
-			base.Serialize(writer);
-			writer.WriteIfNotNullOrEmpty("Text", Text);
+			return s_PropsTable;
 		}
 
-		public override void ReadProp(C1ReaderBase reader)
+		/// <summary>The settings of a field that shows text or a picture, after those of every field.</summary>
+		internal class FieldPropsTable<T> : FieldBasePropsTable<T> where T : Field
 		{
-			if (reader.PropName == "Text")
-				Text = reader.ReadString();
-			else
-				base.ReadProp(reader);
+			public FieldPropsTable()
+			{
+				RegisterProp("Text", (w, o) => w.WriteIfNotNullOrEmpty("Text", o.Text), (r, o) => o.Text = r.ReadString());
+				RegisterProp("AutoHeight", (w, o) => w.WriteEnum("AutoHeight", o.AutoHeight, AutoSizeBehavior.None), (r, o) => o.AutoHeight = r.ReadEnum<AutoSizeBehavior>());
+				RegisterProp("AutoWidth", (w, o) => w.WriteEnum("AutoWidth", o.AutoWidth, AutoSizeBehavior.None), (r, o) => o.AutoWidth = r.ReadEnum<AutoSizeBehavior>());
+				RegisterProp("PictureScale", (w, o) => w.WriteEnum("PictureScale", o.PictureScale, PictureScaleEnum.Clip), (r, o) => o.PictureScale = r.ReadEnum<PictureScaleEnum>());
+				RegisterProp("PictureAlign", (w, o) => w.WriteEnum("PictureAlign", o.PictureAlign, PictureAlignEnum.General), (r, o) => o.PictureAlign = r.ReadEnum<PictureAlignEnum>());
+				RegisterProp("RightToLeft", (w, o) => w.WriteEnum("RightToLeft", o.RightToLeft, System.Windows.Forms.RightToLeft.No), (r, o) => o.RightToLeft = r.ReadEnum<System.Windows.Forms.RightToLeft>());
+			}
 		}
+
+		#endregion
 	}
 }

@@ -42,7 +42,7 @@ namespace C1.FlexPivot
             ValueFields = new C1FlexPivotFieldList(this);
             FilterFields = new C1FlexPivotFieldList(this);
             Workspace = new Workspace();
-            DataEngineViewLimit = 1000;
+            DataEngineViewLimit = 10000;
         }
 
         #region ** events
@@ -108,9 +108,14 @@ namespace C1.FlexPivot
             DataTable table = null;
             if (!string.IsNullOrEmpty(tableName))
             {
-                table = Workspace.Get(tableName);
-                if (table == null)
-                    throw new ArgumentOutOfRangeException("tableName");
+                var data = Workspace.TableExists(tableName) ? Workspace.GetTableData(tableName, 0)
+                    : Workspace.QueryExists(tableName) ? Workspace.GetQueryData(tableName, 0)
+                    : throw new ArgumentOutOfRangeException("tableName");
+                table = new DataTable(tableName);
+                foreach (var column in data.Columns)
+                    table.Columns.Add(column.Name, column.Type);
+                foreach (var row in data.Rows)
+                    table.Rows.Add(row);
             }
             _connected = table;
             _dataSource = null;

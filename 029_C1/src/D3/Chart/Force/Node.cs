@@ -1,17 +1,9 @@
 namespace C1.D3.Chart.Force
 {
 	/// <summary>
-	/// A node of the force-directed layout: its position and velocity.
+	/// A node of the force-directed layout, as the force and link interfaces name it.
 	/// </summary>
 	internal class Node
 	{
-		/// <summary>
-		/// The node's index in the simulation's list, set when the simulation starts.
-		/// </summary>
-		public int index;
-		public double x = double.NaN;
-		public double y = double.NaN;
-		public double vx;
-		public double vy;
 	}
 }

@@ -26,7 +26,10 @@ namespace C1.Win.Document.Util
 		/// </summary>
 		public float FontSize { get; set; }
 
-		public Color ForeColor { get; set; }
+		/// <summary>
+		/// The colour of the text, black unless set.
+		/// </summary>
+		public Color ForeColor { get; set; } = Color.Black;
 
 		public Color BackColor { get; set; }
 	}

@@ -68,10 +68,17 @@ namespace C1.Win.Document.Util
 			_runs.Add((text ?? string.Empty, format));
 		}
 
-		private static SKFont CreateFont(C1TextFormat2 format, float scale)
+		/// <summary>
+		/// The format's font at its size times scale; where it has no glyph for a character of
+		/// text (a symbol font whose cmap maps its codes only), an installed font that has one.
+		/// </summary>
+		private static SKFont CreateFont(C1TextFormat2 format, float scale, string text)
 		{
 			var data = format.Font?.GetFontFace()?.FontData;
 			var typeface = data != null ? SKTypeface.FromData(SKData.CreateCopy(data)) : null;
+			var missing = typeface == null ? '\0' : text.FirstOrDefault(c => !char.IsWhiteSpace(c) && !typeface.ContainsGlyph(c));
+			if (missing != '\0')
+				typeface = SKFontManager.Default.MatchCharacter(missing) ?? typeface;
 			return new SKFont(typeface ?? SKTypeface.Default, Math.Max(format.FontSize, 0.1f) * scale);
 		}
 
@@ -101,7 +108,7 @@ namespace C1.Win.Document.Util
 			_lineHeight = 0;
 			foreach (var run in _runs)
 			{
-				using (var font = CreateFont(run.Format, _scale))
+				using (var font = CreateFont(run.Format, _scale, run.Text))
 				{
 					_lineHeight = Math.Max(_lineHeight, font.Spacing);
 					foreach (var para in run.Text.Replace("\r\n", "\n").Split('\n', '\r'))
@@ -145,7 +152,7 @@ namespace C1.Win.Document.Util
 			for (int i = 0; i < _lines.Count; i++)
 			{
 				var line = _lines[i];
-				using (var font = CreateFont(line.Format, _scale))
+				using (var font = CreateFont(line.Format, _scale, line.Text))
 				using (var paint = new SKPaint { Color = C1Graphics.ToSK(line.Format.ForeColor), IsAntialias = true })
 				{
 					float x = location.X;
