@@ -2075,6 +2075,7 @@ namespace C1.Win.FlexGrid
                         if (this.GridModel.ExpressionHelper.ExpressionEditors == null)
                         {
                             this.GridModel.ExpressionHelper.AttachExpressionEditor();
+                            this.GridModel.ExpressionHelper.ThemeChanged(Theme);
                         }
                     }
                     break;
