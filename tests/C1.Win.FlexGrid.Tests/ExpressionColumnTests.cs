@@ -135,6 +135,7 @@ namespace C1.Win.FlexGrid.Tests
 		public bool HasValue(string path) { return ContainsKey(path); }
 		public bool IsTreeEmpty(string path) { return !Keys.Any(k => k.StartsWith(path + "\\")); }
 		public Color GetColor(string path) { return (Color)this[path]; }
+		public Padding GetThickness(string path) { return (Padding)this[path]; }
 		public Font GetMergedFont(string path, Font font) { return font; }
 	}
 }

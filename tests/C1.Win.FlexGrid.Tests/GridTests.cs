@@ -267,6 +267,8 @@ namespace C1.Win.FlexGrid.Tests
 				{
 					other.StyleInfo = styles;
 					Assert.Equal(System.Drawing.Color.Red, other.Styles["Red"].ForeColor);
+					// the read style is a custom one, reachable by its index as the designer lists them
+					Assert.Equal("Red", other.Styles[other.Styles.Count - 1].Name);
 				}
 			}
 		}

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -9,15 +8,6 @@ namespace C1.Win.FlexGrid.Tests
 {
 	public class GroupPanelStyleTests
 	{
-		/// <summary>A theme as the theme proxy reads it: values by path.</summary>
-		private class Theme
-		{
-			internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
-			public bool HasValue(string path) { return Values.ContainsKey(path); }
-			public Color GetColor(string path) { return (Color)Values[path]; }
-			public Padding GetThickness(string path) { return (Padding)Values[path]; }
-		}
-
 		[Fact]
 		public void GroupPanelStyleResetsAppliesAThemeAndMerges()
 		{
@@ -31,10 +21,10 @@ namespace C1.Win.FlexGrid.Tests
 			style.ResetHot();
 			Assert.True(style.IsDefault);
 
-			var theme = new Theme();
-			theme.Values[@"C1FlexGrid\GroupPanel\Common\BackColor"] = Color.Red;
-			theme.Values[@"C1FlexGrid\GroupPanel\Common\Padding"] = new Padding(1);
-			theme.Values[@"C1FlexGrid\GroupPanel\Common\Hot\BackColor"] = Color.Green;
+			var theme = new GridTheme();
+			theme[@"C1FlexGrid\GroupPanel\Common\BackColor"] = Color.Red;
+			theme[@"C1FlexGrid\GroupPanel\Common\Padding"] = new Padding(1);
+			theme[@"C1FlexGrid\GroupPanel\Common\Hot\BackColor"] = Color.Green;
 			var proxy = System.Activator.CreateInstance(typeof(C1.Win.Themes.BaseThemeProvider).Assembly.GetType("C1.Win.Themes.Shared.C1ThemeProxy"), theme);
 			typeof(GroupPanelCommonStyle).GetMethod("ApplyTheme", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(style, new[] { proxy });
 			Assert.Equal(Color.Red, style.BackColor);

@@ -166,6 +166,7 @@ namespace C1.Win.FlexGrid
 				_styleCtx.StyleChanged -= OnStyleChanged;
 			}
 			_styleCtx = new StyleContext();
+			_custom.Clear();
 			Style normal = _styleCtx.AddStyle("Normal");
 			if (font != null)
 				normal.SetAttribute("Font", font);
@@ -296,7 +297,7 @@ namespace C1.Win.FlexGrid
 					parent = name.Substring(p + 1, name.Length - p - 2);
 					name = name.Substring(0, p);
 				}
-				Style s = _styleCtx.HasStyle(name) ? _styleCtx.GetStyle(name) : _styleCtx.AddStyle(name, _styleCtx.HasStyle(parent) ? parent : "Normal");
+				Style s = _styleCtx.HasStyle(name) ? _styleCtx.GetStyle(name) : Add(name, this[parent])._style;
 				foreach (string att in line.Substring(open + 1, close - open - 1).Split(';'))
 				{
 					int colon = att.IndexOf(':');
