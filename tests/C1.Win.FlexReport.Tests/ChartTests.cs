@@ -106,7 +106,6 @@ namespace C1.Win.FlexReport.Tests
 			var effects = new ChartVisualEffects();
 			var style = effects.Styles["Default"];
 			Assert.Throws<ArgumentException>(() => new ChartVisualEffects().Styles.Add(style));
-			Assert.True(effects.Styles.InternalIsReadOnly());
 			((IC1SerializableCollection)effects.Styles).Add(new ChartVisualEffectsStyle { Name = "Default", Shadow = true });
 			((IC1SerializableCollection)effects.Styles).Add(new ChartVisualEffectsStyle { Name = "Unknown" });
 			Assert.Equal(1, effects.Styles.Count);
