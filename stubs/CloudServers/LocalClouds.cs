@@ -22,7 +22,7 @@ namespace CloudServers
 
         public LocalClouds(string folder)
         {
-            var here = AppDomain.CurrentDomain.BaseDirectory;
+            var here = Path.GetDirectoryName(typeof(LocalClouds).Assembly.Location);
             while (!Directory.Exists(Path.Combine(here, "stubs", "CloudServers", "node_modules"))) here = Path.GetDirectoryName(here.TrimEnd('/'));
             here = Path.Combine(here, "stubs", "CloudServers");
             int azurePort = FreePort(), s3Port = FreePort();

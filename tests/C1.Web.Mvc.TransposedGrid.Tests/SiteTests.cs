@@ -16,7 +16,7 @@ namespace C1.Web.Mvc.TransposedGrid.Tests
         [Fact]
         public void TheSiteServesBothControlsViews()
         {
-            var root = AppDomain.CurrentDomain.BaseDirectory;
+            var root = Path.GetDirectoryName(typeof(SiteTests).Assembly.Location);
             while (!File.Exists(Path.Combine(root, "Enterprise.sln"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
