@@ -14,7 +14,8 @@ for proj in tests/*/*.csproj; do
   tfm=$(sed -n 's:.*<TargetFramework>\(.*\)</TargetFramework>.*:\1:p' "$proj" | head -1)
   xml="$results/$name.xml"
   if [ "$tfm" = net48 ]; then
-    (cd "$dir/bin/Release/net48" && MONO_IOMAP=all timeout 1200 xvfb-run -a mono "$runner" "$name.dll" -noshadow -noappdomain -xml "$xml")
+    # HOME is the run's own folder: no file dialog state (~/.mono/mwf_config) is left from an earlier, deleted clone
+    (cd "$dir/bin/Release/net48" && HOME="$results" MONO_IOMAP=all timeout 1200 xvfb-run -a mono "$runner" "$name.dll" -noshadow -noappdomain -xml "$xml")
     counts=$(sed -n 's/.*<assembly [^>]* passed="\([0-9]*\)" failed="\([0-9]*\)".*/\1 \2/p' "$xml" 2>/dev/null | head -1)
   else
     timeout 1200 dotnet test "$proj" -c Release --no-build -nologo --results-directory "$results" --logger "trx;LogFileName=$name.xml" >"$results/$name.log" 2>&1
