@@ -60,7 +60,7 @@ namespace C1.Scaffolder.UI
             {
                 // Matching is by substring, so "Width" also matches a path containing
                 // ".WidthMode".
-                return binding != null && binding.Path.Path.Contains("." + propertyName);
+                return binding != null && binding.Path != null && binding.Path.Path != null && binding.Path.Path.Contains("." + propertyName);
             };
 
             Predicate<System.Windows.Controls.ComboBox> comboBinding = (System.Windows.Controls.ComboBox cbb) =>
