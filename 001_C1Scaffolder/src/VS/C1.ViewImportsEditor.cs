@@ -189,7 +189,13 @@ namespace C1.Scaffolder.VS
       string fileName = Path.Combine(project.ProjectFolder, relativePath);
       // If the layout is not directly under the base folder, its Shared subfolder is used instead.
       if (!File.Exists(fileName))
+      {
         relativePath = GetFilePath(serviceProvider, "_Layout", out project, true);
+        // An area without its own layout uses the project-wide shared layout.
+        var sharedPath = Path.Combine(project.IsRazorPages ? "Pages" : "Views", "Shared", Path.GetFileName(relativePath));
+        if (!File.Exists(Path.Combine(project.ProjectFolder, relativePath)) && File.Exists(Path.Combine(project.ProjectFolder, sharedPath)))
+          relativePath = sharedPath;
+      }
       return FileEditor.EnsureViewImportsFile(project, relativePath);
     }
 
