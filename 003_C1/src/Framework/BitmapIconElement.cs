@@ -71,13 +71,13 @@ namespace C1.Framework
 				}
 				else
 				{
-					// Other list sources are indexed by ImageIndex only; a negative index is not
-					// guarded on this path.
+					// Other list sources are indexed by ImageIndex only; a negative index yields
+					// no image.
 					var items = icn.ImageList as IList;
 					if (items == null && icn.ImageList is IListSource src)
 						items = src.GetList();
 
-					_source = (items?[icn.ImageIndex]) as Image;
+					_source = (icn.ImageIndex >= 0 ? items?[icn.ImageIndex] : null) as Image;
 				}
 			}
 			// Only the Always setting turns tinting on; every other value turns it off.
@@ -183,13 +183,18 @@ namespace C1.Framework
 			if (Source != null)
 			{
 				if (this.ShowAsMonochrome)
-					image = Scale(Monochrome(Source, GetForeColor(this, false)), width, height, this.Stretch);
+				{
+					var mono = Monochrome(Source, GetForeColor(this, false));
+					image = mono == null ? null : Scale(mono, width, height, this.Stretch);
+					if (mono != null && mono != Source && mono != image)
+						mono.Dispose();
+				}
 				else
 					image = Scale(Source, width, height, Stretch);
 
 				// Scale may return Source itself; only a new bitmap is owned and may be disposed
 				// with the cache.
-				return !image.Equals(Source);
+				return image != null && !image.Equals(Source);
 			}
 
 			return false;
