@@ -524,7 +524,7 @@ namespace C1.Framework
                     // counts from the list without it.
                     if (_checkBoxIndex >= 0) Children.RemoveAt(_checkBoxIndex);
                     _checkBoxIndex = value;
-                    Children.Insert(value, new CheckBoxImageElement());
+                    if (value >= 0) Children.Insert(value, new CheckBoxImageElement());
                 }
             }
         }
