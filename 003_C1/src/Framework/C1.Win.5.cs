@@ -73,7 +73,7 @@ namespace C1.Framework {
                 // A WinForms ImageList is looked up by ImageIndex when it is zero or more, and by
                 // ImageKey otherwise. The other list kinds below are looked up by position only.
                 if (il is System.Windows.Forms.ImageList imgList) return this.ImageIndex >= 0 ? imgList.Images[this.ImageIndex] : imgList.Images[this.ImageKey];
-                if (il is System.Collections.IList list) return (list[this.ImageIndex] as System.Drawing.Image);
+                if (il is System.Collections.IList list) return this.ImageIndex >= 0 ? (list[this.ImageIndex] as System.Drawing.Image) : null;
                 if (il is System.ComponentModel.IListSource ils) return (ils.GetList()?[this.ImageIndex] as System.Drawing.Image);
                 // Any other ImageList value yields no image, including the string name that
                 // ReadXml stores.
@@ -106,7 +106,7 @@ namespace C1.Framework {
             int w = size.Width, h = size.Height;
             if (w <= 0 || h <= 0) return null;
             if ((img = this.ActualSource) == null) return null;
-            if (this.ShowAsMonochrome == ShowAsMonochrome.Always) img = Monochrome(img, this.Color);
+            if (this.ShowAsMonochrome == ShowAsMonochrome.Always) img = Monochrome(img, this.Color) ?? img;
             // A source that already matches the target size is returned as is and not cached, so
             // the caller receives the icon's own image object.
             if (w == img.Width && h == img.Height) return img;
