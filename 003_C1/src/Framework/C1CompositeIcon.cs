@@ -62,6 +62,13 @@ namespace C1.Framework
                         case "pathIcon":
                             icon = new C1PathIcon();
                             break;
+                        case "compositeIcon":
+                            icon = new C1CompositeIcon();
+                            break;
+                    }
+                    if (icon == null)
+                    {
+                        continue;
                     }
                     icon.ReadXml(item);
                     Icons.Add(icon);
