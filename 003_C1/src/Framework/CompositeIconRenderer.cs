@@ -111,6 +111,7 @@ namespace C1.Framework
                 {
                     item.Size = value;
                 }
+                ResetCache();
             }
         }
 
