@@ -1832,7 +1832,7 @@ namespace C1.Framework
 					image.Dispose();
 				return;
 			}
-			text = Style.FormatValue(content);
+			text = s.FormatValue(content);
 			if (text.Length == 0)
 				return;
 			if (ds != null) td = ds.TextDecoration;
