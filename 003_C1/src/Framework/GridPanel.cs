@@ -185,13 +185,14 @@ namespace C1.Framework
 				// the full column width. Size is empty when there are no rows or columns.
 				if (Rows.Count > 0)
 					r.Height = Rows.Last.Bounds.Bottom - r.Y + CellSpacing;
-				if (Columns.Count > 0)
+				if (Columns.Count > 0 && Rows.Count > 0)
 					r.Width = Rows.Last.Bounds.Right - r.X + CellSpacing;
 				r = RenderStyle.Inflate(r);
 				SetSize(r.Size);
 
 				// Spans are worked out again on every layout, and _maxRowSpan is used by FindRow
 				// during Render.
+				bool hadSpans = _hasSpans;
 				_hasSpans = false;
 				_maxRowSpan = 1;
 
@@ -257,7 +258,10 @@ namespace C1.Framework
 					}
 				}
 
+				bool hasSpans = _hasSpans;
+				_hasSpans = hasSpans || hadSpans;
 				HideSpannedOver();
+				_hasSpans = hasSpans;
 			}
 
 			SetDirty(false);
@@ -425,7 +429,7 @@ namespace C1.Framework
 					col.SetWidth(width);
 
 					// apply MinWidth
-					col.MinWidth = Math.Min(minwidth, col.MinWidth);
+					col.MinWidth = Math.Max(minwidth, col.MinWidth);
 
 					changed = true;
 				}
@@ -529,7 +533,7 @@ namespace C1.Framework
 				}
 				// When there is no limit, w starts at -1 and goes negative, so the w > 0 check
 				// below skips any shrinking.
-				int w = (elt == null) ? -1 : Parent.ContentBounds.Width;
+				int w = (elt == null) ? -1 : elt.ContentBounds.Width;
 				w -= (ncols + 1) * CellSpacing;
 				w -= RenderStyle.Border.Width;
 				// Assumes at least one visible column; with none, this divides by zero.
