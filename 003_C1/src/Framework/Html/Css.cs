@@ -26,8 +26,8 @@ namespace C1.Framework.Html
 		static Hashtable _htBorderCollapse;
 		static Hashtable _htWordBreak;
 
-		static Regex _rxComments = new Regex(@"/\*[^*]*\*/", RegexOptions.Compiled);
-		static Regex _rxImport = new Regex("@import\\s*\"?([^\"]+)\"?", RegexOptions.Compiled);
+		static Regex _rxComments = new Regex(@"/\*[\s\S]*?\*/", RegexOptions.Compiled);
+		static Regex _rxImport = new Regex("@import\\s*(?:url\\(\\s*)?[\"']?([^\"');]+)[^;{]*;?", RegexOptions.Compiled);
 
 		static Brush _brLighter;
 		static Brush _brDarker;
@@ -319,7 +319,8 @@ namespace C1.Framework.Html
 								// percentage base is the default style's font size, not the
 								// current font.
 								float size = ParseUnitPoints((string)val.ToString(), defaultFontSize);
-								font = new Font(font.Name, size, font.Style);
+								if (size > 0)
+									font = new Font(font.Name, size, font.Style);
 								break;
 							case StyleAttribute.FontBold:
 								changeFont = true;
@@ -500,7 +501,7 @@ namespace C1.Framework.Html
 					{
 						case ImageAlignment.LeftTop:
 						case ImageAlignment.LeftBottom:
-							return ImageAlignment.CenterTop;
+							return ImageAlignment.LeftCenter;
 						case ImageAlignment.CenterTop:
 						case ImageAlignment.CenterBottom:
 							return ImageAlignment.CenterCenter;
@@ -544,9 +545,10 @@ namespace C1.Framework.Html
 				MatchCollection mc = _rxImport.Matches(styleSheet);
 				foreach (Match m in mc)
 				{
-					string url = m.Groups[1].Value;
+					string url = m.Groups[1].Value.Trim();
 					ParseSheetUrl(url);
 				}
+				styleSheet = _rxImport.Replace(styleSheet, string.Empty);
 			}
 
 			// iterate over stylesheet content
@@ -939,7 +941,7 @@ namespace C1.Framework.Html
 			int dn = 0;
 			foreach (string s in dims)
 			{
-				if (char.IsDigit(s, 0))
+				if (s.Length > 0 && char.IsDigit(s, 0))
 					dn++;
 			}
 			// For borders with non-numeric tokens, the first numeric token or width keyword
@@ -1036,9 +1038,9 @@ namespace C1.Framework.Html
 			if (i > -1)
 				value = value.Substring(0, i);
 			i = value.IndexOf('"');
-			if (i > -1)
+			if (i > -1 || value.IndexOf('\'') > -1)
 			{
-				value = value.Replace("'", string.Empty);
+				value = value.Replace("\"", string.Empty).Replace("'", string.Empty);
 			}
 			return value.Trim();
 		}
@@ -1306,8 +1308,8 @@ namespace C1.Framework.Html
 				}
 				if (value.Length == 4 && value[0] == '#')
 				{
-					// Short hex is expanded by inserting zeros, so "#f80" becomes "#f08000".
-					value = string.Format("#{0}0{1}0{2}0", value[1], value[2], value[3]);
+					// Short hex is expanded by doubling each digit, so "#f80" becomes "#ff8800".
+					value = string.Format("#{0}{0}{1}{1}{2}{2}", value[1], value[2], value[3]);
 				}
 				try
 				{
