@@ -332,6 +332,10 @@ namespace C1.Framework.Html
 					// single instance.
 					e.Style = _hotKeyStyle;
 				}
+				else if (e.Style == _defaultStyle)
+				{
+					e.Style = _defaultStyle.Clone();
+				}
 				e.Style.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.Show;
 				if (e.HasChildren)
 				{
