@@ -50,7 +50,7 @@ namespace C1.Framework.Html
 			// Parse adds the start marker before this runs, so the last child is that marker; the
 			// a style applies only when it has an href.
 			HyperlinkElement link = _div.Children[_div.Children.Count - 1] as HyperlinkElement;
-			string tag = link != null && link.HRef != null ? "a" : "span";
+			string tag = link != null && link.HRef.Length > 0 ? "a" : "span";
 
 			_style = parser.ParseTagStyle(_style, _div, tag);
 		}
