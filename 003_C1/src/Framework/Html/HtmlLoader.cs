@@ -93,10 +93,10 @@ namespace C1.Framework.Html
                 return data;
 
             // build lowercase version of URL
-            url = url.ToLower();
+            string lowerUrl = url.ToLower();
 
             // is this a resource?
-            if (url.StartsWith("res://"))
+            if (lowerUrl.StartsWith("res://"))
             {
                 using (Stream stm = ResourceLoader.GetStream(url.Substring(6)))
                 using (StreamReader reader = new StreamReader(stm, Encoding.Default))
@@ -104,11 +104,14 @@ namespace C1.Framework.Html
             }
 
             // fix URLs missing 'http://'
-            if (url.StartsWith("www."))
+            if (lowerUrl.StartsWith("www."))
+            {
                 url = "http://" + url;
+                lowerUrl = "http://" + lowerUrl;
+            }
 
             // check whether we're allowed to use the internet
-            if (connected && url.StartsWith("http://"))
+            if (connected && lowerUrl.StartsWith("http://"))
             {
                 using (var response = WebRequest.Create(url).GetResponse())
                 using (var stm = response.GetResponseStream())
@@ -145,8 +148,8 @@ namespace C1.Framework.Html
                 if (sansEncodingUrl > 11 && sansEncodingUrl < 17)
                 {
                     var bytes = Convert.FromBase64String(url.Substring(sansEncodingUrl + 8));
-                    using (var stream = new MemoryStream(bytes))
-                        return Image.FromStream(stream);
+                    // The image reads from its stream as long as it lives, so the stream stays open.
+                    return Image.FromStream(new MemoryStream(bytes));
                 }
             }
 
@@ -160,7 +163,9 @@ namespace C1.Framework.Html
                 using (var response = WebRequest.Create(url).GetResponse())
                 using (var stm = response.GetResponseStream())
                 {
-                    image = Image.FromStream(stm);
+                    var data = new MemoryStream();
+                    stm.CopyTo(data);
+                    image = Image.FromStream(data);
                     _urlCache[url] = image;
                     return image;
                 }
@@ -207,9 +212,9 @@ namespace C1.Framework.Html
             // build URL from base and relative URLs
             if (url.StartsWith("http://"))
             {
-                // find host-relative directory
-                int index = url.IndexOf('/', 8);
-                if (index > -1)
+                // find host root for host-relative paths, else the document directory
+                int index = src.StartsWith("/") ? url.IndexOf('/', 8) : url.LastIndexOf('/');
+                if (index > 7)
                 {
                     url = url.Substring(0, index);
                 }
