@@ -322,11 +322,11 @@ namespace C1.Framework.Html
                         return i;
                     }
                 }
-                else if (str[i] == '\'')
+                else if (str[i] == '\'' && !isInDoubleQuotes)
                 {
                     isInSingleQuotes = !isInSingleQuotes;
                 }
-                else if (str[i] == '"')
+                else if (str[i] == '"' && !isInSingleQuotes)
                 {
                     isInDoubleQuotes = !isInDoubleQuotes;
                 }
