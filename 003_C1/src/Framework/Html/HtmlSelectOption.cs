@@ -25,8 +25,8 @@ namespace C1.Framework.Html
                     if (owner.Multiple)
                     {
                         int i = owner.Children.IndexOf(this);
-                        // Options at or past the size value are not drawn in a multiple select.
-                        if (i >= owner.SelectedSize)
+                        // Options at or past the size value, when one is set, are not drawn in a multiple select.
+                        if (owner.SelectedSize > 0 && i >= owner.SelectedSize)
                         {
                             return;
                         }
