@@ -181,12 +181,12 @@ namespace C1.Framework.Html
                         // Collapsed cells get their own copy of the row style because their
                         // borders are rewritten one by one after parsing; separate cells can share
                         // one instance.
-                        cell.Style = collapse ? rowStyle.Clone() : rowStyle;
+                        cell.Style = collapse && rowStyle != null ? rowStyle.Clone() : rowStyle;
                     }
                     else
                     {
                         cell = new HtmlCell(true);
-                        cell.Style = collapse ? headerRowStyle.Clone() : headerRowStyle;
+                        cell.Style = collapse && headerRowStyle != null ? headerRowStyle.Clone() : headerRowStyle;
                     }
 
                     if (rowStyle != null && rowStyle.EnforceRtl)
@@ -276,7 +276,10 @@ namespace C1.Framework.Html
                 {
                     for (int x = 0; x < Table.Columns.Count; x++)
                     {
-                        Style s = Table[y, x].Element.Style;
+                        var el = Table[y, x].Element;
+                        if (el == null || el.Style == null)
+                            continue;
+                        Style s = el.Style;
                         Thickness b = s.Border;
                         // With a table border on the left, the first column drops its own left
                         // edge so the two lines do not double. Example: table border 1 and cell
