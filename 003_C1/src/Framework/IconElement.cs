@@ -298,9 +298,9 @@ namespace C1.Framework
 		{
 			base.RescaleConstantsForDpi(deviceDpiOld, deviceDpiNew);
 
-			// Rescales only while Size still equals the stored base size; a size set by other code
-			// is left alone.
-			if (!_cacheSize.IsEmpty && Size == _cacheSize)
+			// Rescales only while Size still equals the stored base size scaled to the old DPI; a
+			// size set by other code is left alone.
+			if (!_cacheSize.IsEmpty && Size == ScaleToDPI(_cacheSize, deviceDpiOld))
 			{
 				var oldSize = Size;
 
