@@ -450,6 +450,14 @@ namespace C1.Framework
         /// </param>
         public VectorIconRenderer(C1VectorIcon icon, int deviceDpi) : base(icon, deviceDpi)
         {
+            if (Icon != null)
+                Icon.PropertyChanged += VectorIcon_PropertyChanged;
+        }
+
+        private void VectorIcon_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            _graphicsPath?.Dispose();
+            _graphicsPath = null;
         }
 
         /// <summary>
@@ -470,7 +478,11 @@ namespace C1.Framework
             base.Dispose(disposing);
 
             if (disposing)
+            {
+                if (Icon != null)
+                    Icon.PropertyChanged -= VectorIcon_PropertyChanged;
                 _graphicsPath?.Dispose();
+            }
 
             _disposed = true;
         }
@@ -484,8 +496,8 @@ namespace C1.Framework
         {
             get
             {
-                // The path is built once and kept until disposal. ResetCache does not rebuild it,
-                // so a change to the path data after first use is not picked up here.
+                // The path is built on first use and kept until the icon reports a property
+                // change or the renderer is disposed.
                 if (_graphicsPath == null)
                     _graphicsPath = CreatePath();
                 return _graphicsPath;
