@@ -121,8 +121,11 @@ namespace C1.Framework
 			var p = new GraphicsPath();
 			if (_points != null)
 			{
-				// AddPolygon always closes the figure; openness shows only through IsFilled.
-				p.AddPolygon(_points);
+				// A closed element is added as a polygon; an open one as a polyline.
+				if (_isClosed)
+					p.AddPolygon(_points);
+				else
+					p.AddLines(_points);
 				// With null points the path stays dirty and empty, so it is built again on the
 				// next InitializeUI.
 				SetPathDirty(false);
