@@ -56,6 +56,7 @@ namespace C1.Framework
 				if (value != _min)
 				{
 					_min = value;
+					_value = Math.Max(_value, _min);
 					SetDirty();
 					Invalidate();
 				}
@@ -77,6 +78,7 @@ namespace C1.Framework
 				if (value != _max)
 				{
 					_max = value;
+					_value = Math.Min(_value, _max);
 					SetDirty();
 					Invalidate();
 				}
