@@ -156,12 +156,10 @@ namespace C1.Framework
 		/// <returns>A decoded data in image format.</returns>
 		public static Image DecodeImage(string data)
 		{
-			using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(data)))
-			{
-				// Image.FromStream needs its stream open for the life of the image; this stream is
-				// disposed on return.
-				return Image.FromStream(ms);
-			}
+			MemoryStream ms = new MemoryStream(Convert.FromBase64String(data));
+			// Image.FromStream needs its stream open for the life of the image; this stream is
+			// left open and is released with the image.
+			return Image.FromStream(ms);
 		}
 
 		#region Members
