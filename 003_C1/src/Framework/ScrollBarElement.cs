@@ -615,6 +615,9 @@ namespace C1.Framework
                 if (thumbSize < minThumbSize)
                 {
                     thumbSize = Math.Min(minThumbSize, _trackSize);
+                    // An enlarged thumb moves over the track minus its own size across the value range.
+                    _docSize = _max - _min;
+                    _trackSize = Math.Max(1, _trackSize - thumbSize);
                     if (thumbSize < 4)
                     {
                         thumbSize = 0;
