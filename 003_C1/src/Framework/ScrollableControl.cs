@@ -824,6 +824,7 @@ namespace C1.Framework
 				{
 					// When redraw resumes, the size and position stored while it was off are
 					// applied.
+					_clientSize = Size.Empty;
 					ScrollSize = _scrollSize;
 					ScrollPosition = _scrollPos;
 
