@@ -108,7 +108,7 @@ namespace C1.Framework
 		public override bool OnMouseWheel(MouseEventArgs e)
 		{
 			// calculate delta
-			int delta = (e.Delta / SystemInformation.MouseWheelScrollDelta) * SystemInformation.MouseWheelScrollLines;
+			double delta = (double)e.Delta / SystemInformation.MouseWheelScrollDelta * SystemInformation.MouseWheelScrollLines;
 
 			// accelerate when shift key is pressed
 			if ((Control.ModifierKeys & Keys.Shift) != 0)
@@ -119,11 +119,11 @@ namespace C1.Framework
 			// Control turns wheel scrolling horizontal.
 			if ((Control.ModifierKeys & Keys.Control) != 0)
 			{
-				scrollPosition.X += delta * 10;
+				scrollPosition.X += (int)(delta * 10);
 			}
 			else
 			{
-				scrollPosition.Y += delta * 10;
+				scrollPosition.Y += (int)(delta * 10);
 			}
 			if (scrollPosition != this.ScrollPosition)
 			{
