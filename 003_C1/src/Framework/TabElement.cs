@@ -126,7 +126,7 @@ namespace C1.Framework
 				TabPageElement tab = e as TabPageElement;
 				// Each tab's content is added to the content area once, the first time it is seen.
 				// After that, visibility alone decides which one is shown.
-				if (tab != null && !list.Contains(tab.Content))
+				if (tab != null && tab.Content != null && !list.Contains(tab.Content))
 					list.Add(tab.Content);
 			}
 			TabPageElement selectedTab = SelectedTab;
