@@ -150,18 +150,7 @@ namespace C1.Framework
 				throw new IOException("Cannot find Theme node.");
 			}
 
-			// Existing styles are removed only after the root node has been validated, so a bad
-			// input leaves the theme unchanged.
-			Clear();
-			Name = String.Empty;
-
-			XmlAttribute attr = node.Attributes["name"];
-			if (attr != null)
-			{
-				Name = attr.Value;
-			}
-
-			attr = node.Attributes["componentType"];
+			XmlAttribute attr = node.Attributes["componentType"];
 			// A missing componentType attribute is accepted, and a base Theme with an empty
 			// ComponentType accepts any persisted type.
 			if (attr != null && attr.Value != ComponentType && !string.IsNullOrEmpty(ComponentType))
@@ -169,6 +158,17 @@ namespace C1.Framework
 				throw new IOException(String.Format(
 					"Component type mismatch: persisted info is for '{0}' and this theme is for '{1}'.",
 					attr.Value, ComponentType));
+			}
+
+			// Existing styles are removed only after the root node has been validated, so a bad
+			// input leaves the theme unchanged.
+			Clear();
+			Name = String.Empty;
+
+			attr = node.Attributes["name"];
+			if (attr != null)
+			{
+				Name = attr.Value;
 			}
 
 			_images.Clear();
@@ -408,11 +408,27 @@ namespace C1.Framework
 				{
 					if (pi.PropertyType == typeof(Image))
 					{
-						Image image = LoadImage(childNode);
+						Image image;
+						if (!_preloadedImages.TryGetValue(childNode, out image))
+						{
+							image = LoadImage(childNode);
+						}
 						pi.SetValue(style, image, _noIndex);
 					}
 					else if (pi.PropertyType == typeof(Style))
 					{
+						// Images of the nested style are loaded here so indexes follow the writer's order.
+						if (parentStyle == null)
+						{
+							foreach (PropertyInfo ipi in GetStyleProperties())
+							{
+								XmlNode imageNode = ipi.PropertyType == typeof(Image) ? childNode.SelectSingleNode(ipi.Name) : null;
+								if (imageNode != null)
+								{
+									_preloadedImages[imageNode] = LoadImage(imageNode);
+								}
+							}
+						}
 					}
 					else
 					{
@@ -444,6 +460,7 @@ namespace C1.Framework
 					}
 				}
 
+				_preloadedImages.Clear();
 				style.Locked = locked;
 			}
 
@@ -524,6 +541,7 @@ namespace C1.Framework
 
 		private string _name = String.Empty;
 		private List<Image> _images = new List<Image>();
+		private Dictionary<XmlNode, Image> _preloadedImages = new Dictionary<XmlNode, Image>();
 
 		#endregion Members
 	}
