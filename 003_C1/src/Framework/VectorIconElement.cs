@@ -62,10 +62,10 @@ namespace C1.Framework
 			// Drops the cached raster so it is redrawn from the new path on the next render.
 			base.FinalizeUI();
 
-			if (this.IsPathDirty)
+			if (this.IsPathDirty || this._path == null)
 			{
-				// Rebuilt only when the geometry changed; color, stroke or size changes reuse the
-				// path.
+				// Rebuilt only when the geometry changed or the path was released; color, stroke
+				// or size changes reuse the path.
 				this._path?.Dispose();
 				this._path = this.CreatePath();
 			}
@@ -80,6 +80,8 @@ namespace C1.Framework
 		{
 			_path?.Dispose();
 			_path = null;
+			// The next layout runs InitializeUI, which builds the released path again.
+			SetIconDirty();
 			base.FinalizeUI();
 		}
 
