@@ -544,7 +544,7 @@ namespace C1.Framework
 			// A rectangle wholly inside the frozen band on an axis does not scroll on that axis.
 			if (ptOrigin != Point.Empty && r != Rectangle.Empty)
 			{
-				if (r.Bottom > ptOrigin.Y || r.Top < ptOrigin.Y)
+				if (r.Bottom > ptOrigin.Y)
 				{
 					rView.Y = ptOrigin.Y;
 					rView.Height -= ptOrigin.Y;
@@ -553,7 +553,7 @@ namespace C1.Framework
 				{
 					fv = false;
 				}
-				if (r.Right > ptOrigin.X || r.Left < ptOrigin.X)
+				if (r.Right > ptOrigin.X)
 				{
 					rView.X = ptOrigin.X;
 					rView.Width -= ptOrigin.X;
