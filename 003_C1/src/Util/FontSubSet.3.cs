@@ -1119,15 +1119,15 @@ namespace C1.Util
                         {
                             if (IsAllowedScript(ScriptCode.Hani, extCodes))
                             {
-                                mainScCode = ScriptCode.Hani;
+                                scCode = ScriptCode.Hani;
                             }
                             else if (IsAllowedScript(ScriptCode.Deva, extCodes))
                             {
-                                mainScCode = ScriptCode.Deva;
+                                scCode = ScriptCode.Deva;
                             }
                             else
                             {
-                                mainScCode = extCodes[0];
+                                scCode = extCodes[0];
                             }
                         }
                         else
