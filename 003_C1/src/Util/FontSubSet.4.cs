@@ -881,7 +881,7 @@ namespace C1.Util
                             for (var i = fontFeatures.Length - 1; i >= 0; i--)
                             {
                                 var fontFeature = fontFeatures[i];
-                                if (fontFeature.FeatureTag == FeatureTag.kern)
+                                if (fontFeature != null && fontFeature.FeatureTag == FeatureTag.kern)
                                 {
                                     applyKern = fontFeature.Enabled;
                                     break;
