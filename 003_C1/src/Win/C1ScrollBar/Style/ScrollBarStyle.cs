@@ -267,7 +267,9 @@ namespace C1.Win.C1ScrollBar.Style
 		private static System.Drawing.Image ImageFromBase64(string s)
 		{
 			var stream = new System.IO.MemoryStream(Convert.FromBase64String(s));
-			var result = new System.Drawing.Bitmap(stream);
+			var source = new System.Drawing.Bitmap(stream);
+			var result = new System.Drawing.Bitmap(source);
+			source.Dispose();
 			stream.Dispose();
 			return result;
 		}
