@@ -101,6 +101,12 @@ namespace C1.Win.C1SuperTooltip.Design
                         continue;
                     }
                     // not in tag
+                    if (!isLineStart && (c == '\r' || c == '\n'))
+                    {
+                        InsertClosingTag(sb, tag, ref newSelLength);
+                        modified = true;
+                        isLineStart = true;
+                    }
                     if (isLineStart)
                     {
                         if (char.IsControl(c))
