@@ -684,10 +684,11 @@ namespace C1.Win.Shared.Themes
 
             Image img;
 
-            // The stream is disposed as soon as Image.FromStream returns.
+            // The stream is disposed once the image has been copied into a bitmap that does not depend on it.
             using (Stream s = Assembly.GetExecutingAssembly().GetManifestResourceStream(path))
+            using (Image tmp = Image.FromStream(s))
             {
-                img = Image.FromStream(s);
+                img = new Bitmap(tmp);
             }
 
             return img;
