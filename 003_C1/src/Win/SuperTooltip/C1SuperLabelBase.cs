@@ -373,7 +373,7 @@ namespace C1.Win.SuperTooltip
                 if (this._bkImage != value)
                 {
                     this._bkImage = value;
-                    UpdateLabelStyle(StyledProp.BackgroundImage);
+                    UpdateLabelStyle(StyledProp.BackgroundImage | StyledProp.BackgroundImageLayout);
                     this.OnBackgroundImageChanged(EventArgs.Empty);
                 }
             }
