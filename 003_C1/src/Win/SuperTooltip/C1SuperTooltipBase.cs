@@ -55,6 +55,7 @@ namespace C1.Win.SuperTooltip
 		private bool			_rtl = false;
 		private bool			_active = true;
 		private ImageCollection _images;
+		private ToolStripItemControl _shownItem;
 
 
 		/// <summary>
@@ -110,6 +111,12 @@ namespace C1.Win.SuperTooltip
 				{
 					_timerShow.Dispose();
 					_timerShow = null;
+				}
+
+				if (_shownItem != null)
+				{
+					_shownItem.Dispose();
+					_shownItem = null;
 				}
 			}
 			
@@ -291,8 +298,8 @@ namespace C1.Win.SuperTooltip
 		}
 
 		/// <summary>
-		/// Item lookups do a linear scan, because each call to SetToolTipInt(ToolStripItem) creates
-		/// a new wrapper key that is not equal to any earlier one.
+		/// Item lookups do a linear scan, because the table is keyed by wrapper controls rather
+		/// than by the items themselves.
 		/// </summary>
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public string GetToolTipInt(ToolStripItem item)
@@ -359,7 +366,8 @@ namespace C1.Win.SuperTooltip
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void SetToolTipInt(ToolStripItem item, string text)
 		{
-			SetToolTipInt(new ToolStripItemControl(item), text);
+			Control existing = FindItemControl(item);
+			SetToolTipInt(existing != null ? existing : new ToolStripItemControl(item), text);
 		}
 
 		/// <summary>
@@ -829,34 +837,34 @@ namespace C1.Win.SuperTooltip
 
 		public void Show(string text, ToolStripItem item, Point pt, int duration)
 		{
-			// Each call wraps the item in a new control, which subscribes to the item's mouse
-			// events in its constructor.
-			Show(text, new ToolStripItemControl(item), pt, duration);
+			// The item is shown through a wrapper control, reused for the same item, which
+			// subscribes to the item's mouse events in its constructor.
+			Show(text, GetItemControl(item), pt, duration);
 		}
 
 		public void Show(string text, ToolStripItem item, int x, int y, int duration)
 		{
-			Show(text, new ToolStripItemControl(item), x, y, duration);
+			Show(text, GetItemControl(item), x, y, duration);
 		}
 
 		public void Show(string text, ToolStripItem item, int duration)
 		{
-			Show(text, new ToolStripItemControl(item), duration);
+			Show(text, GetItemControl(item), duration);
 		}
 
 		public void Show(string text, ToolStripItem item, Point pt)
 		{
-			Show(text, new ToolStripItemControl(item), pt);
+			Show(text, GetItemControl(item), pt);
 		}
 
 		public void Show(string text, ToolStripItem item, int x, int y)
 		{
-			Show(text, new ToolStripItemControl(item), x, y);
+			Show(text, GetItemControl(item), x, y);
 		}
 
 		public void Show(string text, ToolStripItem item)
 		{
-			Show(text, new ToolStripItemControl(item));
+			Show(text, GetItemControl(item));
 		}
 
 		public void Hide(ToolStripItem item)
@@ -933,6 +941,28 @@ namespace C1.Win.SuperTooltip
 		//------------------------------------------------------------
 
 		#region Private Members
+
+		private Control FindItemControl(ToolStripItem item)
+		{
+			foreach (Control ctl in _toolTips.Keys)
+				if (GetToolStripItem(ctl) == item)
+					return ctl;
+			return null;
+		}
+
+		private Control GetItemControl(ToolStripItem item)
+		{
+			Control existing = FindItemControl(item);
+			if (existing != null)
+				return existing;
+			if (_shownItem == null || _shownItem.Item != item)
+			{
+				if (_shownItem != null)
+					_shownItem.Dispose();
+				_shownItem = new ToolStripItemControl(item);
+			}
+			return _shownItem;
+		}
 
 		internal static ToolStripItem GetToolStripItem(Control ctl)
 		{

@@ -78,6 +78,19 @@ namespace C1.Win.SuperTooltip
 		{
 			get { return _item; }
 		}
+
+		protected override void Dispose(bool disposing)
+		{
+			// The item outlives this wrapper, so its events are unhooked; otherwise they would
+			// still reach the disposed control.
+			if (disposing)
+			{
+				_item.MouseEnter -= new EventHandler(_item_MouseEnter);
+				_item.MouseMove -= new MouseEventHandler(_item_MouseMove);
+				_item.MouseDown -= new MouseEventHandler(_item_MouseDown);
+			}
+			base.Dispose(disposing);
+		}
 	}
 
 	#endregion
