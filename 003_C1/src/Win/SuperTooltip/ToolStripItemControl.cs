@@ -66,10 +66,10 @@ namespace C1.Win.SuperTooltip
 
 		private void UpdateItemBounds()
 		{
-			// Converts the item's strip-relative bounds to coordinates relative to this control's
-			// own screen origin. Requires the item to have an Owner at that moment.
+			// Converts the item's strip-relative bounds to coordinates relative to the origin
+			// this control is positioned in. Requires the item to have an Owner at that moment.
 			Rectangle bounds = _item.Owner.RectangleToScreen(_item.Bounds);
-			Point topLeft = PointToScreen(Point.Empty);
+			Point topLeft = PointToScreen(new Point(-Left, -Top));
 			bounds.Offset(-topLeft.X, -topLeft.Y);
 			Bounds = bounds;
 		}
