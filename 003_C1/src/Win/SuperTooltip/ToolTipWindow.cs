@@ -229,8 +229,7 @@ namespace C1.Win.SuperTooltip
 					UpdateTipStyle(StyledProp.Padding);
 					// Balloons get no style border, since their outline is drawn from the path in
 					// OnPaint; Border refreshes that.
-					if (_isBalloon)
-						UpdateTipStyle(StyledProp.Border);
+					UpdateTipStyle(StyledProp.Border);
 				}
 			}
 		}
