@@ -37,7 +37,8 @@ namespace C1.Win.Util
             if (!string.IsNullOrEmpty(base64String))
             {
                 // Malformed base64 throws here rather than returning null.
-                using (var stream = new MemoryStream(System.Convert.FromBase64String(base64String)))
+                // The stream stays open for the lifetime of the image, as GDI+ requires.
+                var stream = new MemoryStream(System.Convert.FromBase64String(base64String));
                 {
                     return Image.FromStream(stream);
                 }
