@@ -34,6 +34,8 @@ namespace C1.Win.Util.Toolbox
 
 		private void MakeClassic()
 		{
+			if (Bitmap == null)
+				return;
 			Graphics graphics = Graphics.FromImage(Bitmap);
 			Image classicIcon = GetImageFromResource("ClassicIcon.png");
 			// The badge is drawn in the bottom-right corner of the item's bitmap.
@@ -96,6 +98,8 @@ namespace C1.Win.Util.Toolbox
 
 		private void MakeLegacy()
 		{
+			if (Bitmap == null)
+				return;
 			Graphics graphics = Graphics.FromImage(Bitmap);
 			Image classicIcon = GetImageFromResource("LegacyIcon.png");
 			// The legacy badge is drawn in the bottom-right corner of the bitmap.
