@@ -32,8 +32,8 @@ namespace C1.Win.Document.Export
         OutputRange _range = OutputRange.All;
 
         /// <summary>
-        /// Each created file is appended here. EndExport does not clear the list, so it keeps
-        /// growing over repeated exports with the same filter.
+        /// Each created file is appended here. The list is cleared when an export starts, so it
+        /// holds only the files of the latest export.
         /// </summary>
         private List<string> _outputFiles = new List<string>();
         /// <summary>
@@ -315,6 +315,7 @@ namespace C1.Win.Document.Export
         [SmartAssembly.Attributes.DoNotObfuscate]
         internal void Export(IExecutionContext context)
         {
+            _outputFiles.Clear();
             try
             {
                 InternalExport(context);
