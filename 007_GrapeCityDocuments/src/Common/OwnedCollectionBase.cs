@@ -290,7 +290,7 @@ namespace GrapeCity.Documents.Common
 			// The value is fetched before removal because it cannot be looked up afterwards.
 			var hasKey = TryGetValue(key, out value);
 			var removed = base.RemoveItem(key);
-			if (removed && hasKey)
+			if (removed && hasKey && value != null)
 				value.Owner = null;
 			return removed;
 		}
@@ -401,7 +401,10 @@ namespace GrapeCity.Documents.Common
 			if (_dict.ContainsKey(newKey))
 				throw new Exception(string.Format(Strings.KeyAlreadyExists, GetType().Name, newKey));
 			_dict.Add(newKey, item);
-			_dict.Remove(oldKey);
+			TItem oldItem;
+			if (oldKey != null && !EqualityComparer<TKey>.Default.Equals(oldKey, newKey)
+				&& _dict.TryGetValue(oldKey, out oldItem) && EqualityComparer<TItem>.Default.Equals(oldItem, item))
+				_dict.Remove(oldKey);
 		}
 
 		public int IndexOfKey(TKey key)
