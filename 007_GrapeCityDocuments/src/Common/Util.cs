@@ -172,10 +172,10 @@ namespace GrapeCity.Documents.Common
         public static int LastIndexOfArray<T>(T[] array, T[] pattern, int startIndex)
         {
             int len = pattern.Length;
-            if (startIndex < len)
+            if (startIndex < len - 1)
                 return -1;
             // The comparison walks the pattern backward from its last element.
-            for (int i = startIndex; i >= len; i--)
+            for (int i = startIndex; i >= len - 1; i--)
             {
                 int k = len - 1;
                 for (; k >= 0; --k)
