@@ -124,8 +124,8 @@ namespace GrapeCity.Documents.Drawing
       }
       else
       {
-        a = bounds.Height / 2;
-        b = bounds.Width / 2;
+        a = bounds.Width / 2;
+        b = bounds.Height / 2;
       }
 
       double a2 = Math.Pow(a, 2);
