@@ -248,9 +248,9 @@ namespace GrapeCity.Documents.Imaging
 
             if (scaled)
             {
-                // The scale that undoes the thin-pen enlargement is applied after the caller's own
+                // The scale that undoes the thin-pen enlargement is applied before the caller's own
                 // post-transform.
-                transformAfter *= scaleAfter;
+                transformAfter = scaleAfter * transformAfter;
             }
             // Winding fill is required so that overlapping pieces of the outline, such as joins
             // and dash caps, fill instead of cancelling out.
