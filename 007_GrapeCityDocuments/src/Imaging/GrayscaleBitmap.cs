@@ -116,8 +116,8 @@ namespace GrapeCity.Documents.Imaging
         throw new Exception(Strings.ZeroImageSize);
       }
       // The length check gives the smaller dimension as the bad parameter name. The product is
-      // computed in int and can overflow for very large sizes.
-      if (pixelData.Length < pixelHeight * pixelWidth)
+      // computed in long so that it cannot overflow for very large sizes.
+      if (pixelData.Length < (long)pixelHeight * pixelWidth)
       {
         throw new ArgumentOutOfRangeException(pixelWidth > pixelHeight ? "pixelHeight" : "pixelWidth");
       }
