@@ -308,6 +308,8 @@ namespace GrapeCity.Documents.Pdf.AcroForms
             widgetKnownProps.Add(k);
           pdh.Value.CopyToExcluding(ref field.UnknownProps, widgetKnownProps);
         }
+        else
+          pdh.Value.CopyToExcluding(ref field.UnknownProps, field.GetKnownProps());
       }
       else
         pdh.Value.CopyToExcluding(ref field.UnknownProps, field.GetKnownProps());
