@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 				}
 				else
 				{
-					string stringValue = (string)value;
+					string stringValue = value as string;
 					if (Array.IndexOf(values, stringValue) >= 0)
 						return stringValue;
 				}
