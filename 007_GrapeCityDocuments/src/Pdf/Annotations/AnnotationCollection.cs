@@ -67,8 +67,12 @@ namespace GrapeCity.Documents.Pdf.Annotations
     {
       if (item == null)
         throw new ArgumentNullException();
-      // No duplicate check here, unlike InsertItem, so replacing a slot with an item already
-      // present is not rejected.
+      // Unlike InsertItem, setting a slot to the item it already holds is allowed and changes
+      // nothing; an item present at another index is rejected.
+      if ((object) this[index] == (object) item)
+        return;
+      if (this.Contains(item))
+        throw new Exception(GrapeCity.Documents.Common.Localization.Strings.ItemAlreadyExistsInTheCollection);
       if (this.Doc != null && item.Doc != null && (object) this.Doc != (object) item.Doc)
         throw new Exception(string.Format(Pdf.Localization.Strings.ItemBelongsToDifferentDocument, (object) item.GetType().ToString()));
       AnnotationBase annotationBase = this[index];
