@@ -65,6 +65,10 @@ namespace GrapeCity.Documents.Pdf.Annotations
       if (this.Doc != null && (object) this.Doc != (object) item.Doc)
         throw new Exception(string.Format(Pdf.Localization.Strings.ItemBelongsToDifferentDocument, (object) item.GetType().ToString()));
       Page page = this[index];
+      if ((object) page == (object) item)
+        return;
+      if (this.Contains(item))
+        throw new Exception(GrapeCity.Documents.Common.Localization.Strings.ItemAlreadyExistsInTheCollection);
       if (!this.IsUpdating())
       {
         item.mi_Annotations.AddSilent(this.Owner);
