@@ -302,16 +302,16 @@ namespace GrapeCity.Documents.Pdf.Annotations
             }
 
             var dp = PdfUtil.FromPdfDashPattern(LineDashPattern, lineWidth);
-            // The main line runs between the leader ends xep and xe2, not between the stored start
+            // The main line runs between the leader ends xep and xe2p, not between the stored start
             // and end points.
-            graphics.DrawPdfLine(new[] { xep, xe2 }, lineWidth, strokeColor, dp, _lineStartStyle, _lineEndStyle, interiorColor);
+            graphics.DrawPdfLine(new[] { xep, xe2p }, lineWidth, strokeColor, dp, _lineStartStyle, _lineEndStyle, interiorColor);
 
             if (_leaderLinesLength != 0)
             {
                 // Leader lines are drawn from the offset point toward the line, so the gap given
                 // by the offset stays empty.
-                graphics.DrawLine(x1, x1p, strokeColor, lineWidth, dp);
-                graphics.DrawLine(x2, x2p, strokeColor, lineWidth, dp);
+                graphics.DrawLine(x1, xe, strokeColor, lineWidth, dp);
+                graphics.DrawLine(x2, xe2, strokeColor, lineWidth, dp);
             }
 
             //connect the line end to the offset of the text in the middle of text
