@@ -89,8 +89,8 @@ namespace GrapeCity.Documents.Pdf
         if (d.TryGetInt("Rotate", out int rotate))
           inheritedProps.Add("Rotate", rotate);
 
-        // Pushed only when non-empty; the level is not popped afterwards, so it stays in ips for
-        // later siblings of this node as well.
+        // Pushed only when non-empty; the level is popped after the kids are read, so it does not
+        // reach later siblings of this node.
         if (inheritedProps.Count > 0)
           ips.Add(inheritedProps);
 
@@ -117,6 +117,9 @@ namespace GrapeCity.Documents.Pdf
             }
           }
         }
+
+        if (inheritedProps.Count > 0)
+          ips.RemoveAt(ips.Count - 1);
       }
 
       Doc.Parser.SetParsedObject(pdh.ObjID, this);
