@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
                 float minDom = _owner.Domain[0];
                 float maxDom = _owner.Domain[1];
 
-                float in0 = minDom + (inValues[0] - minDom) / (maxDom - minDom);
+                float in0 = Math.Min(Math.Max(inValues[inValuesOffset], minDom), maxDom);
                 in0 = (float)Math.Pow(in0, _owner.Exponent);
 
                 for (int i = 0; i < outCount; i++) {
