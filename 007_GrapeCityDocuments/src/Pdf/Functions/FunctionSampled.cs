@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
                 fixed (byte* p = data) {
                     ushort* synPtr = (ushort*)p;
                     for (int i = 0; i < count; i++, synPtr++) {
-                        sampleData[i] = *synPtr;
+                        sampleData[i] = (uint)((p[i * 2] << 8) | p[i * 2 + 1]);
                     }
                 }
             }
@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
                 fixed (byte* p = data) {
                     uint* synPtr = (uint*)p;
                     for (int i = 0; i < count; i++, synPtr++) {
-                        sampleData[i] = *synPtr;
+                        sampleData[i] = ((uint)p[i * 4] << 24) | ((uint)p[i * 4 + 1] << 16) | ((uint)p[i * 4 + 2] << 8) | p[i * 4 + 3];
                     }
                 }
             }
@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
                     e *= size;
                     g <<= 1;
                 }
-                float b = 1 / (float)((1 << _owner.BitsPerSample) - 1);
+                float b = 1 / (float)((1L << _owner.BitsPerSample) - 1);
                 for (int i = 0; i < n; i++) {
                     float r = 0;
                     for (int j = 0; j < h; j++) {
@@ -149,7 +149,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
                 for (int i = 0; i < inCount; i++) {
                     size *= owner._size[i];
                 }
-                int nSamples = data.Length / (size * bps / 8);
+                int nSamples = (int)((long)data.Length * 8 / ((long)size * bps));
                 if (nSamples < outCount) {
                     var log = DrasaRia.ParserLog;
                     log?.AddItem(new LogEntryInvalidObjectContent(owner, 
