@@ -61,14 +61,14 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             float m = decode[1].Dmin + colorComponents[1] * decode[1].Koef;
             float y = decode[2].Dmin + colorComponents[2] * decode[2].Koef;
             float k = decode[3].Dmin + colorComponents[3] * decode[3].Koef;
-            // Matte blending is done in CMYK space before conversion, one channel at a time.
-            if (matte != null)
+            // Matte removal is done in CMYK space before conversion, one channel at a time.
+            if (matte != null && alpha != 0)
             {
                 float f = alpha / 255f;
-                c = matte[0] + f * (c - matte[0]);
-                m = matte[1] + f * (m - matte[1]);
-                y = matte[2] + f * (y - matte[2]);
-                k = matte[3] + f * (k - matte[3]);
+                c = matte[0] + (c - matte[0]) / f;
+                m = matte[1] + (m - matte[1]) / f;
+                y = matte[2] + (y - matte[2]) / f;
+                k = matte[3] + (k - matte[3]) / f;
             }
             color = ToARGB(c, m, y, k, alpha);
             return true;
