@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
         /// </summary>
         protected static float GetColorComponent(int imageColorComponent, ImageDecoder.ColorComponentDecode decode)
         {
-            return (int)Math.Round((double)(decode.Dmin + imageColorComponent * decode.Koef * 255));
+            return (int)Math.Round((double)((decode.Dmin + imageColorComponent * decode.Koef) * 255));
         }
 
         public override string ToString()
