@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             // With a matte, the premultiplied colour is un-mixed from the matte using the alpha,
             // so a fully transparent sample collapses to the matte value.
             if (matte != null)
-                 gray = matte[0] + (alpha / 255f) * (gray - matte[0]);
+                 gray = alpha == 0 ? matte[0] : Math.Max(0f, matte[0] + (gray - matte[0]) * 255f / alpha);
             color = ToARGB(gray, alpha);
             return true;
         }
