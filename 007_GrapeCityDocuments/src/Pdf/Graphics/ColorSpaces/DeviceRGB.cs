@@ -29,11 +29,11 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static uint ToARGB(float r, float g, float b, byte alpha)
         {
-            // Each channel is rounded and clamped at 255 only; for example 1.0 gives 255 and 0.2
+            // Each channel is rounded and clamped to 0..255; for example 1.0 gives 255 and 0.2
             // gives 51.
-            uint vr = (uint)(Math.Min(255, (int)Math.Round((r * 255f))));
-            uint vg = (uint)(Math.Min(255, (int)Math.Round((g * 255f))));
-            uint vb = (uint)(Math.Min(255, (int)Math.Round((b * 255f))));
+            uint vr = (uint)(Math.Max(0, Math.Min(255, (int)Math.Round((r * 255f)))));
+            uint vg = (uint)(Math.Max(0, Math.Min(255, (int)Math.Round((g * 255f)))));
+            uint vb = (uint)(Math.Max(0, Math.Min(255, (int)Math.Round((b * 255f)))));
             return (uint)alpha << 24 | vr << 16 | vg << 8 | vb;
         }
 
@@ -48,13 +48,13 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             float r = decode[0].Dmin + colorComponents[0] * decode[0].Koef;
             float g = decode[1].Dmin + colorComponents[1] * decode[1].Koef;
             float b = decode[2].Dmin + colorComponents[2] * decode[2].Koef;
-            // A matte value un-premultiplies each channel, r = matte + alpha/255 * (r - matte).
-            if (matte != null)
+            // A matte value un-premultiplies each channel, r = matte + (r - matte) / (alpha/255).
+            if (matte != null && alpha > 0)
             {
                 float f = alpha / 255f;
-                r = matte[0] + f * (r - matte[0]);
-                g = matte[1] + f * (g - matte[1]);
-                b = matte[2] + f * (b - matte[2]);
+                r = matte[0] + (r - matte[0]) / f;
+                g = matte[1] + (g - matte[1]) / f;
+                b = matte[2] + (b - matte[2]) / f;
             }
             color = ToARGB(r, g, b, alpha);
             return true;
