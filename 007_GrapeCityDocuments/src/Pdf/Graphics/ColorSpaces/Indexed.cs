@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
         /// </summary>
         uint[] BuildColorTable()
         {
-            if (Table == null)
+            if (Table == null || Base == null)
                 return null;
 
             int baseComponentCount = Base.ColorComponentCount;
