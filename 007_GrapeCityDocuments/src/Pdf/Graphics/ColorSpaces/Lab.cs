@@ -232,12 +232,12 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 				B = X * 0.0557f + Y * -0.204f + Z * 1.057f;
 			}
 
-			// The square root stands in for the display gamma curve. A negative channel gives NaN,
-			// which ToARGB then receives.
+			// The square root stands in for the display gamma curve. A negative channel is taken
+			// as zero before the root.
 			color = DeviceRGB.ToARGB(
-				(float)Math.Sqrt(R),
-				(float)Math.Sqrt(G),
-				(float)Math.Sqrt(B),
+				(float)Math.Sqrt(Math.Max(0f, R)),
+				(float)Math.Sqrt(Math.Max(0f, G)),
+				(float)Math.Sqrt(Math.Max(0f, B)),
 				alpha);
 			return true;
 		}
