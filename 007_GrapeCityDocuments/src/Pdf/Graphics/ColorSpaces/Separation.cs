@@ -61,8 +61,8 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 
         internal override ColorSpace.ColorBase GetDefaultColor()
         {
-            // The default colour has zero components, which decodes as an empty tint input.
-            return new Color(this, new float[0]);
+            // The default colour is a single full-ink tint of 1.
+            return new Color(this, new float[] { 1 });
         }
 
 
