@@ -91,11 +91,11 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             for (int i = 0; i < colorComponents.Length; i++)
             {
                 float c = decode[i].Dmin + colorComponents[i] * decode[i].Koef;
-                if (matte != null)
+                if (matte != null && alpha != 0)
                 {
                     // Undoes premultiplication against the matte colour. For example, matte 1,
-                    // alpha 128 and c 0.5 give 1 + 0.502*(0.5-1) ≈ 0.749.
-                    c = matte[i] + alpha / 255f * (c - matte[i]);
+                    // alpha 128 and c 0.5 give 1 + (0.5-1)/0.502 ≈ 0.004.
+                    c = matte[i] + (c - matte[i]) / (alpha / 255f);
                 }
                 _input[i] = c;
             }
