@@ -342,9 +342,9 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
 								for (int x = 0; x < width; x++)
 								{
 									uint resultPixel = bitmap[x, y];
-									// Only the lowest bit of the resized mask pixel becomes alpha,
-									// so the alpha is 0 or 1.
-									byte maskedPixel = (byte)(resizedMask[x, y] & 0x1);
+									// A set mask bit (masked) is white in the resized mask and gives
+									// alpha 0; a clear bit (painted) is black and gives alpha 255.
+									byte maskedPixel = (byte)((~resizedMask[x, y] & 0x1) * 0xFF);
 									resultPixel = ((resultPixel & 0xFFFFFF) | (uint)maskedPixel << 24);
 									bitmap[x, y] = resultPixel;
 								}
