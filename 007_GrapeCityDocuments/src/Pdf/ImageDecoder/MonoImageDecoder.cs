@@ -165,10 +165,11 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
                             for (byte m = 128; m != 0 && j < width; m >>= 1, j++)
                             {
                                 uint uColor;
-                                // With a soft mask, alpha comes from it and colorComponents is not
-                                // refreshed from the bit, so the previous component value is used.
+                                // With a soft mask, alpha comes from it and the color component
+                                // comes from the bit.
                                 if (softMask != null)
                                 {
+                                    colorComponents[0] = ((b & m) == 0) ? 0 : 1;
                                     colorSpace.TryDecodeColor(colorComponents, decode, softMask.Matte, softMask.GetAlpha(j, i), out uColor);
                                 }
                                 else if (imageMask != null && imageMask.IsMasked(j, i))
