@@ -69,7 +69,7 @@ namespace GrapeCity.Documents.Pdf
         {
             { c_nsDc, new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "format", "coverage", "identifier", "source", 
                 "title", "creator", "description", "contributor", "language", "publisher", "relation", "rights", "type", "date", "subject" } },
-            { c_nsXmp, new HashSet<string>(){ "CreateDate", "ModifyDate", "MetadataDate" } },
+            { c_nsXmp, new HashSet<string>(){ "CreateDate", "ModifyDate", "MetadataDate", "CreatorTool" } },
             { c_nsPdf, new HashSet<string>(){ "Producer", "PDFVersion" } },
         };
 
