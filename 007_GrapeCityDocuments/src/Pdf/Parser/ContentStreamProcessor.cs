@@ -1118,11 +1118,11 @@ namespace GrapeCity.Documents.Pdf.Parser
     /// <summary>
     /// Strings are shown in order. A number n moves the position by -n/1000 of the font size;
     /// horizontally it is also scaled by Th/100. For example, n = 250 at size 12 with Th = 100
-    /// gives tx = -3, a move left by 3. This reads Font.Vertical with no check for a null font.
+    /// gives tx = -3, a move left by 3. A null font is treated as horizontal.
     /// </summary>
     protected override void OpShowTextGlyphPositioning(IPdfArrayHolder str)
     {
-      bool vertical = m_CurrentGraphicsState.Font.Vertical;
+      bool vertical = m_CurrentGraphicsState.Font?.Vertical ?? false;
       for (int i = 0; i < str.Value.Count; i++)
       {
         if (((IPdfArrayHolder) str).TryGetString(i, out var s, false))
