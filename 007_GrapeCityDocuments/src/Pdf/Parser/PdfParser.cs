@@ -470,6 +470,8 @@ namespace GrapeCity.Documents.Pdf.Parser
 
         public HashSet<PdfObjID> ResolvingReferences = new HashSet<PdfObjID>();
 
+        private readonly HashSet<long> _visitedXRefStreamOffsets = new HashSet<long>();
+
         public delegate void SetReferenceDelegate(object obj);
 
         public PdfParser(DrasaRia doc, Stream stream)
@@ -804,6 +806,11 @@ namespace GrapeCity.Documents.Pdf.Parser
 
             if(entriesObject.Value.TryGetInt("Prev", out var prev))
             {
+                if (!_visitedXRefStreamOffsets.Add(prev))
+                {
+                    DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceStreamObject, Stream.Position)));
+                    return false;
+                }
                 Seek(prev);
                 if (!ReadCrossReferenceStream(trailerInfo, hybridReferenceFile))
                 {
