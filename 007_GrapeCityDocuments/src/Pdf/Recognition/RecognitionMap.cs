@@ -911,6 +911,8 @@ namespace GrapeCity.Documents.Pdf.Recognition
                                     if (tc1 == tcMain) {
                                         tc1Bounds = tc1.GetBoundsR();
                                         layer.Clusters.RemoveAt(j);
+                                        if (i > j)
+                                            --i;
                                         merged = true;
                                         continue;
                                     }
