@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.TextMap
 				}
 				else if (FC.G(pt.X, r))
 				{
-					return r - pt.X;
+					return pt.X - r;
 				}
 				return 0;
 			}
@@ -157,10 +157,10 @@ namespace GrapeCity.Documents.Pdf.Recognition.TextMap
 				}
 			}
 			bounds = new Quadrilateral(
-				GetPoint(x, ToBottomEdgeR),
-				GetPoint(x, -ToTopEdgeR),
-				GetPoint(x + w, -ToTopEdgeR),
-				GetPoint(x + w, ToBottomEdgeR)
+				GetPoint(x - PositionR.X, ToBottomEdgeR),
+				GetPoint(x - PositionR.X, -ToTopEdgeR),
+				GetPoint(x - PositionR.X + w, -ToTopEdgeR),
+				GetPoint(x - PositionR.X + w, ToBottomEdgeR)
 			);
 		}
 
