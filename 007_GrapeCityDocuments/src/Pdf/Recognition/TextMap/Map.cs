@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Pdf.Recognition.TextMap
 			int endIndex;
 			if (sli == eli) //Bounds in one line
 			{
-				startIndex = this[sli][sci].Index;
+				startIndex = sci < this[sli].Count ? this[sli][sci].Index : this[sli].TextIndex + this[sli].TextLength;
 				// An end past the last character has no character to read an Index from, so the
 				// end is taken from the line's text span.
 				if (eci >= this[sli].Count)
