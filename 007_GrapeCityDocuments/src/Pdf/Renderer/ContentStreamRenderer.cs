@@ -516,12 +516,11 @@ namespace GrapeCity.Documents.Pdf.Renderer
 
                         float limX = regionPattern.Right;
                         float limY = regionPattern.Bottom;
-                        // Tiles advance by the step minus MinLineWidth, so neighbouring tiles
-                        // overlap slightly and no seams appear between them; with a step of 10 and
-                        // MinLineWidth 1 the tiles start at 0, 9, 18 and so on.
-                        for (float ycoord = matr.M32 = YCoord; ycoord < limY; ycoord = matr.M32 += stepY - MinLineWidth)
+                        // Tiles advance by the step, so neighbouring tiles abut exactly; with a
+                        // step of 10 the tiles start at 0, 10, 20 and so on.
+                        for (float ycoord = matr.M32 = YCoord; ycoord < limY; ycoord = matr.M32 += stepY)
                         {
-                            for (float xcoord = matr.M31 = XCoord; xcoord < limX; xcoord = matr.M31 += stepX - MinLineWidth)
+                            for (float xcoord = matr.M31 = XCoord; xcoord < limX; xcoord = matr.M31 += stepX)
                             {
                                 Matrix3x2 matrix2 = Matrix3x2.Multiply(matr, m);
                                 m_CurrentGraphicsState.Matrix = Matrix3x2.Multiply(matrix2, TillingInitialMatrix);
