@@ -400,7 +400,8 @@ namespace GrapeCity.Documents.Pdf.Structure
                     throw new ArgumentException(Strings.StructElementIDShouldBeUnique);
                 }
 
-                _items.Remove(se.ID);
+                if (!IsNullOrEmpty(se.ID))
+                    _items.Remove(se.ID);
                 _items.Add(newId, se);
             }
 
