@@ -443,7 +443,16 @@ namespace GrapeCity.Documents.Pdf.Text.CMap
 				{
 					int l = br.Read7BitEncodedInt();
 					byte[] buf = new byte[l];
-					br.Read(buf, 0, l);
+					int total = 0;
+					while (total < l)
+					{
+						int n = br.Read(buf, total, l - total);
+						if (n <= 0)
+						{
+							break;
+						}
+						total += n;
+					}
 					return new PdfString(buf);
 				}
 
