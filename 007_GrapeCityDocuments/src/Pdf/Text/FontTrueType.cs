@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Pdf.Text
 
 
 
-            // If the font has an encoding and is not known to be nonsymbolic,
+            // If the font has an encoding and is nonsymbolic,
             // map via (3,1) using the Unicode value, or via (1,0) using the glyph name.
             // Otherwise, or if neither subtable exists, we try the following:
             // (3,0) with the code and the 0xF000, 0xF100, 0xF200 ranges
@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Pdf.Text
                 // descriptor or no Flags the font counts as symbolic.
                 bool nonSymbolic = flags.HasValue && (flags.Value & FontDescriptorFlags.Symbolic) == FontDescriptorFlags.None;
 
-                if(pdfFont.Encoding != null && !nonSymbolic)
+                if(pdfFont.Encoding != null && nonSymbolic)
                 {
                     // 9.6.6.4 Encodings for TrueType Fonts
                     var subtable = c.FindSubtable(3, 1);
