@@ -64,7 +64,7 @@ namespace GrapeCity.Documents.Pdf.Text
       {
         // For identity or non-CMap encodings the descendant font's system info decides, and only
         // the four listed collections have a UCS2 map looked up.
-        var info = DescendantFont.CIDSystemInfo.Registry + "-" + DescendantFont.CIDSystemInfo.Ordering;
+        var info = DescendantFont?.CIDSystemInfo.Registry + "-" + DescendantFont?.CIDSystemInfo.Ordering;
         if (info != "Adobe-GB1" && info != "Adobe-CNS1" && info != "Adobe-Japan1" && info != "Adobe-Korea1")
         {
           unicode = null;
