@@ -23,6 +23,8 @@ namespace GrapeCity.Documents.Pdf.Writer
         /// </summary>
         public readonly GraphicsState CurrentGraphicsState = new GraphicsState();
 
+        private readonly Stack<GraphicsState> m_SavedGraphicsStates = new Stack<GraphicsState>();
+
         public PdfContentStreamWriter(DrasaRia doc,
             Stream stream,
             GraphicsState initialGraphicsState,
@@ -69,8 +71,11 @@ namespace GrapeCity.Documents.Pdf.Writer
         /// </remarks>
         public void OpSaveGraphicsState()
         {
-            // q and Q do not push or pop CurrentGraphicsState, so after Q the cache may differ
-            // from the real state and later redundant checks can skip needed operators.
+            // q and Q push and pop a copy of CurrentGraphicsState, so after Q the cache matches
+            // the restored state.
+            var saved = new GraphicsState();
+            saved.AssignFrom(CurrentGraphicsState);
+            m_SavedGraphicsStates.Push(saved);
             BeginOperator();
             EndOperator(cs_q);
         }
@@ -83,6 +88,10 @@ namespace GrapeCity.Documents.Pdf.Writer
         /// </remarks>
         public void OpRestoreGraphicsState()
         {
+            if (m_SavedGraphicsStates.Count > 0)
+            {
+                CurrentGraphicsState.AssignFrom(m_SavedGraphicsStates.Pop());
+            }
             BeginOperator();
             EndOperator(cs_Q);
         }
@@ -307,11 +316,10 @@ namespace GrapeCity.Documents.Pdf.Writer
         {
             WriteDelim();
             // Each byte can expand to up to four output bytes when escaped, so the buffer is sized
-            // for that; the parentheses are assumed to fit in the rest because only length bytes
-            // are encoded.
-            if (m_Buf.Length < value.Length * 4)
+            // for that plus the two parentheses.
+            if (m_Buf.Length < value.Length * 4 + 2)
             {
-                m_Buf = new byte[value.Length * 4];
+                m_Buf = new byte[value.Length * 4 + 2];
             }
             int pos = 0;
             m_Buf[pos++] = (byte)'(';
