@@ -165,7 +165,7 @@ namespace GrapeCity.Documents.Text
           continue;
         fw.WriteDATA(glyph.Bytes);
         glyphOffset = fw.NextPosition - glyphsStart;
-        if ((glyphOffset & 1) != 0 && glyphIDs != null)
+        if ((glyphOffset & 1) != 0)
         {
           fw.WriteBYTE(0);
           ++glyphOffset;
