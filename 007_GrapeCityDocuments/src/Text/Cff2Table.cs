@@ -166,6 +166,7 @@ namespace GrapeCity.Documents.Text
         private int _charStringsOffset;
         private int _fdArrayOffset;
         private int _fdSelectOffset;
+        private int[] _regionCounts;
 
         internal unsafe Cff2Table(byte* p)
         {
@@ -174,6 +175,9 @@ namespace GrapeCity.Documents.Text
 
             int topDictLen = BE.ReadUSHORT_Int(p + 3);
             _topDict = ReadDictionary(pTopDictData, pTopDictData + topDictLen);
+
+            if (_topDict.TryGetValue(DictOperator.vstore, out var vs))
+                _regionCounts = ReadRegionCounts(pBase + vs[0].IntValue + 2);
 
             pTopDictData += topDictLen;
             _globalSubrs = ReadCharStrings(pTopDictData);
@@ -332,6 +336,16 @@ namespace GrapeCity.Documents.Text
                 else
                     _cidGroups[i] = new CIDGroup(fontDict, temp.Item1, temp.Item2);
             }
+        }
+
+        // number of regions per ItemVariationData of the variation store
+        private static unsafe int[] ReadRegionCounts(byte* pStore)
+        {
+            int count = BE.ReadUSHORT_Int(pStore + 6);
+            var result = new int[count];
+            for (int i = 0; i < count; i++)
+                result[i] = BE.ReadUSHORT_Int(pStore + BE.ReadLONG(pStore + 8 + i * 4) + 4);
+            return result;
         }
 
         private void WriteFDArray(FontWriter fw, int cff2Base)
@@ -1147,7 +1161,8 @@ namespace GrapeCity.Documents.Text
                 callsubr,
                 hstemhm, hintmask, cntrmask, rmoveto, hmoveto, vstemhm,
                 rcurveline, rlinecurve, vvcurveto, hhcurveto, callgsubr, vhcurveto, hvcurveto,
-                hflex, flex, hflex1, flex1
+                hflex, flex, hflex1, flex1,
+                vsindex, blend
             }
 
             internal class CSOpDesc
@@ -1170,7 +1185,10 @@ namespace GrapeCity.Documents.Text
             new CSOpDesc() { ID = CSOperator.rrcurveto, MinArg = 6 },                                 //  8
             null,                                                                                     //  9
             new CSOpDesc() { ID = CSOperator.callsubr,  MinArg = 1 },                                 //  10
-            null, null, null, null, null, null, null,                                                 //  11-17
+            null, null, null, null,                                                                   //  11-14
+            new CSOpDesc() { ID = CSOperator.vsindex,   MinArg = 1 },                                 //  15
+            new CSOpDesc() { ID = CSOperator.blend,     MinArg = 1 },                                 //  16
+            null,                                                                                     //  17
             new CSOpDesc() { ID = CSOperator.hstemhm,   MinArg = 2 },                                 //  18
             new CSOpDesc() { ID = CSOperator.hintmask,  MinArg = 0 },                                 //  19
             new CSOpDesc() { ID = CSOperator.cntrmask,  MinArg = 0 },                                 //  20
@@ -1266,6 +1284,8 @@ namespace GrapeCity.Documents.Text
 
                 public int CallDepth;
                 public int Hints;
+                public int VsIndex;
+                public int[] RegionCounts;
                 
                 public State(Cff2Table cff2, int gid)
                 {
@@ -1276,6 +1296,9 @@ namespace GrapeCity.Documents.Text
                     var group = cff2._cidGroups[i];
                     LocalSubrs = group.LocalSubrs;
                     GlobalSubrs = cff2._globalSubrs;
+                    RegionCounts = cff2._regionCounts;
+                    if (group.PrivateDict != null && group.PrivateDict.TryGetValue(DictOperator.vsindex, out var vs))
+                        VsIndex = vs[0].IntValue;
                 }
 
                 public void MoveTo()
@@ -1368,6 +1391,21 @@ namespace GrapeCity.Documents.Text
                                 state.Hints += s.Count >> 1;
                                 p += (state.Hints + 7) >> 3;
                                 s.Clear();
+                                break;
+
+                            case CSOperator.vsindex:
+                                state.VsIndex = s.PopInt();
+                                s.Clear();
+                                break;
+
+                            case CSOperator.blend:
+                                {
+                                    // keep default values, drop region deltas
+                                    int n = s.PopInt();
+                                    int k = state.RegionCounts != null ? state.RegionCounts[state.VsIndex] : 0;
+                                    for (int i = 0; i < n * k; i++)
+                                        s.PopFloat();
+                                }
                                 break;
 
                             case CSOperator.rmoveto:
