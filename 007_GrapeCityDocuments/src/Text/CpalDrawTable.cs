@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Text
             var version = BE.ReadUSHORT_Int(p);
             var numPaletteEntries = BE.ReadUSHORT_Int(p + 2);
             var numPalettes = BE.ReadUSHORT_Int(p + 4);
-            BE.ReadUSHORT_Int(p + 6); // numColorRecords
+            var numColorRecords = BE.ReadUSHORT_Int(p + 6);
             var colorRecordsBase = (uint*)(p + BE.ReadLONG(p + 8));
 
             var cp = p;
@@ -59,14 +59,17 @@ namespace GrapeCity.Documents.Text
             {
                 var paletteIndex = BE.ReadUSHORT_Int(p);
                 var colors = new uint[numPaletteEntries];
-                fixed (uint* colorRecords = colors)
+                if (paletteIndex + numPaletteEntries <= numColorRecords)
                 {
-                    BufferEx.MemoryCopy(
-                        colorRecordsBase + paletteIndex,
-                        colorRecords,
-                        palSize,
-                        palSize
-                    );
+                    fixed (uint* colorRecords = colors)
+                    {
+                        BufferEx.MemoryCopy(
+                            colorRecordsBase + paletteIndex,
+                            colorRecords,
+                            palSize,
+                            palSize
+                        );
+                    }
                 }
                 ps[i] = new CpalPalette(colors);
                 p += 2;
@@ -110,6 +113,10 @@ namespace GrapeCity.Documents.Text
                             size
                         );
                     }
+                    for (var i = 0; i < numPalettes; i++)
+                    {
+                        _paletteLabelIDs[i] = (ushort)BE.ReadUSHORT_Int(p + (i << 1));
+                    }
                 }
                 if (paletteEntryLabelsArrayOffset != 0)
                 {
@@ -124,6 +131,10 @@ namespace GrapeCity.Documents.Text
                             size,
                             size
                         );
+                    }
+                    for (var i = 0; i < numPaletteEntries; i++)
+                    {
+                        _entryLabelIDs[i] = (ushort)BE.ReadUSHORT_Int(p + (i << 1));
                     }
                 }
             }
