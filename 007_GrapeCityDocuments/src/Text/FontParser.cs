@@ -143,7 +143,11 @@ namespace GrapeCity.Documents.Text
             if (data == null)
             {
                 data = new byte[bytesToRead];
-                stream.Read(data, 0, bytesToRead);
+                int total = 0, n;
+                while (total < bytesToRead && (n = stream.Read(data, total, bytesToRead - total)) > 0)
+                {
+                    total += n;
+                }
             }
 
             return FromArray(data, initCodeMap, glyphNames);
@@ -166,7 +170,11 @@ namespace GrapeCity.Documents.Text
             if (data == null)
             {
                 data = new byte[bytesToRead];
-                stream.Read(data, 0, bytesToRead);
+                int total = 0, n;
+                while (total < bytesToRead && (n = stream.Read(data, total, bytesToRead - total)) > 0)
+                {
+                    total += n;
+                }
             }
 
             return FromArray(data, fullFontName);
