@@ -44,6 +44,6 @@ namespace GrapeCity.Documents.Text
 		CompareV = 0x3BE7FF,
 		CompareHGpos = 0x16403,
 		CompareVGpos = 0x16703,
-		CompareGsub = 0x3A800C
+		CompareGsub = 0x63F0
 	}
 }
