@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 
 namespace GrapeCity.Documents.Text
 {
@@ -412,7 +413,6 @@ namespace GrapeCity.Documents.Text
                     _isOnCurve = isOnCurve;
 
                     var contours = new Contour[numContours];
-                    _contours = contours;
 
                     _xCoordinates = new float[numPoints];
                     _yCoordinates = new float[numPoints];
@@ -463,6 +463,8 @@ namespace GrapeCity.Documents.Text
                             }
                         }
                     }
+
+                    Volatile.Write(ref _contours, contours);
                 }
                 finally
                 {
