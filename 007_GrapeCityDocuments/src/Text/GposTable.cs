@@ -1041,7 +1041,9 @@ namespace GrapeCity.Documents.Text
           _baseAnchors[i] = ancs;
           for (int k = 0; k < _classCount; k++)
           {
-            ancs[k] = ReadAnchorTable(bs + BE.ReadUSHORT_Int(p));
+            var offset = BE.ReadUSHORT_Int(p);
+            if (offset != 0)
+              ancs[k] = ReadAnchorTable(bs + offset);
             p += 2;
           }
         }
@@ -1289,7 +1291,9 @@ namespace GrapeCity.Documents.Text
           _mark2Anchors[i] = ancs;
           for (int k = 0; k < _classCount; k++)
           {
-            ancs[k] = ReadAnchorTable(bs + BE.ReadUSHORT_Int(p));
+            var offset = BE.ReadUSHORT_Int(p);
+            if (offset != 0)
+              ancs[k] = ReadAnchorTable(bs + offset);
             p += 2;
           }
         }
