@@ -122,9 +122,9 @@ namespace GrapeCity.Documents.Text
         }
 
         /// <summary>
-        /// Size of the WriteTo output: a 3-byte range count, then 3 bytes per single-code range and
-        /// 5 bytes per wider range. For example, ranges 65..90 and 97..97 give 3 + 5 + 3 = 11
-        /// bytes.
+        /// Size of the WriteTo output: a 3-byte range count, then 3 bytes per single-code range other
+        /// than code 0, and 5 bytes per other range. For example, ranges 65..90 and 97..97 give
+        /// 3 + 5 + 3 = 11 bytes.
         /// </summary>
         internal int CalcByteCount()
         {
@@ -134,7 +134,7 @@ namespace GrapeCity.Documents.Text
             for (int i = 0; i < rc; i++)
             {
                 var r = ranges[i];
-                count += r.FirstCode == r.LastCode ? 3 : 5;
+                count += r.FirstCode == r.LastCode && r.FirstCode != 0 ? 3 : 5;
             }
             return count;
         }
@@ -153,10 +153,11 @@ namespace GrapeCity.Documents.Text
             for (int i = 0; i < rc; i++)
             {
                 var r = ranges[i];
-                if (r.FirstCode == r.LastCode)
+                if (r.FirstCode == r.LastCode && r.FirstCode != 0)
                 {
                     // A single code is stored negated, so the reader can tell this 3-byte form
-                    // from the 5-byte form by its sign.
+                    // from the 5-byte form by its sign. Code 0 has no negative form and uses the
+                    // 5-byte form.
                     LE.WriteInt24(p, -r.FirstCode);
                     p += 3;
                 }
