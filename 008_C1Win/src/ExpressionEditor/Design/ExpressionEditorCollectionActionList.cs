@@ -70,8 +70,8 @@ namespace C1.Win.ExpressionEditor.Design
 				_actions = new DesignerActionItemCollection();
 				// DataSource and DataMember share one category name, so the panel groups them
 				// together.
-				_actions.Add(new DesignerActionMethodItem(this, "DataSource", "DataSource",string.Empty, Localization.DesignStrings.DataSource, true));
-				_actions.Add(new DesignerActionMethodItem(this, "DataMember", "DataMember", string.Empty, Localization.DesignStrings.DataMember, true));
+				_actions.Add(new DesignerActionPropertyItem("DataSource", "DataSource", string.Empty, Localization.DesignStrings.DataSource));
+				_actions.Add(new DesignerActionPropertyItem("DataMember", "DataMember", string.Empty, Localization.DesignStrings.DataMember));
 				// The caption is built from the runtime type name of the collection.
 				_actions.Add(new DesignerActionMethodItem(this, "ShowAboutBox", C1ExpressionEditorDesigner.GetAboutVerbCaption(_collection.GetType().Name)));
 			}
