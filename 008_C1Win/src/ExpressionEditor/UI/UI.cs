@@ -188,6 +188,13 @@ namespace C1.Win.ExpressionEditor.UI
         /// provider, so callers use ?. on it.
         /// </summary>
         private PopupItemStyle DefaultPopupItemStyle => (PopupItemStyle)this.DefaultStyle;
+
+        public override C1.Win.Themes.BaseStyle Clone() 
+        {
+            PopupItemStyle c = new PopupItemStyle((EditorThemeProvider)this.ThemeProvider);
+            c.Copy(this);
+            return c;
+        }
     
     }
 
