@@ -26,6 +26,18 @@ namespace System.Windows.Automation
 		internal AutomationProperty(int id, string name) : base(id, name) { }
 	}
 
+	/// <summary>A control pattern of UI Automation.</summary>
+	public sealed class AutomationPattern : AutomationIdentifier
+	{
+		internal AutomationPattern(int id, string name) : base(id, name) { }
+	}
+
+	/// <summary>The invoke pattern's identifier (the id Windows gives it).</summary>
+	public static class InvokePatternIdentifiers
+	{
+		public static readonly AutomationPattern Pattern = new AutomationPattern(10000, "InvokePatternIdentifiers.Pattern");
+	}
+
 	/// <summary>The properties of UI Automation elements (the ids Windows gives them).</summary>
 	public static class AutomationElementIdentifiers
 	{

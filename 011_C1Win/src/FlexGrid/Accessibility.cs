@@ -155,8 +155,9 @@ namespace C1.Win.FlexGrid
 
 		object Uia.IRawElementProviderSimple.GetPatternProvider(int patternId)
 		{
-			// No pattern provider is returned here, even though the class implements
-			// IInvokeProvider.
+			// The invoke pattern is served by this element, which implements IInvokeProvider.
+			if (patternId == InvokePatternIdentifiers.Pattern.Id)
+				return this;
 			return null;
 		}
 
