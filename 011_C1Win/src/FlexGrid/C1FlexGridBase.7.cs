@@ -584,8 +584,8 @@ namespace C1.Win.FlexGrid
                 Image glyphExpression = null;
                 if (this.GetCellGlyphs(row, col, rc, out glyphLeft, out glyphRight, out glyphSort, out glyphExpression))
                 {
-                    var fmtO = (System.Drawing.Printing.Margins)s.GetAttribute("Padding");
-                    var fmt = (System.Drawing.Printing.Margins)fmtO.Clone();
+                    var fmt = (System.Drawing.Printing.Margins)s.GetAttribute("Padding");
+                    var fmtO = (System.Drawing.Printing.Margins)fmt.Clone();
                     if (glyphLeft != null)
                     {
                         if (Rtl)
