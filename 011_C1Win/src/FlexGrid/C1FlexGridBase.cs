@@ -377,6 +377,7 @@ namespace C1.Win.FlexGrid
                     ToolStripMenuItem tsi = new ToolStripMenuItem(col.Caption);
                     tsi.CheckOnClick = true;
                     tsi.Checked = col.Visible;
+                    tsi.Tag = col;
                     tsi.CheckedChanged += new EventHandler(ColumnVisibleMenuItem_CheckedChanged);
                     ics.Add(tsi);
                 }
@@ -431,7 +432,7 @@ namespace C1.Win.FlexGrid
             Column col = null;
             foreach (Column c in cols)
             {
-                if(c.Caption == tsi.Text)
+                if((object)c == tsi.Tag)
                 {
                     col = c;
                 }
