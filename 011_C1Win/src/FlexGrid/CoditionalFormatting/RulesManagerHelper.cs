@@ -733,7 +733,7 @@ namespace C1.Win.FlexGrid.CoditionalFormatting
                 return true;
 
             // GDI+ is better for rotated text:
-            return td == TextDirEnum.Horizontal && _grid.View.UseCompatibleTextRendering;
+            return false;
         }
 
         private TextFormatFlags GetTextFormatFlags(Style styleDisplay, IItemStyle s, string str)
