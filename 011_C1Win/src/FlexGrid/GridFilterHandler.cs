@@ -672,7 +672,7 @@ namespace C1.Win.FlexGrid
 
             // Enum names are matched case-insensitively. Enum.Parse sits outside the try below, so
             // an unknown name throws to the caller.
-            if (type.IsEnum)
+            if (type.IsEnum && !string.IsNullOrEmpty(text))
                 return Enum.Parse(type, text, true);
 
             try
