@@ -130,7 +130,7 @@ namespace C1.Win.FlexGrid
 
             // The table is rechecked under the lock because another thread may have created the
             // icon after the first check.
-            lock (_thisLock)
+            lock (_sharedGlyphs)
             {
                 if (sharedGlyphs != null)
                 {
@@ -166,6 +166,8 @@ namespace C1.Win.FlexGrid
                 customGlyphs[glyph] = img;
             else if (customGlyphs != null && customGlyphs.Contains(glyph))
                 customGlyphs.Remove(glyph);
+
+            _glyphCache.Remove(glyph);
 
             // Views are notified so the grid repaints with the new glyph.
             _gridModel?.NotifyViews(GridChangedTypeEnum.GridChanged);
@@ -302,6 +304,8 @@ namespace C1.Win.FlexGrid
 
             if (cache.TryGetValue(glyph, out rendererTree))
             {
+                if (cs == null)
+                    return null;
                 id = GetStyleID(cs);
                 if (rendererTree.TryGetValue(id, out renderer))
                 {
