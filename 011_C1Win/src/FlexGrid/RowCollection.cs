@@ -319,7 +319,7 @@ namespace C1.Win.FlexGrid
 					for (int i = index; 0 <= i && dataIndex == 0; i--) {
 						if (i < this.Count) {
 							Row row = this[i];
-							if (row != null && row.DataIndex > 0) {
+							if (row != null && row.DataIndex >= 0) {
 								dataIndex = row.DataIndex + 1;
 							}
 						}
@@ -458,7 +458,7 @@ namespace C1.Win.FlexGrid
 
             // With the add-new row in use, one slot of the requested count is kept for it;
             // UpdateAddRow at the end supplies that row.
-            if (this.HandleAllowAddNew())
+            if (this.HandleAllowAddNew() && newCount > 0)
             {
                 newCount--;
             }
@@ -495,7 +495,7 @@ namespace C1.Win.FlexGrid
 						for (int i = oldCount - 1; 0 <= i && dataIndex == 0; i--) {
 							if (i < this.Count) {
 								Row row = this[i];
-								if (row != null && row.DataIndex > 0) {
+								if (row != null && row.DataIndex >= 0) {
 									dataIndex = row.DataIndex + 1;
 								}
 							}
@@ -694,7 +694,7 @@ namespace C1.Win.FlexGrid
 					for (int i = index; 0 <= i && dataIndex == 0; i--) {
 						if (i < this.Count) {
 							Row tempRow = this[i];
-							if (tempRow != null && tempRow.DataIndex > 0) {
+							if (tempRow != null && tempRow.DataIndex >= 0) {
 								dataIndex = tempRow.DataIndex + 1;
 							}
 						}
