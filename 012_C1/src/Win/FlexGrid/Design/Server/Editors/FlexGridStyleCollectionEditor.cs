@@ -17,6 +17,7 @@ namespace C1.Win.FlexGrid.Design.Server.Editors
     internal class FlexGridStyleCollectionEditor : CollectionEditor
     {
         object _editValue;
+        readonly HashSet<string> _issuedNames = new HashSet<string>();
 
         public FlexGridStyleCollectionEditor(IServiceProvider serviceProvider, Type collectionType)
             : base(serviceProvider, collectionType)
@@ -27,6 +28,7 @@ namespace C1.Win.FlexGrid.Design.Server.Editors
             // The collection being edited is remembered here for removal checks and new style
             // names.
             _editValue = value;
+            _issuedNames.Clear();
 
             return base.BeginEditValue(context, value);
         }
@@ -120,7 +122,7 @@ namespace C1.Win.FlexGrid.Design.Server.Editors
 
         /// <summary>
         /// Tries CustomStyle1, CustomStyle2 and so on, and returns the first name not already in
-        /// the collection.
+        /// the collection or given out earlier in this editing session.
         /// </summary>
         private string GetUniqueStyleName(CellStyleCollection cellStyles)
         {
@@ -130,8 +132,9 @@ namespace C1.Win.FlexGrid.Design.Server.Editors
             {
                 styleName = string.Format("CustomStyle{0}", index++);
             }
-            while (cellStyles.Contains(styleName));
+            while (cellStyles.Contains(styleName) || _issuedNames.Contains(styleName));
 
+            _issuedNames.Add(styleName);
             return styleName;
         }
 
