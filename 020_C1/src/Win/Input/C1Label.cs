@@ -322,7 +322,11 @@ namespace C1.Win.Input
 			}
 			set
 			{
-				_view.TextAlign = value;
+				if (_view.TextAlign != value)
+				{
+					_view.TextAlign = value;
+					OnTextAlignChanged(EventArgs.Empty);
+				}
 			}
 		}
 		#endregion TextAlign
