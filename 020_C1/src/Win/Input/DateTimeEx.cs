@@ -24,9 +24,9 @@ namespace C1.Win.Input
             if (daylightTimeAdjustment != DaylightTimeAdjustment.NoAdjustments)
             {
                 var year = DateTimeCultureHelper.GetYear(value, calendar);
-                // The rule is picked by calendar year. Its start year is excluded and its end year
-                // is included.
-                var adjustmentRule = TimeZoneInfo.Local.GetAdjustmentRules().FirstOrDefault(x => year > x.DateStart.Year && year <= x.DateEnd.Year);
+                // The rule is picked by calendar year. Its start year and its end year
+                // are both included.
+                var adjustmentRule = TimeZoneInfo.Local.GetAdjustmentRules().FirstOrDefault(x => year >= x.DateStart.Year && year <= x.DateEnd.Year);
                 // Inside the rule's date span, only the Advance mode changes the offset. Outside
                 // it, only the SetBack mode does. For example, with a +2h offset and a 1h delta,
                 // Advance inside the span gives +3h and SetBack outside it gives +1h.
