@@ -41,14 +41,14 @@ namespace C1.Win.Input
                 return new Guid(sValue);
 
             // Booleans, including the strings "true" and "false", become 1 or 0. The result is
-            // always boxed as int, even when the target type is short or long.
+            // boxed as the requested target type.
             if (dataType.Equals(typeof(short)) || dataType.Equals(typeof(int)) || dataType.Equals(typeof(long)))
             {
                 if (value.GetType().Equals(typeof(bool)))
-                    return (bool)value ? (int)1 : (int)0;
+                    return Convert.ChangeType((bool)value ? (int)1 : (int)0, dataType, cultureInfo);
 
                 if (value.GetType().Equals(typeof(string)) && bool.TryParse((string)value, out bool bValue))
-                    return bValue ? (int)1 : (int)0;
+                    return Convert.ChangeType(bValue ? (int)1 : (int)0, dataType, cultureInfo);
             }
 
             tc = TypeDescriptor.GetConverter(dataType);
