@@ -9,7 +9,7 @@ namespace C1.Win.Input
     {
         /// <summary>
         /// This maps the style's scaling to the closest WinForms layout. It is the reverse of
-        /// SetBackgroundImage, with right alignment standing for Center.
+        /// SetBackgroundImage, with center alignment standing for Center.
         /// </summary>
         internal static ImageLayout GetBackgroundImageLayout(this Style style)
         {
@@ -19,9 +19,9 @@ namespace C1.Win.Input
             switch (style.BackImageScaling)
             {
                 case ImageScaling.None:
-                    // Only right alignment maps back to Center, which matches the pairing
+                    // Only center alignment maps back to Center, which matches the pairing
                     // SetBackgroundImage uses.
-                    return style.BackImageAlignment == ImageAlignment.Right ? ImageLayout.Center : ImageLayout.None;
+                    return style.BackImageAlignment == ImageAlignment.CenterCenter ? ImageLayout.Center : ImageLayout.None;
                 case ImageScaling.ScaleAlways:
                     return ImageLayout.None;
                 case ImageScaling.DownsizeOnly:
@@ -52,7 +52,7 @@ namespace C1.Win.Input
                     scaling = ImageScaling.UpsizeOnly;
                     break;
                 case ImageLayout.Center:
-                    align = ImageAlignment.Right;
+                    align = ImageAlignment.CenterCenter;
                     break;
                 case ImageLayout.Tile:
                     scaling = ImageScaling.TileAlways;
