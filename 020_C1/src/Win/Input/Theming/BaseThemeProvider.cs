@@ -80,7 +80,7 @@ namespace C1.Win.Input.Theming
             style.BorderColor = SystemColors.ActiveBorder;
 
             style = theme.Disabled;
-            style.ForeColor = SystemColors.Control;
+            style.ForeColor = SystemColors.ControlDark;
             style.BackColor = Color.Empty;
             style.BorderColor = SystemColors.ActiveBorder;
 
