@@ -157,14 +157,15 @@ namespace C1.Win.Input.Utils
                 }
                 else if (type == typeof(bool))
                 {
-                    if (Convert.ToBoolean(value) == true &&
-                       (Checked == null || Checked.GetType() != typeof(bool) || Checked.GetType() != typeof(string) ||
-                       ((Checked.GetType() == typeof(bool) || Checked.GetType() == typeof(string)) && Convert.ToBoolean(Checked) == true)))
+                    if ((Checked == null || (Checked.GetType() != typeof(bool) && Checked.GetType() != typeof(string))) ?
+                        Convert.ToBoolean(value) == true :
+                        Convert.ToBoolean(Checked) == Convert.ToBoolean(value))
                     {
                         result = CheckState.Checked;
                     }
-                    else if (Unchecked == null || Unchecked.GetType() != typeof(bool) || Unchecked.GetType() != typeof(string) ||
-                        ((Unchecked.GetType() == typeof(bool) || Unchecked.GetType() == typeof(string)) && Convert.ToBoolean(Unchecked) == true))
+                    else if ((Unchecked == null || (Unchecked.GetType() != typeof(bool) && Unchecked.GetType() != typeof(string))) ?
+                        Convert.ToBoolean(value) == false :
+                        Convert.ToBoolean(Unchecked) == Convert.ToBoolean(value))
                     {
                         result = CheckState.Unchecked;
                     }
