@@ -199,7 +199,7 @@ namespace C1.Win.Input.Validation
                         }
                         catch
                         {
-                            Intervals = _intervalsHash[itemType] as ValueIntervalCollection;
+                            Intervals = _intervalsHash.TryGetValue(itemType, out IList saved) ? saved as ValueIntervalCollection : null;
                         }
                     }
                     else
