@@ -11,7 +11,7 @@ namespace C1.Win.Input.View
         #region .ctor
         public CheckBoxView()
         {
-            var NormalIcon = Utils.Glyphs.Checked;
+            var NormalIcon = Utils.Glyphs.Unchecked;
             NormalIcon.Size = Utils.Consts.CheckBox_GlyphSize;
             SetIcon(NormalIcon);
         }
