@@ -90,18 +90,18 @@ namespace C1.Win.TreeView
                     if (e.OldIndex > e.NewIndex)
                     {
                         position--;
-                        for (object oldItem = GetDataByIndex(dataSource, e.OldIndex); parent[position].GetValue() != oldItem && position >= 0; position--)
+                        for (object oldItem = GetDataByIndex(dataSource, e.OldIndex); position >= 0 && parent[position].GetValue() != oldItem; position--)
                         {
                         }
-                        parent.Move(temp, position);
+                        parent.Move(temp, Math.Max(position, 0));
                     }
                     if (e.OldIndex < e.NewIndex)
                     {
                         position++;
-                        for (object oldItem = GetDataByIndex(dataSource, e.OldIndex); parent[position].GetValue() != oldItem && position < parent.Count; position++)
+                        for (object oldItem = GetDataByIndex(dataSource, e.OldIndex); position < parent.Count && parent[position].GetValue() != oldItem; position++)
                         {
                         }
-                        parent.Move(temp, position);
+                        parent.Move(temp, Math.Min(position, parent.Count - 1));
                     }
                     break;
                 case ListChangedType.Reset:
