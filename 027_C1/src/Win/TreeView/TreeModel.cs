@@ -1303,8 +1303,8 @@ namespace C1.Win.TreeView
         }
         /// <summary>
         /// Searches depth-first with an explicit stack of child collections, so deep trees do not
-        /// recurse, and returns the first match. Nodes whose GetValue is null will throw when
-        /// compared.
+        /// recurse, and returns the first match. Nodes whose GetValue is null never match.
+        /// 
         /// </summary>
         private C1TreeNode GetNodeByValue(object value, C1TreeNodeCollection nodes)
         {
@@ -1314,7 +1314,7 @@ namespace C1.Win.TreeView
             {
                 foreach (var item in nd)
                 {
-                    if (item.GetValue().Equals(value))
+                    if (item.GetValue()?.Equals(value) == true)
                     {
                         return item;
                     }
