@@ -633,7 +633,7 @@ namespace C1.Win.TreeView
 				}
 				// Only a fixed-width ancestor gives a size to fit; reaching a ScrollablePanel or
 				// the top means the size is -1 and no scaling is done.
-				int containerSize = (parent == null) ? -1 : Parent.ContentBounds.Width;
+				int containerSize = (parent == null) ? -1 : parent.ContentBounds.Width;
 				// One pixel per gap between and around visible columns is taken off: three visible
 				// columns remove 4 pixels.
 				containerSize -= (visible + 1);
