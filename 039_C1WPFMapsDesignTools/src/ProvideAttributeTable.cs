@@ -17,11 +17,11 @@ namespace C1.WPF.Maps.DesignTools
 			// Each call registers one layer type for the "Layers" property, so the designer offers
 			// each type as a new item. Type and property names are plain strings, so a renamed
 			// class or property stops matching with no build error.
-			base.Builder.AddCustomAttributes("C1.WPF.Map.C1Maps", "Layers", new System.Attribute[] { new NewItemTypesAttribute("C1.WPF.Maps.MapItemsLayer") });
-			base.Builder.AddCustomAttributes("C1.WPF.Map.C1Maps", "Layers", new System.Attribute[] { new NewItemTypesAttribute("C1.WPF.Maps.MapTilesLayer") });
-			base.Builder.AddCustomAttributes("C1.WPF.Map.C1Maps", "Layers", new System.Attribute[] { new NewItemTypesAttribute("C1.WPF.Maps.MapVirtualLayer") });
-			base.Builder.AddCustomAttributes("C1.WPF.Map.C1Maps", "Layers", new System.Attribute[] { new NewItemTypesAttribute("C1.WPF.Maps.VectorLayer") });
-			base.Builder.AddCustomAttributes("C1.WPF.Map.C1Maps", "Layers", new System.Attribute[] { new NewItemTypesAttribute("C1.WPF.Maps.MapToolsLayer") });
+			base.Builder.AddCustomAttributes("C1.WPF.Maps.C1Maps", "Layers", new System.Attribute[] { new NewItemTypesAttribute("C1.WPF.Maps.MapItemsLayer") });
+			base.Builder.AddCustomAttributes("C1.WPF.Maps.C1Maps", "Layers", new System.Attribute[] { new NewItemTypesAttribute("C1.WPF.Maps.MapTilesLayer") });
+			base.Builder.AddCustomAttributes("C1.WPF.Maps.C1Maps", "Layers", new System.Attribute[] { new NewItemTypesAttribute("C1.WPF.Maps.MapVirtualLayer") });
+			base.Builder.AddCustomAttributes("C1.WPF.Maps.C1Maps", "Layers", new System.Attribute[] { new NewItemTypesAttribute("C1.WPF.Maps.VectorLayer") });
+			base.Builder.AddCustomAttributes("C1.WPF.Maps.C1Maps", "Layers", new System.Attribute[] { new NewItemTypesAttribute("C1.WPF.Maps.MapToolsLayer") });
 		}
 	}
 }

@@ -47,7 +47,7 @@ namespace C1.WPF.Design.Tests
         {
             var maps = Table("C1.WPF.Maps.DesignTools");
             Assert.Equal(new[] { "MapItemsLayer", "MapTilesLayer", "MapVirtualLayer", "VectorLayer", "MapToolsLayer" },
-                maps.GetCustomAttributes("C1.WPF.Map.C1Maps", "Layers").Cast<NewItemTypesAttribute>().Select(a => a.TypeNames.Single().Substring("C1.WPF.Maps.".Length)));
+                maps.GetCustomAttributes("C1.WPF.Maps.C1Maps", "Layers").Cast<NewItemTypesAttribute>().Select(a => a.TypeNames.Single().Substring("C1.WPF.Maps.".Length)));
 
             var grid = Table("C1.WPF.Grid.DesignTools");
             Assert.Equal("Common", grid.GetCustomAttributes("C1.WPF.Grid.FlexGrid", "Columns").Cast<CategoryAttribute>().Single().Category);
