@@ -122,6 +122,10 @@ namespace C1.WPF.Pivot
             if (IsEnabled && _elementBtnAnd != null && Filter != null)
             {
                 var cmb = sender as ComboBox;
+                if (cmb.SelectedIndex < 0)
+                {
+                    return;
+                }
                 // This relies on the combo box items being in enum order, as InitializeCondition
                 // adds them, so the selected index is also the operator value.
                 var op = (ConditionOperator)cmb.SelectedIndex;
