@@ -851,8 +851,8 @@ namespace C1.WPF.Pivot
 
         private void OnDataSourceChanged(object oldValue)
         {
-              // A value that is not IEnumerable reaches the engine as null.
-              _fpEngine.DataSource = (DataSource as IEnumerable);
+              // A DataTable is passed as its default view. Any other value that is not IEnumerable reaches the engine as null.
+              _fpEngine.DataSource = DataSource is DataTable ? ((DataTable)DataSource).DefaultView : (DataSource as IEnumerable);
               OnDataSourceChanged(EventArgs.Empty);
         }
         
