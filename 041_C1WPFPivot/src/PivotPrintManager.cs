@@ -73,9 +73,9 @@ namespace C1.WPF.Pivot
                 {
                     Size printSize = new Size(printDialog.PrintableAreaWidth, printDialog.PrintableAreaHeight);
 
-                    // Pages are built only while _pages is null, which holds only on the first
-                    // confirmed dialog of this instance. The section order (grid, chart, raw data)
-                    // fixes the page numbers.
+                    // Pages are rebuilt on every confirmed dialog of this instance. The section
+                    // order (grid, chart, raw data) fixes the page numbers.
+                    _pages = null;
                     if (_pages == null)
                     {
                         _currentPage = 0;
