@@ -70,11 +70,12 @@ namespace C1.Web.Api.Storage.CloudStorage
                 Key = Name
             };
             // The response stream is copied into memory so that it can be disposed here. The
-            // returned MemoryStream is left positioned at its end.
+            // returned MemoryStream is rewound to its start.
             using (GetObjectResponse response = S3Client.GetObject(request))
             {
                 await response.ResponseStream.CopyToAsync(stream).ConfigureAwait(false);
             }
+            stream.Position = 0;
             return stream;
         }
         public void Write(Stream stream)
