@@ -221,6 +221,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Extension
         AuthMode _authMode = AuthMode.Unknown;
         AuthenticationSettings _settings;
         OAuthTokens _oauthTokens;
+        string _connectionString;
 
         AuthenticationSettings TryGetSettings(string connectionString, AuthMode authMode)
         {
@@ -294,6 +295,12 @@ namespace GrapeCity.Enterprise.Data.DataSource.Extension
 
         public override Stream Load(string connectionString)
         {
+            if (_connectionString != connectionString)
+            {
+                _connectionString = connectionString;
+                _authMode = AuthMode.Unknown;
+                _settings = null;
+            }
             if (_authMode == AuthMode.Unknown)
             {
                 _authMode = GetAuthMode(connectionString);
