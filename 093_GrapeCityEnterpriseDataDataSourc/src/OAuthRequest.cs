@@ -47,7 +47,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.Network
 			AuthenticationHeaderValue authenticationHeader = new AuthenticationHeaderValue("Basic", encodedClient);
 			var postResponseObj = RequestOauth(settings.TokenEndpoint, grantString, authenticationHeader);
 			string access_token = postResponseObj.GetValue(OAuthRequest.access_token).Value<string>();
-			string refresh_token = postResponseObj.GetValue(OAuthRequest.refresh_token).Value<string>();
+			string refresh_token = postResponseObj.GetValue(OAuthRequest.refresh_token)?.Value<string>();
 			return new OAuthTokens() { AccessToken = access_token, RefreshToken = refresh_token };
 		}
 		/// <summary>
