@@ -155,16 +155,17 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor.Core
             // if destination is enum:
             else if (convertToType.IsEnum)
             {
+                object enumNullValue = (parameterDef.AllowNullValue == true && parameterDef.DefaultNullValueIsDBNull != true) ? null : (object)DBNull.Value;
                 if (type1 == typeof(int))
                 {
-                    // This cast assumes a boxed int; a null or DBNull cell reaching it is not
-                    // filtered first.
-                    cellConverter = c => Enum.ToObject(convertToType, (int)c);
+                    // This cast assumes a boxed int; a null or DBNull cell becomes the
+                    // parameter's null value first.
+                    cellConverter = c => (c == null || c == DBNull.Value) ? enumNullValue : Enum.ToObject(convertToType, (int)c);
                 }
                 else if (type1 == typeof(string))
                 {
                     // Parsing ignores case, so 'monday' and 'Monday' give the same enum value.
-                    cellConverter = c => Enum.Parse(convertToType, (string)c, true);
+                    cellConverter = c => (c == null || c == DBNull.Value) ? enumNullValue : Enum.Parse(convertToType, (string)c, true);
                 }
                 else
                 {
