@@ -203,7 +203,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor.Core
                 if (string.IsNullOrEmpty(rc.OwnerTableIdentifier ))
                     allPossibleTableNames = tableColumns.Where(tc => tc.Value.Contains(rc.ColumnName)).Select(tc => tc.Key).ToList();
                 else
-                    allPossibleTableNames = tableColumns.Where(tc => tc.Key == rc.OwnerTableIdentifier && tc.Value.Contains(rc.ColumnName)).Select(tc => tc.Key).ToList();
+                    allPossibleTableNames = tableColumns.Where(tc => string.Equals(tc.Key, rc.OwnerTableIdentifier, StringComparison.InvariantCultureIgnoreCase) && tc.Value.Contains(rc.ColumnName)).Select(tc => tc.Key).ToList();
 
                 // Zero matches means the column is unknown here; more than one means an
                 // unqualified name is ambiguous.
