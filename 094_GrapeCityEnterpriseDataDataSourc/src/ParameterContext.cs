@@ -32,13 +32,13 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
                 _parameters = new Dictionary<string, (object, Type)>(StringComparer.InvariantCultureIgnoreCase);
                 return;
             }
-            // The type comes from the runtime value, so a null value makes GetType throw.
-            _parameters = parameters.ToDictionary(p => p.Key, p => ((object, Type))(p.Value, p.Value.GetType()), StringComparer.InvariantCultureIgnoreCase);
+            // The type comes from the runtime value; a null value reports typeof(object).
+            _parameters = parameters.ToDictionary(p => p.Key, p => ((object, Type))(p.Value, p.Value?.GetType() ?? typeof(object)), StringComparer.InvariantCultureIgnoreCase);
         }
 
         /// <summary>
         /// Names that differ only in case count as duplicates and raise ParameterNameConfilict. A
-        /// null Value makes GetType throw.
+        /// null Value reports typeof(object).
         /// </summary>
         public ParameterContext(IEnumerable<DbParameter> parameters)
         {
@@ -49,7 +49,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
                 {
                     if (_parameters.ContainsKey(p.ParameterName) == false)
                     {
-                        _parameters.Add(p.ParameterName, (p.Value, p.Value.GetType()));
+                        _parameters.Add(p.ParameterName, (p.Value, p.Value?.GetType() ?? typeof(object)));
                     }
                     else
                     {
