@@ -74,7 +74,7 @@ namespace C1.Framework {
                 // ImageKey otherwise. The other list kinds below are looked up by position only.
                 if (il is System.Windows.Forms.ImageList imgList) return this.ImageIndex >= 0 ? imgList.Images[this.ImageIndex] : imgList.Images[this.ImageKey];
                 if (il is System.Collections.IList list) return this.ImageIndex >= 0 ? (list[this.ImageIndex] as System.Drawing.Image) : null;
-                if (il is System.ComponentModel.IListSource ils) return (ils.GetList()?[this.ImageIndex] as System.Drawing.Image);
+                if (il is System.ComponentModel.IListSource ils) return this.ImageIndex >= 0 ? (ils.GetList()?[this.ImageIndex] as System.Drawing.Image) : null;
                 // Any other ImageList value yields no image, including the string name that
                 // ReadXml stores.
                 return null;
@@ -106,13 +106,16 @@ namespace C1.Framework {
             int w = size.Width, h = size.Height;
             if (w <= 0 || h <= 0) return null;
             if ((img = this.ActualSource) == null) return null;
+            var source = img;
             if (this.ShowAsMonochrome == ShowAsMonochrome.Always) img = Monochrome(img, this.Color) ?? img;
             // A source that already matches the target size is returned as is and not cached, so
-            // the caller receives the icon's own image object.
-            if (w == img.Width && h == img.Height) return img;
+            // the caller receives the icon's own image object; a tinted copy is cached.
+            if (w == img.Width && h == img.Height) { if (img != source) this.CachedImage = img; return img; }
             // new Bitmap(image, size) resamples to exactly the target size, e.g. a 16x16 source
-            // requested at 32x32 gives a new 32x32 bitmap.
-            img = new System.Drawing.Bitmap(img, size);
+            // requested at 32x32 gives a new 32x32 bitmap. A tinted copy is released once scaled.
+            var scaled = new System.Drawing.Bitmap(img, size);
+            if (img != source) img.Dispose();
+            img = scaled;
             this.CachedImage = img;
             return img;
         }
