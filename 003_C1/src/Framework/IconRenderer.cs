@@ -422,9 +422,11 @@ namespace C1.Framework
                 return null;
 
             var graphicsPath = new GraphicsPath();
-            // AddPolygon always closes the figure, so an open polygon is still drawn as a closed
-            // outline, just not filled.
-            graphicsPath.AddPolygon(points);
+            // A closed polygon is added as a polygon; an open one as a polyline.
+            if (IsClosed)
+                graphicsPath.AddPolygon(points);
+            else
+                graphicsPath.AddLines(points);
             return graphicsPath;
         }
     }
