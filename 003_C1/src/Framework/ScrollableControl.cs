@@ -398,9 +398,9 @@ namespace C1.Framework
 		// Process mousewheel for scrolling
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
-			// Delta is in wheel units, so 120 with 3 lines per notch gives 3 lines. Partial
-			// notches below one delta truncate to zero.
-			int ticks = e.Delta / SystemInformation.MouseWheelScrollDelta; // amt scrolled as # notches
+			// Delta is in wheel units, so 120 with 3 lines per notch gives 3 lines; a partial
+			// notch gives a fraction of a line.
+			double ticks = (double)e.Delta / SystemInformation.MouseWheelScrollDelta; // amt scrolled as # notches
 			ticks *= SystemInformation.MouseWheelScrollLines; // amt scrolled as # lines of text
 
 			// when the shift key is down, scroll more
@@ -416,11 +416,11 @@ namespace C1.Framework
 			{
 				// A positive delta, the wheel moving away from the user, raises the offset toward
 				// 0, which scrolls the content back toward its start.
-				posOld.X += ticks * _smallChange.Width;
+				posOld.X += (int)(ticks * _smallChange.Width);
 				fScrolledHorizontally = true;
 			}
 			else
-				posOld.Y += ticks * _smallChange.Height;
+				posOld.Y += (int)(ticks * _smallChange.Height);
 
 			ScrollPosition = posOld;
 
