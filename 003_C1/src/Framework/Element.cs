@@ -2160,10 +2160,9 @@ namespace C1.Framework
 			try
 			{
 				// The stream covers only the bytes from off to the end, so the skipped header
-				// never reaches Image.FromStream.
+				// never reaches Image.FromStream. It is left open, as the image needs it.
 				var mem = new System.IO.MemoryStream(picData, off, picData.Length - off);
 				img = Image.FromStream(mem);
-				mem.Dispose();
 			}
 			catch
 			{
