@@ -8,7 +8,7 @@ namespace C1.Framework
     public class GridColumn : ValueElement
     {
 		/// <summary>
-		/// -1 means no minimum is set. GridPanel lowers this value with Math.Min during its column
+		/// -1 means no minimum is set. GridPanel raises this value with Math.Max during its column
 		/// pass.
 		/// </summary>
 		internal int MinWidth
