@@ -105,5 +105,15 @@ namespace C1.Win.Tests
 			var doc = new BitmapPrintDocument(column);
 			Assert.Equal(3, doc.PrintToBitmaps(new Rectangle(0, 0, 850, 1100), new Rectangle(50, 50, 750, 1000)));
 		}
+
+		[Fact]
+		public void GridWithColumnsButNoRowsLaysOutToAnEmptyContent()
+		{
+			var grid = new GridPanel(0, 3);
+			using (var bmp = new Bitmap(100, 100))
+			using (var g = Graphics.FromImage(bmp))
+				grid.Layout(g);
+			Assert.Equal(grid.RenderStyle.Inflate(Rectangle.Empty).Size, grid.Size);
+		}
 	}
 }
