@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Text;
+using System.Xml;
 using C1.Framework;
 using C1.Svg;
 using Xunit;
@@ -69,6 +72,36 @@ namespace C1.Win.Tests
 				Assert.InRange(path.GetBounds().Bottom, 19.5f, 20.5f);
 			}
 			Assert.Throws<System.FormatException>(() => SvgParser.Parse("10 10"));
+		}
+
+		[Fact]
+		public void CompositeIconHoldingACompositeIconReadsBackFromItsXml()
+		{
+			var inner = new C1CompositeIcon { Size = new Size(16, 16) };
+			inner.Icons.Add(new C1PolygonIcon { Size = new Size(16, 16), Color = Color.Black, Points = new[] { new PointF(0, 0), new PointF(16, 0), new PointF(8, 16) } });
+			var outer = new C1CompositeIcon { Size = new Size(16, 16) };
+			outer.Icons.Add(inner);
+			var xml = new StringBuilder();
+			using (var writer = XmlWriter.Create(xml))
+				outer.WriteXml(writer);
+			var doc = new XmlDocument();
+			doc.LoadXml(xml.ToString());
+			var copy = new C1CompositeIcon();
+			copy.ReadXml(doc.DocumentElement);
+			var nested = Assert.IsType<C1CompositeIcon>(Assert.Single(copy.Icons));
+			Assert.IsType<C1PolygonIcon>(Assert.Single(nested.Icons));
+		}
+
+		[Fact]
+		public void BitmapIconFromAListWithoutAnIndexHasNoImage()
+		{
+			var icon = new C1BitmapIcon { Size = new Size(16, 16), ImageList = new List<Image> { new Bitmap(8, 8) } };
+			using (var renderer = IconRenderer.CreateRenderer(icon, 96))
+			{
+				Assert.Null(renderer.GetImage());
+				icon.ImageIndex = 0;
+				Assert.Equal(new Size(16, 16), renderer.GetImage().Size);
+			}
 		}
 	}
 }
