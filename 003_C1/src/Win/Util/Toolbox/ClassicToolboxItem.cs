@@ -45,10 +45,9 @@ namespace C1.Win.Util.Toolbox
 		private Image GetImageFromResource(string resourceName)
 		{
 			string fullResourceName = GetFullResourceName(resourceName);
-			using(Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(fullResourceName))
-			{
-				return Image.FromStream(resourceStream);
-			}
+			// The stream stays open for the lifetime of the image, as GDI+ requires.
+			Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(fullResourceName);
+			return Image.FromStream(resourceStream);
 		}
 
 		private string GetFullResourceName(string resourceName)
@@ -109,10 +108,9 @@ namespace C1.Win.Util.Toolbox
 		private Image GetImageFromResource(string resourceName)
 		{
 			string fullResourceName = GetFullResourceName(resourceName);
-			using (Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(fullResourceName))
-			{
-				return Image.FromStream(resourceStream);
-			}
+			// The stream stays open for the lifetime of the image, as GDI+ requires.
+			Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(fullResourceName);
+			return Image.FromStream(resourceStream);
 		}
 
 		private string GetFullResourceName(string resourceName)
