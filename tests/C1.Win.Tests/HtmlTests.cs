@@ -83,5 +83,37 @@ namespace C1.Win.Tests
 				Assert.False(window.Visible);
 			}
 		}
+
+		[Fact]
+		public void AnApostropheInADoubleQuotedValueDoesNotHideTheEndOfTheTag()
+		{
+			var e = new HtmlElement("<p title=\"it's\">a</p><p>b</p>", false);
+			Assert.Equal(2, e.Children.Count);
+			Assert.Equal("ab", TextOf(e));
+		}
+
+		private static string TextOf(C1.Framework.Element e)
+		{
+			var text = e is C1.Framework.TextElement ? ((C1.Framework.TextElement)e).Text : string.Empty;
+			if (e.HasChildren)
+				foreach (C1.Framework.Element child in e.Children)
+					if (child != null)
+						text += TextOf(child);
+			return text.Trim();
+		}
+
+		[Fact]
+		public void CollapsedTableWithRowsOfUnequalLengthParses()
+		{
+			var e = new HtmlElement("<style>table { border-collapse: collapse }</style><table border='1'><tr><td>a</td></tr><tr><td>b</td><td>c</td></tr></table>", false);
+			Assert.IsType<HtmlTable>(e.Children[0]);
+		}
+
+		[Fact]
+		public void AFontSizeThatIsNoUnitKeepsTheFont()
+		{
+			var e = new HtmlElement("<p style='font-size:1rem'>a</p>", false);
+			Assert.Equal("p", ((HtmlDiv)e.Children[0]).Tag);
+		}
 	}
 }
