@@ -197,7 +197,11 @@ namespace GrapeCity.Documents.Text
             if (data == null)
             {
                 data = new byte[bytesToRead];
-                stream.Read(data, 0, bytesToRead);
+                int total = 0, n;
+                while (total < bytesToRead && (n = stream.Read(data, total, bytesToRead - total)) > 0)
+                {
+                    total += n;
+                }
             }
 
             return FromArray(data, fonts, initCodeMap);
