@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Imaging
       _pixelHeight = pixelHeight;
       // Unmanaged and uninitialised memory of width*height bytes. The contents are undefined until
       // Clear or the pixel setter writes them. Dispose or the finalizer frees it.
-      _dataPtr = (byte*)Marshal.AllocHGlobal(pixelWidth * pixelHeight);
+      _dataPtr = (byte*)Marshal.AllocHGlobal(checked(pixelWidth * pixelHeight));
       _transparencyMask = transparencyMask;
       _whiteIsZero = whiteIsZero;
       _dpiX = dpiX;
