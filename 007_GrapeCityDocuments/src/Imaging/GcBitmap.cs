@@ -349,11 +349,11 @@ namespace GrapeCity.Documents.Imaging
             {
                 // A buffer supplied by the caller is never reused or resized here; it is released
                 // and replaced with one allocated here.
-                if (_pinned || (_pixelWidth * _pixelHeight != (pixelWidth * pixelHeight)))
+                if (_pinned || (_pixelWidth * _pixelHeight != checked(pixelWidth * pixelHeight)))
                     DiscardImage();
             }
             if (_dataPtr == null)
-                _dataPtr = (uint*)Marshal.AllocHGlobal((pixelWidth * pixelHeight) << 2);
+                _dataPtr = (uint*)Marshal.AllocHGlobal(checked(pixelWidth * pixelHeight * 4));
             // A fresh or reused buffer is treated as straight alpha with no profile, whatever it
             // held before.
             _premultiplied = false;
@@ -390,7 +390,7 @@ namespace GrapeCity.Documents.Imaging
             if (pixelWidth <= 0 || pixelHeight <= 0)
                 throw new System.Exception(Strings.ZeroImageSize);
             // The array may be longer than needed, but never shorter than width times height.
-            if (pixelData.Length < pixelHeight * pixelWidth)
+            if (pixelData.Length < (long)pixelHeight * pixelWidth)
             {
                 string param;
                 if (pixelWidth <= pixelHeight)
