@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Imaging
       _scanLineLength = (pixelWidth + 7) >> 3;
       _pixelWidth = pixelWidth;
       _pixelHeight = pixelHeight;
-      _dataPtr = (byte*)(void*)Marshal.AllocHGlobal(_scanLineLength * pixelHeight);
+      _dataPtr = (byte*)(void*)Marshal.AllocHGlobal(checked(_scanLineLength * pixelHeight));
       _lowerBitsFirst = lowerBitsFirst;
       _transparencyMask = transparencyMask;
       _whiteIsZero = whiteIsZero;
@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Imaging
       }
 
       _scanLineLength = (pixelWidth + 7) >> 3;
-      if (pixelData.Length < pixelHeight * _scanLineLength)
+      if (pixelData.Length < (long)pixelHeight * _scanLineLength)
       {
         throw new ArgumentOutOfRangeException(pixelWidth <= pixelHeight ? "pixelHeight" : "pixelWidth");
       }
