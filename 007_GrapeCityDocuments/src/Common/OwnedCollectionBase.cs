@@ -207,7 +207,8 @@ namespace GrapeCity.Documents.Common
 			// Owners are cleared before the base clear so items can be added to another collection
 			// afterwards.
 			foreach (var item in this)
-				item.Owner = null;
+				if (item != null)
+					item.Owner = null;
 			base.ClearItems();
 		}
 
@@ -268,7 +269,8 @@ namespace GrapeCity.Documents.Common
 		protected override void ClearItems()
 		{
 			foreach (var item in Values)
-				item.Owner = null;
+				if (item != null)
+					item.Owner = null;
 			base.ClearItems();
 		}
 
