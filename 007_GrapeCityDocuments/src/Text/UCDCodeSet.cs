@@ -179,7 +179,11 @@ namespace GrapeCity.Documents.Text
         {
             int len = (int)stream.Length;
             byte[] bytes = new byte[len];
-            stream.Read(bytes, 0, len);
+            int total = 0, n;
+            while (total < len && (n = stream.Read(bytes, total, len - total)) > 0)
+            {
+                total += n;
+            }
             fixed (byte* pBytes = bytes)
             {
                 var p = pBytes;
