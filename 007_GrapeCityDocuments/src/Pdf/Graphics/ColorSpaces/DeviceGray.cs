@@ -32,17 +32,17 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 
         internal byte DecodeSoftMaskColor(int colorComponent, ImageDecoder.ColorComponentDecode[] decode)
         {
-            // Clamped only at the top, so a decode range that yields more than 1.0 still gives 255
-            // rather than wrapping the byte.
-            return (byte)(Math.Min(255, (int)Math.Round((decode[0].Dmin + colorComponent * decode[0].Koef) * 255f)));
+            // Clamped to 0..255, so a decode range that yields more than 1.0 still gives 255 and
+            // one below 0 gives 0, rather than wrapping the byte.
+            return (byte)(Math.Max(0, Math.Min(255, (int)Math.Round((decode[0].Dmin + colorComponent * decode[0].Koef) * 255f))));
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static uint ToARGB(float gray, byte alpha)
         {
-            // Gray is expected in 0..1; values above 1 clamp to 255, for example 0.5 gives
-            // round(127.5) = 128.
-            uint y = (uint)(Math.Min(255, (int)Math.Round((gray * 255f))));
+            // Gray is expected in 0..1; values above 1 clamp to 255 and below 0 to 0, for example
+            // 0.5 gives round(127.5) = 128.
+            uint y = (uint)(Math.Max(0, Math.Min(255, (int)Math.Round((gray * 255f)))));
             return (uint)alpha << 24 | y << 16 | y << 8 | y;
         }
 
