@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             // tint 0.25 gives 255-64 = 191.
             if (string.Compare(this.Name, "Black", true) == 0)
             {
-                uint c = (uint)(255 - Math.Min(255, (int)Math.Round(colorComponents[0] * 255)));
+                uint c = (uint)(255 - Math.Max(0, Math.Min(255, (int)Math.Round(colorComponents[0] * 255))));
                 color = ((uint)alpha) << 24 | c << 16 | c << 8 | c;
                 return true;
             }
