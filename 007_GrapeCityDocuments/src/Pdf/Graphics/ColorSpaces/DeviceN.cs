@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
                         case 1:
                             if (string.Compare(this.Names[0], "Black", true) == 0)
                             {
-                                uint c = (uint)(255 - Math.Min(255, (int)Math.Round(colorComponents[0] * 255)));
+                                uint c = (uint)(255 - Math.Max(0, Math.Min(255, (int)Math.Round(colorComponents[0] * 255))));
                                 color = ((uint)alpha) << 24 | c << 16 | c << 8 | c;
                                 return true;
                             }
@@ -202,9 +202,9 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
                             float black = iblack < 0 ? 0 : colorComponents[iblack];
                             // Converts CMYK to RGB with black folded in. For example, cyan 0.5
                             // with black 0.2 gives r = (1-(0.4+0.2))*255+0.5 ≈ 102.
-                            uint r = (uint)((1.0 - (cyan * (1.0 - black) + black)) * 255.0 + 0.5);
-                            uint g = (uint)((1.0 - (magenta * (1.0 - black) + black)) * 255.0 + 0.5);
-                            uint b = (uint)((1.0 - (yellow * (1.0 - black) + black)) * 255.0 + 0.5);
+                            uint r = (uint)Math.Clamp((1.0 - (cyan * (1.0 - black) + black)) * 255.0 + 0.5, 0.0, 255.0);
+                            uint g = (uint)Math.Clamp((1.0 - (magenta * (1.0 - black) + black)) * 255.0 + 0.5, 0.0, 255.0);
+                            uint b = (uint)Math.Clamp((1.0 - (yellow * (1.0 - black) + black)) * 255.0 + 0.5, 0.0, 255.0);
                             color = ((uint)alpha) << 24 | r << 16 | g << 8 | b;
                             return true;
                     }
@@ -216,7 +216,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
                         case 1:
                             if (string.Compare(this.Names[0], "Black", true) == 0)
                             {
-                                uint c = (uint)(255 - Math.Min(255, (int)Math.Round(colorComponents[0] * 255)));
+                                uint c = (uint)(255 - Math.Max(0, Math.Min(255, (int)Math.Round(colorComponents[0] * 255))));
                                 color = ((uint)alpha) << 24 | c << 16 | c << 8 | c;
                                 return true;
                             }
@@ -224,7 +224,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
                             // This named grey is treated like Black, as an inverted tint grey.
                             if (string.Compare(this.Names[0], "PANTONE Cool Gray 10 U", true) == 0)
                             {
-                                uint c = (uint)(255 - Math.Min(255, (int)Math.Round(colorComponents[0] * 255)));
+                                uint c = (uint)(255 - Math.Max(0, Math.Min(255, (int)Math.Round(colorComponents[0] * 255))));
                                 color = ((uint)alpha) << 24 | c << 16 | c << 8 | c;
                                 return true;
                             }
@@ -264,9 +264,9 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
                             float magenta = imagenta < 0 ? 0 : colorComponents[imagenta];
                             float yellow = iyellow < 0 ? 0 : colorComponents[iyellow];
                             float black = iblack < 0 ? 0 : colorComponents[iblack];
-                            uint r = (uint)((1.0 - (cyan * (1.0 - black) + black)) * 255.0 + 0.5);
-                            uint g = (uint)((1.0 - (magenta * (1.0 - black) + black)) * 255.0 + 0.5);
-                            uint b = (uint)((1.0 - (yellow * (1.0 - black) + black)) * 255.0 + 0.5);
+                            uint r = (uint)Math.Clamp((1.0 - (cyan * (1.0 - black) + black)) * 255.0 + 0.5, 0.0, 255.0);
+                            uint g = (uint)Math.Clamp((1.0 - (magenta * (1.0 - black) + black)) * 255.0 + 0.5, 0.0, 255.0);
+                            uint b = (uint)Math.Clamp((1.0 - (yellow * (1.0 - black) + black)) * 255.0 + 0.5, 0.0, 255.0);
                             color = ((uint)alpha) << 24 | r << 16 | g << 8 | b;
                             return true;
                     }
@@ -302,7 +302,10 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 
         internal override ColorSpace.ColorBase GetDefaultColor()
         {
-            return new Color(this, new float[0]);
+            // The default colour is a full-ink tint of 1 for each colorant.
+            var colorComponents = new float[Math.Max(0, ColorComponentCount)];
+            Array.Fill(colorComponents, 1f);
+            return new Color(this, colorComponents);
         }
 
 
