@@ -45,7 +45,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
             }
 
             public void Calculate(float[] inValues, int inValuesOffset, float[] outValues, int outValuesOffset, int outCount) {
-                float x = Math.Min(Math.Max(inValues[0], _owner.Domain[0]), _owner.Domain[1]);
+                float x = Math.Min(Math.Max(inValues[inValuesOffset], _owner.Domain[0]), _owner.Domain[1]);
                 int i = 0;
                 for (; i < _owner.Bounds.Count && _owner.Bounds[i] < x; i++) { }
 
