@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Tests
     public class RenderingTests
     {
         /// <summary>Draws page 1 at 72 dpi (one pixel a point) on white, as the pdf-render example does.</summary>
-        private static SKBitmap Render(byte[] pdf)
+        internal static SKBitmap Render(byte[] pdf)
         {
             var doc = PdfBuilder.Load(pdf);
             var page = doc.Pages[0];
