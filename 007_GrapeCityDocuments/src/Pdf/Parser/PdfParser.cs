@@ -472,6 +472,8 @@ namespace GrapeCity.Documents.Pdf.Parser
 
         private readonly HashSet<long> _visitedXRefStreamOffsets = new HashSet<long>();
 
+        private readonly HashSet<long> _visitedXRefTableOffsets = new HashSet<long>();
+
         public delegate void SetReferenceDelegate(object obj);
 
         public PdfParser(DrasaRia doc, Stream stream)
@@ -641,6 +643,11 @@ namespace GrapeCity.Documents.Pdf.Parser
 
             if (prev.HasValue && prev.Value > 0)
             {
+                if (!_visitedXRefTableOffsets.Add(prev.Value))
+                {
+                    DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceTable, Stream.Position)));
+                    return false;
+                }
                 Seek(prev.Value);
                 var objIDStr = ReadIdentEx();
                 if(objIDStr != "xref")
