@@ -117,7 +117,8 @@ namespace GrapeCity.Documents.Pdf.Renderer
 
         protected override void ShowText(PdfString str)
         {
-            m_CurrentGraphicsState.Font.Draw(this, str);
+            // A font resource that was not found leaves Font null; its text is skipped.
+            m_CurrentGraphicsState.Font?.Draw(this, str);
         }
 
         /// <summary>
