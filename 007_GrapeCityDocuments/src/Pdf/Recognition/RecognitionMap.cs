@@ -89,7 +89,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
                 PdfArray array = new PdfArray();
                 array.Add(str);
                 Matrix3x2 textRenderingMatrix = m_CurrentGraphicsState.GetTextRenderingMatrix();
-                var tb = m_CurrentGraphicsState.Font.BuildTextBlock(this, array, true);
+                var tb = m_CurrentGraphicsState.Font?.BuildTextBlock(this, array, true);
                 if (tb != null && tb.Count > 0)
                     Map.ProcessTextBlock(tb, CurrentGraphicsState, textRenderingMatrix, _pageBounds, _operatorIndex);
                 // The index advances even for empty blocks, so it counts text operators, not
@@ -100,7 +100,7 @@ namespace GrapeCity.Documents.Pdf.Recognition
             protected override void OpShowTextGlyphPositioning(IPdfArrayHolder str)
             {
                 Matrix3x2 textRenderingMatrix = m_CurrentGraphicsState.GetTextRenderingMatrix();
-                var tb = m_CurrentGraphicsState.Font.BuildTextBlock(this, str.Value, true);
+                var tb = m_CurrentGraphicsState.Font?.BuildTextBlock(this, str.Value, true);
                 if (tb != null && tb.Count > 0)
                     Map.ProcessTextBlock(tb, CurrentGraphicsState, textRenderingMatrix, _pageBounds, _operatorIndex);
                 _operatorIndex++;
