@@ -206,6 +206,23 @@ namespace C1.Win.TreeView.Tests
 		}
 
 		[Fact]
+		public void MovesANodeWhenASortedViewMovesItsRowPastItsSiblings()
+		{
+			var tree = NewTree();
+			var table = NewTable();
+			tree.BindingInfo.KeyField = "ID";
+			tree.BindingInfo.ParentKeyField = "ParentID";
+			tree.BindingInfo.BindingMode = BindingMode.OneWay;
+			tree.BindingInfo.DataSource = new DataView(table) { Sort = "Name" };
+			// Pear, the last of Fruit's children, moves to the top of the view.
+			table.Rows[2]["Name"] = "Banana";
+			Assert.Equal(new object[] { "Banana", "Apple" }, tree.Nodes[0].Nodes.Select(n => n.GetValue(2)));
+			// Apple, the first of them, moves to the bottom.
+			table.Rows[1]["Name"] = "Zucchini";
+			Assert.Equal(new object[] { "Banana", "Zucchini" }, tree.Nodes[0].Nodes.Select(n => n.GetValue(2)));
+		}
+
+		[Fact]
 		public void ShowsColumnsWithFieldsPerLevelFormatsStylesAndEditor()
 		{
 			var tree = NewTree();
