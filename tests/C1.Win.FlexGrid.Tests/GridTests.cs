@@ -75,6 +75,18 @@ namespace C1.Win.FlexGrid.Tests
 		}
 
 		[Fact]
+		public void ClearingTheRowsKeepsOnlyTheAddNewRow()
+		{
+			using (var grid = new TestGrid())
+			{
+				grid.AllowAddNew = true;
+				grid.Rows.Count = 0;
+				Assert.Equal(1, grid.Rows.Count);
+				Assert.True(grid.Rows[0].IsNew);
+			}
+		}
+
+		[Fact]
 		public void EditorWritesItsValueAndChecksItsRules()
 		{
 			using (var form = new Form())
