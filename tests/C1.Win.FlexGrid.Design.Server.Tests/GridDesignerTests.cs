@@ -98,5 +98,19 @@ namespace C1.Win.FlexGrid.Design.Server.Tests
             Assert.False(_grid.Styles.Contains("CustomStyle1"));
             Assert.Same(_grid.Styles.Normal.Style, _grid.Styles["CustomStyle2"].Style.GetParent());
         }
+
+        [Fact]
+        public void StylesEditorNamesEachStyleAddedInOneSessionApart()
+        {
+            var editor = _server.CreateCollectionEditor("FlexGridStyleCollectionEditor", typeof(CellStyleCollection));
+            var model = editor.EditValue(null, _grid.Styles);
+            var first = (CellStyle)model.AddNew(typeof(CellStyle))[0];
+            var second = (CellStyle)model.AddNew(typeof(CellStyle))[0];
+            model.Commit();
+
+            Assert.Equal(new[] { "CustomStyle1", "CustomStyle2" }, new[] { first.Name, second.Name });
+            Assert.True(_grid.Styles.Contains("CustomStyle1"));
+            Assert.True(_grid.Styles.Contains("CustomStyle2"));
+        }
     }
 }
