@@ -64,5 +64,14 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor.Tests
             var error = Assert.Throws<GcException>(() => executor.Execute(withParameter, new Dictionary<string, object> { { "@q", 1 } }).GetRows().ToList());
             Assert.Equal(GcErrorCode.Data_Common_SqlExecutor_ParameterValueMissing, error.ErrorCode);
         }
+
+        [Fact]
+        public void MemorySqlExecutor_RunsWithANullParameter()
+        {
+            var table = new SourceTable(false) { TableName = "t", Columns = new[] { ("a", typeof(long)) }, Rows = new[] { new object[] { 1L } } };
+            var select = (SelectStatement)new GCSqlParser().Parse("select a, @p as p from t");
+            var rows = new MemorySqlExecutor(new[] { table }).Execute(select, new Dictionary<string, object> { { "@p", null } }).GetRows().Select(r => r.ToArray()).ToList();
+            Assert.Equal(new[] { new object[] { 1L, DBNull.Value } }, rows);
+        }
     }
 }
