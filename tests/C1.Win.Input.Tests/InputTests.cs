@@ -181,6 +181,29 @@ namespace C1.Win.Input.Tests
 		}
 
 		[Fact]
+		public void PostValidationTakesANewDataTypeItsIntervalsCannotConvertTo()
+		{
+			using (var box = new C1TextBox())
+			{
+				box.PostValidation.Intervals.Add("a", "m");
+				box.DataType = typeof(int);
+				Assert.Equal(typeof(int), box.DataType);
+				Assert.Empty(box.PostValidation.Intervals);
+			}
+		}
+
+		[Fact]
+		public void BooleanValueBecomesTheLongDataType()
+		{
+			using (var box = new C1TextBox())
+			{
+				box.DataType = typeof(long);
+				box.Value = true;
+				Assert.Equal(1L, box.Value);
+			}
+		}
+
+		[Fact]
 		public void ThemeStylesReachTheView()
 		{
 			using (var box = new C1TextBox())
