@@ -52,12 +52,12 @@ namespace C1.Web.Api.Storage.CloudStorage
         private async Task<Stream> ReadStreamAsync()
         {
             MemoryStream stream = new MemoryStream();
-            // The download is copied into memory. The returned stream is left positioned at its
-            // end.
+            // The download is copied into memory. The returned stream is rewound to its start.
             using (var response = await DBClient.Files.DownloadAsync("/" + Name).ConfigureAwait(false))
             {
                 (await response.GetContentAsStreamAsync().ConfigureAwait(false)).CopyTo(stream);
             }
+            stream.Position = 0;
             return stream;
         }
         private async Task UploadAsync(Stream stream, bool moveFile = false)
