@@ -65,6 +65,7 @@ namespace C1.Web.Api.Storage.CloudStorage
         {
             var stream = new System.IO.MemoryStream();
             BlockBlob.DownloadToStream(stream);
+            stream.Position = 0;
             return stream;
         }
         private async Task<CloudBlobContainer> CreateIfNotExistsAsync()
