@@ -178,6 +178,7 @@ namespace C1.Web.Api.Storage.CloudStorage
             var result = new MemoryStream();
             request.Download(result);
 
+            result.Position = 0;
             return result;
         }
 
