@@ -217,18 +217,18 @@ namespace C1.Win.Input.Utils
         private static object ToValue(object translateValue, bool defBoolValue, string defStringValue, int defIntValue, Type dataType)
         {
             // A null translate value falls back to the state's default. Any data type not listed
-            // gives DBNull. Integer targets always get a boxed Int32, even for long or short. A
+            // gives DBNull. Integer targets get a value boxed as the requested type. A
             // value that cannot convert throws, and nothing here catches it.
             if (translateValue == null)
             {
                 if (dataType == typeof(bool)) return defBoolValue;
                 if (dataType == typeof(string)) return defStringValue;
-                if (dataType == typeof(sbyte) || dataType == typeof(int) || dataType == typeof(short) || dataType == typeof(long)) return defIntValue;
+                if (dataType == typeof(sbyte) || dataType == typeof(int) || dataType == typeof(short) || dataType == typeof(long)) return Convert.ChangeType(defIntValue, dataType);
                 return DBNull.Value;
             }
             if (dataType == typeof(bool)) return Convert.ToBoolean(translateValue);
             if (dataType == typeof(string)) return Convert.ToString(translateValue);
-            if (dataType == typeof(sbyte) || dataType == typeof(int) || dataType == typeof(short) || dataType == typeof(long)) return Convert.ToInt32(translateValue);
+            if (dataType == typeof(sbyte) || dataType == typeof(int) || dataType == typeof(short) || dataType == typeof(long)) return Convert.ChangeType(Convert.ToInt32(translateValue), dataType);
             return DBNull.Value;
         }
 
