@@ -343,7 +343,9 @@ namespace C1.Util
                     baseRecords[nBase] = recordRow;
                     for (int nClass = 0; nClass < classCount; nClass++)
                     {
-                        recordRow[nClass] = ReadAnchorTable(offset + br.ReadUInt16(), br);
+                        ushort anchorOffset = br.ReadUInt16();
+                        if (anchorOffset != 0)
+                            recordRow[nClass] = ReadAnchorTable(offset + anchorOffset, br);
                     }
                 }
 
@@ -436,7 +438,9 @@ namespace C1.Util
                     mark2Anchors[nMark2] = recordRow;
                     for (int nClass = 0; nClass < classCount; nClass++)
                     {
-                        recordRow[nClass] = ReadAnchorTable(offset + br.ReadUInt16(), br);
+                        ushort anchorOffset = br.ReadUInt16();
+                        if (anchorOffset != 0)
+                            recordRow[nClass] = ReadAnchorTable(offset + anchorOffset, br);
                     }
                 }
 
