@@ -210,7 +210,6 @@ namespace GrapeCity.Documents.Text
             }
             catch (Exception)
             {
-              //Issue #57945:
               //Exception may occur while reading corrupt font files in the system Fonts folder; such files are skipped.
             }
           }
@@ -601,7 +600,6 @@ namespace GrapeCity.Documents.Text
             }
             catch (Exception)
             {
-              //Issue #57945:
               //Exception may occur while reading corrupt font files; such files are skipped.
             }
           }

@@ -746,8 +746,8 @@ namespace C1.Win.FlexGrid
 				BeginUpdate();
 				using (Graphics g = CreateGraphics())
 				{
-					// #168394. Autosizing single-column wrap grid throws an OutOfMemoryException.
-					// #150843. Temporary extends the right col when autosizing rows:
+					// Autosizing single-column wrap grid throws an OutOfMemoryException.
+					// Temporary extends the right col when autosizing rows:
 					int crcol = RightCol;
 					// The last visible column is widened to the client edge while rows are
 					// measured, so wrapped text is measured at the width it shows with. The width

@@ -337,7 +337,7 @@ namespace C1.Win.FlexGrid
 				{
 					// AutoSize is switched on briefly so the label reports the width of its text
 					// on one line, then off again so the size set later holds.
-					Label.AutoSize = true; // TFS:262160 
+					Label.AutoSize = true;
 					rc.Width = Label.Width;
 					Label.AutoSize = false;
 				}
