@@ -259,9 +259,9 @@ namespace GrapeCity.Documents.Pdf.Recognition
                     while (i2 < layer.Tokens.Count) {
                         RectangleF r2 = layer.Tokens[i2].GetBoundsR();
                         RectangleF r3 = RectangleF.Intersect(r1, r2);
-                        float winterArea = r3.Width * r3.Height;
-                        float k1 = winterArea / (r1.Width * r1.Height);
-                        float k2 = winterArea / (r2.Width * r2.Height);
+                        float intersectArea = r3.Width * r3.Height;
+                        float k1 = intersectArea / (r1.Width * r1.Height);
+                        float k2 = intersectArea / (r2.Width * r2.Height);
                         if (k1 > maxKoef || k2 > maxKoef) {
                             // The token at i1 is the more covered one; leaving the loop early with
                             // i2 still in range makes the code below remove i1 instead, and i1 is
@@ -343,10 +343,10 @@ namespace GrapeCity.Documents.Pdf.Recognition
                     RectangleF r1 = tt1.GetBoundsR();
                     RectangleF r2 = tt2.GetBoundsR();
                     RectangleF r3 = RectangleF.Intersect(r1, r2);
-                    float winterArea = r3.Width * r3.Height;
+                    float intersectArea = r3.Width * r3.Height;
                     // Tokens overlapping by more than half of either area are not joined, so
                     // overlapping text runs stay separate.
-                    if (winterArea / (r1.Width * r1.Height) > 0.5f || winterArea / (r2.Width * r2.Height) > 0.5f) {
+                    if (intersectArea / (r1.Width * r1.Height) > 0.5f || intersectArea / (r2.Width * r2.Height) > 0.5f) {
                         ++i; continue;
                     }
 
