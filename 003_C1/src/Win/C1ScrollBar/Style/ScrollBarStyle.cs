@@ -158,8 +158,8 @@ namespace C1.Win.C1ScrollBar.Style
 			var glyphDisabled = System.Drawing.Color.FromArgb(0xBF, 0xBF, 0xBF);
 
 			var glyphHot = System.Drawing.Color.FromArgb(0x20, 0x20, 0x20);
-			var thumbTwist = System.Drawing.Color.FromArgb(0x79, 0x79, 0x79);
-			var thumbTwistPressed = System.Drawing.Color.FromArgb(0x30, 0x30, 0x30);
+			var thumbGrip = System.Drawing.Color.FromArgb(0x79, 0x79, 0x79);
+			var thumbGripHot = System.Drawing.Color.FromArgb(0x30, 0x30, 0x30);
 			var glyphPressed = System.Drawing.Color.White;
 
 			// An empty border or corner colour makes GetPen and GetBrush return null for those
@@ -195,10 +195,10 @@ namespace C1.Win.C1ScrollBar.Style
 			ColorSet[StyleColor.ThumbCornerPressed] = cornerColor;
 			ColorSet[StyleColor.ThumbCornerHover] = cornerColor;
 
-			ColorSet[StyleColor.ThumbGripNormal] = thumbTwist;
-			ColorSet[StyleColor.ThumbGripHot] = thumbTwistPressed;
+			ColorSet[StyleColor.ThumbGripNormal] = thumbGrip;
+			ColorSet[StyleColor.ThumbGripHot] = thumbGripHot;
 			ColorSet[StyleColor.ThumbGripPressed] = glyphPressed;
-			ColorSet[StyleColor.ThumbGripHover] = thumbTwist;
+			ColorSet[StyleColor.ThumbGripHover] = thumbGrip;
 		}
 
 		private void FillGlyphs()
