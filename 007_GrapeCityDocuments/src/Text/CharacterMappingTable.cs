@@ -1168,15 +1168,15 @@ namespace GrapeCity.Documents.Text
         if ((uint)c > 0xFFFF) return 0;
 
         ushort[] endCodes = _endCodes;
-        int g, top = endCodes.Length - 1, boot = 0;
+        int g, top = endCodes.Length - 1, bottom = 0;
 
         // find index of head code
-        while (boot < top)
+        while (bottom < top)
         {
-          g = (boot + top) >> 1;
+          g = (bottom + top) >> 1;
 
           if (endCodes[g] < c)
-            boot = g + 1;
+            bottom = g + 1;
           else
             top = g;
         }
@@ -1833,13 +1833,13 @@ namespace GrapeCity.Documents.Text
           if (offsetNonDefaultUVS > 0)
           {
             int numNonDefaultUVS = BE.ReadLONG(p, offsetNonDefaultUVS);
-            var uws = new UWSMapping[numNonDefaultUVS];
-            vs.UWSMaps = uws;
+            var uvs = new UvsMapping[numNonDefaultUVS];
+            vs.UvsMaps = uvs;
             offsetNonDefaultUVS += 4;
 
             for (int b = 0; b < numNonDefaultUVS; b++)
             {
-              uws[b] = new UWSMapping(
+              uvs[b] = new UvsMapping(
                 BE.ReadUINT24_Int(p, offsetNonDefaultUVS), 
                 BE.ReadUSHORT(p, offsetNonDefaultUVS + 3));
 
@@ -1895,7 +1895,7 @@ namespace GrapeCity.Documents.Text
       {
         public int VarSelectorCode;
         public uint[] DefaultTable;
-        public UWSMapping[] UWSMaps;
+        public UvsMapping[] UvsMaps;
 
         public VariationSelector(int varSelectorCode) => VarSelectorCode = varSelectorCode;
 
@@ -1905,11 +1905,11 @@ namespace GrapeCity.Documents.Text
 
           if (dt != null)
           {
-            int top = dt.Length - 1, boot = 0;
+            int top = dt.Length - 1, bottom = 0;
 
-            while (boot <= top)
+            while (bottom <= top)
             {
-              int g = (boot + top) >> 1;
+              int g = (bottom + top) >> 1;
               var dr = dt[g];
               int first = (int)(dr >> 8);
 
@@ -1922,7 +1922,7 @@ namespace GrapeCity.Documents.Text
                 first += (int)(dr & 0xFF);
 
                 if (first < charCode)
-                  boot = g + 1;
+                  bottom = g + 1;
                 else
                   return true;
               }
@@ -1934,21 +1934,21 @@ namespace GrapeCity.Documents.Text
 
         public ushort MapWithNonDefaultUvs(int charCode)
         {
-          var uws = UWSMaps;
+          var uvs = UvsMaps;
 
-          if (uws != null)
+          if (uvs != null)
           {
-            int top = uws.Length - 1, boot = 0;
+            int top = uvs.Length - 1, bottom = 0;
 
-            while (boot <= top)
+            while (bottom <= top)
             {
-              int g = (boot + top) >> 1;
-              var item = uws[g];
+              int g = (bottom + top) >> 1;
+              var item = uvs[g];
               int unicodeValue = item.UnicodeValue;
 
               if (unicodeValue < charCode)
               {
-                boot = g + 1;
+                bottom = g + 1;
               }
               else if (unicodeValue > charCode)
               {
@@ -1965,12 +1965,12 @@ namespace GrapeCity.Documents.Text
         }
       }
 
-      public struct UWSMapping
+      public struct UvsMapping
       {
         public int UnicodeValue;
         public ushort GlyphID;
 
-        public UWSMapping(int unicodeValue, ushort glyphID)
+        public UvsMapping(int unicodeValue, ushort glyphID)
         {
           this.UnicodeValue = unicodeValue;
           this.GlyphID = glyphID;
