@@ -86,9 +86,9 @@ namespace GrapeCity.Documents.Tests
             return b;
         }
 
-        public static DrasaRia Load(byte[] pdf, string password = null)
+        public static PdfDocument Load(byte[] pdf, string password = null)
         {
-            var doc = new DrasaRia();
+            var doc = new PdfDocument();
             doc.Load(new MemoryStream(pdf), password);
             return doc;
         }

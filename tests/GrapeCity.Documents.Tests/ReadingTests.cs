@@ -27,14 +27,14 @@ namespace GrapeCity.Documents.Tests
         [Fact]
         public void Load_NotAPdf_GivesTheReadersError()
         {
-            var doc = new DrasaRia();
+            var doc = new PdfDocument();
             Assert.ThrowsAny<PdfException>(() => doc.Load(new MemoryStream(Encoding.ASCII.GetBytes("this is not a PDF file"))));
         }
 
         /// <summary>Encrypts a one-page document with the handler's own keys, as a writer would.</summary>
         private static byte[] Encrypted(StandardSecurityHandler h, string encryptDict)
         {
-            var writer = new DrasaRia { FileID = new FileID(PdfBuilder.Id, PdfBuilder.Id) };
+            var writer = new PdfDocument { FileID = new FileID(PdfBuilder.Id, PdfBuilder.Id) };
             h.UserPassword = "user";
             h.OwnerPassword = "owner";
             h.InitializeEncrypt(writer);

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf
         /// The AF array is resolved only after parsing finishes, because the referenced file
         /// specifications may not be parsed yet when this dictionary is read.
         /// </summary>
-        internal static void Read(DrasaRia doc, System.Action<AssociatedFiles> setterCallback, GrapeCity.Documents.Pdf.Spec.IPdfDictHolder pdh)
+        internal static void Read(PdfDocument doc, System.Action<AssociatedFiles> setterCallback, GrapeCity.Documents.Pdf.Spec.IPdfDictHolder pdh)
         {
             GrapeCity.Documents.Pdf.Spec.PdfRef[] prs;
             if (pdh.TryGetRefArray("AF", out prs, true))

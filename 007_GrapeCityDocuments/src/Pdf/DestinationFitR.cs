@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Pdf
         {
             _bounds = bounds;
         }
-        internal override void Read(DrasaRia doc, IPdfArrayHolder pa)
+        internal override void Read(PdfDocument doc, IPdfArrayHolder pa)
         {
             // Count must exceed 5 for all four coordinates to exist; shorter arrays leave the
             // bounds empty and only the base entries are read.
@@ -76,7 +76,7 @@ namespace GrapeCity.Documents.Pdf
         {
             _top = top;
         }
-        internal override void Read(DrasaRia doc, IPdfArrayHolder pa)
+        internal override void Read(PdfDocument doc, IPdfArrayHolder pa)
         {
             base.Read(doc, pa);
             // The top coordinate is optional; when it is absent the constructor value or null
@@ -107,7 +107,7 @@ namespace GrapeCity.Documents.Pdf
         {
             _left = left;
         }
-        internal override void Read(DrasaRia doc, IPdfArrayHolder pa)
+        internal override void Read(PdfDocument doc, IPdfArrayHolder pa)
         {
             base.Read(doc, pa);
             if (pa.Value.Count > 2)

@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Pdf
             return y;
         }
 
-        internal virtual void Read(DrasaRia doc, IPdfArrayHolder pa)
+        internal virtual void Read(PdfDocument doc, IPdfArrayHolder pa)
         {
             // Index 0 may be null, an int page index, or a reference to a page; anything else is
             // logged and left without a page.
@@ -203,7 +203,7 @@ namespace GrapeCity.Documents.Pdf
                     {
                         // An unusable reference only logs a warning and leaves _page unchanged;
                         // parsing is not failed.
-                        var log = DrasaRia.ParserLog;
+                        var log = PdfDocument.ParserLog;
                         log?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidDestinationPage, PdfUtil.FormatValue(pr1.RefID))));
                         return;
                     }
@@ -212,7 +212,7 @@ namespace GrapeCity.Documents.Pdf
             else
             {
                 _page = null;
-                DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,string.Format(Strings.Parser_InvalidDestinationPage, PdfUtil.FormatValue(pa.Value[0]))));
+                PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,string.Format(Strings.Parser_InvalidDestinationPage, PdfUtil.FormatValue(pa.Value[0]))));
             }
         }
         public int? PageIndex
@@ -252,7 +252,7 @@ namespace GrapeCity.Documents.Pdf
         public DestinationXYZ(Page page, float? top) : this(page, null, top, null) { }
         public DestinationXYZ(Page page) : this(page, null, null, null) { }
 
-        internal override void Read(DrasaRia doc, IPdfArrayHolder pa)
+        internal override void Read(PdfDocument doc, IPdfArrayHolder pa)
         {
             // Index 0 is the page and index 1 the fit name; optional values start at index 2, and
             // missing or null ones stay null.
@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Pdf
         {
             _top = top;
         }
-        internal override void Read(DrasaRia doc, IPdfArrayHolder pa)
+        internal override void Read(PdfDocument doc, IPdfArrayHolder pa)
         {
             base.Read(doc, pa);
             if (pa.Value.Count > 2)
@@ -322,7 +322,7 @@ namespace GrapeCity.Documents.Pdf
         {
             _left = left;
         }
-        internal override void Read(DrasaRia doc, IPdfArrayHolder pa)
+        internal override void Read(PdfDocument doc, IPdfArrayHolder pa)
         {
             base.Read(doc, pa);
             if (pa.Value.Count > 2)

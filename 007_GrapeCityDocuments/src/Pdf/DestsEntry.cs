@@ -6,13 +6,13 @@ namespace GrapeCity.Documents.Pdf
 {
     internal abstract class DestsEntry : PdfIndirectSerializableObject
     {
-        public readonly DrasaRia Doc;
+        public readonly PdfDocument Doc;
 
         /// <summary>
         /// Loading fills the named destinations, and that must not count as a user change, so the
         /// flag is cleared once loading is done.
         /// </summary>
-        internal override void Loaded(DrasaRia doc)
+        internal override void Loaded(PdfDocument doc)
         {
             base.Loaded(doc);
             NamedDests.Changed = false;
@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Pdf
 
         internal NamedDestinations NamedDests => Doc.NamedDestionationsInt;
 
-        public DestsEntry(DrasaRia doc)
+        public DestsEntry(PdfDocument doc)
         {
             Doc = doc;
         }
@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Pdf
 
     internal class DocumentCatalogDestsEntry: DestsEntry
     {
-        public DocumentCatalogDestsEntry(DrasaRia doc) : base(doc)
+        public DocumentCatalogDestsEntry(PdfDocument doc) : base(doc)
         {
         }
 
@@ -69,8 +69,8 @@ namespace GrapeCity.Documents.Pdf
     /// </summary>
     internal class NamedDestinations : Common.ObservableSortedDictionary<string, Destination>
     {
-        public readonly DrasaRia Doc;
-        public NamedDestinations(DrasaRia doc)
+        public readonly PdfDocument Doc;
+        public NamedDestinations(PdfDocument doc)
             : base(System.StringComparer.Ordinal)
         {
             Doc = doc;
@@ -94,7 +94,7 @@ namespace GrapeCity.Documents.Pdf
 
     internal class NamesDestsEntry : DestsEntry
     {
-        public NamesDestsEntry(DrasaRia doc) : base(doc)
+        public NamesDestsEntry(PdfDocument doc) : base(doc)
         {
         }
 

@@ -12,10 +12,10 @@ namespace GrapeCity.Documents.Pdf
     /// </summary>
     internal class EmbeddedFilesEntry : PdfIndirectSerializableObject
     {
-        public readonly DrasaRia Doc;
+        public readonly PdfDocument Doc;
         public readonly Common.ObservableSortedDictionary<string, FileSpecification> Items = new Common.ObservableSortedDictionary<string, FileSpecification>();
 
-        public EmbeddedFilesEntry(DrasaRia doc)
+        public EmbeddedFilesEntry(PdfDocument doc)
         {
             Doc = doc;
         }
@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Pdf
         /// Parsing filled Items, so the change flag is reset to keep the freshly loaded tree from
         /// looking modified.
         /// </summary>
-        internal override void Loaded(DrasaRia doc)
+        internal override void Loaded(PdfDocument doc)
         {
             base.Loaded(doc);
             Items.Changed = false;
@@ -191,7 +191,7 @@ namespace GrapeCity.Documents.Pdf
         /// The file is opened twice, once here for size and hash and later again by the provider,
         /// so it must stay unchanged and readable in between.
         /// </summary>
-        public static EmbeddedFileStream FromFile(DrasaRia doc, string fileName)
+        public static EmbeddedFileStream FromFile(PdfDocument doc, string fileName)
         {
             EmbeddedFileStream efs = new EmbeddedFileStream
             {
@@ -211,7 +211,7 @@ namespace GrapeCity.Documents.Pdf
             return efs;
         }
 
-        public static EmbeddedFileStream FromBytes(DrasaRia doc, byte[] bytes)
+        public static EmbeddedFileStream FromBytes(PdfDocument doc, byte[] bytes)
         {
             EmbeddedFileStream efs = new EmbeddedFileStream
             {

@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Pdf
         /// Only an array of exactly two strings is accepted; anything else, including null, gives
         /// null instead of throwing.
         /// </summary>
-        internal static FileID Parse(DrasaRia doc, IPdfArrayHolder pah)
+        internal static FileID Parse(PdfDocument doc, IPdfArrayHolder pah)
         {
             if (pah == null ||
                 pah.Value.Count != 2 ||
@@ -40,7 +40,7 @@ namespace GrapeCity.Documents.Pdf
             return new FileID(((PdfString)pah.Value[0]).ToArray(), ((PdfString)pah.Value[1]).ToArray());
         }
 
-        internal static FileID Create(DrasaRia doc, IPdfDictHolder pdh, string key)
+        internal static FileID Create(PdfDocument doc, IPdfDictHolder pdh, string key)
         {
             IPdfArrayHolder pa;
             if (!pdh.TryGetArray(key, out pa))

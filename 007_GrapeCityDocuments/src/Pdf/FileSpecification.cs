@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Pdf
 
 		#region Methods
 
-		internal override void Loaded(DrasaRia doc)
+		internal override void Loaded(PdfDocument doc)
 		{
 			base.Loaded(doc);
 
@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Pdf
 			_unixFile.RelatedFiles.Changed = false;
 		}
 
-		private void ReadRelatedFiles(DrasaRia doc, FileInfo fi, IPdfArrayHolder pah)
+		private void ReadRelatedFiles(PdfDocument doc, FileInfo fi, IPdfArrayHolder pah)
 		{
 			if (pah.Value.Count <= 0 || pah.Value.Count % 2 != 0)
 				return;
@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Pdf
 			}
 		}
 
-		private void Read(DrasaRia doc, IPdfDictHolder pdh)
+		private void Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			//Type? = FileSpec. [8.17.2]
 			//CI = ? (PDF collection. [8.31.2.2])

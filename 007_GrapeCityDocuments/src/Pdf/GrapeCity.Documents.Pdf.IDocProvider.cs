@@ -9,6 +9,6 @@ namespace GrapeCity.Documents.Pdf
   [EditorBrowsable(EditorBrowsableState.Never)]
   internal interface IDocProvider
   {
-    DrasaRia Doc { get; }
+    PdfDocument Doc { get; }
   }
 }

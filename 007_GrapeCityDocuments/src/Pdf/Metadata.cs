@@ -152,7 +152,7 @@ namespace GrapeCity.Documents.Pdf
         /// namespace; empty values are left out. The stream is returned positioned at its end, and
         /// GetStream rewinds it.
         /// </summary>
-        private PdfMemoryStream PrepMetadata(DrasaRia doc)
+        private PdfMemoryStream PrepMetadata(PdfDocument doc)
         {
             PdfMemoryStream ms = new PdfMemoryStream();
 
@@ -593,7 +593,7 @@ namespace GrapeCity.Documents.Pdf
         /// Rewinds the stream so callers always read from the start. The caller owns the returned
         /// stream; GetXmlDocument disposes it.
         /// </summary>
-        public Stream GetStream(DrasaRia doc)
+        public Stream GetStream(PdfDocument doc)
         {
             Stream res;
             if (_parsedData == null)
@@ -609,7 +609,7 @@ namespace GrapeCity.Documents.Pdf
             return res;
         }
 
-        public XmlDocument GetXmlDocument(DrasaRia doc)
+        public XmlDocument GetXmlDocument(PdfDocument doc)
         {
             using (var stm = GetStream(doc))
             {

@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Pdf
         internal EmbeddedFilesEntry EmbeddedFiles;
 
         #region parsing
-        internal void Read(DrasaRia doc, IPdfDictHolder pdh)
+        internal void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             Dests = pdh.GetObject<NamesDestsEntry, NamesDestsEntry, IPdfDictHolder>(doc, "Dests", NamesDestsEntry.Parser.Instance);
             EmbeddedFiles = pdh.GetObject<EmbeddedFilesEntry, EmbeddedFilesEntry, IPdfDictHolder>(doc, "EmbeddedFiles", EmbeddedFilesEntry.Parser.Instance);

@@ -61,9 +61,9 @@ namespace GrapeCity.Documents.Pdf
     /// Fills the node from a parsed outline item dictionary and registers it with the parser under
     /// its object ID.
     /// </summary>
-    internal void Read(DrasaRia doc, IPdfDictHolder ipdh)
+    internal void Read(PdfDocument doc, IPdfDictHolder ipdh)
     {
-      DrasaRia.ParserLog?.BeginParseValue(GetType(), ipdh);
+      PdfDocument.ParserLog?.BeginParseValue(GetType(), ipdh);
 
       var d = ipdh.Value;
       _title = d.GetString("Title").AsString();
@@ -94,14 +94,14 @@ namespace GrapeCity.Documents.Pdf
       // loading ends.
       Loaded(doc);
 
-      DrasaRia.ParserLog?.EndOperation();
+      PdfDocument.ParserLog?.EndOperation();
     }
 
     /// <summary>
     /// Clears the child collection's Changed flag so a freshly loaded tree does not look edited; a
     /// node with no child collection is skipped.
     /// </summary>
-    internal override void Loaded(DrasaRia doc)
+    internal override void Loaded(PdfDocument doc)
     {
       base.Loaded(doc);
       if (_children != null)
@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Gets owner document.
     /// </summary>
-    public DrasaRia Doc => _owner?.Owner?.Doc;
+    public PdfDocument Doc => _owner?.Owner?.Doc;
 
     /// <summary>
     /// Gets parent node or null if it is root node or has not been added to tree yet.

@@ -16,9 +16,9 @@ namespace GrapeCity.Documents.Pdf
         /// Walks the sibling chain from First through Next. The loop stops at a node that has
         /// already been parsed, which ends cyclic or shared chains instead of looping forever.
         /// </summary>
-        internal virtual void Read(DrasaRia doc, IPdfDictHolder ipdh)
+        internal virtual void Read(PdfDocument doc, IPdfDictHolder ipdh)
         {
-            DrasaRia.ParserLog?.BeginParseValue(GetType(), ipdh);
+            PdfDocument.ParserLog?.BeginParseValue(GetType(), ipdh);
 
             IPdfDictHolder node;
             ipdh.Value.TryGetDict("First", out node);
@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Pdf
                 node.Value.TryGetDict("Next", out node);
             }
 
-            DrasaRia.ParserLog?.EndOperation();
+            PdfDocument.ParserLog?.EndOperation();
         }
         #endregion
 
@@ -43,7 +43,7 @@ namespace GrapeCity.Documents.Pdf
             get { return (IDocProvider)base.Owner; }
             private set { base.Owner = value; }
         }
-        public DrasaRia Doc
+        public PdfDocument Doc
         {
             get { return (Owner != null) ? Owner.Doc : null; }
         }
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Pdf
         }
 
         #region parsing
-        internal override void Read(DrasaRia doc, IPdfDictHolder ipdh)
+        internal override void Read(PdfDocument doc, IPdfDictHolder ipdh)
         {
             base.Read(doc, ipdh);
 
@@ -93,7 +93,7 @@ namespace GrapeCity.Documents.Pdf
 
         #region IPdfCachedObject
         PdfObjID IPdfIndirectSerializableObject.OldObjID { get { return OldObjID; } set { OldObjID = value; } }
-        void IPdfIndirectSerializableObject.Loaded(DrasaRia doc) { }
+        void IPdfIndirectSerializableObject.Loaded(PdfDocument doc) { }
         internal PdfObjID OldObjID;
         #endregion
     }

@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Pdf
     /// </summary>
     static OutputIntent()
     {
-      using (Stream stream = GrapeCity.Documents.Common.Util.GetResourceStreamEndsWith(GrapeCity.Documents.Common.Util.GetTypeAssembly(typeof(DrasaRia)), "sRGB.icm"))
+      using (Stream stream = GrapeCity.Documents.Common.Util.GetResourceStreamEndsWith(GrapeCity.Documents.Common.Util.GetTypeAssembly(typeof(PdfDocument)), "sRGB.icm"))
       {
         byte[] data = new byte[stream.Length];
         // A single Read call is assumed to fill the whole buffer.
@@ -45,9 +45,9 @@ namespace GrapeCity.Documents.Pdf
     private ICCProfile _destOutputProfile;
 
 
-    internal void Read(DrasaRia doc, IPdfDictHolder pdh)
+    internal void Read(PdfDocument doc, IPdfDictHolder pdh)
     {
-      DrasaRia.ParserLog?.BeginParseValue(GetType(), pdh);
+      PdfDocument.ParserLog?.BeginParseValue(GetType(), pdh);
 
       // The initial GTS_PDFA1 default is overwritten here even when S is missing from the
       // dictionary.
@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Pdf
       _info = pdh.GetString("Info", null);
       _destOutputProfile = pdh.GetObject<ICCProfile, ICCProfile, PdfStreamObject>(doc, "DestOutputProfile", ICCProfile.Parser.Instance);
 
-      DrasaRia.ParserLog?.EndOperation();
+      PdfDocument.ParserLog?.EndOperation();
     }
 
     /// <summary>

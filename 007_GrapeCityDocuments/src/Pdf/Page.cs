@@ -157,9 +157,9 @@ namespace GrapeCity.Documents.Pdf
     /// Resources, MediaBox, CropBox and Rotate. The crop box is stored only when it differs from
     /// the media box.
     /// </summary>
-    internal void Read(DrasaRia doc, IPdfDictHolder pdh, PageCollection.InheritedPropsStack ips)
+    internal void Read(PdfDocument doc, IPdfDictHolder pdh, PageCollection.InheritedPropsStack ips)
     {
-      DrasaRia.ParserLog?.BeginParseValue(this.GetType(), pdh);
+      PdfDocument.ParserLog?.BeginParseValue(this.GetType(), pdh);
       _resourceDictionary = pdh.GetObject<ResourceDictionary, ResourceDictionary, IPdfDictHolder>(doc, "Resources", ResourceDictionary.Parser.Instance);
       if (_resourceDictionary == null)
       {
@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Pdf
 
       if (_resourceDictionary == null)
       {
-        DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, $"Resource dictionary is not specified for page [{pdh.ObjID}]."));
+        PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, $"Resource dictionary is not specified for page [{pdh.ObjID}]."));
       }
       if (!pdh.TryGetRect("MediaBox", out _mediaBox))
       {
@@ -181,7 +181,7 @@ namespace GrapeCity.Documents.Pdf
         }
         else
         {
-          DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, "MediaBox not specified."));
+          PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, "MediaBox not specified."));
         }
       }
 
@@ -310,7 +310,7 @@ namespace GrapeCity.Documents.Pdf
 
       Loaded(doc);
 
-      DrasaRia.ParserLog?.EndOperation();
+      PdfDocument.ParserLog?.EndOperation();
     }
     #endregion
 
@@ -738,7 +738,7 @@ namespace GrapeCity.Documents.Pdf
 
     public PageContentStreamCollection ContentStreams { get { return _contentStreams; } }
 
-    public DrasaRia Doc { get { return _owner == null ? null : _owner.Doc; } }
+    public PdfDocument Doc { get { return _owner == null ? null : _owner.Doc; } }
 
     /// <summary>
     /// Returns -1 when the page is not attached to a document. Finding the index is a linear
@@ -811,7 +811,7 @@ namespace GrapeCity.Documents.Pdf
 
     #region IDocProvider Members
 
-    DrasaRia IDocProvider.Doc
+    PdfDocument IDocProvider.Doc
     {
       get { return Doc; }
     }
@@ -945,7 +945,7 @@ namespace GrapeCity.Documents.Pdf
 
     public Page Owner { get { return _owner; } }
 
-    public DrasaRia Doc
+    public PdfDocument Doc
     {
       get
       {
@@ -981,7 +981,7 @@ namespace GrapeCity.Documents.Pdf
 
   internal class PageContentStream : ContentStream
   {
-    DrasaRia _doc;
+    PdfDocument _doc;
 
     internal class Parser : PdfObjParser<PageContentStream, PdfStreamObject>
     {
@@ -996,12 +996,12 @@ namespace GrapeCity.Documents.Pdf
       }
     }
 
-    public PageContentStream(DrasaRia doc)
+    public PageContentStream(PdfDocument doc)
     {
       _doc = doc;
     }
 
-    public DrasaRia Doc
+    public PdfDocument Doc
     {
       get
       {
@@ -1014,7 +1014,7 @@ namespace GrapeCity.Documents.Pdf
     /// </summary>
     /// <param name="doc"></param>
     /// <param name="streamProvider"></param>
-    internal PageContentStream(DrasaRia doc, IPdfStreamProvider streamProvider)
+    internal PageContentStream(PdfDocument doc, IPdfStreamProvider streamProvider)
     {
       _doc = doc;
       m_StreamObject = streamProvider;

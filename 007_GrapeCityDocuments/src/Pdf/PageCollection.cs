@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Pdf
   /// </summary>
   internal class PageCollection : Collection<Page>, IPdfIndirectSerializableObject
   {
-    private DrasaRia _doc;
+    private PdfDocument _doc;
     internal PdfObjID OldObjID;
     /// <summary>
     /// Object IDs of the tree nodes on the current descent path, used to stop cycles in Kids
@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Pdf
       }
     }
 
-    internal PageCollection(DrasaRia doc)
+    internal PageCollection(PdfDocument doc)
     {
       _doc = doc;
     }
@@ -62,11 +62,11 @@ namespace GrapeCity.Documents.Pdf
       // recursed forever.
       if (!_nodesInProgress.Add(pdh.ObjID))
       {
-        DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, "Page tree node refers to one of its ancestors in Kids array."));
+        PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, "Page tree node refers to one of its ancestors in Kids array."));
         return;
       }
 
-      DrasaRia.ParserLog?.BeginParseValue(this.GetType(), pdh);
+      PdfDocument.ParserLog?.BeginParseValue(this.GetType(), pdh);
 
       var d = pdh.Value;
 
@@ -112,7 +112,7 @@ namespace GrapeCity.Documents.Pdf
                 child.Read(Doc, childHolder, ips);
                 break;
               default:
-                DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, "Unknown type [" + type + "] of object in Kids array."));
+                PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, "Unknown type [" + type + "] of object in Kids array."));
                 break;
             }
           }
@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Pdf
       }
 
       Doc.Parser.SetParsedObject(pdh.ObjID, this);
-      DrasaRia.ParserLog?.EndOperation();
+      PdfDocument.ParserLog?.EndOperation();
       // Removed on exit so the same node can still be reached again through a different branch
       // without being treated as a cycle.
       _nodesInProgress.Remove(pdh.ObjID);
@@ -194,7 +194,7 @@ namespace GrapeCity.Documents.Pdf
       base.SetItem(index, item);
     }
 
-    public DrasaRia Doc => _doc;
+    public PdfDocument Doc => _doc;
 
     public Page Last
     {
@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Pdf
 
     PdfObjID IPdfIndirectSerializableObject.OldObjID { get => OldObjID; set => OldObjID = value; }
 
-    void IPdfIndirectSerializableObject.Loaded(DrasaRia doc)
+    void IPdfIndirectSerializableObject.Loaded(PdfDocument doc)
     {
     }
   }

@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Pdf
 			Items.Clear();
 		}
 
-		internal void Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal void Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			Items.Clear();
 			PdfNumberTree<PageLabelingRange>.ReadNumberTree(pdh, (pageIndex, pah, i) =>

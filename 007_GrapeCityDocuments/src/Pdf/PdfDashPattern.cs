@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Pdf
             }
             // Every rejected input is logged and returns null rather than Solid, so callers can
             // tell invalid from solid.
-            DrasaRia.ParserLog?.AddItem(new Log.LogEntryInvalidValueType(pah, typeof(PdfDashPattern)));
+            PdfDocument.ParserLog?.AddItem(new Log.LogEntryInvalidValueType(pah, typeof(PdfDashPattern)));
             return null;
         }
 

@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Pdf
             return null;
         }
 
-        internal virtual void Read(DrasaRia doc, IPdfDictHolder pdh)
+        internal virtual void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             IPdfDictHolder aa;
             // Without an AA entry the trigger list stays as it is; nothing is logged.

@@ -7,7 +7,7 @@ using System;
 namespace GrapeCity.Documents.Pdf
 {
     /// <summary>
-    /// Represents a viewer preferences of DrasaRia.
+    /// Represents a viewer preferences of PdfDocument.
     /// </summary>
     internal class ViewerPreferences
     {
@@ -109,14 +109,14 @@ namespace GrapeCity.Documents.Pdf
         private PageBoundary _printArea;
         private PageBoundary _printClip;
 
-        private DrasaRia _doc;
+        private PdfDocument _doc;
         private PrintScaling _printScaling = PrintScaling.AppDefault;
         private Duplex? _duplex = c_DefDuplex;
         private bool? _pickTrayByPDFSize = c_DefPickTrayByPDFSize;
         private GrapeCity.Documents.Common.OutputRange _printPageRange = c_DefPrintPageRange;
         private int? _numCopies = c_DefNumCopies;
 
-        internal ViewerPreferences(DrasaRia doc)
+        internal ViewerPreferences(PdfDocument doc)
         {
             _doc = doc;
         }
@@ -129,7 +129,7 @@ namespace GrapeCity.Documents.Pdf
         {
             // BeginParseValue is paired with EndOperation at the end of Read; an early return
             // between them would leave the log operation open.
-            DrasaRia.ParserLog?.BeginParseValue(GetType(), pdh);
+            PdfDocument.ParserLog?.BeginParseValue(GetType(), pdh);
             _hideToolbar = pdh.GetBool("HideToolbar", c_DefHideToolbar);
             _hideMenubar = pdh.GetBool("HideMenubar", c_DefHideMenubar);
             _hideWindowUI = pdh.GetBool("HideWindowUI", c_DefHideWindowUI);
@@ -168,10 +168,10 @@ namespace GrapeCity.Documents.Pdf
                 }
                 else
                 {
-                    DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValue("PrintPageRange", rangeInts, "Count of elements should be even."));
+                    PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValue("PrintPageRange", rangeInts, "Count of elements should be even."));
                 }
             }
-            DrasaRia.ParserLog?.EndOperation();
+            PdfDocument.ParserLog?.EndOperation();
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace Examples
         [Part("pdf")]
         private static int Pdf(string[] args)
         {
-            var doc = new DrasaRia();
+            var doc = new PdfDocument();
             using var stream = File.OpenRead(args[0]); // the document reads from it while used
             doc.Load(stream, args.Length > 1 ? args[1] : null);
             Console.WriteLine($"PDF {doc.PdfVersion}, {doc.Pages.Count} page(s), encrypted: {doc.Security.DecryptHandler != null}");

@@ -13,7 +13,7 @@ namespace Examples
         [Part("pdf-render")]
         private static int PdfRender(string[] args)
         {
-            var doc = new DrasaRia();
+            var doc = new PdfDocument();
             using var stream = File.OpenRead(args[0]); // the document reads from it while used
             doc.Load(stream, args.Length > 4 ? args[4] : null);
             var page = doc.Pages[int.Parse(args[1]) - 1];

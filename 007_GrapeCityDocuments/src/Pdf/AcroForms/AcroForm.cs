@@ -64,7 +64,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
         /// </summary>
         private const int c_DefSigFlags = 0;
 
-        private DrasaRia _doc;
+        private PdfDocument _doc;
         private FieldCollection _fields;
         internal int SigFlags;
         internal DefaultResourceDictionary DefaultResources;
@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
             "CO",
         };
 
-        internal AcroForm(DrasaRia doc)
+        internal AcroForm(PdfDocument doc)
         {
             _doc = doc;
             _fields = new FieldCollection(this);
@@ -87,7 +87,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 
         internal void Read(IPdfDictHolder pdh)
         {
-            DrasaRia.ParserLog?.BeginParseValue(GetType(), pdh);
+            PdfDocument.ParserLog?.BeginParseValue(GetType(), pdh);
             SigFlags = pdh.GetInt("SigFlags", c_DefSigFlags);
             PdfRef[] fieldRefs;
             // Fields whose reference does not resolve, or that Field.Parse rejects, are skipped
@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
                 Doc.Parser.SetParsedObject(pdh.ObjID, this);
 
             Loaded(Doc);
-            DrasaRia.ParserLog?.EndOperation();
+            PdfDocument.ParserLog?.EndOperation();
         }
 
         internal void Reset()
@@ -142,7 +142,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
             _unknownProps = null;
         }
 
-        public DrasaRia Doc
+        public PdfDocument Doc
         {
             get { return _doc; }
         }

@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
         /// value then display text; any other shape adds an empty item, so indexes stay aligned
         /// with "Opt".
         /// </summary>
-        internal override bool Read(DrasaRia doc, IPdfDictHolder pdh)
+        internal override bool Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             if (pdh.TryGetArray("Opt", out var a) && a.Value.Count > 0)
             {

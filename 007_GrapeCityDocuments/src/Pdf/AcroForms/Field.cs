@@ -123,7 +123,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
     /// Reads only this field's own entries. Type and flags are set earlier by Parse, before Read
     /// runs.
     /// </summary>
-    internal virtual bool Read(DrasaRia doc, IPdfDictHolder pdh)
+    internal virtual bool Read(PdfDocument doc, IPdfDictHolder pdh)
     {
       _name = pdh.GetString("T", null);
       _alternateName = pdh.GetString("TU", null);
@@ -184,9 +184,9 @@ namespace GrapeCity.Documents.Pdf.AcroForms
     /// reference back to this object find it. Attaching it to the parent before parsing kids lets
     /// the kids inherit type and flags through Parent.
     /// </summary>
-    internal static Field Parse(DrasaRia doc, IPdfDictHolder pdh, Field parent)
+    internal static Field Parse(PdfDocument doc, IPdfDictHolder pdh, Field parent)
     {
-      DrasaRia.ParserLog?.BeginParseValue(typeof(Field), pdh);
+      PdfDocument.ParserLog?.BeginParseValue(typeof(Field), pdh);
       var fieldType = pdh.Value.GetEnum<FieldType>("FT");
       int intFlags;
 
@@ -317,7 +317,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
       field.Read(doc, pdh.Value);
       field.Loaded(doc);
 
-      DrasaRia.ParserLog?.EndOperation();
+      PdfDocument.ParserLog?.EndOperation();
 
       return field;
     }
@@ -385,7 +385,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
     /// Null is left for missing V or DV, so the GetDefValue defaults set in the constructor stay in
     /// place.
     /// </summary>
-    internal virtual void ParseValues(DrasaRia doc, IPdfDictHolder pdh)
+    internal virtual void ParseValues(PdfDocument doc, IPdfDictHolder pdh)
     {
       object value;
       if (pdh.TryGetRealValue("V", out value))
@@ -519,7 +519,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
       }
     }
 
-    public DrasaRia Doc
+    public PdfDocument Doc
     {
       get
       {

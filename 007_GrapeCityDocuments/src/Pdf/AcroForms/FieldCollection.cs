@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 
     internal interface IFieldCollectionOwner
     {
-        DrasaRia Doc { get; }
+        PdfDocument Doc { get; }
     }
 
     /// <summary>
@@ -156,7 +156,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
             private set => base.Owner = value;
         }
 
-        public DrasaRia Doc
+        public PdfDocument Doc
         {
             get => Owner?.Doc;
         }

@@ -9,6 +9,6 @@ namespace GrapeCity.Documents.Pdf.AcroForms
   [EditorBrowsable(EditorBrowsableState.Never)]
   internal interface IFieldCollectionOwner
 	{
-		DrasaRia Doc { get; }
+		PdfDocument Doc { get; }
 	}
 }

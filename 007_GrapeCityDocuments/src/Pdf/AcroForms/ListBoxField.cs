@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 			Flags = FieldFlags.None;
 		}
 
-		internal override bool Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal override bool Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			// TI is the index of the first visible option, and it is 0 when absent. It is read
 			// before the base so the scroll position is set even when base reading fails.

@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 			Flags = FieldFlags.Radio;
 		}
 
-		internal override bool Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal override bool Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			if (!base.Read(doc, pdh))
 				return false;

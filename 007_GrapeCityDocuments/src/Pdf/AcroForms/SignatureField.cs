@@ -114,7 +114,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 			Flags = FieldFlags.None;
 		}
 
-		internal override bool Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal override bool Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			if (!base.Read(doc, pdh))
 				return false;
@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 		/// A signature field keeps no value or default value; both are cleared rather than parsed
 		/// from V or DV.
 		/// </summary>
-		internal override void ParseValues(DrasaRia doc, IPdfDictHolder pdh)
+		internal override void ParseValues(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			this.m_Value = null;
 			this.m_DefaultValue = null;

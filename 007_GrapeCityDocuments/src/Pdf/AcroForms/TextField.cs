@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
 		/// RV holds the rich text value and DS the default style string; each stays null when
 		/// absent.
 		/// </summary>
-		internal override bool Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal override bool Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			if (!base.Read(doc, pdh))
 				return false;

@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Pdf.Actions
     {
         private ActionBase _next;
 
-        private protected virtual void Read(DrasaRia doc, IPdfDictHolder pdh)
+        private protected virtual void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             this._next = pdh.GetObject<ActionBase>(doc, "Next", Parser.Instance);
         }

@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Pdf.Actions
             this._dest = dest;
         }
 
-        private protected override void Read(DrasaRia doc, IPdfDictHolder pdh)
+        private protected override void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
             //For this type of action, the required destination entry is in key D.

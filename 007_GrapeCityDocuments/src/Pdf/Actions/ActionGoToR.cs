@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Pdf.Actions
             this._newWindow = newWindow;
         }
 
-        private protected override void Read(DrasaRia doc, IPdfDictHolder pdh)
+        private protected override void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
             this._file = pdh.GetObject<FileSpecification>(doc, "F", FileSpecification.Parser.Instance);

@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Pdf.Actions
         /// callback, so targets given by reference appear in LinkedObjects only once that callback
         /// runs. Anything else is logged and dropped.
         /// </summary>
-        private void ReadLinkedObject(DrasaRia doc, object obj)
+        private void ReadLinkedObject(PdfDocument doc, object obj)
         {
             if (PdfUtil.TryAsString(obj, out var partialValue))
             {
@@ -82,14 +82,14 @@ namespace GrapeCity.Documents.Pdf.Actions
                     else if (obj_ is GrapeCity.Documents.Pdf.AcroForms.Field f)
                         this._linkedObjects.AddRange(f.Widgets);
                     else
-                        DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.UnsupportedObjectInActionHide, PdfUtil.FormatValue(obj_))));
+                        PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.UnsupportedObjectInActionHide, PdfUtil.FormatValue(obj_))));
                 });
             }
             else
-                DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.UnsupportedObjectInActionHide, PdfUtil.FormatValue(obj))));
+                PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.UnsupportedObjectInActionHide, PdfUtil.FormatValue(obj))));
         }
 
-        private protected override void Read(DrasaRia doc, IPdfDictHolder pdh)
+        private protected override void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
             _hide = pdh.GetBool("H", c_DefHide);

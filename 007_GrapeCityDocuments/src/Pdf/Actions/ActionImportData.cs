@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Pdf.Actions
             File = file;
         }
 
-        private protected override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+        private protected override void Read(PdfDocument doc, Spec.IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
             // Replaces any file given to the constructor, because Read runs on an instance that

@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Pdf.Actions
             this._javaScript = javaScript;
         }
 
-        private protected override void Read(DrasaRia doc, IPdfDictHolder pdh)
+        private protected override void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
 

@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Pdf.Actions
         private WinAttrs _win;
         private bool _newWindow;
 
-        private protected override void Read(DrasaRia doc, IPdfDictHolder pdh)
+        private protected override void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
 

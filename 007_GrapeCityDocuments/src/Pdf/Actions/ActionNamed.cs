@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Pdf.Actions
             _name = name;
         }
         
-        private protected override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+        private protected override void Read(PdfDocument doc, Spec.IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
             // Any name is accepted as is; nothing checks it against the navigation constants.

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.Actions
     /// </summary>
     internal class ActionResetForm : ActionFieldsBase
     {
-        private protected override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+        private protected override void Read(PdfDocument doc, Spec.IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
             Flags flags = (Flags)pdh.GetInt("Flags", null);

@@ -83,7 +83,7 @@ namespace GrapeCity.Documents.Pdf.Actions
         /// The format checks run in a fixed priority: ExportFormat, then SubmitPDF, then XFDF, with
         /// FDF as the fallback when none is set.
         /// </summary>
-        private protected override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+        private protected override void Read(PdfDocument doc, Spec.IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
             _URI = pdh.GetObject(doc, "F", FileSpecification.Parser.Instance);

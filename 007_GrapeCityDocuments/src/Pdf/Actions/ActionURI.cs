@@ -23,7 +23,7 @@ namespace GrapeCity.Documents.Pdf.Actions
             this._URI = uri;
         }
 
-        private protected override void Read(DrasaRia doc, IPdfDictHolder pdh)
+        private protected override void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
             this._URI = pdh.GetString("URI", null);

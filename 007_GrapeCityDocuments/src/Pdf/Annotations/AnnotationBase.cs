@@ -270,7 +270,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// Reads the common keys, defaulting each one that is missing. Rect stays in the file's own
     /// coordinates until UpdateCoords is called.
     /// </summary>
-    internal virtual void Read(DrasaRia doc, IPdfDictHolder pdh)
+    internal virtual void Read(PdfDocument doc, IPdfDictHolder pdh)
     {
       this._rect = pdh.GetRect("Rect", RectangleF.Empty);
       this._contents = pdh.GetString("Contents", (string)null);
@@ -502,14 +502,14 @@ namespace GrapeCity.Documents.Pdf.Annotations
       }
     }
 
-    public DrasaRia Doc
+    public PdfDocument Doc
     {
       get
       {
         // The document comes from the first page only; an annotation with no page has no document.
         if (this.mi_Pages.Count > 0)
           return this.mi_Pages[0].Doc;
-        return (DrasaRia) null;
+        return (PdfDocument) null;
       }
     }
 
@@ -611,7 +611,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
       }
     }
 
-    DrasaRia IDocProvider.Doc
+    PdfDocument IDocProvider.Doc
     {
       get
       {

@@ -95,13 +95,13 @@ namespace GrapeCity.Documents.Pdf.Annotations
       }
     }
 
-    public DrasaRia Doc
+    public PdfDocument Doc
     {
       get
       {
         if (this.Owner != null)
           return this.Owner.Doc;
-        return (DrasaRia) null;
+        return (PdfDocument) null;
       }
     }
 

@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// Each key of the dictionary is a state name; entries that do not resolve to a form XObject
     /// are skipped, and a duplicate name would throw from Dictionary.Add.
     /// </summary>
-    private void ReadDict(DrasaRia doc, IPdfDictHolder pdh)
+    private void ReadDict(PdfDocument doc, IPdfDictHolder pdh)
     {
       foreach (string name in pdh.Value.Keys)
       {
@@ -79,7 +79,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
       }
 
       // Reached for every shape not handled above, including a reference that cannot be resolved.
-      DrasaRia.ParserLog?.AddItem(new LogEntryInvalidValueType(v, typeof(Appearance)));
+      PdfDocument.ParserLog?.AddItem(new LogEntryInvalidValueType(v, typeof(Appearance)));
     }
 
     internal bool IsFontUsed(Font font)

@@ -29,9 +29,9 @@ namespace GrapeCity.Documents.Pdf.Annotations
     /// Only the N, R and D entries are read; an absent entry leaves that appearance as it was, so
     /// call Clear first when reloading.
     /// </summary>
-    internal void Read(DrasaRia doc, IPdfDictHolder pdh)
+    internal void Read(PdfDocument doc, IPdfDictHolder pdh)
     {
-      DrasaRia.ParserLog?.BeginParseValue(typeof(AppearanceStreams), pdh);
+      PdfDocument.ParserLog?.BeginParseValue(typeof(AppearanceStreams), pdh);
       
       if (pdh.Value.TryGetValue("N", out object v))
       {
@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         _down.Read(doc.Parser, v);
       }
 
-      DrasaRia.ParserLog?.EndOperation();
+      PdfDocument.ParserLog?.EndOperation();
     }
 
     /// <summary>

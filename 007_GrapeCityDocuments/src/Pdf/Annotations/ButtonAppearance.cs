@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 
 		#region Non-public
 
-		internal void Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
 			_caption = pdh.GetString("CA", null);
             _image = pdh.GetObject<IXObject, IXObject, PdfStreamObject>(doc, "I", XObjectParser.Instance);

@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
       return s_KnownProps;
     }
 
-    internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+    internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
     {
       base.Read(doc, pdh);
       // A missing or unrecognised Name falls back to the paperclip icon.

@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 		/// <summary>
 		/// Reading updates fields directly, so no change notifications are raised.
 		/// </summary>
-		internal void Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal void Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			// A missing SW keeps the current mode, while an unrecognised name falls back to
 			// Always.

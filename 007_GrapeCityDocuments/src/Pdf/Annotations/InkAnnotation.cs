@@ -49,7 +49,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             }
         }
 
-        internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+        internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
             if (pdh.TryGetArray("InkList", out var arr))

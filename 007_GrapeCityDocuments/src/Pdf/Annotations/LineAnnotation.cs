@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             _end = Convert(_end);
         }
 
-        internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+        internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
             // L must hold exactly four numbers (x1, y1, x2, y2). Otherwise start and end keep

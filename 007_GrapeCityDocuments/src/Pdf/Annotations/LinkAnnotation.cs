@@ -59,7 +59,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             return s_KnownProps;
         }
 
-        internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+        internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
             // A and Dest are read independently, and either may come back null.

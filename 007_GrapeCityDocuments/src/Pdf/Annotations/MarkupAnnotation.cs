@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
             return s_KnownProps;
         }
 
-        internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+        internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
             // Read replaces the environment-based name with the value of T, even when T is absent.

@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
       return "PolyLine";
     }
 
-    internal override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+    internal override void Read(PdfDocument doc, Spec.IPdfDictHolder pdh)
     {
       base.Read(doc, pdh);
       string[] nameStrings;

@@ -46,7 +46,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
       return "Polygon";
     }
 
-    internal override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+    internal override void Read(PdfDocument doc, Spec.IPdfDictHolder pdh)
     {
       base.Read(doc, pdh);
       Spec.IPdfDictHolder pdh1;

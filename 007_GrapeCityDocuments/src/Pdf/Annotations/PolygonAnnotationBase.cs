@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         _points[index] = Convert(_points[index]);
     }
 
-    internal override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+    internal override void Read(PdfDocument doc, Spec.IPdfDictHolder pdh)
     {
       base.Read(doc, pdh);
       float[] numArray;

@@ -111,7 +111,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
       _area.CollectionChanged += OnAreaChanged;
     }
 
-    internal override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+    internal override void Read(PdfDocument doc, Spec.IPdfDictHolder pdh)
     {
       base.Read(doc, pdh);
       // Detached while loading so reading the quad points does not overwrite the rectangle read

@@ -27,7 +27,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
       return s_KnownProps;
     }
 
-    internal override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+    internal override void Read(PdfDocument doc, Spec.IPdfDictHolder pdh)
     {
       base.Read(doc, pdh);
       // A missing "Name" entry gives the speaker icon.

@@ -37,7 +37,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
       return s_KnownProps;
     }
 
-    internal override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+    internal override void Read(PdfDocument doc, Spec.IPdfDictHolder pdh)
     {
       base.Read(doc, pdh);
       _fillColor = pdh.GetColor("IC", SquareAnnotation.c_DefFillColor);

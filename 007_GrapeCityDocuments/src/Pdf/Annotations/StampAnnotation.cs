@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
       return "Stamp";
     }
 
-    internal override void Read(DrasaRia doc, Spec.IPdfDictHolder pdh)
+    internal override void Read(PdfDocument doc, Spec.IPdfDictHolder pdh)
     {
       base.Read(doc, pdh);
       // A missing "Name" entry falls back to Draft.

@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 	{
 		#region Non-public
 
-		internal void Read(DrasaRia doc, IPdfDictHolder pdh, string captionKey, string imageKey)
+		internal void Read(PdfDocument doc, IPdfDictHolder pdh, string captionKey, string imageKey)
 		{
 			// Caption and image are read from the keys supplied by the caller, so one type serves
 			// both the down and rollover states.

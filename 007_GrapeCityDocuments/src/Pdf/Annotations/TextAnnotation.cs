@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 			return s_KnownProps;
 		}
 
-		internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			base.Read(doc, pdh);
 			// Absent keys fall back to the same defaults the fields start with, so a re-read never

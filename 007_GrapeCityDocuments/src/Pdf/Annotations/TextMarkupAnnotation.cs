@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 			return s_KnownProps;
 		}
 
-		internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			base.Read(doc, pdh);
 			// Unhooked while the points are loaded, so reading a file does not report an

@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
 			return s_KnownProps;
 		}
 
-		internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			base.Read(doc, pdh);
 			// If FixedPrint is present, its entries are read.

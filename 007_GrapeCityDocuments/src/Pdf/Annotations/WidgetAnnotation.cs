@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Pdf.Annotations
         /// The base entries are read first, then the widget keys. If MK is absent, the border
         /// becomes transparent instead of keeping the constructor's black.
         /// </summary>
-        internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+        internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
 

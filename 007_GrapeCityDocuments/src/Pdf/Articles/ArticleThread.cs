@@ -13,7 +13,7 @@ namespace GrapeCity.Documents.Pdf.Articles
 
 		public List<ArticleBead> Beads { get; } = new List<ArticleBead>();
 
-		internal static ArticleThread Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal static ArticleThread Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			var res = new ArticleThread();
 			if (pdh.TryGetDict("I", out var info))

@@ -8,9 +8,9 @@ namespace GrapeCity.Documents.Pdf.Articles
 	/// </summary>
 	internal class ArticleThreads
 	{
-		private readonly DrasaRia _doc;
+		private readonly PdfDocument _doc;
 
-		public ArticleThreads(DrasaRia doc)
+		public ArticleThreads(PdfDocument doc)
 		{
 			_doc = doc;
 		}
@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Pdf.Articles
 			Items.Clear();
 		}
 
-		internal void Read(DrasaRia doc, IPdfArrayHolder pah)
+		internal void Read(PdfDocument doc, IPdfArrayHolder pah)
 		{
 			Items.Clear();
 			for (int i = 0; i < pah.Value.Count; i++)

@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Pdf.Functions
                 {
                     if (Range.Length % 2 != 0)
                     {
-                        DrasaRia.ParserLog?.AddItem(new LogEntryInvalidObjectContent(this, "Invalid Range."));
+                        PdfDocument.ParserLog?.AddItem(new LogEntryInvalidObjectContent(this, "Invalid Range."));
                         return null;
                     }
 
@@ -65,7 +65,7 @@ namespace GrapeCity.Documents.Pdf.Functions
                     // values. Without a Range there is no limit.
                     if (outCount > Range.Length / 2)
                     {
-                        DrasaRia.ParserLog?.AddItem(new LogEntryInvalidObjectContent(this, $"Function can not be used to calculate {outCount} output values."));
+                        PdfDocument.ParserLog?.AddItem(new LogEntryInvalidObjectContent(this, $"Function can not be used to calculate {outCount} output values."));
                         return null;
                     }
                 }
@@ -119,7 +119,7 @@ namespace GrapeCity.Documents.Pdf.Functions
             public static readonly Parser Instance = new Parser();
         }
 
-        internal virtual void Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso)
+        internal virtual void Read(PdfDocument doc, IPdfDictHolder pdh, PdfStreamObject pso)
         {
             pdh.TryGetFloatArray("Domain", out _domain, false);
             pdh.TryGetFloatArray("Range", out _range, false);
@@ -133,7 +133,7 @@ namespace GrapeCity.Documents.Pdf.Functions
         /// </summary>
         private protected virtual ICalculator CreateCalculator(int outCount)
         {
-            DrasaRia.ParserLog?.AddItem(new LogEntryObjectNotImplemented(this));
+            PdfDocument.ParserLog?.AddItem(new LogEntryObjectNotImplemented(this));
             return null;
         }
 

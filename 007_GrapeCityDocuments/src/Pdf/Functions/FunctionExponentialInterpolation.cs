@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
 
             internal static Calculator Create(FunctionExponentialInterpolation owner, int outCount) {
                 if (owner.Domain == null || owner.Domain.Length != 2) {
-                    var log = DrasaRia.ParserLog;
+                    var log = PdfDocument.ParserLog;
                     log?.AddItem(new LogEntryInvalidObjectContent(owner, "Invalid Domain."));
                     return null;
                 }
@@ -27,12 +27,12 @@ namespace GrapeCity.Documents.Pdf.Functions {
                 var c1 = owner._c1 ?? c_DefC1;
 
                 if (c0 == null || c0.Length == 0 || c1 == null || c1.Length == 0 || c0.Length != c1.Length) {
-                    var log = DrasaRia.ParserLog;
+                    var log = PdfDocument.ParserLog;
                     log?.AddItem(new LogEntryInvalidObjectContent(owner, "Invalid C0, C1."));
                     return null;
                 }
                 if (c0.Length < outCount) {
-                    var log = DrasaRia.ParserLog;
+                    var log = PdfDocument.ParserLog;
                     log?.AddItem(new LogEntryInvalidObjectContent(owner, 
                         string.Format("Function can not be used to calculate {0} output values.", outCount)));
                     return null;
@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
             }
         }
 
-        internal override void Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso) {
+        internal override void Read(PdfDocument doc, IPdfDictHolder pdh, PdfStreamObject pso) {
             base.Read(doc, pdh, pso);
             pdh.TryGetFloatArray("C0", out _c0);
             pdh.TryGetFloatArray("C1", out _c1);

@@ -4,7 +4,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
     class FunctionPostScript : Function {
         IPdfStreamProvider _script;
 
-        internal override void Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso) {
+        internal override void Read(PdfDocument doc, IPdfDictHolder pdh, PdfStreamObject pso) {
             base.Read(doc, pdh, pso);
             _script = pso;
         }

@@ -125,19 +125,19 @@ namespace GrapeCity.Documents.Pdf.Functions {
             public static Calculator Create(FunctionSampled owner, int outCount) {
                 int bps = owner._bitsPerSample;
                 if (bps != 1 && bps != 2 && bps != 4 && bps != 8 && bps != 16 && bps != 32) {
-                    var log = DrasaRia.ParserLog;
+                    var log = PdfDocument.ParserLog;
                     log?.AddItem(new LogEntryInvalidObjectContent(owner, "Invalid BitsPerSample."));
                     return null;
                 }
                 if (owner._samplesTable == null) {
-                    var log = DrasaRia.ParserLog;
+                    var log = PdfDocument.ParserLog;
                     log?.AddItem(new LogEntryInvalidObjectContent(owner, "Samples table not specified."));
                     return null;
                 }
                 byte[] data;
                 using (var strm = owner._samplesTable.GetStream()) {
                     if (strm == null || strm.Length <= 0) {
-                        var log = DrasaRia.ParserLog;
+                        var log = PdfDocument.ParserLog;
                         log?.AddItem(new LogEntryInvalidObjectContent(owner, "Invalid samples table."));
                         return null;
                     }
@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
                 }
                 int nSamples = (int)((long)data.Length * 8 / ((long)size * bps));
                 if (nSamples < outCount) {
-                    var log = DrasaRia.ParserLog;
+                    var log = PdfDocument.ParserLog;
                     log?.AddItem(new LogEntryInvalidObjectContent(owner, 
                         string.Format("Function can not be used to calculate {0} output values.", outCount)));
                     return null;
@@ -189,7 +189,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
                     decode = owner.Range;
                 }
                 if (decode == null) {
-                    var log = DrasaRia.ParserLog;
+                    var log = PdfDocument.ParserLog;
                     log?.AddItem(new LogEntryInvalidObjectContent(owner, "Invalid Decode."));
                     return null;
                 }
@@ -203,7 +203,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
             }
         }
 
-        internal override void Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso) {
+        internal override void Read(PdfDocument doc, IPdfDictHolder pdh, PdfStreamObject pso) {
             base.Read(doc, pdh, pso);
             pdh.TryGetIntArray("Size", out _size);
             _bitsPerSample = pdh.GetInt("BitsPerSample", 1);

@@ -14,23 +14,23 @@ namespace GrapeCity.Documents.Pdf.Functions {
 
             public static Calculator Create(FunctionStitching owner, int outCount) {
                 if (owner.Domain == null || owner.Domain.Length != 2) {
-                    var log = DrasaRia.ParserLog;
+                    var log = PdfDocument.ParserLog;
                     log?.AddItem(new LogEntryInvalidObjectContent(owner, "Invalid Domain."));
                     return null;
                 }
                 if (owner.Functions == null || owner.Functions.Count <= 0) {
-                    var log = DrasaRia.ParserLog;
+                    var log = PdfDocument.ParserLog;
                     log?.AddItem(new LogEntryInvalidObjectContent(owner, "Invalid Functions."));
                     return null;
                 }
                 var n = owner.Functions.Count;
                 if (owner.Bounds == null || owner.Bounds.Count != n - 1) {
-                    var log = DrasaRia.ParserLog;
+                    var log = PdfDocument.ParserLog;
                     log?.AddItem(new LogEntryInvalidObjectContent(owner, "Invalid Bounds."));
                     return null;
                 }
                 if (owner.Encode == null || owner.Encode.Count != n * 2) {
-                    var log = DrasaRia.ParserLog;
+                    var log = PdfDocument.ParserLog;
                     log?.AddItem(new LogEntryInvalidObjectContent(owner, "Invalid Encode."));
                     return null;
                 }
@@ -75,7 +75,7 @@ namespace GrapeCity.Documents.Pdf.Functions {
         IList<float> _bounds;
         IList<float> _encode;
 
-        internal override void Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso) {
+        internal override void Read(PdfDocument doc, IPdfDictHolder pdh, PdfStreamObject pso) {
             base.Read(doc, pdh, pso);
             if (pdh.TryGetArray("Functions", out var functions) && functions.Value.Count > 0) {
                 _functions = new Function[functions.Value.Count];

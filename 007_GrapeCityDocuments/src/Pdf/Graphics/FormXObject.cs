@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
     /// </summary>
     internal class FormXObject : ContentStream, IXObject, IPdfIndirectSerializableObject, IContentItem
     {
-        private DrasaRia _doc;
+        private PdfDocument _doc;
         private RectangleF _bounds;
         private Matrix3x2 _matrix = Matrix3x2.Identity;
         private ResourceDictionary _resourceDictionary;
@@ -39,7 +39,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
 
         private protected override HashSet<string> GetKnownProps() => s_KnownProps;
 
-        internal FormXObject(DrasaRia doc)
+        internal FormXObject(PdfDocument doc)
         {
             _doc = doc;
         }
@@ -179,7 +179,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
         /// <summary>
         /// 所属文档
         /// </summary>
-        public DrasaRia Doc
+        public PdfDocument Doc
         {
             get { return _doc; }
         }

@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
       /// Reads key2 first and falls back to key only when key2 is missing. Returns null if both are
       /// absent or the value cannot be used.
       /// </summary>
-      internal static FunctionArray Read(DrasaRia doc, IPdfDictHolder pdh, string key, string key2)
+      internal static FunctionArray Read(PdfDocument doc, IPdfDictHolder pdh, string key, string key2)
       {
         object f;
         if (!pdh.Value.TryGetRealValue(key2, out f))
@@ -90,7 +90,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
         }
 
         // An unusable value is logged and treated as if the key were absent.
-        DrasaRia.ParserLog?.AddItem(new LogEntryInvalidValueType(f, typeof(Function)));
+        PdfDocument.ParserLog?.AddItem(new LogEntryInvalidValueType(f, typeof(Function)));
         return null;
       }
 
@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
       /// Uses the same key2-before-key order as FunctionArray.Read. Returns null when both keys are
       /// missing or parsing fails.
       /// </summary>
-      internal static Function Read(DrasaRia doc, IPdfDictHolder pdh, string key, string key2)
+      internal static Function Read(PdfDocument doc, IPdfDictHolder pdh, string key, string key2)
       {
         object r;
 
@@ -136,7 +136,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
         if (f != null)
           return new Function(f);
 
-        DrasaRia.ParserLog?.AddItem(new LogEntryInvalidValueType(r, typeof(Function)));
+        PdfDocument.ParserLog?.AddItem(new LogEntryInvalidValueType(r, typeof(Function)));
         return null;
       }
 

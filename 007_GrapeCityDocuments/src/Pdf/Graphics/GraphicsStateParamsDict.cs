@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
     /// Each field stays null when its key is absent or unreadable, so absence can be told apart
     /// from an explicit value.
     /// </summary>
-    private void Read(DrasaRia doc, IPdfDictHolder pdh)
+    private void Read(PdfDocument doc, IPdfDictHolder pdh)
     {
       _lineWidth = pdh.GetFloat("LW", null);
 
@@ -135,7 +135,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
           _font = new FontDef(Text.Font.Parser.Instance.Parse<Text.Font>(doc.Parser, f), g);
         }
         else
-          DrasaRia.ParserLog?.AddItem(new LogEntryInvalidValueType(arr, typeof(FontDef)));
+          PdfDocument.ParserLog?.AddItem(new LogEntryInvalidValueType(arr, typeof(FontDef)));
       }
       
       // The second key of each pair is preferred when both are present.

@@ -19,7 +19,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
 		/// </summary>
 		private protected virtual HashSet<string> GetKnownProps() => s_KnownProps;
 
-		private protected virtual bool Read(DrasaRia doc, IPdfDictHolder pdh)
+		private protected virtual bool Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			pdh.CopyToExcluding(ref m_UnknownProps, GetKnownProps());
 			return true;
@@ -58,7 +58,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
 
 		private protected override HashSet<string> GetKnownProps() => s_KnownProps;
 
-		private protected override bool Read(DrasaRia doc, IPdfDictHolder pdh)
+		private protected override bool Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			// Base first so unknown keys are captured before the known ones are read.
 			if (!base.Read(doc, pdh))

@@ -137,7 +137,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
 			ColorSpaces = new ResourceCollection<ColorSpace>(this);
 		}
 
-		protected virtual void Read(DrasaRia doc, IPdfDictHolder pdh)
+		protected virtual void Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			// Each category is read the same way: entries that fail to parse are skipped and their
 			// names are not registered.

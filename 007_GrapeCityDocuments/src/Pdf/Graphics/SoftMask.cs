@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
 			set { _oldObjID = value; }
 		}
 
-		internal bool Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal bool Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			// S and G are both required; if either is missing or cannot be parsed, the read fails.
 			if (!pdh.TryGetPdfEnum<SoftMaskType>("S", out Subtype))

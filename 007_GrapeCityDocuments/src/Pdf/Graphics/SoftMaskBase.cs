@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
 			set { }
 		}
 
-		internal virtual void Loaded(DrasaRia doc)
+		internal virtual void Loaded(PdfDocument doc)
 		{
 		}
 
@@ -35,7 +35,7 @@ namespace GrapeCity.Documents.Pdf.Graphics
 			get => OldObjID;
 			set => OldObjID = value;
 		}
-		void IPdfIndirectSerializableObject.Loaded(DrasaRia doc) => Loaded(doc);
+		void IPdfIndirectSerializableObject.Loaded(PdfDocument doc) => Loaded(doc);
 
 		#endregion
 

@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
         public static readonly CCITTFaxImageDecoder Instance
             = new CCITTFaxImageDecoder();
 
-        protected override void DecodeData(DrasaRia doc,
+        protected override void DecodeData(PdfDocument doc,
             IPdfStream stream, int width, int height, bool inverse,
             out byte[] decodedData)
         {

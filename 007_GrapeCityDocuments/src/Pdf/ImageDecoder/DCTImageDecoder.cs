@@ -26,7 +26,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
 		/// Decodes a DCT-encoded soft mask into one alpha byte per pixel, row-major with stride
 		/// equal to width, so SoftMask.GetAlpha can index it as y * width + x.
 		/// </summary>
-		protected override SoftMask DecodeSoftMask(DrasaRia doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
+		protected override SoftMask DecodeSoftMask(PdfDocument doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
 		{
 			int n = DeviceGray.Instance.ColorComponentCount;
 
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
 		/// Precedence per pixel is: soft mask first, then stencil mask, then colour-key mask, then
 		/// a plain opaque decode with alpha 255.
 		/// </summary>
-		protected override GcBitmap DecodeInt(DrasaRia doc, IPdfImageDef pid, IPdfStream stream,
+		protected override GcBitmap DecodeInt(PdfDocument doc, IPdfImageDef pid, IPdfStream stream,
 		                                      System.Drawing.Color currentUnmaskedColor, System.Drawing.Color maskedColor,
 		                                      Mask imageMask, int width, int height, SoftMask softMask, out bool maskColorsAreUsed)
 		{

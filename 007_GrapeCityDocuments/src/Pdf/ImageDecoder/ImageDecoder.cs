@@ -60,7 +60,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
 		/// <param name="softMask">If not null describes alpha-channel</param>
 		/// <param name="maskColorsAreUsed">Indicates if mask color values are used during the decoding</param>
 		/// <returns>Returns new <see cref="GcBitmap"/> that contains image <paramref name="pid"/> data and has <paramref name="width"/> and <paramref name="height"/> size.</returns>
-		protected abstract GcBitmap DecodeInt(DrasaRia doc, IPdfImageDef pid, IPdfStream stream, Color currentUnmaskedColor, Color maskedColor, Mask imageMask, int width, int height, SoftMask softMask, out bool maskColorsAreUsed);
+		protected abstract GcBitmap DecodeInt(PdfDocument doc, IPdfImageDef pid, IPdfStream stream, Color currentUnmaskedColor, Color maskedColor, Mask imageMask, int width, int height, SoftMask softMask, out bool maskColorsAreUsed);
 
 		/// <summary>
 		/// Returns decoder that is used to <paramref name="pid">image definition</paramref>.
@@ -131,12 +131,12 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
 			return result;
 		}
 
-		protected virtual Mask DecodeMask(DrasaRia doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
+		protected virtual Mask DecodeMask(PdfDocument doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
 		{
 			throw new Exception(String.Format(Strings.ImageDecoder_DecoderNotSupportMasks, GetType().Name));
 		}
 
-		protected virtual SoftMask DecodeSoftMask(DrasaRia doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
+		protected virtual SoftMask DecodeSoftMask(PdfDocument doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
 		{
 			throw new Exception(String.Format(Strings.ImageDecoder_DecoderNotSupportSoftMasks, GetType().Name));
 		}
@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
 		/// </param>
 		/// <param name="maskColorsAreUsed">Indicates if mask color values are used during the decoding</param>
 		/// <returns>Returns new <see cref="GcBitmap"/> that contains image <paramref name="pid"/> data.</returns>
-		public static GcBitmap Decode(DrasaRia doc, IPdfImageDef pid, Color currentUnmaskedColor, Color maskedColor, out bool maskColorsAreUsed)
+		public static GcBitmap Decode(PdfDocument doc, IPdfImageDef pid, Color currentUnmaskedColor, Color maskedColor, out bool maskColorsAreUsed)
 		{
 			int width = pid.Width;
 

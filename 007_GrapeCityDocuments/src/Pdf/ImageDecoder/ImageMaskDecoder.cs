@@ -12,7 +12,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
 	{
 		public static readonly ImageMaskDecoder Instance = new ImageMaskDecoder();
 
-		protected override Mask DecodeMask(DrasaRia doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
+		protected override Mask DecodeMask(PdfDocument doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
 		{
 			var data = new byte[stream.Stream.Length];
 			stream.Stream.Read(data, 0, data.Length);
@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
 			return new Mask(data, width);
 		}
 	
-		protected override GcBitmap DecodeInt(DrasaRia doc, IPdfImageDef pid, IPdfStream stream, Color currentUnmaskedColor, Color maskedColor, Mask imageMask, int width, int height, SoftMask softMask, out bool maskColorsAreUsed)
+		protected override GcBitmap DecodeInt(PdfDocument doc, IPdfImageDef pid, IPdfStream stream, Color currentUnmaskedColor, Color maskedColor, Mask imageMask, int width, int height, SoftMask softMask, out bool maskColorsAreUsed)
 		{
 			// With an inverted Decode array the two colours are swapped instead of the bits,
 			// giving the same result as flipping the data.

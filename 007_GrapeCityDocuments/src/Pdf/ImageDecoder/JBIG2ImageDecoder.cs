@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
 	{
 		public static readonly JBIG2ImageDecoder Instance = new JBIG2ImageDecoder();
 
-		protected override void DecodeData(DrasaRia doc, IPdfStream stream, int width, int height, bool inverse, out byte[] decodedData)
+		protected override void DecodeData(PdfDocument doc, IPdfStream stream, int width, int height, bool inverse, out byte[] decodedData)
 		{
 			byte[] globalData = null;
 			// Shared JBIG2 symbol data, if present, must be handed to the decoder before the page

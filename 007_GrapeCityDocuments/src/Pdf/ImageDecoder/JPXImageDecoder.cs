@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
 	{
 		public static readonly JPXImageDecoder Instance = new JPXImageDecoder();
 
-		protected override GcBitmap DecodeInt(DrasaRia doc, IPdfImageDef pid, IPdfStream stream, Color currentUnmaskedColor, Color maskedColor, Mask imageMask, int width, int height, SoftMask softMask, out bool maskColorsAreUsed)
+		protected override GcBitmap DecodeInt(PdfDocument doc, IPdfImageDef pid, IPdfStream stream, Color currentUnmaskedColor, Color maskedColor, Mask imageMask, int width, int height, SoftMask softMask, out bool maskColorsAreUsed)
 		{
 			// Masks and the requested width and height are not used here; the bitmap takes
 			// whatever size the JPEG 2000 data decodes to.

@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
     /// </summary>
     internal abstract class MonoImageDecoder : ImageDecoder
     {
-        protected abstract void DecodeData(DrasaRia doc, IPdfStream stream, int width, int height, bool inverse, out byte[] decodedData);
+        protected abstract void DecodeData(PdfDocument doc, IPdfStream stream, int width, int height, bool inverse, out byte[] decodedData);
 
         /// <summary>
         /// Rows are byte-aligned, so each row takes ceil(width / 8) bytes; a width of 10 needs 2
@@ -44,7 +44,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
                 throw new Exception(string.Format(Strings.ImageDecoder_UnsupportedBitsPerComponent, bitsPerComponent));
         }
 
-        protected override SoftMask DecodeSoftMask(DrasaRia doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
+        protected override SoftMask DecodeSoftMask(PdfDocument doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
         {
             GetParams(pid, out int bitsPerComponent);
             var decode = GetDecodeArray(pid.Decode, DeviceGray.Instance, bitsPerComponent);
@@ -68,7 +68,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
             return new SoftMask(retData, width);
         }
 
-        protected override Mask DecodeMask(DrasaRia doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
+        protected override Mask DecodeMask(PdfDocument doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
         {
             GetParams(pid, out int bitsPerComponent);
             DecodeData(doc, stream, width, height, false, out byte[] data);
@@ -77,7 +77,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
             return new Mask(data, width);
         }
 
-        protected override GcBitmap DecodeInt(DrasaRia doc, IPdfImageDef pid, IPdfStream stream, Color currentUnmaskedColor, Color maskedColor, Mask imageMask, int width, int height, SoftMask softMask, out bool maskColorsAreUsed)
+        protected override GcBitmap DecodeInt(PdfDocument doc, IPdfImageDef pid, IPdfStream stream, Color currentUnmaskedColor, Color maskedColor, Mask imageMask, int width, int height, SoftMask softMask, out bool maskColorsAreUsed)
         {
             int bitsPerComponent;
             GetParams(pid, out bitsPerComponent);

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
 
         private delegate void IterateDelegate();
 
-        protected override SoftMask DecodeSoftMask(DrasaRia doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
+        protected override SoftMask DecodeSoftMask(PdfDocument doc, IPdfImageDef pid, IPdfStream stream, int width, int height)
         {
             int colorComponentCount = DeviceGray.Instance.ColorComponentCount;
             int bitsPerComponent = pid.BitsPerComponent;
@@ -112,7 +112,7 @@ namespace GrapeCity.Documents.Pdf.ImageDecoder
             return new SoftMask(retData, width);
         }
 
-        protected override GcBitmap DecodeInt(DrasaRia doc, IPdfImageDef pid, IPdfStream stream, Color currentUnmaskedColor, Color maskedColor, Mask imageMask, int width, int height, SoftMask softMask, out bool maskColorsAreUsed)
+        protected override GcBitmap DecodeInt(PdfDocument doc, IPdfImageDef pid, IPdfStream stream, Color currentUnmaskedColor, Color maskedColor, Mask imageMask, int width, int height, SoftMask softMask, out bool maskColorsAreUsed)
         {
             var colorSpace = pid.ColorSpace;
             if (colorSpace == null)

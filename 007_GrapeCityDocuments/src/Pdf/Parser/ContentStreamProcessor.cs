@@ -450,7 +450,7 @@ namespace GrapeCity.Documents.Pdf.Parser
           ColorSpaces.ColorSpace cs = m_ResourceDictionary.GetColorSpace(name);
           if (cs == null)
           {
-            DrasaRia.ParserLog?.AddItem(
+            PdfDocument.ParserLog?.AddItem(
               new LogEntryContentStreamWarning(
                 $"ColorSpace resource [{name}] not found."));
             return;
@@ -559,7 +559,7 @@ namespace GrapeCity.Documents.Pdf.Parser
     {
       if (!m_FormXObjectsInProgress.Add(fxo))
       {
-        DrasaRia.ParserLog?.AddItem(
+        PdfDocument.ParserLog?.AddItem(
           new LogEntryContentStreamWarning(
             $"Form XObject [{formResourceName}] is already being drawn and is skipped."));
         return;
@@ -866,7 +866,7 @@ namespace GrapeCity.Documents.Pdf.Parser
       GraphicsStateParams gsp = m_ResourceDictionary.GetGraphicsStateParams(name);
       if (gsp == null)
       {
-        DrasaRia.ParserLog?.AddItem(
+        PdfDocument.ParserLog?.AddItem(
           new LogEntryContentStreamWarning(
             $"Graphics State Params resource [{name}] not found."));
         return;
@@ -1041,7 +1041,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 
       if (font == null)
       {
-        DrasaRia.ParserLog?.AddItem(
+        PdfDocument.ParserLog?.AddItem(
           new LogEntryContentStreamWarning(
             $"Font resource [{fontName}] not found."));
       }
@@ -1224,7 +1224,7 @@ namespace GrapeCity.Documents.Pdf.Parser
       ShadingBase shading = m_ResourceDictionary.GetShading(name);
       if (shading == null)
       {
-        DrasaRia.ParserLog?.AddItem(
+        PdfDocument.ParserLog?.AddItem(
           new LogEntryContentStreamWarning(
             $"Shading resource [{name}] not found."));
         return;
@@ -1242,7 +1242,7 @@ namespace GrapeCity.Documents.Pdf.Parser
       IXObject xobj = m_ResourceDictionary.GetXObject(name);
       if (xobj == null)
       {
-        DrasaRia.ParserLog?.AddItem(
+        PdfDocument.ParserLog?.AddItem(
           new LogEntryContentStreamWarning(
             $"XObject resource [{name}] not found."));
         return;

@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                 if (p.TryPopEnum(out RenderingIntent v))
                     p.OpSetColorRenderingIntent(v);
                 else
-                    DrasaRia.ParserLog?.AddItem(
+                    PdfDocument.ParserLog?.AddItem(
                         new LogEntryContentStreamWarning("Invalid arguments specified for [ri] operator."));
             });
 
@@ -258,7 +258,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                 bool sizeOk = p.TryPopFloat(out float fontSize);
                 bool nameOk = p.TryPopName(out string fontName);
                 if (!sizeOk || !nameOk)
-                    DrasaRia.ParserLog?.AddItem(
+                    PdfDocument.ParserLog?.AddItem(
                         new LogEntryContentStreamWarning("Invalid arguments specified for [Tf] operator."));
                 p.OpSetTextFontAndSize(fontName, fontSize);
             });
@@ -518,7 +518,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                     op(this);
                 else
                 {
-                    DrasaRia.ParserLog?.AddItem(
+                    PdfDocument.ParserLog?.AddItem(
                         new LogEntryContentStreamWarning($"Unknown operator [{m_Enumerator.Operator}]."));
                     // Just ignore invalid/unsupported operators
                 }
@@ -617,7 +617,7 @@ namespace GrapeCity.Documents.Pdf.Parser
         protected virtual void OpBeginCompatibilitySection() { }
         protected virtual void OpEndCompatibilitySection() { }
 
-        public DrasaRia Doc => m_Enumerator.Doc;
+        public PdfDocument Doc => m_Enumerator.Doc;
 
         /// <summary>
         /// Every handler takes the processor rather than capturing an instance. This is what allows

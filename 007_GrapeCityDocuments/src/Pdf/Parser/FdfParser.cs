@@ -166,7 +166,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 		/// <summary>
 		/// FDF parsing has no owning document, so references it creates hold a null Doc.
 		/// </summary>
-		public override DrasaRia Doc
+		public override PdfDocument Doc
 		{
 			get
 			{

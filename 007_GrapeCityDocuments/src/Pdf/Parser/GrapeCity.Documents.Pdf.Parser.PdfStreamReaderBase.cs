@@ -36,7 +36,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 
 		public abstract object Read();
 
-		public abstract DrasaRia Doc { get; }
+		public abstract PdfDocument Doc { get; }
 
 		/// <summary>
 		/// Entered with m_LastChar on the second '&lt;' of "&lt;&lt;". Returns null and logs a
@@ -49,13 +49,13 @@ namespace GrapeCity.Documents.Pdf.Parser
 
 			if (m_LastChar < 0)
 			{
-				DrasaRia.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_EofDictionaryExpected));
+				PdfDocument.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_EofDictionaryExpected));
 				return null;
 			}
 
 			if (SkipWhiteSpaceChars() < 0)
 			{
-				DrasaRia.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_EofDictionaryExpected));
+				PdfDocument.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_EofDictionaryExpected));
 				return null;
 			}
 
@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 					
 					if (m_LastChar == '>') { break; }
 					
-					DrasaRia.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_InvalidEndOfDictionary));
+					PdfDocument.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_InvalidEndOfDictionary));
 					return null;
 				}
 
@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 
 				if (m_LastChar < 0)
 				{
-					DrasaRia.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_EofDictionaryExpected));
+					PdfDocument.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_EofDictionaryExpected));
 					return null;
 				}
 
@@ -86,7 +86,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 				// null or "/" alone are rejected.
 				if (!(keyObj is string key) || string.IsNullOrEmpty(key))
 				{
-					DrasaRia.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_DictionaryKeyExpected));
+					PdfDocument.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_DictionaryKeyExpected));
 					return null;
 				}
 
@@ -96,7 +96,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 
 				if (m_LastChar < 0)
 				{
-					DrasaRia.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_EofDictionaryExpected));
+					PdfDocument.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_EofDictionaryExpected));
 					return null;
 				}
 
@@ -105,7 +105,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 
 				if (SkipWhiteSpaceChars() < 0)
 				{
-					DrasaRia.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_EofDictionaryExpected));
+					PdfDocument.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_EofDictionaryExpected));
 					return null;
 				}
 
@@ -113,7 +113,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 			    // comment runs to EOF.
 			    if (m_LastChar != '%' || SkipComment() >= 0) continue;
 			    
-			    DrasaRia.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_EofDictionaryExpected));
+			    PdfDocument.ParserLog?.AddItem(new LogEntryContentStreamWarning(Strings.Parser_EofDictionaryExpected));
 			    return null;
 			}
 
@@ -134,10 +134,10 @@ namespace GrapeCity.Documents.Pdf.Parser
 			}
 
 			if (val < int.MinValue)
-				DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.Parser_ValueTooSmall, val)));
+				PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.Parser_ValueTooSmall, val)));
 
 			if (val > int.MaxValue)
-				DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.Parser_ValueTooBig, val)));
+				PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.Parser_ValueTooBig, val)));
 
 			return (int)val;
 		}
@@ -460,7 +460,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 				if (throwException)
 					throw new PdfParserException(string.Format(Strings.Parser_InvalidNumber, m_Cache.ToString()), Position);
 
-				DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
+				PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
 					string.Format(Strings.Parser_InvalidNumber, m_Cache.ToString())));
 
 				return 0;
@@ -479,7 +479,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 			if (throwException)
 				throw new PdfParserException(string.Format(Strings.Parser_InvalidNumber,m_Cache.ToString()), Position);
 
-			DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidNumber, m_Cache.ToString())));
+			PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidNumber, m_Cache.ToString())));
 
 			return 0;
 		}

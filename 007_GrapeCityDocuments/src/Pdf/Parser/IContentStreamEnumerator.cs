@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 
 		IOperandStack Operands { get; }
 
-		DrasaRia Doc { get; }
+		PdfDocument Doc { get; }
 
 		bool ParseInlineImages { get; }
 	}

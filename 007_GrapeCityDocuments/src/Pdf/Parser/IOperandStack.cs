@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 	{
 		int Count { get; }
 
-		DrasaRia Doc { get; }
+		PdfDocument Doc { get; }
 
 		/// <summary>
 		/// Returns false when the stack is empty, so a short operand list can be handled without an

@@ -24,7 +24,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 				return false;
 			if (!PdfUtil.TryAsFloat(value, out v))
 			{
-				DrasaRia.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument(value, typeof(float)));
+				PdfDocument.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument(value, typeof(float)));
 				return false;
 			}
 			return true;
@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 				return false;
 			if (!PdfUtil.TryAsInt(value, out v))
 			{
-				DrasaRia.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument(value, typeof(int)));
+				PdfDocument.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument(value, typeof(int)));
 				return false;
 			}
 			return true;
@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 				return false;
 			if (!PdfUtil.TryAsName(value, out v))
 			{
-				DrasaRia.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument(value, typeof(string)));
+				PdfDocument.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument(value, typeof(string)));
 				return false;
 			}
 
@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 				return false;
 			if (!PdfUtil.TryAsString(value, out v))
 			{
-				DrasaRia.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument(value, typeof(PdfString)));
+				PdfDocument.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument(value, typeof(PdfString)));
 				return false;
 			}
 			return true;
@@ -81,7 +81,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 				return false;
 			if (!PdfUtil.TryAsArray(value, out v))
 			{
-				DrasaRia.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument(value, typeof(IPdfArrayHolder)));
+				PdfDocument.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument(value, typeof(IPdfArrayHolder)));
 				return false;
 			}
 			return true;
@@ -99,7 +99,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 				v = (PdfInlineImage)value;
 				return true;
 			}
-			DrasaRia.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument(value, typeof(PdfInlineImage)));
+			PdfDocument.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument(value, typeof(PdfInlineImage)));
 			return false;
 		}
 
@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 				return true;
 			if (PdfUtil.TryAsName(value, out propertyListResourceName))
 				return true;
-			DrasaRia.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument("Invalid argument. " + PdfUtil.FormatValue(value)
+			PdfDocument.ParserLog?.AddItem(new log.LogEntryContentInvalidArgument("Invalid argument. " + PdfUtil.FormatValue(value)
 				+ " can not be converted to " + typeof(IPdfDictHolder).FullName + " or " + typeof(string).FullName + "."));
 			return false;
 		}
@@ -200,7 +200,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 					return true;
 				}
 				v = null;
-				DrasaRia.ParserLog?.AddItem(new log.LogEntryContentStreamWarning("Invalid count of arguments."));
+				PdfDocument.ParserLog?.AddItem(new log.LogEntryContentStreamWarning("Invalid count of arguments."));
 				return false;
 			}
 
@@ -209,7 +209,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 				this.Add(v);
 			}
 
-			DrasaRia IOperandStack.Doc
+			PdfDocument IOperandStack.Doc
 			{
 				get
 				{
@@ -218,13 +218,13 @@ namespace GrapeCity.Documents.Pdf.Parser
 			}
 		}
 
-		private DrasaRia _doc;
+		private PdfDocument _doc;
 		private OperandStack _operands;
 		private string _operator;
 		private bool _parseInlineImages;
         private ResourceDictionary _resourceDictionary;
 
-		public ContentStreamReader(DrasaRia doc, System.IO.Stream stream, bool parseInlineImages, ResourceDictionary resourceDictionary)
+		public ContentStreamReader(PdfDocument doc, System.IO.Stream stream, bool parseInlineImages, ResourceDictionary resourceDictionary)
 			: base(stream)
 		{
 			_doc = doc;
@@ -502,7 +502,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 			}
 		}
 
-		public override DrasaRia Doc
+		public override PdfDocument Doc
 		{
 			get
 			{

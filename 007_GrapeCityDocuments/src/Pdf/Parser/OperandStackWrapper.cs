@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 		private readonly IList<T> _values;
 		private int _count;
 
-		public OperandStackWrapper(DrasaRia doc, IList<T> values)
+		public OperandStackWrapper(PdfDocument doc, IList<T> values)
 		{
 			Doc = doc;
 			_values = values;
@@ -20,7 +20,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 
 		public int Count => _count;
 
-		public DrasaRia Doc { get; }
+		public PdfDocument Doc { get; }
 
 		public bool TryPop(out object v)
 		{

@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 			_parser = parser;
 		}
 
-		public override DrasaRia Doc
+		public override PdfDocument Doc
 		{
 			get
 			{

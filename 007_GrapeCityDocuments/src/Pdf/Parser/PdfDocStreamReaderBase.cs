@@ -289,7 +289,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 						return PdfNull.Instance;
 
 					default:
-						var parserLog = DrasaRia.ParserLog;
+						var parserLog = PdfDocument.ParserLog;
 						parserLog?.AddItem(new log.LogEntry(log.LogEntrySeverity.Warning, "Unknown ident [{0}] when parsing dictionary.", ident));
 						return PdfNull.Instance;
 				}

@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                 return res;
             }
 
-            DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidTypeOfReferencedObject, objID, v.GetType(), typeof(TResult))));
+            PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidTypeOfReferencedObject, objID, v.GetType(), typeof(TResult))));
             return null;
         }
 
@@ -55,7 +55,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidValue, v.GetType().FullName, typeof(TBase).FullName)));
+            PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidValue, v.GetType().FullName, typeof(TBase).FullName)));
             typedValue = default(TValue);
             return false;
         }
@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Pdf.Parser
         {
             // Every path below falls through to EndOperation, so the log's begin/end pairs stay
             // balanced; an early return added here would leave an operation open.
-            DrasaRia.ParserLog?.BeginParseValue(typeof(TBase), value);
+            PdfDocument.ParserLog?.BeginParseValue(typeof(TBase), value);
 
             TResult result;
 
@@ -126,17 +126,17 @@ namespace GrapeCity.Documents.Pdf.Parser
                     result = item as TResult;
                     if (result == null)
                     {
-                        DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidTypeOfConvertedObject, value, item.GetType(), typeof(TResult))));
+                        PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidTypeOfConvertedObject, value, item.GetType(), typeof(TResult))));
                     }
                 }
                 else
                 {
-                    DrasaRia.ParserLog?.AddItem(new Log.LogEntryInvalidValueType(value, typeof(TBase)));
+                    PdfDocument.ParserLog?.AddItem(new Log.LogEntryInvalidValueType(value, typeof(TBase)));
                     result = null;
                 }
             }
 
-            DrasaRia.ParserLog?.EndOperation();
+            PdfDocument.ParserLog?.EndOperation();
             return result;
 
             // Gets the item for indirect values (PdfObjects and items inside other arrays).
@@ -156,7 +156,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                 // it and return null.
                 if (parser.GetObjectParsing(p.ObjID))
                 {
-                    DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, $"Circular reference to object [{p.ObjID}]."));
+                    PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, $"Circular reference to object [{p.ObjID}]."));
                     return null;
                 }
 
@@ -178,7 +178,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                     // The flag is cleared only on failure, so a later attempt can retry this
                     // object; after success the cache entry takes precedence.
                     parser.SetObjectParsing(p.ObjID, false);
-                    DrasaRia.ParserLog?.AddItem(new Log.LogEntryInvalidValueType(v, typeof(TBase)));
+                    PdfDocument.ParserLog?.AddItem(new Log.LogEntryInvalidValueType(v, typeof(TBase)));
                     return null;
                 }
             }
@@ -191,7 +191,7 @@ namespace GrapeCity.Documents.Pdf.Parser
         public void Parse<TResult>(PdfParser parser, object value, PdfParser.SetReferenceDelegate setParsedValueMethod)
             where TResult : class, TBase
         {
-            DrasaRia.ParserLog?.BeginParseValue(typeof(TBase), value);
+            PdfDocument.ParserLog?.BeginParseValue(typeof(TBase), value);
 
             object v; // parsed object
             if (value is PdfRef pr)
@@ -237,18 +237,18 @@ namespace GrapeCity.Documents.Pdf.Parser
                     TResult item2 = item as TResult;
                     if (item2 == null)
                     {
-                        DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidTypeOfConvertedObject, value, item.GetType(), typeof(TResult))));
+                        PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidTypeOfConvertedObject, value, item.GetType(), typeof(TResult))));
                     }
                     setParsedValueMethod(item2);
                 }
                 else
                 {
-                    DrasaRia.ParserLog?.AddItem(new Log.LogEntryInvalidValueType(value, typeof(TBase)));
+                    PdfDocument.ParserLog?.AddItem(new Log.LogEntryInvalidValueType(value, typeof(TBase)));
                     setParsedValueMethod(null);
                 }
             }
 
-            DrasaRia.ParserLog?.EndOperation();
+            PdfDocument.ParserLog?.EndOperation();
 
             // Gets the item for indirect values (PdfObjects and items inside other arrays).
             void processValueObject(PdfObject p)
@@ -285,7 +285,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                     // The callback gets null before the failure is logged; the order of these two
                     // steps is not significant for the result.
                     setParsedValueMethod(null);
-                    DrasaRia.ParserLog?.AddItem(new Log.LogEntryInvalidValueType(v, typeof(TBase)));
+                    PdfDocument.ParserLog?.AddItem(new Log.LogEntryInvalidValueType(v, typeof(TBase)));
                 }
             }
         }

@@ -455,7 +455,7 @@ namespace GrapeCity.Documents.Pdf.Parser
             }
         }
 
-        private readonly DrasaRia _doc;
+        private readonly PdfDocument _doc;
         public bool ReadSignatureObject;
 
         public readonly XrefTable Objects = new XrefTable();
@@ -476,7 +476,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 
         public delegate void SetReferenceDelegate(object obj);
 
-        public PdfParser(DrasaRia doc, Stream stream)
+        public PdfParser(PdfDocument doc, Stream stream)
             : base(stream)
         {
             _doc = doc;
@@ -556,7 +556,7 @@ namespace GrapeCity.Documents.Pdf.Parser
 
             if (offset >= statxrefPos)
             {
-                DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidStartxref, offset)));
+                PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.Parser_InvalidStartxref, offset)));
             }
             return offset;
         }
@@ -574,7 +574,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                 var objCountStr = ReadIdentEx();
                 if(!TryParseInt(firstObjIDStr, out var first) || !TryParseInt(objCountStr, out var count))
                 {
-                    DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceTable, Stream.Position)));
+                    PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceTable, Stream.Position)));
                     return false;
                 }
 
@@ -589,7 +589,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                     var genStr = ReadIdentEx();
                     if(!TryParseLong(offsetStr, out var offset) || !TryParseInt(genStr, out var gen))
                     {
-                        DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceTable, Stream.Position)));
+                        PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceTable, Stream.Position)));
                         return false;
                     }
                     var type = (char)SkipWhiteSpaceChars();
@@ -604,7 +604,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                     }
                     else
                     {
-                        DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceTable, Stream.Position)));
+                        PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceTable, Stream.Position)));
                         return false;
                     }
                     m_LastChar = Stream.ReadByte();
@@ -614,7 +614,7 @@ namespace GrapeCity.Documents.Pdf.Parser
             var trailer = Read() as PdfDict;
             if(trailer == null)
             {
-                DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_TrailerDictNotFound, Stream.Position)));
+                PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_TrailerDictNotFound, Stream.Position)));
                 return false;
             }
 
@@ -645,14 +645,14 @@ namespace GrapeCity.Documents.Pdf.Parser
             {
                 if (!_visitedXRefTableOffsets.Add(prev.Value))
                 {
-                    DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceTable, Stream.Position)));
+                    PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceTable, Stream.Position)));
                     return false;
                 }
                 Seek(prev.Value);
                 var objIDStr = ReadIdentEx();
                 if(objIDStr != "xref")
                 {
-                    DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_PreviousCrossReferenceTableNotFound, Stream.Position)));
+                    PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_PreviousCrossReferenceTableNotFound, Stream.Position)));
                     return false;
                 }
                 if (!ReadCrossReferenceTable(trailerInfo))
@@ -674,7 +674,7 @@ namespace GrapeCity.Documents.Pdf.Parser
             PdfStreamObject pso;
             if (!(ReadPdfObject(ppsoid) is PdfStreamObject psoLocal))
             {
-                DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.Parser_ObjectStreamNotFound, ppsoid)));
+                PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.Parser_ObjectStreamNotFound, ppsoid)));
                 return null;
             }
             else
@@ -732,7 +732,7 @@ namespace GrapeCity.Documents.Pdf.Parser
         {
             if (!(ReadPdfObject() is PdfStreamObject entriesObject))
             {
-                DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceStreamObject, Stream.Position)));
+                PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceStreamObject, Stream.Position)));
                 return false;
             }
 
@@ -757,7 +757,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                 var W = entriesObject.Value.GetIntArray("W", false);
                 if (W.Length != 3)
                 {
-                    DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceStreamObject, Stream.Position)));
+                    PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceStreamObject, Stream.Position)));
                     return false;
                 }
                 if (W[0] == 0)
@@ -798,7 +798,7 @@ namespace GrapeCity.Documents.Pdf.Parser
                                     });
                                     break;
                                 default:
-                                    DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceStreamObject, type, Stream.Position)));
+                                    PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceStreamObject, type, Stream.Position)));
                                     return false;
                             }
                         }
@@ -815,7 +815,7 @@ namespace GrapeCity.Documents.Pdf.Parser
             {
                 if (!_visitedXRefStreamOffsets.Add(prev))
                 {
-                    DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceStreamObject, Stream.Position)));
+                    PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Error, string.Format(Strings.Parser_InvalidCrossReferenceStreamObject, Stream.Position)));
                     return false;
                 }
                 Seek(prev);
@@ -1228,7 +1228,7 @@ namespace GrapeCity.Documents.Pdf.Parser
         }
 
 
-        public override DrasaRia Doc
+        public override PdfDocument Doc
         {
             get { return _doc; }
         }

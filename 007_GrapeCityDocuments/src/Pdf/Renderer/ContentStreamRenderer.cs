@@ -331,7 +331,7 @@ namespace GrapeCity.Documents.Pdf.Renderer
             }
             catch (Exception e)
             {
-                DrasaRia.ParserLog?.AddItem(new LogEntryException(e));
+                PdfDocument.ParserLog?.AddItem(new LogEntryException(e));
                 disposeAfterUsage = false;
                 return null;
             }

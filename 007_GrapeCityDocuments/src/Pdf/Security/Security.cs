@@ -6,9 +6,9 @@ namespace GrapeCity.Documents.Pdf.Security
 	/// </summary>
 	internal class Security
 	{
-		private readonly DrasaRia _doc;
+		private readonly PdfDocument _doc;
 
-		public Security(DrasaRia doc)
+		public Security(PdfDocument doc)
 		{
 			_doc = doc;
 		}

@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Pdf.Security
 		private protected int m_Version;
 		private protected int m_EncryptionKeyLength = 40;
 
-		public static SecurityHandlerBase Create(DrasaRia doc, IPdfDictHolder pdh)
+		public static SecurityHandlerBase Create(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			var filter = pdh.GetName("Filter", null);
 			if (filter != "Standard")
@@ -46,17 +46,17 @@ namespace GrapeCity.Documents.Pdf.Security
 		/// <summary>
 		/// Reads the handler's entries (V, Length) from the Encrypt dictionary.
 		/// </summary>
-		internal virtual void Build(DrasaRia doc, IPdfDictHolder pdh)
+		internal virtual void Build(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			m_Version = pdh.GetInt("V", m_Version);
 		}
 
-		internal abstract void InitializeEncrypt(DrasaRia doc);
+		internal abstract void InitializeEncrypt(PdfDocument doc);
 
 		/// <summary>
 		/// Checks the password and makes the keys; throws PdfPasswordException for a wrong one.
 		/// </summary>
-		internal abstract void InitializeDecrypt(DrasaRia doc, PdfPassword password);
+		internal abstract void InitializeDecrypt(PdfDocument doc, PdfPassword password);
 
 		internal abstract void DecryptString(PdfString ps, int objID, int gen);
 

@@ -413,7 +413,7 @@ namespace GrapeCity.Documents.Pdf.Security
         }
 
         #region SecurityHandler
-        internal override void Build(DrasaRia doc, IPdfDictHolder pdh)
+        internal override void Build(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Build(doc, pdh);
             m_Revision = pdh.GetInt("R");
@@ -422,7 +422,7 @@ namespace GrapeCity.Documents.Pdf.Security
             m_Permissons = (Permissions)pdh.GetInt("P");
         }
 
-        internal override void InitializeEncrypt(DrasaRia doc)
+        internal override void InitializeEncrypt(PdfDocument doc)
         {
             var paddedOwnerPassword = GetPaddedPassword(_ownerPassword);
             var paddedUserPassword = GetPaddedPassword(_userPassword);
@@ -442,7 +442,7 @@ namespace GrapeCity.Documents.Pdf.Security
             m_AesKey[m_AesKey.Length - 1] = 0x54;
         }
 
-        internal override void InitializeDecrypt(DrasaRia doc, PdfPassword password)
+        internal override void InitializeDecrypt(PdfDocument doc, PdfPassword password)
         {
             byte[] paddedPassword = GetPaddedPassword(password);
             var id = doc.FileID == null ? null : doc.FileID.PermanentID;

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Pdf.Security
             m_EncryptionKeyLength = value;
         }
 
-        internal override void Build(DrasaRia doc, IPdfDictHolder pdh)
+        internal override void Build(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Build(doc, pdh);
             int length;

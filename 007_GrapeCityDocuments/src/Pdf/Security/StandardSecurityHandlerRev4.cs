@@ -115,7 +115,7 @@ internal class StandardSecurityHandlerRev4 : StandardSecurityHandlerRev3
 		}
 	}
 
-	internal override void Build(DrasaRia doc, IPdfDictHolder pdh)
+	internal override void Build(PdfDocument doc, IPdfDictHolder pdh)
 	{
 		base.Build(doc, pdh);
 		// EncryptMetadata defaults to true when the entry is missing.

@@ -165,7 +165,7 @@ internal class StandardSecurityHandlerRev5 : StandardSecurityHandlerRev4
 		return array2;
 	}
 
-	internal override void Build(DrasaRia doc, IPdfDictHolder pdh)
+	internal override void Build(PdfDocument doc, IPdfDictHolder pdh)
 	{
 		base.Build(doc, pdh);
 		_oe = pdh.GetString("OE").ToArray();
@@ -173,7 +173,7 @@ internal class StandardSecurityHandlerRev5 : StandardSecurityHandlerRev4
 		_perms = pdh.GetString("Perms").ToArray();
 	}
 
-	internal override void InitializeDecrypt(DrasaRia doc, PdfPassword? password)
+	internal override void InitializeDecrypt(PdfDocument doc, PdfPassword? password)
 	{
 		// No password is treated as an empty byte string.
 		byte[] array;
@@ -294,7 +294,7 @@ internal class StandardSecurityHandlerRev5 : StandardSecurityHandlerRev4
 		return array;
 	}
 
-	internal override void InitializeEncrypt(DrasaRia doc)
+	internal override void InitializeEncrypt(PdfDocument doc)
 	{
 		byte[] array = ((!string.IsNullOrEmpty(UserPassword)) ? Encoding.UTF8.GetBytes(UserPassword) : new byte[0]);
 		byte[] array2 = ((!string.IsNullOrEmpty(OwnerPassword)) ? Encoding.UTF8.GetBytes(OwnerPassword) : new byte[0]);

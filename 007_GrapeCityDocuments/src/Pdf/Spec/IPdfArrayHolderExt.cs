@@ -18,7 +18,7 @@ namespace GrapeCity.Documents.Pdf.Spec
     /// <summary>
     /// Returns object that parser returned, example: Dest
     /// </summary>
-    public static TResult GetObject<TResult, TBase, TValue>(this IPdfArrayHolder pah, DrasaRia doc, int index, PdfObjParser<TBase, TValue> parser)
+    public static TResult GetObject<TResult, TBase, TValue>(this IPdfArrayHolder pah, PdfDocument doc, int index, PdfObjParser<TBase, TValue> parser)
        where TResult : class, TBase
        where TBase : class, IPdfIndirectSerializableObject
     {
@@ -30,7 +30,7 @@ namespace GrapeCity.Documents.Pdf.Spec
     /// <summary>
     /// The object parsed from the element as the parser's own type.
     /// </summary>
-    public static TBase GetObject<TBase, TValue>(this IPdfArrayHolder pah, DrasaRia doc, int index, PdfObjParser<TBase, TValue> parser)
+    public static TBase GetObject<TBase, TValue>(this IPdfArrayHolder pah, PdfDocument doc, int index, PdfObjParser<TBase, TValue> parser)
        where TBase : class, IPdfIndirectSerializableObject
     {
       return GetObject<TBase, TBase, TValue>(pah, doc, index, parser);
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Pdf.Spec
       // log.
       if (addWarning)
       {
-        DrasaRia.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "Int"));
+        PdfDocument.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "Int"));
       }
       return false;
     }
@@ -171,7 +171,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         }
       if (o.TryAsBool(out value))
         return true;
-      DrasaRia.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "Bool"));
+      PdfDocument.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "Bool"));
       return false;
     }
 
@@ -190,7 +190,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         }
       if (o.TryAsBool(out value))
         return true;
-      DrasaRia.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "NullableBool"));
+      PdfDocument.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "NullableBool"));
       return false;
     }
 
@@ -288,7 +288,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         return true;
       if (addWarning)
       {
-        DrasaRia.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "Float"));
+        PdfDocument.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "Float"));
       }
       return false;
     }
@@ -304,7 +304,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         }
       if (o.TryAsFloat(out value))
         return true;
-      DrasaRia.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "NullableFloat"));
+      PdfDocument.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "NullableFloat"));
       return false;
     }
 
@@ -396,7 +396,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         return true;
       if (addWarning)
       {
-        DrasaRia.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "Name"));
+        PdfDocument.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "Name"));
       }
       return false;
     }
@@ -477,7 +477,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         return true;
       if (addWarning)
       {
-        DrasaRia.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "String"));
+        PdfDocument.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, "String"));
       }
       return false;
     }
@@ -558,7 +558,7 @@ namespace GrapeCity.Documents.Pdf.Spec
       value = o as PdfRef;
       if (value == null)
       {
-        DrasaRia.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, pah.Value[index], "Reference"));
+        PdfDocument.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, pah.Value[index], "Reference"));
       }
       return value != null;
     }
@@ -701,7 +701,7 @@ namespace GrapeCity.Documents.Pdf.Spec
         }
       if (o.TryAsDict(out value))
         return true;
-      DrasaRia.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, typeof(IPdfDictHolder)));
+      PdfDocument.ParserLog?.AddItem(new LogEntryInvalidArrayValueType(index, o, typeof(IPdfDictHolder)));
       return false;
     }
 

@@ -21,7 +21,7 @@ namespace GrapeCity.Documents.Pdf.Spec
     /// <summary>
     /// Extension helpers over IPdfDictHolder.Value. Reads resolve a PdfRef once before checking the
     /// type. The overloads that take no default throw when the key is missing or the type is wrong.
-    /// The Try and default-value overloads log to DrasaRia.ParserLog when that is set, then
+    /// The Try and default-value overloads log to PdfDocument.ParserLog when that is set, then
     /// fall back.
     /// </summary>
     static class IPdfDictHolderExt
@@ -85,7 +85,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 
         [Pure]
         public static TResult GetObject<TResult, TBase, TValue>(this IPdfDictHolder pdh,
-            DrasaRia doc, string key, PdfObjParser<TBase, TValue> parser)
+            PdfDocument doc, string key, PdfObjParser<TBase, TValue> parser)
             where TResult : class, TBase where TBase : class, IPdfIndirectSerializableObject
         {
             if (!pdh.Value.TryGetValue(key, out var value))
@@ -98,28 +98,28 @@ namespace GrapeCity.Documents.Pdf.Spec
         /// missing.
         /// </summary>
         [Pure]
-        public static TBase GetObject<TBase, TValue>(this IPdfDictHolder pdh, DrasaRia doc, string key, PdfObjParser<TBase, TValue> parser)
+        public static TBase GetObject<TBase, TValue>(this IPdfDictHolder pdh, PdfDocument doc, string key, PdfObjParser<TBase, TValue> parser)
             where TBase : class, IPdfIndirectSerializableObject
         {
             return GetObject<TBase, TBase, TValue>(pdh, doc, key, parser);
         }
 
         [Pure]
-        public static TResult GetObject<TResult>(this IPdfDictHolder pdh, DrasaRia doc, string key, PdfObjParser<TResult, object> parser)
+        public static TResult GetObject<TResult>(this IPdfDictHolder pdh, PdfDocument doc, string key, PdfObjParser<TResult, object> parser)
             where TResult : class, IPdfIndirectSerializableObject
         {
             return GetObject<TResult, TResult, object>(pdh, doc, key, parser);
         }
 
         [Pure]
-        public static TResult GetObject<TResult>(this IPdfDictHolder pdh, DrasaRia doc, string key, PdfObjParser<TResult, IPdfDictHolder> parser)
+        public static TResult GetObject<TResult>(this IPdfDictHolder pdh, PdfDocument doc, string key, PdfObjParser<TResult, IPdfDictHolder> parser)
             where TResult : class, IPdfIndirectSerializableObject
         {
             return GetObject<TResult, TResult, IPdfDictHolder>(pdh, doc, key, parser);
         }
 
         public static void GetObject<TResult, TBase, TValue>(this IPdfDictHolder pdh,
-            DrasaRia doc, string key, PdfObjParser<TBase, TValue> parser, PdfParser.SetReferenceDelegate setParsedValueMethod)
+            PdfDocument doc, string key, PdfObjParser<TBase, TValue> parser, PdfParser.SetReferenceDelegate setParsedValueMethod)
             where TResult : class, TBase where TBase : class, IPdfIndirectSerializableObject
         {
             // A missing key still calls the callback, with null, so the caller always receives
@@ -237,7 +237,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 
             // The key exists but holds a non-bool value. This is logged, and false is returned
             // just as for a missing key.
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Bool"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Bool"));
             value = default;
             return false;
         }
@@ -328,7 +328,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
 
             if (addWarning)
-                DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "String"));
+                PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "String"));
 
             value = null;
             return false;
@@ -419,7 +419,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             }
 
             if (addWarning)
-                DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "String"));
+                PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "String"));
 
             value = null;
             return false;
@@ -537,7 +537,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
 
             // value has already been set by TryAsInt, so the out parameter needs no reset here.
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Int"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Int"));
             return false;
         }
 
@@ -623,7 +623,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Float"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Float"));
             return false;
         }
 
@@ -700,7 +700,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             if (value != null)
                 return true;
             if (mandatory)
-                DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Name"));
+                PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Name"));
             value = null;
             return false;
         }
@@ -737,7 +737,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(
+            PdfDocument.ParserLog?.AddItem(
                 new LogEntryInvalidDictValue(key, objVal, "Value can not be interpretted as PDF name or PDF string."));
             value = null;
             return false;
@@ -800,7 +800,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             }
             if (Enum.TryParse(name, out value))
                 return true;
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, name, typeof(T).Name));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, name, typeof(T).Name));
             value = default;
             return false;
         }
@@ -888,7 +888,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 value = new PdfEnum<TEnum>(t);
                 return true;
             }
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, name, typeof(PdfEnum<TEnum>).Name));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, name, typeof(PdfEnum<TEnum>).Name));
             value = default;
             return false;
         }
@@ -918,7 +918,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             if (value != null)
                 return true;
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, typeof(IPdfDictHolder)));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, typeof(IPdfDictHolder)));
             value = null;
             return false;
         }
@@ -972,7 +972,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             if (value != null)
                 return true;
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, nameof(Array)));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, nameof(Array)));
             value = null;
             return false;
         }
@@ -1020,7 +1020,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 // then logged as a whole and nothing partial is returned.
                 value = ((IPdfArrayHolder)objVal).TryAsIntArray();
                 if (value == null)
-                    DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Int"));
+                    PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Int"));
                 return value != null;
             }
 
@@ -1031,7 +1031,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Int"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Int"));
             return false;
         }
         #endregion
@@ -1079,7 +1079,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             {
                 value = ((IPdfArrayHolder)objVal).TryAsFloatArray();
                 if (value == null)
-                    DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Float"));
+                    PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Float"));
                 return value != null;
             }
 
@@ -1090,7 +1090,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Float"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Float"));
             return false;
         }
         #endregion
@@ -1138,7 +1138,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             {
                 value = ((IPdfArrayHolder)objVal).TryAsBoolArray();
                 if (value == null)
-                    DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Bool"));
+                    PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Bool"));
                 return value != null;
             }
             if (singleToArray && objVal is bool)
@@ -1147,7 +1147,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Bool"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Bool"));
             return false;
         }
         #endregion
@@ -1169,7 +1169,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             {
                 value = ((IPdfArrayHolder)objVal).TryAsStringArray();
                 if (value == null)
-                    DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of String"));
+                    PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of String"));
                 return value != null;
             }
 
@@ -1181,7 +1181,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of String"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of String"));
             return false;
         }
 
@@ -1200,7 +1200,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             {
                 value = ((IPdfArrayHolder)objVal).TryAsStringArray2();
                 if (value == null)
-                    DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of String"));
+                    PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of String"));
                 return value != null;
             }
 
@@ -1213,7 +1213,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of String"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of String"));
             return false;
         }
         #endregion
@@ -1263,7 +1263,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             {
                 value = ((IPdfArrayHolder)objVal).TryAsNameArray();
                 if (value == null)
-                    DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Name"));
+                    PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Name"));
                 return value != null;
             }
             string name;
@@ -1275,7 +1275,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Name"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Name"));
             return false;
         }
         #endregion
@@ -1317,7 +1317,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             {
                 value = ((IPdfArrayHolder)objVal).TryAsRealValueArray();
                 if (value == null)
-                    DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, nameof(Array) + " of " + nameof(Object)));
+                    PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, nameof(Array) + " of " + nameof(Object)));
                 return value != null;
             }
 
@@ -1327,7 +1327,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, nameof(Array) + " of " + nameof(Object)));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, nameof(Array) + " of " + nameof(Object)));
             return false;
         }
         #endregion
@@ -1370,7 +1370,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             {
                 value = ((IPdfArrayHolder)objVal).Value.TryAsDictArray();
                 if (value == null)
-                    DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Dict"));
+                    PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Dict"));
                 return value != null;
             }
 
@@ -1381,7 +1381,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Dict"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Dict"));
             return false;
         }
         #endregion
@@ -1453,11 +1453,11 @@ namespace GrapeCity.Documents.Pdf.Spec
             {
                 value = (objVal as IPdfArrayHolder).TryAsRefArray();
                 if (value == null)
-                    DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Reference"));
+                    PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Reference"));
                 return value != null;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Reference"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Array of Reference"));
             return false;
         }
         #endregion
@@ -1517,7 +1517,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, cv, "DeviceRGB color"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, cv, "DeviceRGB color"));
             value = default;
             return false;
         }
@@ -1575,7 +1575,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 }
             }
             if (wrongRange)
-                DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, cv, "Color"));
+                PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, cv, "Color"));
 
             // The component count picks the device colour space: 1 is gray, 3 is RGB and 4 is
             // CMYK. Any other count fails and yields Color.Empty.
@@ -1595,7 +1595,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, cv, "Color"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, cv, "Color"));
             value = Color.Empty;
             return false;
         }
@@ -1644,7 +1644,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, v, typeof(RectangleF)));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, v, typeof(RectangleF)));
             value = default;
             return false;
         }
@@ -1686,7 +1686,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, v, typeof(Offsets)));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, v, typeof(Offsets)));
             value = default;
             return false;
         }
@@ -1732,7 +1732,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, v, typeof(Matrix3x2)));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, v, typeof(Matrix3x2)));
             value = default;
             return false;
         }
@@ -1768,7 +1768,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, v, typeof(ColorPoint)));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, v, typeof(ColorPoint)));
             value = default;
             return false;
         }
@@ -1804,7 +1804,7 @@ namespace GrapeCity.Documents.Pdf.Spec
                 return true;
             }
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, v, typeof(ColorMatrix)));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, v, typeof(ColorMatrix)));
             value = default;
             return false;
         }
@@ -1835,7 +1835,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             var objValRef = objVal as PdfRef;
             if (objValRef == null)
             {
-                DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Reference"));
+                PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Reference"));
                 value = null;
                 return false;
             }
@@ -1858,7 +1858,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             if (value != null)
                 return true;
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, refObj, typeof(PdfStreamObject)));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, refObj, typeof(PdfStreamObject)));
             return false;
         }
 
@@ -1877,7 +1877,7 @@ namespace GrapeCity.Documents.Pdf.Spec
             if (value != null)
                 return true;
 
-            DrasaRia.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Reference"));
+            PdfDocument.ParserLog?.AddItem(new LogEntryInvalidDictValueType(key, objVal, "Reference"));
             return false;
         }
         #endregion

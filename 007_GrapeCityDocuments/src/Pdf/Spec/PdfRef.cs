@@ -6,9 +6,9 @@ namespace GrapeCity.Documents.Pdf.Spec
 	internal class PdfRef
 	{
 		public readonly PdfObjID RefID;
-		public readonly DrasaRia Doc;
+		public readonly PdfDocument Doc;
 
-		public PdfRef(PdfObjID refID, DrasaRia doc)
+		public PdfRef(PdfObjID refID, PdfDocument doc)
 		{
 			RefID = refID;
 			Doc = doc;

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 	/// </summary>
 	internal class PdfStreamObject : PdfObject, IPdfDictHolder, IPdfStreamProvider
 	{
-		public readonly DrasaRia Doc;
+		public readonly PdfDocument Doc;
 		public readonly long Offset;
 
 		/// <summary>
@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Pdf.Spec
 		/// </summary>
 		public EncryptionStreamType EncryptionStreamType = EncryptionStreamType.Default;
 
-		public PdfStreamObject(DrasaRia doc, long offset, PdfObjID objID, PdfDict value)
+		public PdfStreamObject(PdfDocument doc, long offset, PdfObjID objID, PdfDict value)
 			: base(objID)
 		{
 			Doc = doc;

@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Pdf.Structure
 
 		Page _page;
 
-		internal virtual bool Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal virtual bool Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			if (pdh.TryGetRef(PdfName.Pg, out PdfRef pgRef))
 			{
@@ -88,7 +88,7 @@ namespace GrapeCity.Documents.Pdf.Structure
 					{
 						// A non-page target is logged and ignored, leaving Page null so that
 						// DefaultPage is used instead.
-						DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Localization.Strings.Parser_InvalidValue, o.GetType().FullName, typeof(Page).FullName)));
+						PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Localization.Strings.Parser_InvalidValue, o.GetType().FullName, typeof(Page).FullName)));
 					}
 				});
 			}
@@ -133,7 +133,7 @@ namespace GrapeCity.Documents.Pdf.Structure
 			return StructElement?.DefaultPage;
 		}
 
-		internal override bool Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal override bool Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			if (!base.Read(doc, pdh))
 				return false;
@@ -152,12 +152,12 @@ namespace GrapeCity.Documents.Pdf.Structure
 					}
 					else
 					{
-						DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Localization.Strings.Parser_InvalidValue, o.GetType().FullName, typeof(ContentStream).FullName)));
+						PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Localization.Strings.Parser_InvalidValue, o.GetType().FullName, typeof(ContentStream).FullName)));
 					}
 				}
 				else
 				{
-					DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Localization.Strings.Parser_HangingObjectInContentItem, GetType().Name, a.RefID)));
+					PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Localization.Strings.Parser_HangingObjectInContentItem, GetType().Name, a.RefID)));
 				}
 			}
 
@@ -173,12 +173,12 @@ namespace GrapeCity.Documents.Pdf.Structure
 					}
 					else
 					{
-						DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Localization.Strings.Parser_InvalidValue, o.GetType().FullName, typeof(IPdfIndirectSerializableObject).FullName)));
+						PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Localization.Strings.Parser_InvalidValue, o.GetType().FullName, typeof(IPdfIndirectSerializableObject).FullName)));
 					}
 				}
 				else
 				{
-					DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Localization.Strings.Parser_HangingObjectInContentItem, GetType().Name, a.RefID)));
+					PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Localization.Strings.Parser_HangingObjectInContentItem, GetType().Name, a.RefID)));
 				}
 			}
 
@@ -271,7 +271,7 @@ namespace GrapeCity.Documents.Pdf.Structure
 			_obj = value;
 		}
 
-		internal override bool Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal override bool Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			if (!base.Read(doc, pdh))
 				return false;
@@ -296,7 +296,7 @@ namespace GrapeCity.Documents.Pdf.Structure
 
 					// Reached only for an object of an unsupported type; Read still returns true,
 					// so the link stays with Obj set to null.
-					DrasaRia.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Localization.Strings.Parser_InvalidValue, o.GetType().FullName, typeof(IContentItem).FullName)));
+					PdfDocument.ParserLog?.AddItem(new Log.LogEntry(Log.LogEntrySeverity.Warning, string.Format(Localization.Strings.Parser_InvalidValue, o.GetType().FullName, typeof(IContentItem).FullName)));
 				}
 				else
 				{

@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Pdf.Structure
         /// Fills this element from a structure element dictionary. Content links and children are
         /// collected first and then committed in batches.
         /// </summary>
-        private bool Read(DrasaRia doc, IPdfDictHolder pdh)
+        private bool Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             _type = pdh.GetName("S", null!);
             _id = pdh.GetPdfString("ID", null);
@@ -50,7 +50,7 @@ namespace GrapeCity.Documents.Pdf.Structure
                     }
                     else
                     {
-                        DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
+                        PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
                        string.Format(Strings.Parser_InvalidValue, o.GetType().FullName, typeof(Page).FullName)));
                     }
                 }); 
@@ -109,7 +109,7 @@ namespace GrapeCity.Documents.Pdf.Structure
                                         }
                                     default:
                                         {
-                                            DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
+                                            PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
                                                 string.Format(Strings.Parser_UnsupprotedStructElementChildItem, type)));
                                             break;
                                         }
@@ -118,7 +118,7 @@ namespace GrapeCity.Documents.Pdf.Structure
                             }
                         default:
                             {
-                                DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
+                                PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
                                     string.Format(Strings.Parser_UnsupprotedStructElementChildItem, obj.GetType().FullName)));
                                 break;
                             }
@@ -168,7 +168,7 @@ namespace GrapeCity.Documents.Pdf.Structure
                     // for it, so an integer that follows is then also logged as invalid.
                     if (!(a[i] is IPdfDictHolder d))
                     {
-                        DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
+                        PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
                             string.Format(Strings.Parser_InvalidValue, a[i], typeof(IPdfDictHolder))));
                         continue;
                     }
@@ -201,7 +201,7 @@ namespace GrapeCity.Documents.Pdf.Structure
                 {
                     if (!a[i].TryAsName(out var name))
                     {
-                        DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
+                        PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
                             string.Format(Strings.Parser_InvalidValue, a[i], typeof(string))));
                         continue;
                     }

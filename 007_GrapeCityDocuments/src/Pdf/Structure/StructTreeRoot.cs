@@ -14,7 +14,7 @@ namespace GrapeCity.Documents.Pdf.Structure
 {
     internal class StructTreeRoot : PdfIndirectSerializableObject, IStructElement
     {
-        DrasaRia _doc;
+        PdfDocument _doc;
         ObservableSortedDictionary<string, string> _roleMap = new ObservableSortedDictionary<string, string>();
         ClassMapDictionary _classMap;
         StructElementCollection _children;
@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Pdf.Structure
         ParentTreeObj _parentTree;
         List<System.Tuple<ObjrContentItemLink, PdfRef>> _unresolvedObjrLinks;
 
-        internal StructTreeRoot(DrasaRia doc)
+        internal StructTreeRoot(PdfDocument doc)
         {
             _doc = doc;
             _classMap = new ClassMapDictionary(this);
@@ -30,9 +30,9 @@ namespace GrapeCity.Documents.Pdf.Structure
             _parentTree = new ParentTreeObj(this);
         }
 
-        internal void Read(DrasaRia doc, IPdfDictHolder pdh)
+        internal void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
-            DrasaRia.ParserLog?.BeginParseValue(GetType(), pdh);
+            PdfDocument.ParserLog?.BeginParseValue(GetType(), pdh);
 
             // Cleared while the tree is read and recreated only after the class map, so nothing
             // can register IDs in the tree while elements are still being parsed.
@@ -157,7 +157,7 @@ namespace GrapeCity.Documents.Pdf.Structure
                                 continue;
                             }
                         }
-                        DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(
+                        PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(
                                 Strings.Parser_HangingObjectInContentItem, l.Item1.GetType().Name, l.Item2.RefID)));
                     }
                 }
@@ -241,7 +241,7 @@ namespace GrapeCity.Documents.Pdf.Structure
 
             Loaded(doc);
 
-            DrasaRia.ParserLog?.EndOperation();
+            PdfDocument.ParserLog?.EndOperation();
         }
 
         internal void AddObjLink(ObjrContentItemLink ocil, PdfRef pr)
@@ -481,12 +481,12 @@ namespace GrapeCity.Documents.Pdf.Structure
             /// An object may belong to only one structure element; later claims are logged and
             /// ignored, so the first element in tree order wins.
             /// </summary>
-            void AddObjItem(DrasaRia doc, IContentItem ci, StructElement se)
+            void AddObjItem(PdfDocument doc, IContentItem ci, StructElement se)
             {
                 var k = new ParentTreeItem.Key(ci, true);
                 if (_dict.ContainsKey(k))
                 {
-                    DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
+                    PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
                         $"Object {ci.GetType().FullName} already associated with StructureElement."));
                     return;
                 }
@@ -502,7 +502,7 @@ namespace GrapeCity.Documents.Pdf.Structure
             /// different element is logged and the first owner kept, and re-adding the same pair is
             /// a no-op.
             /// </summary>
-            void AddMcidItem(DrasaRia doc, IContentItem ci, StructElement se, int mcid)
+            void AddMcidItem(PdfDocument doc, IContentItem ci, StructElement se, int mcid)
             {
                 var k = new ParentTreeItem.Key(ci, false);
                 ParentTreeItem pix;
@@ -522,7 +522,7 @@ namespace GrapeCity.Documents.Pdf.Structure
                 {
                     if ((object)pse != (object)se)
                     {
-                        DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
+                        PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,
                             $"MCID [{mcid}] of object {ci.GetType().FullName} already associated with StructureElement."));
                         return;
                     }
@@ -615,7 +615,7 @@ namespace GrapeCity.Documents.Pdf.Structure
                 return true;
             }
 
-            public void Build(DrasaRia doc, StructElementCollection sec)
+            public void Build(PdfDocument doc, StructElementCollection sec)
             {
                 foreach (var se in sec)
                 {
@@ -753,7 +753,7 @@ namespace GrapeCity.Documents.Pdf.Structure
                 this.StructTreeRoot = structTreeRoot;
             }
 
-            internal void Read(DrasaRia doc, IPdfDictHolder pdh)
+            internal void Read(PdfDocument doc, IPdfDictHolder pdh)
             {
                 // Needs Children populated first; called from StructTreeRoot.Read after K is
                 // parsed.

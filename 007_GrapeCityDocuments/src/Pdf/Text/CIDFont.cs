@@ -128,7 +128,7 @@ namespace GrapeCity.Documents.Pdf.Text
 		/// Each optional entry falls back to its default, and malformed W or W2 only logs a
 		/// warning, so reading never fails on them.
 		/// </summary>
-		internal virtual void Read(DrasaRia doc, IPdfDictHolder pd)
+		internal virtual void Read(PdfDocument doc, IPdfDictHolder pd)
 		{
 			m_BaseFont = pd.GetName("BaseFont", null);
 			if (pd.TryGetDict("CIDSystemInfo", out var pdh))
@@ -141,7 +141,7 @@ namespace GrapeCity.Documents.Pdf.Text
 			{
 				if (!ReadW(pah))
 				{
-					DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, "Invalid [W] entry of CID font."));
+					PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, "Invalid [W] entry of CID font."));
 				}
 			}
 			// DW2 is stored as Vy then W1 in the file, so the pair is swapped into the
@@ -158,7 +158,7 @@ namespace GrapeCity.Documents.Pdf.Text
 			{
 				if (!ReadW2(pah))
 				{
-					DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, "Invalid [W2] entry of CID font."));
+					PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, "Invalid [W2] entry of CID font."));
 				}
 			}
 		}

@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Pdf.Text
 		/// <summary>
 		/// CIDToGIDMap is read after the common entries; it stays null when absent or unparseable.
 		/// </summary>
-		internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			base.Read(doc, pdh);
 			CIDToGIDMap = pdh.GetObject<PdfCIDToGIDMapBase, PdfCIDToGIDMapBase, object>(doc, "CIDToGIDMap", PdfCIDToGIDMapBase.Parser.Instance);

@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.Pdf.Text
 							obj.ProgramType = EmbeddedFontProgramType.OpenType;
 							break;
 						default:
-							DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, $"The embedded font [{value.ObjID}] has invalid Subtype [{subType}]."));
+							PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, $"The embedded font [{value.ObjID}] has invalid Subtype [{subType}]."));
 							break;
 					}
 				}

@@ -70,7 +70,7 @@ namespace GrapeCity.Documents.Pdf.Text
         /// Fills the fields from one font descriptor dictionary; keys that are absent leave their
         /// field null, and keys not listed in s_KnownProps are kept aside in _unknownProps.
         /// </summary>
-        internal void Read(DrasaRia doc, IPdfDictHolder pdh)
+        internal void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             FontName = pdh.GetName("FontName", null);
             m_FontFamily = pdh.GetStringOrName("FontFamily", null);

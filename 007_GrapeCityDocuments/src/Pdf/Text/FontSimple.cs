@@ -126,7 +126,7 @@ namespace GrapeCity.Documents.Pdf.Text
         internal Encoding? Encoding;
         internal FontDescriptor? m_Descriptor;
 
-        internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+        internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
         {
             base.Read(doc, pdh);
 
@@ -143,7 +143,7 @@ namespace GrapeCity.Documents.Pdf.Text
                 // else, because the Widths read is the last step.
                 if (!FirstChar.HasValue || !LastChar.HasValue || LastChar.Value - FirstChar.Value + 1 != widthsArray.Value.Count)
                 {
-                    DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, $"Invalid combination of FirstChar, LastChar and Widths."));
+                    PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, $"Invalid combination of FirstChar, LastChar and Widths."));
                     return;
                 }
 

@@ -231,7 +231,7 @@ namespace GrapeCity.Documents.Pdf.Text
         {
         }
 
-        private protected override Renderer CreateRenderer(DrasaRia doc)
+        private protected override Renderer CreateRenderer(PdfDocument doc)
         {
             GrapeCity.Documents.Text.Font? nativeFont = null;
 
@@ -252,7 +252,7 @@ namespace GrapeCity.Documents.Pdf.Text
                     {
                         // A font program that cannot be loaded is logged, not thrown, and drawing
                         // falls through to the built-in fallback font.
-                        DrasaRia.ParserLog?.AddItem(new LogEntryException(LogEntrySeverity.Error, $"Failed to load embedded TTF font, PDF Font Object: {OldObjID}", exc));
+                        PdfDocument.ParserLog?.AddItem(new LogEntryException(LogEntrySeverity.Error, $"Failed to load embedded TTF font, PDF Font Object: {OldObjID}", exc));
                     }
                 }
             }

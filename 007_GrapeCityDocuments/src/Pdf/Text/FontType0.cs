@@ -78,7 +78,7 @@ namespace GrapeCity.Documents.Pdf.Text
       }
     }
 
-    internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+    internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
     {
       base.Read(doc, pdh);
       // The encoding may come back null. ReadChar then reads nothing and every code maps to CID 0.
@@ -92,7 +92,7 @@ namespace GrapeCity.Documents.Pdf.Text
       }
     }
 
-    private protected override Font.Renderer CreateRenderer(DrasaRia doc)
+    private protected override Font.Renderer CreateRenderer(PdfDocument doc)
     {
       // Selection order: embedded CFF, then embedded TrueType, else a substitute font. A load
       // failure is logged and also ends in the substitute.
@@ -110,7 +110,7 @@ namespace GrapeCity.Documents.Pdf.Text
           {
             // The exception is logged and not rethrown, so a damaged font program still renders
             // through the fallback at the end.
-            DrasaRia.ParserLog?.AddItem(new LogEntryException(LogEntrySeverity.Error, $"Failed to load embedded CFF font, PDF Font Object: {OldObjID}", ex));
+            PdfDocument.ParserLog?.AddItem(new LogEntryException(LogEntrySeverity.Error, $"Failed to load embedded CFF font, PDF Font Object: {OldObjID}", ex));
           }
         }
         else if (_descendantFont is CIDFontType2 df2 && df2.Descriptor.EmbeddedFontProgram != null)
@@ -126,7 +126,7 @@ namespace GrapeCity.Documents.Pdf.Text
           }
           catch (Exception ex)
           {
-            DrasaRia.ParserLog?.AddItem(new LogEntryException(LogEntrySeverity.Error, $"Failed to load embedded TTF font, PDF Font Object: {OldObjID}", ex));
+            PdfDocument.ParserLog?.AddItem(new LogEntryException(LogEntrySeverity.Error, $"Failed to load embedded TTF font, PDF Font Object: {OldObjID}", ex));
           }
         }
         else

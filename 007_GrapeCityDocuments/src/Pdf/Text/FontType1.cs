@@ -17,7 +17,7 @@ namespace GrapeCity.Documents.Pdf.Text
     /// Order: embedded Type1C program, then a standard 14 font matched by BaseFont name, else a
     /// substitute font.
     /// </summary>
-    private protected override Font.Renderer CreateRenderer(DrasaRia doc)
+    private protected override Font.Renderer CreateRenderer(PdfDocument doc)
     {
       if (m_Descriptor != null && m_Descriptor.EmbeddedFontProgram != null)
       {
@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Pdf.Text
           }
           catch (Exception ex)
           {
-            DrasaRia.ParserLog?.AddItem(new LogEntryException(LogEntrySeverity.Error, $"Failed to load embedded CFF font, PDF Font Object: {OldObjID}", ex));
+            PdfDocument.ParserLog?.AddItem(new LogEntryException(LogEntrySeverity.Error, $"Failed to load embedded CFF font, PDF Font Object: {OldObjID}", ex));
           }
         }
       }

@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Pdf.Text
     {
     }
 
-    internal override void Read(DrasaRia doc, IPdfDictHolder pdh)
+    internal override void Read(PdfDocument doc, IPdfDictHolder pdh)
     {
       base.Read(doc, pdh);
       FontBBox = pdh.GetRect("FontBBox", RectangleF.Empty);
@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Pdf.Text
       ResourceDictionary = pdh.GetObject<ResourceDictionary, ResourceDictionary, IPdfDictHolder>(doc, "Resources", ResourceDictionary.Parser.Instance);
     }
 
-    private protected override Renderer CreateRenderer(DrasaRia doc)
+    private protected override Renderer CreateRenderer(PdfDocument doc)
     {
       return new Type3Renderer(doc, this);
     }
@@ -63,7 +63,7 @@ namespace GrapeCity.Documents.Pdf.Text
     {
       public readonly Dictionary<string, CharContentStream> Items = new Dictionary<string, CharContentStream>();
 
-      internal void Read(DrasaRia doc, IPdfDictHolder pdh)
+      internal void Read(PdfDocument doc, IPdfDictHolder pdh)
       {
         foreach (var key in pdh.Value.Keys)
         {
@@ -111,9 +111,9 @@ namespace GrapeCity.Documents.Pdf.Text
 
     private protected class Type3Renderer : Renderer
     {
-      public readonly DrasaRia Doc;
+      public readonly PdfDocument Doc;
       
-      public Type3Renderer(DrasaRia doc, FontType3 pdfFont) : base(pdfFont)
+      public Type3Renderer(PdfDocument doc, FontType3 pdfFont) : base(pdfFont)
       {
         Doc = doc;
       }

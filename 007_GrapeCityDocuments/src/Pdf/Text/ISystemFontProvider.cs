@@ -8,6 +8,6 @@ namespace GrapeCity.Documents.Pdf.Text
 	/// </summary>
 	internal interface ISystemFontProvider
 	{
-		GrapeCity.Documents.Text.Font GetSystemFallbackFont(DrasaRia doc, string fontFamily, FontWeight fontWeight, FontStretch fontStretch, bool fontItalic, Dictionary<uint, string> fontText, FontDescriptor fontDescriptor);
+		GrapeCity.Documents.Text.Font GetSystemFallbackFont(PdfDocument doc, string fontFamily, FontWeight fontWeight, FontStretch fontStretch, bool fontItalic, Dictionary<uint, string> fontText, FontDescriptor fontDescriptor);
 	}
 }

@@ -120,7 +120,7 @@ namespace GrapeCity.Documents.Pdf.Text
 			}
 		}
 
-		internal virtual void Read(DrasaRia doc, IPdfDictHolder pdh)
+		internal virtual void Read(PdfDocument doc, IPdfDictHolder pdh)
 		{
 			_baseFont = pdh.GetName("BaseFont", null);
 
@@ -144,7 +144,7 @@ namespace GrapeCity.Documents.Pdf.Text
             return true;
         }
 
-        internal virtual GrapeCity.Documents.Text.Font GetFallbackFont(DrasaRia doc)
+        internal virtual GrapeCity.Documents.Text.Font GetFallbackFont(PdfDocument doc)
 		{
 			var charMap = doc.GetFontText(this);
 
@@ -214,7 +214,7 @@ namespace GrapeCity.Documents.Pdf.Text
 		public abstract GrapeCity.Documents.Text.Font CreateNativeFont();
 		public abstract bool TryGetUnicode(uint pdfCode, out string unicode);
 
-		private protected abstract Font.Renderer CreateRenderer(DrasaRia doc);
+		private protected abstract Font.Renderer CreateRenderer(PdfDocument doc);
 
 		internal void Draw(ContentStreamRenderer csr, PdfString str)
 		{
@@ -694,7 +694,7 @@ namespace GrapeCity.Documents.Pdf.Text
 			}
 			return r;
 		}
-		internal void GetMapFontMetrics(DrasaRia doc, out float ascent, out float descent, out float avgWidth)
+		internal void GetMapFontMetrics(PdfDocument doc, out float ascent, out float descent, out float avgWidth)
         {
             if (this.m_Renderer == null)
             {

@@ -32,7 +32,7 @@ namespace GrapeCity.Documents.Pdf.Util
         /// Prefers a native font created from any candidate; only if none can be created does it
         /// fall back to a standard font matched by the BaseFont of a Type1 font.
         /// </summary>
-        private static GrapeCity.Documents.Text.Font GetNativeFont(DrasaRia doc, IList<GrapeCity.Documents.Pdf.Text.Font> fonts)
+        private static GrapeCity.Documents.Text.Font GetNativeFont(PdfDocument doc, IList<GrapeCity.Documents.Pdf.Text.Font> fonts)
         {
             foreach(var f in fonts)
             {
@@ -52,7 +52,7 @@ namespace GrapeCity.Documents.Pdf.Util
         /// <summary>
         /// The outputs stay null when the string is empty or when a value is not set by it.
         /// </summary>
-        public static void Parse(DrasaRia doc, string defaultAppearanceString, HashSet<ResourceDictionary> resourceDictionaries, bool parseFont, out GrapeCity.Documents.Text.Font font, out float? fontSize, out Color? foreColor)
+        public static void Parse(PdfDocument doc, string defaultAppearanceString, HashSet<ResourceDictionary> resourceDictionaries, bool parseFont, out GrapeCity.Documents.Text.Font font, out float? fontSize, out Color? foreColor)
         {
             font = null;
             fontSize = null;

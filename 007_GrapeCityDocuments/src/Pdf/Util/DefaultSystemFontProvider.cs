@@ -164,7 +164,7 @@ namespace GrapeCity.Documents.Pdf.Util
     }
 
     public Font GetSystemFallbackFont(
-      DrasaRia doc, 
+      PdfDocument doc, 
       string fontFamily, 
       FontWeight fontWeight, 
       FontStretch fontStretch, 

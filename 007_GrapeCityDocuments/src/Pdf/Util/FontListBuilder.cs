@@ -29,7 +29,7 @@ namespace GrapeCity.Documents.Pdf.Util
     /// <summary>
     /// Resources are passed so font resource names in the stream resolve to Font objects.
     /// </summary>
-    public static HashSet<Font> GetUsedFonts(DrasaRia doc, Stream stream, ResourceDictionary resourceDictionary)
+    public static HashSet<Font> GetUsedFonts(PdfDocument doc, Stream stream, ResourceDictionary resourceDictionary)
     {
       var reader = new ContentStreamReader(doc, stream, false, resourceDictionary);
       var hash = new HashSet<Font>();

@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Pdf.Util
     /// <summary>
     /// Fills the caller's dictionary, so calling it on several streams merges their text.
     /// </summary>
-    public static void GetFontText(DrasaRia doc, Stream stream, ResourceDictionary resourceDictionary, Font font, Dictionary<uint, string> fontText)
+    public static void GetFontText(PdfDocument doc, Stream stream, ResourceDictionary resourceDictionary, Font font, Dictionary<uint, string> fontText)
     {
       var reader = new ContentStreamReader(doc, stream, false, resourceDictionary);
       new FontTextBuilder(reader, resourceDictionary, font, fontText).Do();

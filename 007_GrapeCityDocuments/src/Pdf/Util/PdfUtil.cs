@@ -828,7 +828,7 @@ namespace GrapeCity.Documents.Pdf.Util
                     return string.Format("{0} (int)", i.ToString(CultureInfo.InvariantCulture));
 
                 if (v is float f)
-                    return string.Format("{0} (number)", f.ToString(DrasaRia.FloatFormat, CultureInfo.InvariantCulture));
+                    return string.Format("{0} (number)", f.ToString(PdfDocument.FloatFormat, CultureInfo.InvariantCulture));
 
                 if (v is PdfString ps)
                     return string.Format("\"{0}\" (string)", ps.AsString());

@@ -10,6 +10,6 @@ namespace GrapeCity.Documents.Pdf.Writer
 	{
 		PdfObjID OldObjID { get; set; }
 
-		void Loaded(DrasaRia doc);
+		void Loaded(PdfDocument doc);
 	}
 }

@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Pdf.Writer
 
         private readonly Stack<GraphicsState> m_SavedGraphicsStates = new Stack<GraphicsState>();
 
-        public PdfContentStreamWriter(DrasaRia doc,
+        public PdfContentStreamWriter(PdfDocument doc,
             Stream stream,
             GraphicsState initialGraphicsState,
             bool needDelimiter = false)

@@ -9,7 +9,7 @@ namespace GrapeCity.Documents.Pdf.Writer
   {
     PdfObjID OldObjID { get; set; }
 
-    void Loaded(DrasaRia doc);
+    void Loaded(PdfDocument doc);
   }
 
   /// <summary>
@@ -41,9 +41,9 @@ namespace GrapeCity.Documents.Pdf.Writer
     /// <summary>
     /// Called after the object is read from a document; the default does nothing.
     /// </summary>
-    internal virtual void Loaded(DrasaRia doc)
+    internal virtual void Loaded(PdfDocument doc)
     {
     }
-    void IPdfIndirectSerializableObject.Loaded(DrasaRia doc) => Loaded(doc);
+    void IPdfIndirectSerializableObject.Loaded(PdfDocument doc) => Loaded(doc);
   }
 }

@@ -104,14 +104,14 @@ namespace GrapeCity.Documents.Pdf.Writer
     public static readonly int c_IntPlaceHolderLength = Int32.MaxValue.ToString().Length;
     #endregion
 
-    protected DrasaRia m_Doc;
+    protected PdfDocument m_Doc;
     protected byte[] m_Buf;
     protected Stream m_Stream;
     protected bool m_NeedDelimiter;
 
     // Numbers must be written in invariant culture
 
-    public PdfStreamWriterBase(DrasaRia doc, Stream stream)
+    public PdfStreamWriterBase(PdfDocument doc, Stream stream)
     {
       m_Doc = doc;
       m_Stream = stream;
@@ -298,7 +298,7 @@ namespace GrapeCity.Documents.Pdf.Writer
       }
     }
 
-    public DrasaRia Doc => m_Doc;
+    public PdfDocument Doc => m_Doc;
 
     public virtual PdfObjID CurrentObjID => PdfObjID.Empty;
 
@@ -573,8 +573,8 @@ namespace GrapeCity.Documents.Pdf.Writer
     /// The invariant culture keeps '.' as the decimal separator whatever the current locale,
     /// because a comma would corrupt PDF syntax.
     /// </summary>
-    public static String FmtDouble(float value) => value.ToString(DrasaRia.FloatFormat, CultureInfo.InvariantCulture);
-    public static String FmtDouble(double value) => value.ToString(DrasaRia.FloatFormat, CultureInfo.InvariantCulture);
+    public static String FmtDouble(float value) => value.ToString(PdfDocument.FloatFormat, CultureInfo.InvariantCulture);
+    public static String FmtDouble(double value) => value.ToString(PdfDocument.FloatFormat, CultureInfo.InvariantCulture);
     public static String FmtLong(long value) => value.ToString(CultureInfo.InvariantCulture);
     public static String FmtUint(uint value) => value.ToString(CultureInfo.InvariantCulture);
     public static String FmtInteger(int value) => value.ToString(CultureInfo.InvariantCulture);

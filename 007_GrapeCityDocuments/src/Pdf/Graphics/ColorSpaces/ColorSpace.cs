@@ -285,11 +285,11 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 
 		#region helper methods
 		
-		internal virtual void Loaded(DrasaRia doc)
+		internal virtual void Loaded(PdfDocument doc)
 		{					
 		}
 
-		void IPdfIndirectSerializableObject.Loaded(DrasaRia doc)
+		void IPdfIndirectSerializableObject.Loaded(PdfDocument doc)
 		{
 			Loaded(doc);
 		}

@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
         public MixingHintsDef MixingHints;
         internal class ColorantsDef : Dictionary<string, Separation>
         {
-            internal static ColorantsDef Parse(DrasaRia doc, IPdfDictHolder pdh)
+            internal static ColorantsDef Parse(PdfDocument doc, IPdfDictHolder pdh)
             {
                 var defs = new ColorantsDef();
                 foreach (var key in pdh.Value.Keys)
@@ -54,7 +54,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
         {
             public ColorSpace ColorSpace;
             public string[] Components;
-            internal static ProcessDef Parse(DrasaRia doc, IPdfDictHolder pdh)
+            internal static ProcessDef Parse(PdfDocument doc, IPdfDictHolder pdh)
             {
                 var def = new ProcessDef();
                 def.ColorSpace = pdh.GetObject<ColorSpace, ColorSpace, object>(doc, "ColorSpace",
@@ -71,7 +71,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             public string[] PrintingOrder;
             public Dictionary<string, Function> DotGain;
 
-            internal static MixingHintsDef Parse(DrasaRia doc, IPdfDictHolder pdh)
+            internal static MixingHintsDef Parse(PdfDocument doc, IPdfDictHolder pdh)
             {
                 var def = new MixingHintsDef();
                 IPdfDictHolder h;
@@ -108,7 +108,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
         #endregion Object model
 
         #region Parsing
-        internal override bool Read(DrasaRia doc, IPdfArrayHolder pah)
+        internal override bool Read(PdfDocument doc, IPdfArrayHolder pah)
         {
             if (!base.Read(doc, pah))
                 return false;
@@ -275,7 +275,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             }
 
             color = 0;
-            DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, Strings.ImageDecoder_DeviceNUnsupported));
+            PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, Strings.ImageDecoder_DeviceNUnsupported));
             return false;
         }
 

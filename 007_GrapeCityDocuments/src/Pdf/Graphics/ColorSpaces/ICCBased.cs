@@ -174,7 +174,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 			color = 0;
 			if (this.Profile == null)
 			{
-				DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, Strings.ImageDecoder_ICCBasedColorProfileNotSpecified));
+				PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, Strings.ImageDecoder_ICCBasedColorProfileNotSpecified));
 				return false;
 			}
 			// The profile itself is never evaluated; colors come from the Alternate space, or a
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 				alt = GetDefaultColorSpace(this.Profile.N);
 				if (alt == null)
 				{
-					DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, Strings.ImageDecoder_ICCBasedColorProfileNotSpecified));
+					PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, Strings.ImageDecoder_ICCBasedColorProfileNotSpecified));
 					return false;
 				}
 			}
@@ -197,7 +197,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 			color = 0;			
 			if (this.Profile == null)
 			{
-				DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,Strings.ImageDecoder_ICCBasedColorProfileNotSpecified));
+				PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning,Strings.ImageDecoder_ICCBasedColorProfileNotSpecified));
 				return false;
 			}
 			var alt = this.Profile.Alternate;
@@ -206,7 +206,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 				alt = GetDefaultColorSpace(this.Profile.N);
 				if (alt == null)
 				{
-					DrasaRia.ParserLog?.AddItem( new LogEntry(LogEntrySeverity.Warning, Strings.ImageDecoder_ICCBasedColorProfileNotSpecified));
+					PdfDocument.ParserLog?.AddItem( new LogEntry(LogEntrySeverity.Warning, Strings.ImageDecoder_ICCBasedColorProfileNotSpecified));
 					return false;
 				}
 			}

@@ -33,7 +33,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 
         #region Parsing
 
-        internal override bool Read(DrasaRia doc, IPdfArrayHolder pah)
+        internal override bool Read(PdfDocument doc, IPdfArrayHolder pah)
         {
             // The array must hold exactly four entries: the family name, the base space, the
             // highest index and the lookup table.
@@ -160,7 +160,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             uint[] colorTable = GetColorTable();
             if (colorTable == null)
             {
-                DrasaRia.ParserLog?.AddItem(
+                PdfDocument.ParserLog?.AddItem(
                     new LogEntry(LogEntrySeverity.Warning, Strings.ImageDecoder_IndexedColorSpaceHasInvalidData)
                 );
                 color = 0;
@@ -182,7 +182,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             uint[] colorTable = GetColorTable();
             if (colorTable == null)
             {
-                DrasaRia.ParserLog?.AddItem(
+                PdfDocument.ParserLog?.AddItem(
                     new LogEntry(LogEntrySeverity.Warning, Strings.ImageDecoder_IndexedColorSpaceHasInvalidData)
                 );
                 color = 0;
@@ -281,7 +281,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
                 uint[] colorTable = this.m_ColorSpace.GetColorTable();
                 if (colorTable == null)
                 {
-                    DrasaRia.ParserLog?.AddItem(
+                    PdfDocument.ParserLog?.AddItem(
                         new LogEntry(LogEntrySeverity.Warning, Strings.ImageDecoder_IndexedColorSpaceHasInvalidData)
                     );
                     color = default(System.Drawing.Color);

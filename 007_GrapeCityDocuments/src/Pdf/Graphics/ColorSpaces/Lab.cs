@@ -167,7 +167,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 			//Step 1. Decode
 			if (WhitePoint.X < 0 || WhitePoint.Z < 0 || WhitePoint.Y != 1)
 			{
-				DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, Strings.ColorSpace_LabInvalidWhitePoint));
+				PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, Strings.ColorSpace_LabInvalidWhitePoint));
 				color = 0;
 				return false;
 			}
@@ -176,7 +176,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 			// not used below.
 			if (bp.X < 0 || bp.Y < 0 || bp.Z < 0)
 			{
-				DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, Strings.ColorSpace_LabInvalidBlackPoint));
+				PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, Strings.ColorSpace_LabInvalidBlackPoint));
 			}
 
 			float aMin, aMax, bMin, bMax;
@@ -185,7 +185,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 			// changing the field.
 			if (this.Range == null || this.Range.Length != 4 || this.Range[0] > this.Range[1] || this.Range[2] > this.Range[3])
 			{
-				DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, Strings.ColorSpace_LabInvalidRange));
+				PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, Strings.ColorSpace_LabInvalidRange));
 				aMin = -100f;
 				aMax = 100f;
 				bMin = -100f;

@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
         /// <summary>
         /// A bare Pattern space carries no array form here, so array parsing always fails.
         /// </summary>
-        internal override bool Read(DrasaRia doc, IPdfArrayHolder pah)
+        internal override bool Read(PdfDocument doc, IPdfArrayHolder pah)
         {
             return false;
         }

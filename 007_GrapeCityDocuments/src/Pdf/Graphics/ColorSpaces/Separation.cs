@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 
         #region Parsing
 
-        internal override bool Read(DrasaRia doc, IPdfArrayHolder pah)
+        internal override bool Read(PdfDocument doc, IPdfArrayHolder pah)
         {
             if (!base.Read(doc, pah))
                 return false;
@@ -41,7 +41,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             }
 
             color = 0;
-            DrasaRia.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.ImageDecoder_SeparationUnsupportedColorant, this.Name)));
+            PdfDocument.ParserLog?.AddItem(new LogEntry(LogEntrySeverity.Warning, string.Format(Strings.ImageDecoder_SeparationUnsupportedColorant, this.Name)));
             return false;
         }
 

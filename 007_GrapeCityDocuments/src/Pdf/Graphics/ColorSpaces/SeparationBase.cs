@@ -34,7 +34,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
 
         #region Parsing
 
-        internal override bool Read(DrasaRia doc, IPdfArrayHolder pah)
+        internal override bool Read(PdfDocument doc, IPdfArrayHolder pah)
         {
             // Index 1, the colorant name or names, is read by the derived classes.
             if (pah.Value.Count < 4)
@@ -56,7 +56,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
             color = 0;
             if (Alternate == null || TintTransform == null)
             {
-                DrasaRia.ParserLog?.AddItem(new LogEntry(
+                PdfDocument.ParserLog?.AddItem(new LogEntry(
                     LogEntrySeverity.Warning, Strings.ColorSpace_SeparationInvalid));
                 return false;
             }

@@ -7,6 +7,6 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
     /// </summary>
     internal abstract class SpecialColorSpace : ColorSpace
     {
-        internal abstract bool Read(DrasaRia doc, IPdfArrayHolder pah);
+        internal abstract bool Read(PdfDocument doc, IPdfArrayHolder pah);
     }
 }

@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.ColorSpaces
         /// <summary>
         /// Expects a two-element array, [/Pattern base], and fails when the base cannot be parsed.
         /// </summary>
-        internal override bool Read(DrasaRia doc, IPdfArrayHolder pah)
+        internal override bool Read(PdfDocument doc, IPdfArrayHolder pah)
         {
             if (pah.Value.Count != 2)
                 return false;

@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
     {
         // ISO 32000 8.9.5 Image Dictionaries and 8.9.6.1 General
 
-        public readonly DrasaRia Doc;
+        public readonly PdfDocument Doc;
 
         IPdfStreamProvider _streamProvider;
         int _width;
@@ -38,7 +38,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         /// </summary>
         PdfDict _unknownProps;
 
-        public PdfImage(DrasaRia doc)
+        public PdfImage(PdfDocument doc)
         {
             Doc = doc;
         }
@@ -57,7 +57,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         /// A reference is tried as an image first; only when that fails is the referenced value
         /// examined as an array.
         /// </summary>
-        private void ReadMask(DrasaRia doc, PdfDict pd)
+        private void ReadMask(PdfDocument doc, PdfDict pd)
         {
             if (!pd.TryGetValue("Mask", out var p))
                 return;

@@ -22,7 +22,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         // ISO 32000 7.4.7.3 PostScript Syntax by
         // /Identifier name
 
-        public readonly DrasaRia Doc;
+        public readonly PdfDocument Doc;
 
         int _width;
         int _height;
@@ -42,7 +42,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Images
         ImageFilterType _imageFormat;
         IPdfDictHolder _imageDecodeParams;
 
-        public PdfInlineImage(DrasaRia doc)
+        public PdfInlineImage(PdfDocument doc)
         {
             Doc = doc;
         }

@@ -67,7 +67,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Patterns
             return s_KnownProps;
         }
 
-        virtual internal bool Read(DrasaRia doc, IPdfDictHolder pd, PdfStreamObject pso)
+        virtual internal bool Read(PdfDocument doc, IPdfDictHolder pd, PdfStreamObject pso)
         {
             // Keys outside GetKnownProps are kept for later use. GetKnownProps is virtual, so
             // subclasses should extend the set instead of replacing it.

@@ -47,7 +47,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Patterns
         /// <summary>
         /// Returns false when the base fails or no shading is found; the matrix is optional.
         /// </summary>
-        internal override bool Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso)
+        internal override bool Read(PdfDocument doc, IPdfDictHolder pdh, PdfStreamObject pso)
         {
             if (!base.Read(doc, pdh, pso))
                 return false;

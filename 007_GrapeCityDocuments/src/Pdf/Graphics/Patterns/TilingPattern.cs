@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Patterns
         /// Every required entry is checked in turn and the first missing one fails the read; Matrix
         /// alone is optional.
         /// </summary>
-        internal override bool Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso)
+        internal override bool Read(PdfDocument doc, IPdfDictHolder pdh, PdfStreamObject pso)
         {
             if (!base.Read(doc, pdh, pso))
                 return false;

@@ -72,7 +72,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Shadings
             /// count, or when a function gives no calculator. For example, DeviceRGB accepts 1 or 3
             /// functions.
             /// </summary>
-            public static ColorCalculator Create(DrasaRia doc, AxialRadialShadingBase owner)
+            public static ColorCalculator Create(PdfDocument doc, AxialRadialShadingBase owner)
             {
                 int l = owner.Functions.Count;
                 var calcs = new Function.ICalculator[l];
@@ -117,7 +117,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Shadings
             return s_KnownProps;
         }
 
-        internal override bool Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso)
+        internal override bool Read(PdfDocument doc, IPdfDictHolder pdh, PdfStreamObject pso)
         {
             if (!base.Read(doc, pdh, pso))
             {
@@ -230,7 +230,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Shadings
         /// <summary>
         /// Returns transparent when the computed components do not decode to a colour.
         /// </summary>
-        private Color GetGradientColor(DrasaRia doc, ColorCalculator cc, float t)
+        private Color GetGradientColor(PdfDocument doc, ColorCalculator cc, float t)
         {
             cc.In[0] = t;
             cc.Calculate();
@@ -246,31 +246,31 @@ namespace GrapeCity.Documents.Pdf.Graphics.Shadings
         /// Samples the functions into 11 stops: offsets 0, 0.1 … 0.9, 1 map to t from MinT to MaxT.
         /// With Domain [0, 2], step is 0.2 and the stop at 0.3 uses t = 0.6.
         /// </summary>
-        internal bool ParseRenderer(DrasaRia doc, out List<GradientStop> gradientStops, out Color startColor, out Color endColor)
+        internal bool ParseRenderer(PdfDocument doc, out List<GradientStop> gradientStops, out Color startColor, out Color endColor)
         {
             gradientStops = null;
             startColor = Color.Empty;
             endColor = Color.Empty;
             if (ColorSpace == null)
             {
-                DrasaRia.ParserLog?.AddItem(new LogEntryInvalidObjectContent(this, "ColorSpace not specified."));
+                PdfDocument.ParserLog?.AddItem(new LogEntryInvalidObjectContent(this, "ColorSpace not specified."));
                 return false;
             }
             if (MinT > MaxT)
             {
-                DrasaRia.ParserLog?.AddItem(new LogEntryInvalidObjectContent(this, "Invalid MinT, MaxT."));
+                PdfDocument.ParserLog?.AddItem(new LogEntryInvalidObjectContent(this, "Invalid MinT, MaxT."));
                 return false;
             }
             // Every function must take exactly one input, the parameter t.
             if (Functions.Count <= 0 || Functions.FirstOrDefault(f_ => f_.InCount != 1) != null)
             {
-                DrasaRia.ParserLog?.AddItem(new LogEntryInvalidObjectContent(this, "Invalid Functions."));
+                PdfDocument.ParserLog?.AddItem(new LogEntryInvalidObjectContent(this, "Invalid Functions."));
                 return false;
             }
             var cc = ColorCalculator.Create(doc, this);
             if (cc == null)
             {
-                DrasaRia.ParserLog?.AddItem(new LogEntryInvalidObjectContent(this, "Invalid Functions."));
+                PdfDocument.ParserLog?.AddItem(new LogEntryInvalidObjectContent(this, "Invalid Functions."));
                 return false;
             }
             Color backColor = Color.Transparent;

@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Shadings
             return s_KnownProps;
         }
 
-        internal override bool Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso)
+        internal override bool Read(PdfDocument doc, IPdfDictHolder pdh, PdfStreamObject pso)
         {
             if (!base.Read(doc, pdh, pso))
             {
@@ -74,7 +74,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Shadings
             return true;
         }
 
-        internal override ShadingBase.Renderer CreateRenderer(DrasaRia doc)
+        internal override ShadingBase.Renderer CreateRenderer(PdfDocument doc)
         {
             // On invalid functions or domain, the base no-op renderer is used and the failure is
             // logged.

@@ -51,7 +51,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Shadings
             return s_KnownProps;
         }
 
-        internal override bool Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso)
+        internal override bool Read(PdfDocument doc, IPdfDictHolder pdh, PdfStreamObject pso)
         {
             if (!base.Read(doc, pdh, pso))
             {

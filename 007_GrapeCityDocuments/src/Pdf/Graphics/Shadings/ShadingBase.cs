@@ -102,7 +102,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Shadings
         /// ColorSpace is required, and without it the whole shading is rejected. BBox and
         /// Background are optional and stay null when absent.
         /// </summary>
-        virtual internal bool Read(DrasaRia doc, IPdfDictHolder pdh, PdfStreamObject pso)
+        virtual internal bool Read(PdfDocument doc, IPdfDictHolder pdh, PdfStreamObject pso)
         {
             BBox = pdh.GetRect("BBox");
             ColorSpace = pdh.GetObject<ColorSpace, ColorSpace, object>(doc, "ColorSpace", ColorSpace.Parser.Instance);
@@ -134,9 +134,9 @@ namespace GrapeCity.Documents.Pdf.Graphics.Shadings
         /// Fallback for types with no drawing support. It logs the gap and returns the no-op
         /// renderer.
         /// </summary>
-        virtual internal Renderer CreateRenderer(DrasaRia doc)
+        virtual internal Renderer CreateRenderer(PdfDocument doc)
         {
-            DrasaRia.ParserLog?.AddItem(new LogEntryObjectNotImplemented(this));
+            PdfDocument.ParserLog?.AddItem(new LogEntryObjectNotImplemented(this));
             return new Renderer();
         }
 
@@ -151,7 +151,7 @@ namespace GrapeCity.Documents.Pdf.Graphics.Shadings
         /// The renderer is built once and cached, so a later change to fields does not reach an
         /// existing renderer. It is not guarded against concurrent first calls.
         /// </summary>
-        public Renderer GetRenderer(DrasaRia doc)
+        public Renderer GetRenderer(PdfDocument doc)
         {
             if (_renderer == null)
             {

@@ -329,10 +329,10 @@ namespace GrapeCity.Documents.Pdf.Text.CMap
 					return cmap;
 				}
 
-				// let the user override the implementation through DrasaRia property:
-				if (DrasaRia.CMapProvider != null)
+				// let the user override the implementation through PdfDocument property:
+				if (PdfDocument.CMapProvider != null)
 				{
-					cmap = DrasaRia.CMapProvider.GetCMap(name);
+					cmap = PdfDocument.CMapProvider.GetCMap(name);
 				}
 
 				// The embedded resource is consulted only when no provider is set or the provider

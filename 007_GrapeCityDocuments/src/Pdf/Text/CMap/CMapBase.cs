@@ -61,7 +61,7 @@ namespace GrapeCity.Documents.Pdf.Text.CMap
 			set { OldObjID = value; }
 		}
 
-		void IPdfIndirectSerializableObject.Loaded(DrasaRia doc)
+		void IPdfIndirectSerializableObject.Loaded(PdfDocument doc)
 		{
 		}
 

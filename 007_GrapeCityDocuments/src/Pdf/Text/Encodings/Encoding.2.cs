@@ -53,7 +53,7 @@ namespace GrapeCity.Documents.Pdf.Text.Encodings
 			}
 		}
 
-		internal virtual void Loaded(DrasaRia doc)
+		internal virtual void Loaded(PdfDocument doc)
 		{
 		}
 
@@ -131,7 +131,7 @@ namespace GrapeCity.Documents.Pdf.Text.Encodings
 			}
 		}
 
-		void IPdfIndirectSerializableObject.Loaded(DrasaRia doc)
+		void IPdfIndirectSerializableObject.Loaded(PdfDocument doc)
 		{
 			Loaded(doc);
 		}

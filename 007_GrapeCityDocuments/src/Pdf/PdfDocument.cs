@@ -25,7 +25,7 @@ namespace GrapeCity.Documents.Pdf
     /// <summary>
     /// Represents a PDF document.
     /// </summary>
-    internal class DrasaRia : IDocProvider
+    internal class PdfDocument : IDocProvider
     {
         internal GrapeCity.Documents.Pdf.Graphics.ResourceDictionary EmptyResourceDictionary;
         internal bool IncrementalUpdate;
@@ -713,7 +713,7 @@ namespace GrapeCity.Documents.Pdf
         bool _namesParsed;
         bool _structTreeRootParsed;
 
-        internal void ParseDests(DrasaRia doc)
+        internal void ParseDests(PdfDocument doc)
         {
             if (_destsParsed)
                 return;
@@ -724,7 +724,7 @@ namespace GrapeCity.Documents.Pdf
                 doc, "Dests", DocumentCatalogDestsEntry.Parser.Instance);
         }
 
-        internal void ParseNames(DrasaRia doc)
+        internal void ParseNames(PdfDocument doc)
         {
             if (_namesParsed)
                 return;
@@ -741,7 +741,7 @@ namespace GrapeCity.Documents.Pdf
             }
         }
 
-        internal void ParseStructTreeRoot(DrasaRia doc)
+        internal void ParseStructTreeRoot(PdfDocument doc)
         {
             if (_structTreeRootParsed)
                 return;
@@ -835,7 +835,7 @@ namespace GrapeCity.Documents.Pdf
         #endregion internal
         #endregion Private
 
-        DrasaRia IDocProvider.Doc => this;
+        PdfDocument IDocProvider.Doc => this;
 
         GrapeCity.Documents.Pdf.Text.ISystemFontProvider _systemFontProvider;
 
@@ -864,7 +864,7 @@ namespace GrapeCity.Documents.Pdf
             Clear();
         }
 
-        public DrasaRia(string licenseKey = null)
+        public PdfDocument(string licenseKey = null)
         {
             Init();
         }
