@@ -93,6 +93,20 @@ namespace C1.Win.Tests
 		}
 
 		[Fact]
+		public void PolygonIconReadsBackItsPointsFromItsXml()
+		{
+			var points = new[] { new PointF(0, 0), new PointF(16.5f, 0), new PointF(8, 16) };
+			var xml = new StringBuilder();
+			using (var writer = XmlWriter.Create(xml))
+				new C1PolygonIcon { Size = new Size(16, 16), Points = points }.WriteXml(writer);
+			var doc = new XmlDocument();
+			doc.LoadXml(xml.ToString());
+			var copy = new C1PolygonIcon();
+			copy.ReadXml(doc.DocumentElement);
+			Assert.Equal(points, copy.Points);
+		}
+
+		[Fact]
 		public void BitmapIconFromAListWithoutAnIndexHasNoImage()
 		{
 			var icon = new C1BitmapIcon { Size = new Size(16, 16), ImageList = new List<Image> { new Bitmap(8, 8) } };

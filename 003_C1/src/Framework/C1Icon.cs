@@ -953,6 +953,11 @@ namespace C1.Framework
             XmlUtil.Write(writer, "padding", Padding, Thickness.Empty);
             XmlUtil.Write(writer, "viewBox", ViewBox, Rectangle.Empty);
             XmlUtil.Write(writer, "strokeThickness", StrokeThickness, 0f);
+            if (Points != null)
+            {
+                // "x,y x,y ..." in the invariant culture.
+                writer.WriteAttributeString("points", String.Join(" ", Array.ConvertAll(Points, p => p.X.ToString("R", System.Globalization.CultureInfo.InvariantCulture) + "," + p.Y.ToString("R", System.Globalization.CultureInfo.InvariantCulture))));
+            }
             writer.WriteEndElement();
         }
 
@@ -985,6 +990,15 @@ namespace C1.Framework
             AllowSmoothing = XmlUtil.Read(node, "allowSmoothing", true);
             IsClosed = XmlUtil.Read(node, "isClosed", true);
             StrokeThickness = XmlUtil.Read(node, "strokeThickness", 0);
+            s = XmlUtil.Read(node, "points", String.Empty);
+            if (s.Length > 0)
+            {
+                Points = Array.ConvertAll(s.Split(' '), p =>
+                {
+                    string[] xy = p.Split(',');
+                    return new PointF(Single.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), Single.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture));
+                });
+            }
         }
 
         /// <summary>
