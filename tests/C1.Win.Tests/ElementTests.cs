@@ -115,5 +115,20 @@ namespace C1.Win.Tests
 				grid.Layout(g);
 			Assert.Equal(grid.RenderStyle.Inflate(Rectangle.Empty).Size, grid.Size);
 		}
+
+		[Fact]
+		public void RowWithEmptyCellsRemovesAndClearsThem()
+		{
+			var grid = new GridPanel(1, 4);
+			var text = new TextElement("c");
+			grid[0, 3].Element = text;
+			var cells = grid.Rows[0].Children;
+			cells.RemoveAt(0);
+			cells.RemoveRange(0, 1);
+			Assert.Equal(2, cells.Count);
+			cells.Clear();
+			Assert.Empty(cells);
+			Assert.Null(text.Parent);
+		}
 	}
 }

@@ -207,9 +207,7 @@ namespace C1.Framework
 		/// <param name="index">The zero-based index of the element to remove.</param>
 		public override void RemoveAt(int index)
 		{
-			// The element at index must not be null, or SetParent throws before anything is
-			// removed.
-			this[index].SetParent(null);
+			this[index]?.SetParent(null);
 			base.RemoveAt (index);
 			OnListChanged();
 		}
@@ -252,11 +250,10 @@ namespace C1.Framework
 		/// </summary>
 		public override void Clear()
 		{
-			// Every element must be non-null here. Null slots, such as GridCell padding, would
-			// throw before the list is cleared.
+			// Null slots, such as GridCell padding, have no parent to clear.
 			foreach(Element elt in this)
 			{
-				elt.SetParent(null);
+				elt?.SetParent(null);
 			}
 			base.Clear();
 			OnListChanged();
