@@ -49,6 +49,14 @@ namespace C1.Win.Tests
 		}
 
 		[Fact]
+		public void ListItemsOutsideAListGoIntoOneList()
+		{
+			var e = new HtmlElement("<div><li>one</li><li>two</li></div>", false);
+			var list = Assert.IsType<HtmlList>(Assert.Single(((HtmlDiv)e.Children[0]).Children));
+			Assert.Equal(2, list.Children.Count);
+		}
+
+		[Fact]
 		public void ClickOnALinkRaisesLinkClickedWithItsAddress()
 		{
 			string href = null;

@@ -49,11 +49,8 @@ namespace C1.Framework.Html
 			if (null == list)
 			{
 				list = CreateDiv("ul", this.GeneratePdfTags);
+				parent.Children.Add(list);
 			}
-
-			// The list is appended even when it was taken from the last child, so that child can
-			// appear twice in Children.
-			parent.Children.Add(list);
 
 			return list;
 		}
