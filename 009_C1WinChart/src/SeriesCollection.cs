@@ -47,11 +47,11 @@ namespace C1.Win.Chart
         /// <param name="e">It contains information about the change.</param>
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
-            base.OnCollectionChanged(e);
-
-            // Clearing the cache on every change event, including Reset from ClearItems, forces
-            // the next List read to rebuild.
+            // Clearing the cache on every change event, including Reset from ClearItems, before
+            // the handlers run forces the next List read, theirs too, to rebuild.
             _list = null;
+
+            base.OnCollectionChanged(e);
         }
 
         /// <summary>

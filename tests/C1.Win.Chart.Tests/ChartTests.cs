@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using C1.Chart;
 using C1.Win.Chart;
 using Xunit;
@@ -14,6 +15,8 @@ namespace C1.Win.Chart.Tests
         {
             var chart = new FlexChart();
             Series a = new Series(), b = new Series(), c = new Series();
+            var seen = new List<int>();
+            chart.Series.CollectionChanged += (s, e) => seen.Add(chart.Series.List.Count);
             chart.Series.Add(a);
             chart.Series.Add(b);
             var engineList = ((IChart)chart).Series;
@@ -30,6 +33,8 @@ namespace C1.Win.Chart.Tests
             Assert.Null(b.Chart);
             Assert.Null(c.Chart);
             Assert.Empty(((IChart)chart).Series);
+            // a change handler reads the list as changed
+            Assert.Equal(new[] { 1, 2, 1, 2, 0 }, seen);
         }
 
         [Fact]
