@@ -1005,9 +1005,9 @@ namespace C1.Win.FlexGrid
 					object
 						objVal2 = attrs2[de.Key];
 
-					// Reference inequality returns false before the brush check, so the brush
-					// comparer only runs on identical objects.
-					if (objVal1 != objVal2)
+					// Values are compared by Equals; solid brushes, which compare by reference,
+					// are compared by colour below.
+					if (!(objVal1 is SolidBrush) && !object.Equals(objVal1, objVal2))
 					{
 						return false;
 					}

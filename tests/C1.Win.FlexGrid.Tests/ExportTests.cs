@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using ClosedXML.Excel;
 using Xunit;
@@ -109,6 +110,30 @@ namespace C1.Win.FlexGrid.Tests
 					Assert.Single(sheet.Pictures);
 				}
 				File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void CellsOfEqualStylesShareOneWorkbookStyle()
+		{
+			using (var grid = new TestGrid())
+			{
+				CellStyle marked = grid.Styles.Add("Marked");
+				marked.BackColor = Color.Yellow;
+				marked.TextAlign = TextAlignEnum.RightCenter;
+				// the exporter's cache of workbook styles for one sheet, as SaveExcel keeps it
+				MethodInfo styleFromFlex = typeof(Exporter).GetMethod("StyleFromFlex", BindingFlags.NonPublic | BindingFlags.Static);
+				object book = C1.Win.FlexGrid.Util.Utils.CreateBook();
+				object styles = Activator.CreateInstance(styleFromFlex.GetParameters()[2].ParameterType);
+				Func<object> export = () => styleFromFlex.Invoke(null, new[] { book, marked, styles, null });
+				object first = export();
+				// the same colour set again is a new brush; the alignment set back is a new value
+				marked.BackColor = Color.Yellow;
+				marked.TextAlign = TextAlignEnum.LeftCenter;
+				marked.TextAlign = TextAlignEnum.RightCenter;
+				Assert.Same(first, export());
+				marked.BackColor = Color.Red;
+				Assert.NotSame(first, export());
 			}
 		}
 
