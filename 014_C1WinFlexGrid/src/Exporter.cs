@@ -1222,6 +1222,13 @@ namespace C1.Win.FlexGrid
 				return null;
 			}
 
+			// The copies below take the image's pixel format, and no Graphics draws on an indexed
+			// one (a GIF's), so such an image is first copied to 32-bit ARGB.
+			if ((img.PixelFormat & PixelFormat.Indexed) != 0)
+			{
+				img = new Bitmap(img);
+			}
+
 			switch (imageAlign)
 			{
 				case ImageAlignEnum.Stretch:

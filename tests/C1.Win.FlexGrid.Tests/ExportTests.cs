@@ -138,6 +138,25 @@ namespace C1.Win.FlexGrid.Tests
 		}
 
 		[Fact]
+		public void ExportsAPictureOfAnIndexedImage()
+		{
+			using (var grid = Outline())
+			{
+				var gif = new MemoryStream();
+				new Bitmap(8, 8).Save(gif, System.Drawing.Imaging.ImageFormat.Gif);
+				gif.Position = 0;
+				grid.SetCellImage(5, 1, Image.FromStream(gif));
+				string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+				grid.SaveExcel(file, FileFlags.None);
+				using (var book = new XLWorkbook(file))
+				{
+					Assert.Single(book.Worksheet(1).Pictures);
+				}
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
 		public void AddsOrReplacesASheetOfAnExistingWorkbook()
 		{
 			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
