@@ -59,9 +59,12 @@ namespace GrapeCity.Documents.Pdf.Annotations
     internal override void Draw(C1Graphics graphics, Matrix3x2 m, Matrix3x2 mNoRotate)
     {
       Color color = PdfUtil.GetColor(Opacity, Color);
-      // At least two vertices are needed to draw a segment; a zero or negative width or an
-      // invisible colour draws nothing.
-      if (Points == null || Points.Count <= 1 || LineWidth <= 0.0 || !color.IsVisible())
+      Color fillColor = PdfUtil.GetColor(Opacity, FillColor);
+      // At least two vertices are needed to draw a segment. The outline needs a positive width
+      // and a visible colour, the interior a visible interior colour; with neither nothing is
+      // drawn. The checks use the original colours: GetColor replaces their alpha.
+      bool stroke = LineWidth > 0.0 && Color.IsVisible();
+      if (Points == null || Points.Count <= 1 || !stroke && !FillColor.IsVisible())
         return;
       // The caller's transform is restored afterwards so later annotations are not drawn in this
       // one's coordinates.
@@ -75,7 +78,11 @@ namespace GrapeCity.Documents.Pdf.Annotations
         // Closing the figure joins the last vertex back to the first, which is what separates a
         // polygon from a polyline.
         path.EndFigure(FigureEnd.Closed);
-        graphics.DrawPath(path, color, LineWidth, PdfUtil.FromPdfDashPattern(LineDashPattern, LineWidth));
+        // The interior is filled first so the outline is drawn over its edge.
+        if (FillColor.IsVisible())
+          graphics.FillPath(path, fillColor);
+        if (stroke)
+          graphics.DrawPath(path, color, LineWidth, PdfUtil.FromPdfDashPattern(LineDashPattern, LineWidth));
       }
       graphics.SetTransform(transform);
     }

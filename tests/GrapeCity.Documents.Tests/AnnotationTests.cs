@@ -1,0 +1,29 @@
+using System.Drawing;
+using C1.Win.Document.Util;
+using GrapeCity.Documents.Imaging;
+using GrapeCity.Documents.Pdf.Annotations;
+using GrapeCity.Documents.Pdf.Util;
+using SkiaSharp;
+using Xunit;
+
+namespace GrapeCity.Documents.Tests
+{
+    public class AnnotationTests
+    {
+        [Fact]
+        public void Polygon_FillsItsInterior_AndHasNoOutlineWithNoColour()
+        {
+            // A green page under two triangles with a blue interior: the first with a red outline,
+            // the second with no /C.
+            var b = PdfBuilder.OnePage("0 1 0 rg 0 0 200 100 re f", pageExtra: " /Annots [6 0 R 7 0 R]");
+            b.Add("<< /Type /Annot /Subtype /Polygon /Rect [0 0 100 100] /Vertices [10 10 90 10 50 90] /C [1 0 0] /IC [0 0 1] /BS << /W 4 >> /P 3 0 R >>");
+            b.Add("<< /Type /Annot /Subtype /Polygon /Rect [100 0 200 100] /Vertices [110 10 190 10 150 90] /IC [0 0 1] /BS << /W 4 >> /P 3 0 R >>");
+            using var bmp = RenderingTests.Render(b.ToArray());
+
+            Assert.Equal(new SKColor(0, 0, 255), bmp.GetPixel(50, 60));
+            Assert.Equal(new SKColor(255, 0, 0), bmp.GetPixel(50, 90));    // the outline at y = 10
+            Assert.Equal(new SKColor(0, 0, 255), bmp.GetPixel(150, 60));
+            Assert.Equal(new SKColor(0, 255, 0), bmp.GetPixel(150, 91));   // just below the edge
+        }
+    }
+}
