@@ -25,5 +25,29 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(new SKColor(0, 0, 255), bmp.GetPixel(150, 60));
             Assert.Equal(new SKColor(0, 255, 0), bmp.GetPixel(150, 91));   // just below the edge
         }
+
+        private class NotifiedSquare : SquareAnnotation
+        {
+            public int Changes;
+            internal override void OnPropertyAffectingAppearanceChanged() => Changes++;
+        }
+
+        private class NotifiedPolygon : PolygonAnnotation
+        {
+            public int Changes;
+            internal override void OnPropertyAffectingAppearanceChanged() => Changes++;
+        }
+
+        [Fact]
+        public void FillColor_ChangesTheAppearance()
+        {
+            var square = new NotifiedSquare();
+            square.FillColor = Color.Blue;
+            var polygon = new NotifiedPolygon();
+            polygon.FillColor = Color.Blue;
+
+            Assert.Equal(1, square.Changes);
+            Assert.Equal(1, polygon.Changes);
+        }
     }
 }
