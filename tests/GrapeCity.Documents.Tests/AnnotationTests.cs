@@ -49,5 +49,30 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(1, square.Changes);
             Assert.Equal(1, polygon.Changes);
         }
+
+        private static SKBitmap DrawPushButton(object image, ImageScale scale)
+        {
+            var bmp = new SKBitmap(40, 40);
+            using (var canvas = new SKCanvas(bmp))
+            {
+                canvas.Clear(SKColors.White);
+                new C1Graphics(canvas, 72).DrawPushButton(new RectangleF(0, 0, 40, 40), null, image, new C1TextFormat2(),
+                    Color.White, scale, CaptionImageRelation.ImageOnly, null);
+            }
+            return bmp;
+        }
+
+        [Fact]
+        public void PushButton_DrawsItsIcon()
+        {
+            // A form XObject filled red, as a push button's /MK /I reads it, drawn with no scale given.
+            var b = PdfBuilder.OnePage("", pageExtra: " /Annots [6 0 R]", catalogExtra: " /AcroForm << /Fields [6 0 R] >>");
+            b.Add("<< /Type /Annot /Subtype /Widget /FT /Btn /Ff 65536 /T (push) /Rect [10 10 50 50] /P 3 0 R /MK << /I 7 0 R /TP 1 >> >>");
+            b.AddStream("<< /Type /XObject /Subtype /Form /BBox [0 0 10 10] >>", "1 0 0 rg 0 0 10 10 re f");
+            var icon = ((WidgetAnnotation)PdfBuilder.Load(b.ToArray()).Pages[0].Annotations[0]).ButtonAppearance.Image;
+            using (var bmp = DrawPushButton(icon, null))
+                Assert.Equal(new SKColor(255, 0, 0), bmp.GetPixel(20, 20));
+
+        }
     }
 }

@@ -431,7 +431,9 @@ namespace GrapeCity.Documents.Pdf.Util
 			border?.Draw(g, bounds);
 			void DoDrawImage()
 			{
-				g.DrawImage(image, imageRect, imageScale);
+				// No scale given draws the image as the default scale does: scaled to fit, in
+				// proportion, centred.
+				g.DrawImage(image, imageRect, imageScale ?? ImageScale.Default);
 			}
 		}
 
