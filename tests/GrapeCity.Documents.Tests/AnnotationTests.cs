@@ -73,6 +73,12 @@ namespace GrapeCity.Documents.Tests
             using (var bmp = DrawPushButton(icon, null))
                 Assert.Equal(new SKColor(255, 0, 0), bmp.GetPixel(20, 20));
 
+            // A red 4 x 4 bitmap, scaled to fill the button.
+            var pixels = new uint[16];
+            System.Array.Fill(pixels, 0xFFFF0000);
+            using var image = new GcBitmap(pixels, 4, 4, true);
+            using (var bmp = DrawPushButton(image, new ImageScale()))
+                Assert.Equal(new SKColor(255, 0, 0), bmp.GetPixel(20, 20));
         }
     }
 }

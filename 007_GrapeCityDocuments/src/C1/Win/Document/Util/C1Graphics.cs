@@ -327,23 +327,27 @@ namespace C1.Win.Document.Util
 		}
 
 		/// <summary>
-		/// Draws the image (or its srcRect part) into dest with the opacity; the alignment's stretch
-		/// flags say whether it fills dest.
+		/// Draws the image into dest with the opacity, cut to clip when one is given; the
+		/// alignment's stretch flags say whether it fills dest.
 		/// </summary>
-		public void DrawImage(GcBitmap image, RectangleF dest, RectangleF? srcRect, ImageAlign align, float opacity)
+		public void DrawImage(GcBitmap image, RectangleF dest, RectangleF? clip, ImageAlign align, float opacity)
 		{
 			using (var bmp = ToSKBitmap(image))
 			using (var paint = new SKPaint { Color = SKColors.White.WithAlpha((byte)Math.Round(255 * Math.Max(0, Math.Min(1, opacity)))), IsAntialias = true })
 			{
-				var src = srcRect.HasValue ? ToSK(srcRect.Value) : new SKRect(0, 0, bmp.Width, bmp.Height);
+				var src = new SKRect(0, 0, bmp.Width, bmp.Height);
 				var dst = ToSK(dest);
 				if (align != null && !(align.StretchHorz && align.StretchVert))
 				{
 					float scale = Math.Min(dst.Width / src.Width, dst.Height / src.Height);
 					dst = SKRect.Create(dst.Left, dst.Top, src.Width * scale, src.Height * scale);
 				}
+				int count = _canvas.Save();
+				if (clip.HasValue)
+					_canvas.ClipRect(ToSK(clip.Value));
 				using (var img = SKImage.FromBitmap(bmp))
 					_canvas.DrawImage(img, src, dst, new SKSamplingOptions(SKFilterMode.Linear), paint);
+				_canvas.RestoreToCount(count);
 			}
 		}
 
