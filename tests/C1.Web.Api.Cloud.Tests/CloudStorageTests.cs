@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text;
 using C1.Web.Api.Storage;
 using C1.Web.Api.Storage.CloudStorage;
 using C1.Web.Api.Storage.Legacy;
+using CloudServers;
 using Xunit;
 
 namespace C1.Web.Api.Cloud.Tests
@@ -83,6 +85,57 @@ namespace C1.Web.Api.Cloud.Tests
         public void ReadingAMissingFile_GivesTheProvidersError(string key)
         {
             Assert.ThrowsAny<Exception>(() => Storage(key + "/files/missing/none.txt").Read());
+        }
+
+        /// <summary>
+        /// A Drive server that answers uploads or downloads with a server error once told to.
+        /// </summary>
+        private sealed class FailingDriveServer : GoogleDriveServer
+        {
+            public bool FailUploads, FailDownloads;
+
+            public FailingDriveServer() : base(Path.Combine(Path.GetTempPath(), "drive-" + Guid.NewGuid().ToString("N")))
+            {
+            }
+
+            protected override void Handle(HttpListenerContext context, string path)
+            {
+                if (FailUploads && path.StartsWith("/upload/") || FailDownloads && context.Request.QueryString["alt"] == "media")
+                    Reply(context, 500, new { error = new { code = 500, message = "Backend Error" } });
+                else
+                    base.Handle(context, path);
+            }
+        }
+
+        [Fact]
+        public void GoogleDrive_FailedTransfersRaise_AndAFailedMoveKeepsTheSourceAndTheTargetFolder()
+        {
+            var url = Environment.GetEnvironmentVariable("GOOGLE_DRIVE_URL");
+            using (var server = new FailingDriveServer())
+            {
+                Environment.SetEnvironmentVariable("GOOGLE_DRIVE_URL", server.Url);
+                try
+                {
+                    Storage("google/files/docs?targetpath=files/docs").CreateFolder();
+                    Storage("google/files/moved?targetpath=files/moved").CreateFolder();
+                    Storage("google/files/docs/a.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("a")));
+                    Storage("google/files/moved/b.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("b")));
+                    var id = List("google", "docs").Single().ItemID;
+
+                    server.FailUploads = true;
+                    Assert.ThrowsAny<Exception>(() => Storage("google/files/docs/c.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("c"))));
+                    Storage("google/files/docs/a.txt?targetpath=/moved/a.txt?itemID=" + id).MoveFile();
+                    Assert.Equal("a.txt", List("google", "docs").Single().Name);
+                    Assert.Equal("b.txt", List("google", "moved").Single().Name);
+
+                    server.FailDownloads = true;
+                    Assert.ThrowsAny<Exception>(() => Storage("google/files/docs/a.txt").Read());
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("GOOGLE_DRIVE_URL", url);
+                }
+            }
         }
     }
 }

@@ -53,6 +53,10 @@ namespace C1.Web.Api.Storage.CloudStorage
         /// </summary>
         private DriveService DriveService { get; set; }
 
+        /// <summary>
+        /// GoogleDrive id of the copy that a move uploaded
+        /// </summary>
+        private string CopyId { get; set; }
 
         #endregion
 
@@ -176,7 +180,8 @@ namespace C1.Web.Api.Storage.CloudStorage
             var request = DriveService.Files.Get(FindIdByName(Name));
 
             var result = new MemoryStream();
-            request.Download(result);
+            IDownloadProgress progress = request.Download(result);
+            if (progress.Status == DownloadStatus.Failed) throw progress.Exception;
 
             result.Position = 0;
             return result;
@@ -216,7 +221,9 @@ namespace C1.Web.Api.Storage.CloudStorage
             // just filled.
             stream.Position = 0;
             FilesResource.CreateMediaUpload request = DriveService.Files.Create(body, stream, mimeType);
-            request.Upload();
+            IUploadProgress progress = request.Upload();
+            if (progress.Status == UploadStatus.Failed) throw progress.Exception;
+            if (removeFile) CopyId = request.ResponseBody.Id;
         }
 
         /// <summary>
@@ -278,8 +285,10 @@ namespace C1.Web.Api.Storage.CloudStorage
 
         private void Delete(bool removeFile = false)
         {
-            string target = removeFile ? Target : Name;
-            var request = DriveService.Files.Delete(FindIdByName(target, false, removeFile));
+            // With removeFile, only the copy that the move uploaded is deleted, by its id; there is
+            // none when the upload failed.
+            if (removeFile && CopyId == null) return;
+            var request = DriveService.Files.Delete(removeFile ? CopyId : FindIdByName(Name));
             request.Execute();
         }
 
@@ -345,7 +354,7 @@ namespace C1.Web.Api.Storage.CloudStorage
                     DriveService = CreateNewClientInstance();
 
                     // The source is deleted only after the upload succeeds; if either step throws,
-                    // the file is deleted by the Target name instead, and the exception is not
+                    // the uploaded copy, if any, is deleted instead, and the exception is not
                     // rethrown.
                     Delete();
                 }
