@@ -18,6 +18,11 @@ namespace C1.Web.Api.Cloud.Tests
         private readonly LocalClouds _clouds = new LocalClouds(Path.Combine(Path.GetTempPath(), "cloudtests-" + Guid.NewGuid().ToString("N")));
         public readonly StorageProviderManager Manager = new StorageProviderManager();
 
+        public string AzureConnectionString
+        {
+            get { return _clouds.AzureConnectionString; }
+        }
+
         public CloudFixture()
         {
             CloudStorageAccount.Parse(_clouds.AzureConnectionString).CreateCloudBlobClient().GetContainerReference("files").CreateIfNotExists();

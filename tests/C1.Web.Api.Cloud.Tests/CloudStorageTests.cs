@@ -8,6 +8,7 @@ using C1.Web.Api.Storage;
 using C1.Web.Api.Storage.CloudStorage;
 using C1.Web.Api.Storage.Legacy;
 using CloudServers;
+using Microsoft.WindowsAzure.Storage;
 using Xunit;
 
 namespace C1.Web.Api.Cloud.Tests
@@ -15,10 +16,12 @@ namespace C1.Web.Api.Cloud.Tests
     public class CloudStorageTests : IClassFixture<CloudFixture>
     {
         private readonly StorageProviderManager _manager;
+        private readonly string _azureConnectionString;
 
         public CloudStorageTests(CloudFixture fixture)
         {
             _manager = fixture.Manager;
+            _azureConnectionString = fixture.AzureConnectionString;
         }
 
         private ICloudStorage Storage(string name)
@@ -87,6 +90,29 @@ namespace C1.Web.Api.Cloud.Tests
             Assert.ThrowsAny<Exception>(() => Storage(key + "/files/missing/none.txt").Read());
         }
 
+        private static string TempFolder()
+        {
+            return Path.Combine(Path.GetTempPath(), "cloudserver-" + Guid.NewGuid().ToString("N"));
+        }
+
+        /// <summary>
+        /// Runs the action with the provider's endpoint setting pointed at the server.
+        /// </summary>
+        private static void On(LoopbackServer server, string variable, Action action)
+        {
+            var url = Environment.GetEnvironmentVariable(variable);
+            Environment.SetEnvironmentVariable(variable, server.Url);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(variable, url);
+                server.Dispose();
+            }
+        }
+
         /// <summary>
         /// A Drive server that answers uploads or downloads with a server error once told to.
         /// </summary>
@@ -94,7 +120,7 @@ namespace C1.Web.Api.Cloud.Tests
         {
             public bool FailUploads, FailDownloads;
 
-            public FailingDriveServer() : base(Path.Combine(Path.GetTempPath(), "drive-" + Guid.NewGuid().ToString("N")))
+            public FailingDriveServer() : base(TempFolder())
             {
             }
 
@@ -107,35 +133,74 @@ namespace C1.Web.Api.Cloud.Tests
             }
         }
 
+        /// <summary>
+        /// A OneDrive server that refuses the first delete, as for a file another user holds open.
+        /// </summary>
+        private sealed class LockingOneDriveServer : OneDriveServer
+        {
+            private bool _refused;
+
+            public LockingOneDriveServer() : base(TempFolder())
+            {
+            }
+
+            protected override void Handle(HttpListenerContext context, string path)
+            {
+                if (context.Request.HttpMethod == "DELETE" && !_refused)
+                {
+                    _refused = true;
+                    Reply(context, 423, new { error = new { code = "resourceLocked" } });
+                }
+                else
+                    base.Handle(context, path);
+            }
+        }
+
         [Fact]
         public void GoogleDrive_FailedTransfersRaise_AndAFailedMoveKeepsTheSourceAndTheTargetFolder()
         {
-            var url = Environment.GetEnvironmentVariable("GOOGLE_DRIVE_URL");
-            using (var server = new FailingDriveServer())
+            var server = new FailingDriveServer();
+            On(server, "GOOGLE_DRIVE_URL", () =>
             {
-                Environment.SetEnvironmentVariable("GOOGLE_DRIVE_URL", server.Url);
-                try
-                {
-                    Storage("google/files/docs?targetpath=files/docs").CreateFolder();
-                    Storage("google/files/moved?targetpath=files/moved").CreateFolder();
-                    Storage("google/files/docs/a.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("a")));
-                    Storage("google/files/moved/b.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("b")));
-                    var id = List("google", "docs").Single().ItemID;
+                Storage("google/files/docs?targetpath=files/docs").CreateFolder();
+                Storage("google/files/moved?targetpath=files/moved").CreateFolder();
+                Storage("google/files/docs/a.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("a")));
+                Storage("google/files/moved/b.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("b")));
+                var id = List("google", "docs").Single().ItemID;
 
-                    server.FailUploads = true;
-                    Assert.ThrowsAny<Exception>(() => Storage("google/files/docs/c.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("c"))));
-                    Storage("google/files/docs/a.txt?targetpath=/moved/a.txt?itemID=" + id).MoveFile();
-                    Assert.Equal("a.txt", List("google", "docs").Single().Name);
-                    Assert.Equal("b.txt", List("google", "moved").Single().Name);
+                server.FailUploads = true;
+                Assert.ThrowsAny<Exception>(() => Storage("google/files/docs/c.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("c"))));
+                Assert.ThrowsAny<Exception>(() => Storage("google/files/docs/a.txt?targetpath=/moved/a.txt?itemID=" + id).MoveFile());
+                Assert.Equal("a.txt", List("google", "docs").Single().Name);
+                Assert.Equal("b.txt", List("google", "moved").Single().Name);
 
-                    server.FailDownloads = true;
-                    Assert.ThrowsAny<Exception>(() => Storage("google/files/docs/a.txt").Read());
-                }
-                finally
-                {
-                    Environment.SetEnvironmentVariable("GOOGLE_DRIVE_URL", url);
-                }
-            }
+                server.FailDownloads = true;
+                Assert.ThrowsAny<Exception>(() => Storage("google/files/docs/a.txt").Read());
+            });
+        }
+
+        [Fact]
+        public void OneDrive_AMoveWhoseSourceCannotBeDeleted_Raises_AndKeepsOnlyTheSource()
+        {
+            On(new LockingOneDriveServer(), "ONEDRIVE_URL", () =>
+            {
+                Storage("onedrive/files/docs/a.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("a")));
+                Storage("onedrive/files/moved?targetpath=files/moved").CreateFolder();
+                Assert.ThrowsAny<WebException>(() => Storage("onedrive/files/docs/a.txt?targetpath=/files/moved/a.txt").MoveFile());
+                Assert.Equal("a.txt", List("onedrive", "docs").Single().Name);
+                Assert.Empty(List("onedrive", "moved"));
+            });
+        }
+
+        [Fact]
+        public void Azure_AMoveOfALeasedBlob_Raises_AndKeepsOnlyTheSource()
+        {
+            Storage("azure/files/leased/a.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("a")));
+            CloudStorageAccount.Parse(_azureConnectionString).CreateCloudBlobClient().GetContainerReference("files")
+                .GetBlockBlobReference("leased/a.txt").AcquireLease(null, null);
+            Assert.ThrowsAny<StorageException>(() => Storage("azure/files/leased/a.txt?targetpath=/leased-moved/a.txt").MoveFile());
+            Assert.Equal("a.txt", List("azure", "leased").Single().Name);
+            Assert.Empty(List("azure", "leased-moved"));
         }
     }
 }

@@ -214,6 +214,7 @@ namespace C1.Web.Api.Storage.CloudStorage
                     // If the write or delete fails, the partial copy at the target key is removed.
                     // The source key is left in place.
                     this.Delete(true);
+                    throw;
                 }
             }
         }

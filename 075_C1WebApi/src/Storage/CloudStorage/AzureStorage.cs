@@ -250,6 +250,7 @@ namespace C1.Web.Api.Storage.CloudStorage
             catch (Exception)
             {
                 this.Delete(true);
+                throw;
             }
         }
 

@@ -147,6 +147,7 @@ namespace C1.Web.Api.Storage.CloudStorage
                     // If the move fails, the copy written to Target is deleted and the source file
                     // is kept.
                     this.Delete(true);
+                    throw;
                 }
             }
         }

@@ -354,13 +354,14 @@ namespace C1.Web.Api.Storage.CloudStorage
                     DriveService = CreateNewClientInstance();
 
                     // The source is deleted only after the upload succeeds; if either step throws,
-                    // the uploaded copy, if any, is deleted instead, and the exception is not
+                    // the uploaded copy, if any, is deleted instead, and the exception is
                     // rethrown.
                     Delete();
                 }
                 catch (Exception)
                 {
                     Delete(true);
+                    throw;
                 }
             }
         }

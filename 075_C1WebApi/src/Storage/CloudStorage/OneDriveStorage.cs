@@ -232,12 +232,13 @@ namespace C1.Web.Api.Storage.CloudStorage
                 {
                     Write(stream, true);
                     // The source is deleted only after the write succeeds; on failure the copy at
-                    // Target is deleted and the exception is swallowed.
+                    // Target is deleted and the exception is rethrown.
                     Delete();
                 }
                 catch (Exception)
                 {
                     Delete(true);
+                    throw;
                 }
             }
         }
