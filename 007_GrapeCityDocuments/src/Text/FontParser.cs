@@ -28,7 +28,7 @@ namespace GrapeCity.Documents.Text
                             try
                             {
                                 handle.AcquirePointer(ref byteArray);
-                                font = SelectReader(byteArray, initCodeMap, glyphNames);
+                                font = SelectReader(byteArray, fs.Length, initCodeMap, glyphNames);
                             }
                             finally
                             {
@@ -66,7 +66,7 @@ namespace GrapeCity.Documents.Text
                             try
                             {
                                 handle.AcquirePointer(ref byteArray);
-                                font = SelectReader(byteArray, fullFontName);
+                                font = SelectReader(byteArray, fs.Length, fullFontName);
                             }
                             finally
                             {
@@ -104,7 +104,7 @@ namespace GrapeCity.Documents.Text
                             try
                             {
                                 handle.AcquirePointer(ref byteArray);
-                                SelectReader(byteArray, fonts, initCodeMap);
+                                SelectReader(byteArray, fs.Length, fonts, initCodeMap);
                             }
                             finally
                             {
@@ -250,7 +250,7 @@ namespace GrapeCity.Documents.Text
             {
                 fixed (byte* byteArray = fontData)
                 {
-                    font = SelectReader(byteArray, initCodeMap, glyphNames);
+                    font = SelectReader(byteArray, fontData.Length, initCodeMap, glyphNames);
                 }
             }
             if (font != null)
@@ -267,7 +267,7 @@ namespace GrapeCity.Documents.Text
             {
                 fixed (byte* byteArray = fontData)
                 {
-                    font = SelectReader(byteArray, fullFontName);
+                    font = SelectReader(byteArray, fontData.Length, fullFontName);
                 }
             }
             if (font != null)
@@ -285,7 +285,7 @@ namespace GrapeCity.Documents.Text
             {
                 fixed (byte* byteArray = fontData)
                 {
-                    SelectReader(byteArray, fonts, initCodeMap);
+                    SelectReader(byteArray, fontData.Length, fonts, initCodeMap);
                 }
             }
             var countAfter = fonts.Count;
@@ -299,13 +299,13 @@ namespace GrapeCity.Documents.Text
         }
 
 
-        private static unsafe Font SelectReader(byte* p, bool initCodeMap, string[] glyphNames)
+        private static unsafe Font SelectReader(byte* p, long length, bool initCodeMap, string[] glyphNames)
         {
             var tag = BE.ReadULONG(p);
             switch (tag)
             {
                 case Font.TagTtc:
-                    return ParseTTC(p, initCodeMap);
+                    return ParseTTC(p, length, initCodeMap);
                 case Font.VersionTt:
                 case Font.TagTrueType:
                     return ParseFont(p, 0, false, false, initCodeMap, glyphNames);
@@ -335,13 +335,13 @@ namespace GrapeCity.Documents.Text
             return null;
         }
 
-        private static unsafe Font SelectReader(byte* p, string fullFontName)
+        private static unsafe Font SelectReader(byte* p, long length, string fullFontName)
         {
             var tag = BE.ReadULONG(p);
             switch (tag)
             {
                 case Font.TagTtc:
-                    return ParseTTC(p, fullFontName);
+                    return ParseTTC(p, length, fullFontName);
                 case Font.VersionTt:
                 case Font.TagTrueType:
                     return ParseFont(p, 0, fullFontName, false, false);
@@ -371,13 +371,13 @@ namespace GrapeCity.Documents.Text
             return null;
         }
 
-        private static unsafe void SelectReader(byte* p, List<Font> fonts, bool initCodeMap)
+        private static unsafe void SelectReader(byte* p, long length, List<Font> fonts, bool initCodeMap)
         {
             var tag = BE.ReadULONG(p);
             switch (tag)
             {
                 case Font.TagTtc:
-                    ParseTTC(p, fonts, initCodeMap);
+                    ParseTTC(p, length, fonts, initCodeMap);
                     break;
                 case Font.VersionTt:
                 case Font.TagTrueType:
@@ -411,13 +411,13 @@ namespace GrapeCity.Documents.Text
             }
         }
 
-        private static unsafe Font ParseTTC(byte* p, bool initCodeMap)
+        private static unsafe Font ParseTTC(byte* p, long length, bool initCodeMap)
         {
             var fontCount = BE.ReadULONG(p + 8);
             if (fontCount > 0)
             {
                 // read first font only, therefore ignore dsigTag and dsigLength.
-                int offset = (int)BE.ReadULONG(p, 12);
+                int offset = ReadTTCOffset(p, length, 12);
                 var tag = BE.ReadULONG(p, offset);
                 switch (tag)
                 {
@@ -434,14 +434,14 @@ namespace GrapeCity.Documents.Text
             return null;
         }
 
-        private static unsafe Font ParseTTC(byte* p, string fullFontName)
+        private static unsafe Font ParseTTC(byte* p, long length, string fullFontName)
         {
             Font font = null;
             var fontCount = BE.ReadULONG(p + 8);
             int offsetOfTable = 12;
             for (uint i = 0; i < fontCount; ++i)
             {
-                int offset = (int)BE.ReadULONG(p, offsetOfTable);
+                int offset = ReadTTCOffset(p, length, offsetOfTable);
                 var tag = BE.ReadULONG(p, offset);
                 switch (tag)
                 {
@@ -465,13 +465,13 @@ namespace GrapeCity.Documents.Text
             return font;
         }
 
-        private static unsafe void ParseTTC(byte* p, List<Font> fonts, bool initCodeMap)
+        private static unsafe void ParseTTC(byte* p, long length, List<Font> fonts, bool initCodeMap)
         {
             var fontCount = BE.ReadULONG(p + 8);
             int offsetOfTable = 12;
             for (uint i = 0; i < fontCount; ++i)
             {
-                int offset = (int)BE.ReadULONG(p, offsetOfTable);
+                int offset = ReadTTCOffset(p, length, offsetOfTable);
                 var tag = BE.ReadULONG(p, offset);
                 switch (tag)
                 {
@@ -489,6 +489,18 @@ namespace GrapeCity.Documents.Text
                 offsetOfTable += 4;
             }
             return;
+        }
+
+        // Reads the offset of a collection's font from the table at offsetOfTable, refusing a table
+        // or a font header that lies past the length bytes of data.
+        private static unsafe int ReadTTCOffset(byte* p, long length, int offsetOfTable)
+        {
+            if (offsetOfTable + 4L > length)
+                Err.CorruptedDataInInputStream();
+            uint offset = BE.ReadULONG(p, offsetOfTable);
+            if (offset + 12L > length)
+                Err.CorruptedDataInInputStream();
+            return (int)offset;
         }
 
         private static unsafe Font ParseFont(byte* p, int offset, bool postScript, bool woff, bool initCodeMap, string[] glyphNames)
