@@ -1,12 +1,13 @@
 using System;
 using System.IO;
+using System.Linq;
 using GrapeCity.Documents.Text;
 using Xunit;
 
 namespace GrapeCity.Documents.Tests
 {
     /// <summary>
-    /// Font files and tables read from raw data.
+    /// Font files and tables read from raw data: font collections and CFF2 private dictionaries.
     /// </summary>
     public class FontLoadingTests
     {
@@ -30,6 +31,31 @@ namespace GrapeCity.Documents.Tests
             {
                 dir.Delete(true);
             }
+        }
+
+        [Fact]
+        public unsafe void Cff2Table_PrivateDictWithTwoBlends_KeepsTheDefaultValues()
+        {
+            byte[] Int(int v) => new byte[] { 29, (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
+            // Top dict (19 bytes) at 5: CharStrings at 28, FDArray at 58, vstore at 36; no global subrs.
+            var head = new byte[] { 2, 0, 5, 0, 19 };
+            var top = Int(28).Concat(new byte[] { 17 }).Concat(Int(58)).Concat(new byte[] { 12, 36 }).Concat(Int(36)).Concat(new byte[] { 24 });
+            var charStrings = new byte[] { 0, 0, 0, 0, 0, 0, 0, 1, 1, 1, 2, 139 };
+            // One item variation data of one region.
+            var vstore = new byte[] { 0, 20, 0, 1, 0, 0, 0, 0, 0, 1, 0, 0, 0, 12, 0, 0, 0, 0, 0, 1, 0, 0 };
+            // One font dict: Private, 12 bytes at 76.
+            var fdArray = new byte[] { 0, 0, 0, 1, 1, 1, 12 }.Concat(Int(12)).Concat(Int(76)).Concat(new byte[] { 18 });
+            // -10 0 (deltas 5 3) 2 blend BlueValues; 50 (delta 4) 1 blend StdHW
+            var privateDict = new byte[] { 129, 139, 144, 142, 141, 23, 6, 189, 143, 140, 23, 10 };
+            var cff2 = head.Concat(top).Concat(charStrings).Concat(vstore).Concat(fdArray).Concat(privateDict).ToArray();
+
+            Cff2Table table;
+            fixed (byte* p = cff2)
+                table = new Cff2Table(p);
+
+            var dict = table.CIDGroups[0].PrivateDict;
+            Assert.Equal(new[] { -10, 0 }, dict[Cff2Table.DictOperator.BlueValues].Select(o => o.IntValue));
+            Assert.Equal(new[] { 50 }, dict[Cff2Table.DictOperator.StdHW].Select(o => o.IntValue));
         }
     }
 }

@@ -776,7 +776,7 @@ namespace GrapeCity.Documents.Text
             return offsets;
         }
 
-        private static unsafe Dictionary<DictOperator, CffOperand[]> ReadDictionary(
+        private unsafe Dictionary<DictOperator, CffOperand[]> ReadDictionary(
             byte* p, byte* pEnd)
         {
             var dict = new Dictionary<DictOperator, CffOperand[]>();
@@ -814,6 +814,15 @@ namespace GrapeCity.Documents.Text
                     {
                         if (operands.Count < op.MinCount)
                             Err.NotEnoughDictOperands(op.Operator, op.MinCount, operands.Count);
+                        else if (op.Operator == DictOperator.blend)
+                        {
+                            // keep default values for the next operator, drop region deltas
+                            int n = operands[operands.Count - 1].IntValue;
+                            int vsIndex = dict.TryGetValue(DictOperator.vsindex, out var vs) ? vs[0].IntValue : 0;
+                            int k = _regionCounts != null ? _regionCounts[vsIndex] : 0;
+                            operands.RemoveRange(operands.Count - 1 - n * k, n * k + 1);
+                            continue;
+                        }
                         else
                             dict.Add(op.Operator, operands.ToArray());
                     }
