@@ -1,13 +1,18 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Numerics;
+using C1.Win.Document.Util;
+using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Text;
+using SkiaSharp;
 using Xunit;
 
 namespace GrapeCity.Documents.Tests
 {
     /// <summary>
-    /// Font files and tables read from raw data: font collections and CFF2 private dictionaries.
+    /// Font files and tables read from raw data: font collections, CFF2 private dictionaries and
+    /// cached vertical glyph outlines.
     /// </summary>
     public class FontLoadingTests
     {
@@ -56,6 +61,30 @@ namespace GrapeCity.Documents.Tests
             var dict = table.CIDGroups[0].PrivateDict;
             Assert.Equal(new[] { -10, 0 }, dict[Cff2Table.DictOperator.BlueValues].Select(o => o.IntValue));
             Assert.Equal(new[] { 50 }, dict[Cff2Table.DictOperator.StdHW].Select(o => o.IntValue));
+        }
+
+        /// <summary>
+        /// The cache's vertical outline of a glyph is the one the uncached vertical drawing builds.
+        /// </summary>
+        [Fact]
+        public unsafe void GlyphPathCache_VertGlyphPath_IsPlacedByTheVerticalOffsets()
+        {
+            var font = FontParser.FromFile(c_FontPath, false, null);
+            var cffData = RenderingTests.BoxCff();
+            CffTable cff;
+            fixed (byte* p = cffData)
+                cff = new CffTable(p);
+
+            using var bitmap = new SKBitmap(10, 10);
+            using var canvas = new SKCanvas(bitmap);
+            var g = new C1Graphics(canvas, 72);
+            using var cache = new GlyphPathCache();
+            float[] advances = { 0 }, vx = { 0.3f }, vy = { 0.9f };
+            // Glyph 36 of DejaVu Sans is "A"; glyph 1 of the CFF font is its box.
+            using (var expected = g.CreateVertGlyphsPath(font, new ushort[] { 36 }, advances, vx, vy, 1))
+                Assert.Equal(expected.GetBounds(Matrix3x2.Identity), cache.GetVertGlyphPath(g, font, 36, 0.3f, 0.9f).GetBounds(Matrix3x2.Identity));
+            using (var expected = g.CreateVertGlyphsPath(cff, new ushort[] { 1 }, advances, vx, vy, 1))
+                Assert.Equal(expected.GetBounds(Matrix3x2.Identity), cache.GetVertGlyphPath(g, cff, 1, 0.3f, 0.9f).GetBounds(Matrix3x2.Identity));
         }
     }
 }

@@ -48,7 +48,7 @@ namespace GrapeCity.Documents.Tests
         /// A CFF font program with one glyph, "H", drawn as a 500 × 700 box (charset format 0,
         /// the standard encoding, no subroutines).
         /// </summary>
-        private static byte[] BoxCff()
+        internal static byte[] BoxCff()
         {
             byte[] Index(params byte[][] items)
             {

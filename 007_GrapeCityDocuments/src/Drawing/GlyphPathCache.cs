@@ -95,7 +95,7 @@ namespace GrapeCity.Documents.Drawing
         this._glyphVy[0] = glyphVy;
         // The vertical offsets are cached under the glyph index alone, so the first offsets seen
         // for a glyph are the ones kept for later calls.
-        result = graphics.CreateGlyphsPath(font, this._glyphs, this._glyphAdvances, 1);
+        result = graphics.CreateVertGlyphsPath(font, this._glyphs, this._glyphAdvances, this._glyphVx, this._glyphVy, 1);
         d.Add(glyphIndex, result);
       }
       return result;
@@ -116,7 +116,7 @@ namespace GrapeCity.Documents.Drawing
         this._glyphs[0] = glyphIndex;
         this._glyphVx[0] = glyphVx;
         this._glyphVy[0] = glyphVy;
-        result = graphics.CreateGlyphsPath(font, this._glyphs, this._glyphAdvances, 1);
+        result = graphics.CreateVertGlyphsPath(font, this._glyphs, this._glyphAdvances, this._glyphVx, this._glyphVy, 1);
         d.Add(glyphIndex, result);
       }
       return result;
