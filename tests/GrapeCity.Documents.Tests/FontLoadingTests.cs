@@ -38,9 +38,12 @@ namespace GrapeCity.Documents.Tests
             }
         }
 
-        [Fact]
-        public unsafe void Cff2Table_PrivateDictWithTwoBlends_KeepsTheDefaultValues()
+        [Theory]
+        [InlineData(new byte[] { 129, 139, 144, 142, 141, 23, 6, 189, 143, 140, 23, 10 })]
+        [InlineData(new byte[] { 129, 139, 144, 142, 141, 23, 6, 255, 189, 143, 140, 23, 10 })]    // a reserved byte after BlueValues
+        public unsafe void Cff2Table_PrivateDictWithTwoBlends_KeepsTheDefaultValues(byte[] privateDict)
         {
+            // privateDict: -10 0 (deltas 5 3) 2 blend BlueValues; 50 (delta 4) 1 blend StdHW
             byte[] Int(int v) => new byte[] { 29, (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
             // Top dict (19 bytes) at 5: CharStrings at 28, FDArray at 58, vstore at 36; no global subrs.
             var head = new byte[] { 2, 0, 5, 0, 19 };
@@ -48,10 +51,8 @@ namespace GrapeCity.Documents.Tests
             var charStrings = new byte[] { 0, 0, 0, 0, 0, 0, 0, 1, 1, 1, 2, 139 };
             // One item variation data of one region.
             var vstore = new byte[] { 0, 20, 0, 1, 0, 0, 0, 0, 0, 1, 0, 0, 0, 12, 0, 0, 0, 0, 0, 1, 0, 0 };
-            // One font dict: Private, 12 bytes at 76.
-            var fdArray = new byte[] { 0, 0, 0, 1, 1, 1, 12 }.Concat(Int(12)).Concat(Int(76)).Concat(new byte[] { 18 });
-            // -10 0 (deltas 5 3) 2 blend BlueValues; 50 (delta 4) 1 blend StdHW
-            var privateDict = new byte[] { 129, 139, 144, 142, 141, 23, 6, 189, 143, 140, 23, 10 };
+            // One font dict: Private at 76.
+            var fdArray = new byte[] { 0, 0, 0, 1, 1, 1, 12 }.Concat(Int(privateDict.Length)).Concat(Int(76)).Concat(new byte[] { 18 });
             var cff2 = head.Concat(top).Concat(charStrings).Concat(vstore).Concat(fdArray).Concat(privateDict).ToArray();
 
             Cff2Table table;

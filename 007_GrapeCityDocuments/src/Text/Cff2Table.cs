@@ -864,6 +864,8 @@ namespace GrapeCity.Documents.Text
                     p += 5;
                     continue;
                 }
+
+                p += 1; // reserved
             }
 
             return dict;
