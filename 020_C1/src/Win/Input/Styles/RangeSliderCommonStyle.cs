@@ -34,10 +34,9 @@ namespace C1.Win.Input.Styles
                 new StyledPropertyInfo("Corners", typeof(Corners))
             })
         {
-            // Root is the path under which this style's values are grouped in a theme; the bar and
-            // thumb styles use a different middle segment, so keep each path as it stands when
-            // renaming.
-            Root = @"C1Input\C1RangeSliderStyles\Common";
+            // Root is the path under which this style's values are grouped in a theme; like the bar
+            // and thumb styles, it sits under the range slider's path.
+            Root = @"C1Input\C1RangeSlider\Common";
 
             // Every registered property is given an empty value here, so a new instance starts
             // blank and only takes real values from a theme or from Copy.
