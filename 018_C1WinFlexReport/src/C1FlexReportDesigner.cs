@@ -216,7 +216,7 @@ namespace C1.Win.FlexReport
 
     public bool Cut()
     {
-      if (!CanCut) return false;
+      if (!CanCut || !CanDelete) return false;
 
       // Copy runs first because Delete removes the selection it serializes.
       Copy();

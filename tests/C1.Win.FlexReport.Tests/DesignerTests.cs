@@ -65,6 +65,10 @@ namespace C1.Win.FlexReport.Tests
 			designer.SelectField(fields[0], false, false, false);
 			Assert.False(designer.Cut());
 			Assert.True(designer.Copy());
+			designer.SelectField(fields[0], true, true, true);
+			designer.Selector.Select(designer.Bands[1].Id, false, false);
+			Assert.False(designer.Cut());
+			Assert.Single(fields);
 
 			report.Sections[1].SubSections.Add(new SubSection(report.Sections[1]));
 			designer.UpdateFromReport();
