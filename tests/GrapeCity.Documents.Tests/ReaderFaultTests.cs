@@ -10,8 +10,8 @@ using Xunit;
 namespace GrapeCity.Documents.Tests
 {
     /// <summary>
-    /// Plain documents that the reader got wrong: text in a font missing from the resources, an
-    /// image with a smaller stencil mask, and cross-reference sections whose Prev points back.
+    /// Plain documents that the reader got wrong: text in a font missing from the resources or not
+    /// embedded, an image with a smaller stencil mask, and cross-reference sections whose Prev points back.
     /// </summary>
     public class ReaderFaultTests
     {
@@ -40,6 +40,24 @@ namespace GrapeCity.Documents.Tests
             Assert.Equal(new SKColor(0, 255, 0), bmp.GetPixel(170, 70));
             var doc = PdfBuilder.Load(b.ToArray());
             Assert.Equal("Found", doc.Pages[0].GetText().Trim());
+        }
+
+        [Fact]
+        public void Page_TextInAFontNotEmbedded_IsDrawnWhenAnotherPageHasNoResources()
+        {
+            var b = PdfBuilder.OnePage("BT /F1 40 Tf 10 40 Td (HH) Tj ET");
+            b.Set(2, "<< /Type /Pages /Kids [3 0 R 6 0 R] /Count 2 >>");
+            b.Set(4, "<< /Type /Font /Subtype /Type1 /BaseFont /Arial /Encoding /WinAnsiEncoding >>");
+            b.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>");
+            using var bmp = Render(b.ToArray());
+
+            int dark = 0;
+            for (int x = 10; x < 70; x++)
+                for (int y = 30; y < 60; y++)
+                    if (bmp.GetPixel(x, y).Red < 128)
+                        dark++;
+            Assert.True(dark > 40, "the glyphs of 'HH' are drawn");
+            Assert.Equal("HH", PdfBuilder.Load(b.ToArray()).Pages[0].GetText().Trim());
         }
 
         [Fact]

@@ -647,7 +647,7 @@ namespace GrapeCity.Documents.Pdf
                 // Content streams are parsed only for pages whose resources use the font.
                 // Annotations are always asked, and they add their own text into the same
                 // dictionary.
-                if (page.ResourceDictionary.IsFontUsed(font))
+                if (page.ResourceDictionary != null && page.ResourceDictionary.IsFontUsed(font))
                     using (var stream = page.GetStream())
                         FontTextBuilder.GetFontText(this, stream, page.ResourceDictionary, font, result);
                 foreach (var ann in page.Annotations)
