@@ -52,13 +52,13 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
 
         /// <summary>
         /// Decides whether source rows must be buffered because they may be enumerated more than
-        /// once, as with a compound join, aggregation in any column, or a nested subquery that
-        /// needs it.
+        /// once, as with a join, a compound statement, aggregation in any column, or a nested
+        /// subquery that needs it.
         /// </summary>
         private bool RequireMultipleLoad(SelectStatement selectStatement)
         {
             bool muiltiLoadByCondition = HasMuiltiLoadCondition(selectStatement.TableOrSubquery);
-            if (selectStatement.IsCompound && selectStatement.IsJoin)
+            if (selectStatement.IsCompound || selectStatement.IsJoin)
                 return true;
             foreach (var singleColumn in selectStatement.Columns)
             {
@@ -163,8 +163,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
         private TableContext ExecuteStatementBody(SelectStatement statement, string alias, GlobalExecuteContext globalExecuteContext, bool ignoreOrderBy = false)
         {
             // The steps run in SQL logical order: FROM and JOIN, WHERE, GROUP BY, HAVING, ORDER
-            // BY, LIMIT, the column projection, then DISTINCT. Because LIMIT runs before
-            // projection and DISTINCT, DISTINCT applies only to the rows already limited.
+            // BY, the column projection, DISTINCT, then LIMIT, so LIMIT counts the result rows.
             var result = ExecuteTableOrSubQuery(statement.TableOrSubquery, globalExecuteContext);
             if(statement.IsJoin)
             {
@@ -197,6 +196,11 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
                 result = result.OrderBy(statement.Orderby, globalExecuteContext);
             }
 
+            result = result.Select(statement.Columns, globalExecuteContext);
+
+            if (statement.IsDistinct)
+                result = result.Distinct(globalExecuteContext);
+
             if (statement.Limit != null)
             {
                 if (statement.Limit.HasValue)
@@ -206,11 +210,6 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
                     result = result.Limit(ofs, statement.Limit.Value, globalExecuteContext);
                 }
             }
-
-            result = result.Select(statement.Columns, globalExecuteContext);
-
-            if (statement.IsDistinct)
-                result = result.Distinct(globalExecuteContext);
 
             // rename The alias
             result = RenameTable(result, alias, false);

@@ -53,6 +53,27 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor.Tests
             Assert.Equal(new[] { new object[] { "k", 9L, 3L } }, rows);
         }
 
+        [Theory]
+        [InlineData("select x.a, y.a from t x join t y on x.a = y.a", 2)]
+        [InlineData("select a from t union all select a from t", 4)]
+        public void MemorySqlExecutor_BuffersOneTimeSourceReadTwiceByJoinOrUnion(string sql, int count)
+        {
+            var table = new SourceTable(true) { TableName = "t", Columns = new[] { ("a", typeof(long)) }, Rows = new OnceRows() };
+            var select = (SelectStatement)new GCSqlParser().Parse(sql);
+            Assert.Equal(count, new MemorySqlExecutor(new[] { table }).Execute(select).GetRows().Count());
+        }
+
+        [Fact]
+        public void MemorySqlExecutor_AppliesLimitAfterDistinctAndAggregates()
+        {
+            var table = new SourceTable(false) { TableName = "t", Columns = new[] { ("a", typeof(long)) }, Rows = new[] { new object[] { 1L }, new object[] { 1L }, new object[] { 2L } } };
+            var executor = new MemorySqlExecutor(new[] { table });
+            var distinct = (SelectStatement)new GCSqlParser().Parse("select distinct a from t order by a limit 2");
+            Assert.Equal(new[] { new object[] { 1L }, new object[] { 2L } }, executor.Execute(distinct).GetRows().Select(r => r.ToArray()));
+            var count = (SelectStatement)new GCSqlParser().Parse("select count(a) from t limit 1");
+            Assert.Equal(new[] { new object[] { 3L } }, executor.Execute(count).GetRows().Select(r => r.ToArray()));
+        }
+
         [Fact]
         public void MemorySqlExecutor_RefusesUnaliasedSubqueryAndMissingParameter()
         {
