@@ -135,8 +135,8 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
 
         private TableContext ExecuteStatement(SelectStatement statement, string alias, GlobalExecuteContext globalExecuteContext)
         {
-            // For a compound statement, the first part's ORDER BY is deferred so it can apply to
-            // the whole union instead.
+            // For a compound statement, the first part's ORDER BY and LIMIT are deferred so they
+            // can apply to the whole union instead.
             var result = ExecuteStatementBody(statement, alias, globalExecuteContext, ignoreOrderBy: statement.IsCompound);
             if (statement.IsCompound)
             {
@@ -153,6 +153,10 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
                     && statement.Orderby.Any())
                 {
                     result = result.OrderBy(statement.Orderby, globalExecuteContext);
+                }
+                if (statement.Limit.HasValue)
+                {
+                    result = result.Limit(statement.Offset.HasValue ? statement.Offset.Value : 0, statement.Limit.Value, globalExecuteContext);
                 }
                 result = RenameTable(result, alias, false);
             }
@@ -201,7 +205,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor
             if (statement.IsDistinct)
                 result = result.Distinct(globalExecuteContext);
 
-            if (statement.Limit != null)
+            if (!ignoreOrderBy && statement.Limit != null)
             {
                 if (statement.Limit.HasValue)
                 {

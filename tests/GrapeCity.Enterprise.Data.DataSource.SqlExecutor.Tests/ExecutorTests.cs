@@ -64,7 +64,7 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor.Tests
         }
 
         [Fact]
-        public void MemorySqlExecutor_AppliesLimitAfterDistinctAndAggregates()
+        public void MemorySqlExecutor_AppliesLimitAfterDistinctAggregatesAndUnion()
         {
             var table = new SourceTable(false) { TableName = "t", Columns = new[] { ("a", typeof(long)) }, Rows = new[] { new object[] { 1L }, new object[] { 1L }, new object[] { 2L } } };
             var executor = new MemorySqlExecutor(new[] { table });
@@ -72,6 +72,8 @@ namespace GrapeCity.Enterprise.Data.DataSource.Common.SqlExecutor.Tests
             Assert.Equal(new[] { new object[] { 1L }, new object[] { 2L } }, executor.Execute(distinct).GetRows().Select(r => r.ToArray()));
             var count = (SelectStatement)new GCSqlParser().Parse("select count(a) from t limit 1");
             Assert.Equal(new[] { new object[] { 3L } }, executor.Execute(count).GetRows().Select(r => r.ToArray()));
+            var union = (SelectStatement)new GCSqlParser().Parse("select a from t union all select a from t order by a desc limit 3 offset 1");
+            Assert.Equal(new[] { new object[] { 2L }, new object[] { 1L }, new object[] { 1L } }, executor.Execute(union).GetRows().Select(r => r.ToArray()));
         }
 
         [Fact]
