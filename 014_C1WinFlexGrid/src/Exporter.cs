@@ -1471,9 +1471,9 @@ namespace C1.Win.FlexGrid
 				// check contents: text values
 				object
 					d = _grid.GetData(row, c);
-				// Only non-empty strings count as content; non-string values such as numbers do
-				// not make a row non-empty.
-				if (d is string && ((string)d).Length != 0)
+				// Any value with non-empty text counts as content: numbers, dates and booleans make a
+				// row non-empty; null, DBNull and empty strings do not.
+				if (d != null && d.ToString().Length != 0)
 				{
 					return false;
 				}

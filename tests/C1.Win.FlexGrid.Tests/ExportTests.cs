@@ -65,9 +65,11 @@ namespace C1.Win.FlexGrid.Tests
 			{
 				grid.Select(2, 1, 3, 2);
 				Assert.Equal("a\t10\r\na\t20\r\n", Text(grid, FileFormatEnum.TextTab, FileFlags.SelectedRowsOnly));
+				// a row holding only a number is kept, a row of nothing is left out
 				grid[3, 1] = null;
+				grid[6, 1] = grid[6, 2] = null;
 				grid.ClipSeparators = ";|";
-				Assert.Equal("  Total a;30\r\na;10\r\n  Total b;120\r\nb;30\r\nb;40\r\nb;50",
+				Assert.Equal("  Total a;30\r\na;10\r\n;20\r\n  Total b;120\r\nb;30\r\nb;50",
 					Text(grid, FileFormatEnum.TextCustom, FileFlags.ExcludeEmptyRows));
 				Assert.Throws<ArgumentException>(() => grid.SaveGrid(new MemoryStream(), (FileFormatEnum)99, FileFlags.None));
 			}
