@@ -265,6 +265,23 @@ namespace C1.Win.FlexGrid.Tests
 		}
 
 		[Fact]
+		public void AutoSizedRowFitsTextWhenImagesStackAboveIt()
+		{
+			using (var grid = Numbers())
+			{
+				CellStyle big = grid.Styles.Add("Big");
+				big.Font = new System.Drawing.Font(grid.Font.FontFamily, 30);
+				grid.SetCellStyle(1, 1, big);
+				grid.AutoSizeRow(1);
+				int height = grid.Rows[1].Height;
+				Assert.True(height > grid.Rows.DefaultSize);
+				big.ImageAlign = ImageAlignEnum.CenterTop;
+				grid.AutoSizeRow(1);
+				Assert.Equal(height, grid.Rows[1].Height);
+			}
+		}
+
+		[Fact]
 		public void StylesApplyToCellsAndRoundTripAsText()
 		{
 			using (var grid = Numbers())

@@ -404,11 +404,12 @@ namespace C1.Win.FlexGrid.Util.Styles
 			if (d == DisplayEnum.Stack
 				&& (ImageOnTop(imgAlign) || ImageOnBottom(imgAlign)))
 			{
-				// Stacked above or below: this adds the image, the spacing and the text only when
-				// both are present.
+				// Stacked above or below: this adds the image and the text, and the spacing
+				// between them only when both are present.
+				height += imgHeight + strHeight;
 				if (imgHeight > 0 && strHeight > 0)
 				{
-					height += imgHeight + spacing + strHeight;
+					height += spacing;
 
 				}
 			}
