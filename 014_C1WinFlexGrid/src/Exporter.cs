@@ -452,8 +452,12 @@ namespace C1.Win.FlexGrid
 
 					int
 						nRow = nodeRange.TopRow + displacement;
+					// Rows of the node that are not exported take no sheet row, so the group ends
+					// after the node's exported rows.
 					int
-						eRow = nodeRange.BottomRow + displacement;
+						eRow = nRow;
+					for (int r = row + 1; r <= nodeRange.BottomRow; r++)
+						if (!ShouldSkipRow(_rows[r], r, visibleOnly, selectedOnly, excludeEmptyRows, firstCol, colCount)) eRow++;
 
 					// Groups the node's child rows: the range starts one below the node row itself
 					// so the node stays visible as the summary row. Sheet row strings are 1-based,

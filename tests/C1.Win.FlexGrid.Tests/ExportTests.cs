@@ -111,6 +111,15 @@ namespace C1.Win.FlexGrid.Tests
 					Assert.Equal(2, sheet.SheetView.SplitRow);
 					Assert.Single(sheet.Pictures);
 				}
+				// with only the visible rows, the collapsed node's hidden rows are not written and its group is empty
+				grid.SaveExcel(file, null, FileFlags.IncludeFixedCells | FileFlags.Outline | FileFlags.VisibleOnly, null);
+				using (var book = new XLWorkbook(file))
+				{
+					IXLWorksheet sheet = book.Worksheet(1);
+					Assert.Equal("Total b", sheet.Cell(3, 2).GetString());
+					Assert.Equal(new[] { 0, 0, 1, 1, 1 }, new[] { 2, 3, 4, 5, 6 }.Select(r => sheet.Row(r).OutlineLevel));
+					Assert.DoesNotContain(new[] { 2, 3, 4, 5, 6 }, r => sheet.Row(r).IsHidden);
+				}
 				File.Delete(file);
 			}
 		}
