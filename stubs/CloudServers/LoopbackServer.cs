@@ -54,7 +54,7 @@ namespace CloudServers
                     }
                     else
                     {
-                        Handle(context, Uri.UnescapeDataString(context.Request.Url.AbsolutePath));
+                        Handle(context, Uri.UnescapeDataString(context.Request.RawUrl.Split('?')[0]));
                     }
                 }
                 catch (FileNotFoundException e) { Reply(context, 404, new { error = "not_found", message = e.Message }); }

@@ -180,6 +180,17 @@ namespace C1.Web.Api.Cloud.Tests
         }
 
         [Fact]
+        public void OneDrive_NamesWithAHashAQuestionMarkOrAPercentSign_AddressTheirOwnItem()
+        {
+            var name = "onedrive/files/c#/d?e%25.txt";
+            Storage(name).Write(new MemoryStream(Encoding.UTF8.GetBytes("odd")));
+            Assert.Equal("odd", ReadText(name));
+            Assert.Equal("d?e%25.txt", List("onedrive", "c#").Single().Name);
+            Storage(name).Delete();
+            Assert.Empty(List("onedrive", "c#"));
+        }
+
+        [Fact]
         public void OneDrive_AMoveWhoseSourceCannotBeDeleted_Raises_AndKeepsOnlyTheSource()
         {
             On(new LockingOneDriveServer(), "ONEDRIVE_URL", () =>

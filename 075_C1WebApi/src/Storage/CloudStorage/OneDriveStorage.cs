@@ -179,7 +179,7 @@ namespace C1.Web.Api.Storage.CloudStorage
             var url = ":/content";
             if (isDeleteRequest) url = "";
 
-            return OneDriveDefaultUrl + path + url + "?access_token=" + AccessToken;
+            return OneDriveDefaultUrl + string.Join("/", path.Split('/').Select(Uri.EscapeDataString)) + url + "?access_token=" + AccessToken;
         }
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace C1.Web.Api.Storage.CloudStorage
         {
             // Only the first page of children is read; a file's size is converted to whole KB, and
             // folders have no size or date.
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(OneDriveDefaultUrl + Path + ":/children?access_token=" + AccessToken);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(OneDriveDefaultUrl + string.Join("/", Path.Split('/').Select(Uri.EscapeDataString)) + ":/children?access_token=" + AccessToken);
             request.KeepAlive = false;
             request.Method = "GET";
 
@@ -253,7 +253,7 @@ namespace C1.Web.Api.Storage.CloudStorage
             // an empty parent, which is the drive root.
             getPathAndName(Path, out path, out name);
 
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(OneDriveDefaultUrl + path + ":/children?access_token=" + AccessToken);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(OneDriveDefaultUrl + string.Join("/", path.Split('/').Select(Uri.EscapeDataString)) + ":/children?access_token=" + AccessToken);
             request.ContentType = "application/json";
             request.Method = "POST";
 
