@@ -180,6 +180,20 @@ namespace C1.Web.Api.Cloud.Tests
         }
 
         [Fact]
+        public void GoogleDrive_MovesNamedAsTheConstructorSays_ReachTheirFolder_AndTheDriveRoot()
+        {
+            Storage("google/files/gfrom?targetpath=files/gfrom").CreateFolder();
+            Storage("google/files/gto?targetpath=files/gto").CreateFolder();
+            Storage("google/files/gfrom/r.txt").Write(new MemoryStream(Encoding.UTF8.GetBytes("r")));
+            Storage("google/files/gfrom/r.txt?itemID?" + List("google", "gfrom").Single().ItemID + "?targetpath=files/gto/r.txt").MoveFile();
+            Assert.Empty(List("google", "gfrom"));
+            Storage("google/files/gto/r.txt?itemID?" + List("google", "gto").Single().ItemID + "?targetpath=r.txt").MoveFile();
+            Assert.Empty(List("google", "gto"));
+            Assert.Equal("r", ReadText("google/r.txt"));
+            Storage("google/r.txt").Delete();
+        }
+
+        [Fact]
         public void OneDrive_NamesWithAHashAQuestionMarkOrAPercentSign_AddressTheirOwnItem()
         {
             var name = "onedrive/files/c#/d?e%25.txt";

@@ -103,12 +103,13 @@ namespace C1.Web.Api.Storage.CloudStorage
         {
             itemID = null;
 
-            // The part after the first '?' is taken as the target path, and only the third
-            // '?'-segment is kept on the name, so the item id survives this step.
+            // The '?'-segment that starts with "targetpath=" is taken as the target path, and only
+            // the third '?'-segment is kept on the name, so the item id survives this step, whether
+            // it comes before ("?itemID?abc?targetpath=...") or after ("?targetpath=...?itemID=abc").
             if (name.Contains("targetpath"))
             {
                 var args_name = name.Split('?').ToArray();
-                target = args_name[1].Replace("targetpath=", "");
+                target = args_name.First(a => a.StartsWith("targetpath=")).Replace("targetpath=", "");
                 name = args_name.FirstOrDefault() + "?" + args_name.Skip(2).FirstOrDefault();
             }
             else
@@ -121,7 +122,7 @@ namespace C1.Web.Api.Storage.CloudStorage
             // Replace removes every occurrence of the file name, so a folder whose name contains
             // the file name is cut as well.
             containerName = name.Replace(fileName, "");
-            if (containerName.Last() == '/')
+            if (containerName.LastOrDefault() == '/')
             {
                 containerName = containerName.Substring(0, containerName.Length - 1);
             }
@@ -131,7 +132,7 @@ namespace C1.Web.Api.Storage.CloudStorage
                 // The last target segment is dropped, so "a/b/file.txt" gives the folder "a/b".
                 args_temp = args_temp.Take(args_temp.Count() - 1).ToArray();
                 target = string.Join("/", args_temp.ToArray());
-                if (target.Last() == '/')
+                if (target.LastOrDefault() == '/')
                 {
                     target = target.Substring(0, target.Length - 1);
                 }
