@@ -194,6 +194,14 @@ namespace C1.Web.Api.Cloud.Tests
         }
 
         [Fact]
+        public void GoogleDrive_AFileNamedAsItsFolder_IsWrittenInThatFolder()
+        {
+            Storage("google/files/same?targetpath=files/same").CreateFolder();
+            Storage("google/files/same/same").Write(new MemoryStream(Encoding.UTF8.GetBytes("s")));
+            Assert.Equal("same", List("google", "same").Single().Name);
+        }
+
+        [Fact]
         public void OneDrive_NamesWithAHashAQuestionMarkOrAPercentSign_AddressTheirOwnItem()
         {
             var name = "onedrive/files/c#/d?e%25.txt";

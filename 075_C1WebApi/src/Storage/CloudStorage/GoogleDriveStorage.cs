@@ -119,9 +119,9 @@ namespace C1.Web.Api.Storage.CloudStorage
 
             var temp = name.Split('/').ToArray();
             fileName = temp.Last();
-            // Replace removes every occurrence of the file name, so a folder whose name contains
-            // the file name is cut as well.
-            containerName = name.Replace(fileName, "");
+            // Only the file name at the end is cut, so a folder whose name contains the file name
+            // stays whole.
+            containerName = name.Substring(0, name.Length - fileName.Length);
             if (containerName.LastOrDefault() == '/')
             {
                 containerName = containerName.Substring(0, containerName.Length - 1);
