@@ -557,9 +557,9 @@ namespace C1.WPF.Pivot
             // enumerate visible rows
             List<string> pts = new List<string>();
             IBindingList rows = engine.FlexPivotDefaultView;
-            // Here MaxPoints bounds the rows scanned, and total rows count toward it. In
-            // CreateSeries it bounds the points added, and ScrollPoints lifts it.
-            for (int r = 0; r < rows.Count && r < this.MaxPoints; r++)
+            // As in CreateSeries, MaxPoints bounds the captions added, not the rows scanned, and
+            // ScrollPoints lifts it, so there is one caption for each point.
+            for (int r = 0; r < rows.Count && (this.ScrollPoints || pts.Count < this.MaxPoints); r++)
             {
                 DataRowView drv = rows[r] as DataRowView;
                 if (totalRows == null || !totalRows.ContainsKey(drv.Row))
@@ -658,8 +658,8 @@ namespace C1.WPF.Pivot
         public void ReadXml(XmlReader xr)
         {
             // The reader may start anywhere: it scans forward to the FlexPivotChart element and
-            // applies its attributes. The Read on the last line overwrites done, so the loop ends
-            // only at the closing FlexPivotChart tag or at the end of the input.
+            // applies its attributes. The loop ends there, leaving the reader on that element, or at
+            // a closing FlexPivotChart tag or the end of the input.
             bool done = false;
             while (!done)
             {
@@ -680,7 +680,7 @@ namespace C1.WPF.Pivot
                 {
                     break;
                 }
-                done = !xr.Read();
+                if (!done) done = !xr.Read();
             }
         }
         /// <summary>
@@ -745,6 +745,7 @@ namespace C1.WPF.Pivot
             {
                 this.DataSource.Updated += new EventHandler(_pivot_Updated);
             }
+            UpdateChart();
         }
         // respond to changes in the ShowGridLines property
         private void OnShowGridLinesChanged(bool oldValue)
