@@ -567,14 +567,22 @@ namespace C1.Scaffolder.UI.Dashboard
                 if (desGroup == null)
                     return;
 
+                // Grid groups stand in _showList, split groups under the split root; each mirrors
+                // layoutItems by position. A group moves only among its siblings in that list.
+                var list = this._showList.Contains(desGroup) ? this._showList : this.listItemsSplit.Children;
+                var oldIndex = list.IndexOf(srcGroup);
+                if (oldIndex < 0 || !list.Contains(desGroup))
+                    return;
+
                 // The source is removed before the target index is read, so the insert lands right
                 // after the target in the shortened list. For example, moving A onto C in [A,B,C]
                 // gives [B,C] and then index 2, which produces [B,C,A].
-                var oldIndex = this._showList.IndexOf(srcGroup);
-                this._showList.RemoveAt(oldIndex);
+                this.layoutItems.RemoveAt(oldIndex);
+                list.RemoveAt(oldIndex);
 
-                var index = this._showList.IndexOf(desGroup) + 1;
-                this._showList.Insert(index, srcGroup);
+                var index = list.IndexOf(desGroup) + 1;
+                this.layoutItems.Insert(index, srcGroup.Object);
+                list.Insert(index, srcGroup);
                 srcGroup.IsSelected = true;
                 return;
             }
